@@ -10,7 +10,7 @@ using System.Collections.Generic;
 /// Sets up and runs one battle stage. The static chapter, stage and isDundeon fields are read from
 /// here in Start, so they must be set before this scene loads.
 /// </summary>
-public class BattleControl : MonoBehaviour
+public partial class BattleControl : MonoBehaviour
 {
 	//contents
 	const float COMBO_RESET_TIME = 2.0f;

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using UnityEngine;
-using XmlData;
+using static XmlData;
 
 public class BattleMenuAttackManager : MonoBehaviour
 {

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using SimpleJSON;
-using SaveData;
+using static SaveData;
 
 public class BuildingManager : MonoBehaviour
 {

@@ -3,7 +3,7 @@ using System.Text;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using NetData;
+using static NetData;
 
 public class FH_Intro : MonoBehaviour
 {

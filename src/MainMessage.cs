@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using XmlData;
+using static XmlData;
 
 /// <summary>
 /// Message pop-up for one friend. Caller sets the target ID and code before Start runs, since Start

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using NetData;
+using static NetData;
 
 public partial class MapUIManager : MonoBehaviour {
 	#region MonoBehaviour

@@ -3,16 +3,6 @@ using System.Collections.Generic;
 
 public partial class MapUIManager : MonoBehaviour
 {
-	public enum  MapUIMod
-	{
-		MainMenu,
-		BuildMenu,
-		SelectMenu,
-		BdInfo,
-		EditMode,
-		AllHide
-	}
-	
 	public void CreateAchivementReward(int index) {
 		// Map touch is turned off before the popup appears so taps meant for the reward window
 		// don't reach the map underneath.

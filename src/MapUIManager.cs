@@ -2,62 +2,6 @@ using UnityEngine;
 
 public partial class MapUIManager : MonoBehaviour
 {
-	/// <summary>
-	/// Max is the last member; adding a member after it changes its numeric value.
-	/// </summary>
-	public enum SubMenu
-	{
-		None,
-		Constructing,
-		Upgrading,
-		Making,
-		Start,
-		Max
-	}
-
-	// 지도에서 표기되는 UI 상태
-	public enum MapUIMod
-	{
-		DEFAULT,
-		QUICKBUTTON,
-		SUBMENU,
-		BDINFO,
-		HUB,
-		SUPPORTHUB,
-		END
-	}
-
-	/// <summary>
-	/// Count is the last member, so its value equals the number of real modes before it.
-	/// </summary>
-	public enum SubMenuMod
-	{
-		Default,
-		Village,
-		Hero,
-		Social,
-		Etc,
-		Count
-	}
-
-	// 건설 정보 창에 표기되는 타입
-	public enum BdInfoType
-	{
-		Defalt,
-		Constructing,
-		Upgrading,
-		Making,
-		Training,
-		Rewarding,
-		Count
-	}
-
-	// 상점 뷰
-	public enum LastShopView
-	{
-		Star,
-		Gold
-	}
 
 	/// <summary>
 	/// Static, so one value is shared by every instance and keeps its value across scene loads

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using NetData;
+using static NetData;
 using UnityEngine;
 
 public static partial class NetworkManager 

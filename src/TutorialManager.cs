@@ -1,5 +1,5 @@
 using UnityEngine;
-using XmlData;
+using static XmlData;
 
 /// <summary>
 /// Drives one tutorial at a time over a target object, which receives TutorialStartReceiver,
