@@ -45,6 +45,11 @@ public class ActiveUserSampleScript : MonoBehaviour
 		// Any NGUI object with an ActiveUserAgree method receives the raw consent message.
 		NGUITools.Broadcast("ActiveUserAgree", msg);
 	}
+
+	void ActiveUserCallback(string msg)
+	{
+		Debug.Log("ActiveUserCallback msg : " + msg );
+	}
 	
 	private int computePosY(int i)
 	{

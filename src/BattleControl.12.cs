@@ -2,9 +2,9 @@ using UnityEngine;
 
 public partial class BattleControl : MonoBehaviour
 {
-	public GameObject CreateEffect(int type, int level, GameObject data_go, GameObject pos_go, float offsetX, float offsetZ, float forceX, float forceY, float dmg_rate, float add_size, bool isSmash, float h_force, int skill_turn)
+	public GameObject CreateEffect(int type, int level, GameObject data_go, GameObject pos_go, float offsetX, float offsetZ, float forceX, float forceY, float dmg_rate, float add_size, bool isSmash = false, float h_force = 0f, int skill_turn = 0)
 	{
-		int bundlePack = Xmls.Instance.eftBundleCodes[type].bundlePack;
+		string bundlePack = Xmls.Instance.eftBundleCodes[type].bundlePack;
 		string name = ReturnSkillCode(type);
 		GameObject battleEffectsPrefab = Utility.GetBattleEffectsPrefab(bundlePack, name);
 		Transform[] componentsInChildren = data_go.GetComponentsInChildren<Transform>();
@@ -195,9 +195,9 @@ public partial class BattleControl : MonoBehaviour
 		return result;
 	}
 
-	public GameObject CreateSubEffect(int type, int level, GameObject data_tgt, GameObject pos_tgt, GameObject loc_tgt, bool isReverseX, bool isCenterY, float offsetX, float offsetZ, float add_size)
+	public GameObject CreateSubEffect(int type, int level, GameObject data_tgt, GameObject pos_tgt, GameObject loc_tgt, bool isReverseX, bool isCenterY, float offsetX, float offsetZ, float add_size = 0f)
 	{
-		int bundlePack = Xmls.Instance.subEftBundleCodes[type].bundlePack;
+		string bundlePack = Xmls.Instance.subEftBundleCodes[type].bundlePack;
 		string name = ReturnSubEffectPath(type);
 		GameObject battleEffectsPrefab = Utility.GetBattleEffectsPrefab(bundlePack, name);
 		GameObject gameObject = null;
@@ -301,7 +301,7 @@ public partial class BattleControl : MonoBehaviour
 		return result;
 	}
 
-	public GameObject CreateTrap(int type, GameObject pos_go, GameObject loc_go, float offsetX, float offsetZ, float forceX, float dmg_rate, float add_size, float h_force)
+	public GameObject CreateTrap(int type, GameObject pos_go, GameObject loc_go, float offsetX, float offsetZ, float forceX, float dmg_rate = 1f, float add_size = 0f, float h_force = 0f)
 	{
 		// Chapters are 1-based, but trapGen is indexed from 0, so the index is clamped to 0 for
 		// chapter 0 or below.
@@ -310,7 +310,7 @@ public partial class BattleControl : MonoBehaviour
 		{
 			chapterIdx = 0;
 		}
-		int bundlePack = Xmls.Instance.trapBundleCodes[type].bundlePack;
+		string bundlePack = Xmls.Instance.trapBundleCodes[type].bundlePack;
 		string name = ReturnTrapCode(type);
 		GameObject battleTrapsPrefab = Utility.GetBattleTrapsPrefab(bundlePack, name);
 		Vector3 vector = new Vector3(0f, 0f, 0f);

@@ -473,7 +473,7 @@ public partial class BattleControl : MonoBehaviour
 	}
 	
 	// 적군 생성
-	public void CreateEnemy(int char_type, int char_id, int grade, int lv, bool isBoss, int order, bool isCallAid)
+	public void CreateEnemy(int char_type, int char_id, int grade, int lv, bool isBoss, int order = 0, bool isCallAid = false)
 	{
 		// Only the four main bosses appear at the camera centre. Other monsters come in 50 units
 		// past the map end, at a random height around the hero's base line.

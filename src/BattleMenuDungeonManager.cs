@@ -1978,7 +1978,7 @@ public class BattleMenuDungeonManager : MonoBehaviour {
                 SetLoadDungeon();
             }
         }
-		else if(popup.msgId == MsgId.Msg0)
+		else if(popup.msgId == MsgId.MsgNoGold)
 		{
             if (sender.tag == "0")
             {

@@ -3318,9 +3318,9 @@ public class BtlAccountManager : MonoBehaviour {
 		
 		GameObject sprInitialGO = Utility.FindGameObject(t.gameObject, CARD_OBJ_INITIAL);
 		GameObject sprOutlineGO = Utility.FindGameObject(t.gameObject, CARD_OBJ_OUTLINE);
-		// HeroItemRare.None uses the normal frame and has no initial badge. Any rarity other than
-		// None or Magic gets the rare frame.
-		if (idata.itemRare == HeroItemRare.None) { // nomal
+		// HeroItemRare.Normal uses the normal frame and has no initial badge. Any rarity other than
+		// Normal or Magic gets the rare frame.
+		if (idata.itemRare == HeroItemRare.Normal) { // nomal
 			sprInitialGO.SetActive(false);
 			sprIcon = sprOutlineGO.GetComponent<UISprite>();
 			sprIcon.spriteName = "ui_shop_item_iconbox_nomal";

@@ -1077,7 +1077,7 @@ public class BuildingData : MonoBehaviour
                                     // Training results use the card atlas named by one fixed hero
                                     // entry. The sprite name comes from resultSpriteName, which
                                     // CompleteSpecialOpen fills.
-                                    resultSprite.atlas = Utility.GetTownCardAtlas(Xmls.Instance.heroNames[(int)HeroName.Arngrim].iconAtlas);
+                                    resultSprite.atlas = Utility.GetTownCardAtlas(Xmls.Instance.heroNames[(int)HeroName.Slayer].iconAtlas);
                                     resultSprite.spriteName = resultSpriteName;
                                     resultSprite.MakePixelPerfect();
                                     sprBubbleResult.transform.localScale = new Vector3(66, 66, 1);
@@ -1101,7 +1101,7 @@ public class BuildingData : MonoBehaviour
                                     faceGO.GetComponent<MeshRenderer>().enabled = false;
                                 sprBubbleResult.SetActive(true);
                                 sprBubbleRotten.SetActive(rottened);
-                                resultSprite.atlas = Utility.GetTownCardAtlas(Xmls.Instance.heroNames[(int)HeroName.Arngrim].iconAtlas);
+                                resultSprite.atlas = Utility.GetTownCardAtlas(Xmls.Instance.heroNames[(int)HeroName.Slayer].iconAtlas);
                                 resultSprite.spriteName = resultSpriteName;
                                 resultSprite.MakePixelPerfect();
                                 sprBubbleResult.transform.localScale = new Vector3(66, 66, 1);
@@ -1269,7 +1269,7 @@ public class BuildingData : MonoBehaviour
 									sprBubbleRotten.SetActive(false);
 									// Visitors see the unit icon only while training is running
 									// and no result is pending.
-									resultSprite.atlas = Utility.GetTownCardAtlas(Xmls.Instance.heroNames[(int)HeroName.Arngrim].iconAtlas);
+									resultSprite.atlas = Utility.GetTownCardAtlas(Xmls.Instance.heroNames[(int)HeroName.Slayer].iconAtlas);
 									resultSprite.spriteName = resultSpriteName;
 									resultSprite.MakePixelPerfect();
 									sprBubbleResult.transform.localScale = new Vector3(66, 66, 1);
@@ -2042,7 +2042,7 @@ public class BuildingData : MonoBehaviour
 		
 		
 		//결과물 표시
-		resultAtlasName = Xmls.Instance.heroNames[(int)HeroName.Arngrim].iconAtlas;
+		resultAtlasName = Xmls.Instance.heroNames[(int)HeroName.Slayer].iconAtlas;
 		
 		if (refBd.bdNameEng == "herotraining")
 		{	

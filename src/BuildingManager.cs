@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using SimpleJSON;
 using static SaveData;
 
 public class BuildingManager : MonoBehaviour

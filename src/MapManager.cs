@@ -404,7 +404,7 @@ public class MapManager : MonoBehaviour
 						return;
 					}						
 				
-					if(mapUIMgr.selectedSubMenu == MapUIManager.SubMenu.Town)
+					if(mapUIMgr.selectedSubMenu == MapUIManager.SubMenu.Village)
 					{
 						if((fingerPos.x >= (379f*width) && fingerPos.x < (624f*width) && fingerPos.y >= 80f*height && fingerPos.y < 160f*height))
 						{
@@ -1689,7 +1689,7 @@ public class MapManager : MonoBehaviour
 	/// the screen centre; otherwise it is placed beside the last placed item, for chained
 	/// decoration purchases.
 	/// </summary>
-	public void EnterBdBuildMode(int itemIndex, int priceType, float t_x, float t_y)
+	public void EnterBdBuildMode(int itemIndex, int priceType, float t_x = -1f, float t_y = -1f)
 	{
 		// Any current selection is dropped first, so the selected and install slots never refer to
 		// the same building here.

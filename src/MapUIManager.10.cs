@@ -262,7 +262,7 @@ public partial class MapUIManager : MonoBehaviour {
 				UserData.Instance.OpenStarShop(0);
 			}
 		}
-		else if(target.msgId == MsgId.MsgNoPotion)
+		else if(target.msgId == MsgId.MsgNoGold)
 		{
 			if(sender.tag.Equals("0")) // 예 버튼
 			{

@@ -103,7 +103,7 @@ public partial class MapUIManager : MonoBehaviour
                 {
                     bdInfoOpenTime = Time.time;
                     UpdateBdInfoDatas(mapMgr.selectedBdInfo);
-                    if(curBdInfoUI == BdInfoType.BdConstructing)
+                    if(curBdInfoUI == BdInfoType.Constructing)
                     {
                         // A cost panel is activated only when it is inactive, and it stays on
                         // after that.

@@ -614,7 +614,7 @@ public partial class MapUIManager : MonoBehaviour {
 			// Picks a random event index. Range(0, count*100)/100 yields 0 to count-1, so 3 events
 			// give 0 to 299, which becomes 0 to 2.
 			if (AppGlobals.starShopEvents.Count > 1) totalMsgCount = UnityEngine.Random.Range(0, AppGlobals.starShopEvents.Count*100)/100;
-			getPanel.GetComponent<PackageEventPopManager>().SetPopBottom(true);
+			getPanel.GetComponent<PackageEventPopManager>().SetPopBottom(true, true);
 			getPanel.GetComponent<PackageEventPopManager>().SetPopData(AppGlobals.starShopEvents[totalMsgCount]);
 			// Once set, this flag blocks any further package pop.
 			AppGlobals.isStartBlockPackageEventPop = true;

@@ -442,7 +442,7 @@ public partial class MapUIManager : MonoBehaviour
 		// Steal pays half the building's reward of its own type, at least 1: rewardGold 7 gives 3
 		// gold, rewardGold 1 gives 1. Any other reward type grants nothing but still costs a
 		// heart.
-		if(bd_data.refBd.rewardType == (int)RewardType.Gold)
+		if(bd_data.refBd.rewardType == (int)Collect.CollectType.Gold)
 		{
 			int myOldGold = UserData.Instance.getUserGold();
 			// This figure is half the building's gold reward, not the player's exp, and it is
@@ -458,7 +458,7 @@ public partial class MapUIManager : MonoBehaviour
 			//&= 보상 로그. - 강탈은 user가 타게틋.
 			NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_SOCIAL_STEAL, NetLog.Init(NetLogId.SocialSteal), 0, "None", NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold), myOldGold, myOldExp, myOldAsset, NetworkManager.CODE_DEFALT, null, string.Empty, false);
 		}
-		else if(bd_data.refBd.rewardType == (int)RewardType.Exp)
+		else if(bd_data.refBd.rewardType == (int)Collect.CollectType.Exp)
 		{
 			// Exp steals send no reward log; only the gold branch calls CMD028.
 			_stealExp = bd_data.refBd.rewardExp / 2;
@@ -470,14 +470,14 @@ public partial class MapUIManager : MonoBehaviour
 		UserData.Instance.UserSocialChange(-1);
 		
 		//from_to
-		if(bd_data.refBd.rewardType == (int)RewardType.Gold)
+		if(bd_data.refBd.rewardType == (int)Collect.CollectType.Gold)
 		{
 			Vector3 from_to = UserData.Instance.selectedVisitBd.position;
 			from_to.y += 45f;
 			CostUpHeartStartAnimation(from_to, -1);
 			CostUpGoldStartAnimation(UserData.Instance.selectedVisitBd.position, _stealGold);
 		}
-		else if(bd_data.refBd.rewardType == (int)RewardType.Exp)
+		else if(bd_data.refBd.rewardType == (int)Collect.CollectType.Exp)
 		{
 			Vector3 from_to = UserData.Instance.selectedVisitBd.position;
 			from_to.y += 45f;

@@ -547,9 +547,9 @@ public partial class MapUIManager : MonoBehaviour {
 		BuildingData.BdState saveBdState = mapMgr.installBdInfo.curBdState;
 		mapMgr.InstallBd(false);
 
-		// A building that is still constructing takes only the gold log. Any other state saves the
+		// A building placed for the first time takes only the gold log. Any other state saves the
 		// whole user and town data to the server instead.
-		if (saveBdState == BuildingData.BdState.Constructing)
+		if (saveBdState == BuildingData.BdState.Placing)
 		{
 			#region ----- [ Buy Gold ] [CMD028] ------------------------------------------------------------------------------------------
 			if (UserData.Instance.tutorialCompleted)

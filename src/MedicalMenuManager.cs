@@ -1538,7 +1538,7 @@ public class MedicalMenuManager : MonoBehaviour
                 UserData.Instance.OpenStarShop(0);
             }
         }
-        else if (popAlert.msgId == MsgId.MsgLackOfGold)
+        else if (popAlert.msgId == MsgId.MsgNoGold)
         {
             if (sender.tag == "0")
             {

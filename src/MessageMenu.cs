@@ -448,7 +448,7 @@ public class MessageMenu : MonoBehaviour {
 			GameObject initialGo = Utility.FindGameObject(sender, CARD_OBJ_INITIAL);
 			GameObject outlineGo = Utility.FindGameObject(sender, CARD_OBJ_OUTLINE);
 
-			if (item.itemRare == HeroItemRare.Nomal)
+			if (item.itemRare == HeroItemRare.Normal)
 			{
 				initialGo.SetActive(false);
 				mark = outlineGo.GetComponent<UISprite>();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ModuleEnum;
 
 public class ModuleVal
 {

@@ -376,6 +376,7 @@ public enum NetLogId
 /// </summary>
 public static class NetData
 {
+	public enum MsgSocialType { Support = 2, Care = 3, Steal = 4 }
 	public struct NoticePosterData
 	{
 		public string		posterUrl;

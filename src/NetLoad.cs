@@ -169,7 +169,7 @@ public class NetLoad : MonoBehaviour
 	/// <summary>
 	/// Stays in effect until called again with false, since both flags are static.
 	/// </summary>
-	public static void IsFreeLoad(bool isBool, bool isBlack)
+	public static void IsFreeLoad(bool isBool, bool isBlack = false)
 	{
 		isFreeLoad = isBool;
 		isFreeLoadBlack = isBlack;

@@ -254,7 +254,7 @@ public static partial class NetworkManager
                         int tutorialCurIdx = UserData.Instance.tutorialIndex - 1;
 
                         // show reward button
-                        if (Xmls.Instance.GetTutorial(tutorialCurIdx).rewardExist == (int)AppGlobals.YES_OR_NO.YES)
+                        if (Xmls.Instance.GetTutorial(tutorialCurIdx).rewardExist == 1)
                         {
                             // create reward button
                             uiCtlObjsw.GetComponent<MapUIManager>().CreateTutorialReward(tutorialCurIdx);
@@ -559,7 +559,7 @@ public static partial class NetworkManager
 
     //turn end save
     //유저정보 저장
-    public static void CMD006(string face_url, int level, int win, int battle, int gold, int star, int potion, float friendly, string comment, string save_data, string next_cmd, GameObject target, string method_name)
+    public static void CMD006(string face_url, int level, int win, int battle, int gold, int star, int potion, float friendly, string comment, string save_data, string next_cmd, GameObject target = null, string method_name = "")
     {
         isCMD006 = true;
 

@@ -419,7 +419,7 @@ public static partial class NetworkManager
 	/// by nextCmd to shop, message, battle, battle menu, trade, scout or smelt screens. It can also
 	/// go to an arbitrary target method.
 	/// </summary>
-	public static void CMD010(string face_url, int level, int win, int battle, int gold, int star, int potion, float friendly, string comment, string save_data, string hero_data, string nextCmd, GameObject target, string method_name)
+	public static void CMD010(string face_url, int level, int win, int battle, int gold, int star, int potion, float friendly, string comment, string save_data, string hero_data, string nextCmd, GameObject target = null, string method_name = "")
 	{
 		isCMD010 = true;
 		sb.Remove(0, sb.Length);

@@ -13,7 +13,7 @@ public static partial class NetworkManager
     /// popup. exp is not part of the payload; it is only used to build the follow-up save data.
     /// </summary>
     public static void CMD028(string hub_id,int level,int exp,int action_id,string action_name,int item_id,string item_name,int asset_id,string asset_name,
-                               int amount_prey,int amount_var,int amount_curr,string next_cmd,GameObject target,string functionName,bool isSkipNetLoader)
+                               int amount_prey,int amount_var,int amount_curr,string next_cmd,GameObject target = null,string functionName = "",bool isSkipNetLoader = false)
     {
         // The busy flag is left untouched when isSkipNetLoader is true, so callers that skip the
         // loader do not block on this request. Either way the callback clears it.

@@ -413,8 +413,8 @@ public class QuestObserver : MonoBehaviour
         MapManager mapManagerScript = mapManagerObj.GetComponent<MapManager>();
         MapUIManager mapUIManagerScript = mapUIMenuObj.GetComponent<MapUIManager>();
 
-        if( mapManagerScript.curMapMode != MapManager.MapMode.MainMode ) return;
-        if( mapUIManagerScript.curMapUIMod != MapUIManager.MapUIMode.MainUIMode ) return;
+        if( mapManagerScript.curMapMode != MapManager.MapMode.Normal ) return;
+        if( mapUIManagerScript.curMapUIMod != MapUIManager.MapUIMod.MainMenu ) return;
 
         // Example: updateTime 10:00:00.4 and now 10:00:01.2 gives a gap of 0.8, so the pass is
         // skipped until at least one full second has elapsed.

@@ -340,7 +340,7 @@ public class RewardMenuManager : MonoBehaviour
             {
                 GameObject.Destroy(myThumbnail);
             }
-            GameObject prefab = Utility.GetTownPrefab("Map/ThumbnailFace");
+            GameObject prefab = (GameObject)Utility.GetTownPrefab("Map/ThumbnailFace");
             myThumbnail = (GameObject)GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
             myThumbnail.GetComponent<MyThumbnail>().SetUrl(AppGlobals.USER_FACE_URL);
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using Defines;
 
 public class ShopMenuExpandManager : MonoBehaviour
 {

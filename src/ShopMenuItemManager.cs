@@ -1805,7 +1805,7 @@ public class ShopMenuItemManager : MonoBehaviour
                 return;
             }
         }
-        else if (popupSelectManager.msgId == MsgId.MsgShopNeedMoreGold)
+        else if (popupSelectManager.msgId == MsgId.MsgNoGold)
         {
             if (sender.tag == "0")
             {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Common.HTTP;
 using Ionic.Zip;
 using System.Text;
 
@@ -361,17 +360,17 @@ public class ShopMenuScoutManager : MonoBehaviour {
             if (i == 0)
             {
                 // bronze
-                cardHeroes[i] = CharacterData.CreateHeroCard(CharacterData.HeroCardType.Bronze, AIBO_RareHeroRate: UserData.Instance.rateHeroScout);
+                cardHeroes[i] = CharacterData.CreateHeroCard(CharacterData.HeroCardType.Bronze, rate_boost: UserData.Instance.rateHeroScout);
             }
             else if (i == 1)
             {
                 // silver
-                cardHeroes[i] = CharacterData.CreateHeroCard(CharacterData.HeroCardType.Silver, AIBO_RareHeroRate: UserData.Instance.rateHeroScout);
+                cardHeroes[i] = CharacterData.CreateHeroCard(CharacterData.HeroCardType.Silver, rate_boost: UserData.Instance.rateHeroScout);
             }
             else
             {
                 // gold
-                cardHeroes[i] = CharacterData.CreateHeroCard(CharacterData.HeroCardType.Gold, AIBO_RareHeroRate: UserData.Instance.rateHeroScout);
+                cardHeroes[i] = CharacterData.CreateHeroCard(CharacterData.HeroCardType.Gold, rate_boost: UserData.Instance.rateHeroScout);
             }
         }
     }
@@ -513,7 +512,7 @@ public class ShopMenuScoutManager : MonoBehaviour {
         Transform tr = effectHeroCard.transform;
         HeroEffectCardControll heroEffectCard = tr.GetComponent<HeroEffectCardControll>();
 
-        heroEffectCard.SetHeroData(cardHeroes[selectedCard], selectedCard);
+        heroEffectCard.SetHeroData(cardHeroes[selectedCard], selectedCard, 0);
 
         heroEffectCard.uiActionTarget = gameObject;
     }
@@ -746,7 +745,7 @@ public class ShopMenuScoutManager : MonoBehaviour {
         {
             if (sender.tag == "0")
             {
-                UserData.Instance.OpenStarShop(StarShopMenuManager.TabType.goldUp);
+                UserData.Instance.OpenStarShop((int)StarShopMenu.TabMenu.Gold);
             }
 
 			MapManager.isMapTouchActive = false;
@@ -759,7 +758,7 @@ public class ShopMenuScoutManager : MonoBehaviour {
         {
             if (sender.tag == "0")
             {
-                UserData.Instance.OpenStarShop(StarShopMenuManager.TabType.pickUp);
+                UserData.Instance.OpenStarShop((int)StarShopMenu.TabMenu.Cash);
             }
 
             MapManager.isMapTouchActive = false;
@@ -772,7 +771,7 @@ public class ShopMenuScoutManager : MonoBehaviour {
         {
             if (sender.tag == "0")
             {
-                UserData.Instance.OpenStarShop(StarShopMenuManager.TabType.heroUp);
+                UserData.Instance.OpenStarShop((int)StarShopMenu.TabMenu.Item);
             }
 
             MapManager.isMapTouchActive = false;

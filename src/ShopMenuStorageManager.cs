@@ -256,7 +256,7 @@ public class ShopMenuStorageManager : MonoBehaviour
                     MapManager mm = GameObject.Find("Map Manager").GetComponent<MapManager>();
                     mm.EnterBdBuildMode(col, 0, -1.0f, -1.0f);
 
-                    ShopMenuManager smm = GameObject.Find("Shop Menu UI").GetComponent<ShopMenuManager>();
+                    ShopMenuManager smm = GameObject.Find("ShopMenu").GetComponent<ShopMenuManager>();
                     // The shop is closed only after build mode has started with the chosen storage
                     // index.
                     smm.CloseShopMenu();

@@ -500,7 +500,7 @@ public class SmeltMenu : MonoBehaviour
             GameObject Initial_obj = Utility.FindGameObject(itemCard.gameObject, CARD_OBJ_INITIAL);
             GameObject Outline_obj = Utility.FindGameObject(itemCard.gameObject, CARD_OBJ_OUTLINE);
             
-            if (UserData.Instance.invenItemWeapon[i].itemRare == HeroItemRare.None)
+            if (UserData.Instance.invenItemWeapon[i].itemRare == HeroItemRare.Normal)
             {
                 Initial_obj.SetActive(false);
                 
@@ -595,7 +595,7 @@ public class SmeltMenu : MonoBehaviour
             GameObject Initial_obj = Utility.FindGameObject(itemCard.gameObject, CARD_OBJ_INITIAL);
             GameObject Outline_obj = Utility.FindGameObject(itemCard.gameObject, CARD_OBJ_OUTLINE);
             
-            if (UserData.Instance.invenItemHead[i].itemRare == HeroItemRare.None)
+            if (UserData.Instance.invenItemHead[i].itemRare == HeroItemRare.Normal)
             {
                 Initial_obj.SetActive(false);
                 
@@ -712,7 +712,7 @@ public class SmeltMenu : MonoBehaviour
             GameObject Initial_obj = Utility.FindGameObject(itemCard.gameObject, CARD_OBJ_INITIAL);
             GameObject Outline_obj = Utility.FindGameObject(itemCard.gameObject, CARD_OBJ_OUTLINE);
             
-            if (UserData.Instance.invenItemArmor[i].itemRare == HeroItemRare.None)
+            if (UserData.Instance.invenItemArmor[i].itemRare == HeroItemRare.Normal)
             {
                 Initial_obj.SetActive(false);
                 
@@ -807,7 +807,7 @@ public class SmeltMenu : MonoBehaviour
             GameObject Initial_obj = Utility.FindGameObject(itemCard.gameObject, CARD_OBJ_INITIAL);
             GameObject Outline_obj = Utility.FindGameObject(itemCard.gameObject, CARD_OBJ_OUTLINE);
             
-            if (UserData.Instance.invenItemAccessory[i].itemRare == HeroItemRare.None)
+            if (UserData.Instance.invenItemAccessory[i].itemRare == HeroItemRare.Normal)
             {
                 Initial_obj.SetActive(false);
                 
@@ -1061,6 +1061,12 @@ public class SmeltMenu : MonoBehaviour
         SetWeaponList (SmeltMenu.MainTab.Weapon, SmeltMenu.SubTab.Sword);
         selectedCardIndex = -1;
     }
+    void SubTabAxeClicked()
+    {
+        Debug.Log ("SubTabAxeClicked");
+        SetWeaponList (SmeltMenu.MainTab.Weapon, SmeltMenu.SubTab.Axe);
+        selectedCardIndex = -1;
+    }
     void SubTabClubClicked()
     {
         Debug.Log ("SubTabClubClicked");
@@ -1234,7 +1240,7 @@ public class SmeltMenu : MonoBehaviour
         GameObject Initial_obj = Utility.FindGameObject(itemCard.gameObject, CARD_OBJ_INITIAL);
         GameObject Outline_obj = Utility.FindGameObject(itemCard.gameObject, CARD_OBJ_OUTLINE);
         
-        if (idata.itemRare == HeroItemRare.None)
+        if (idata.itemRare == HeroItemRare.Normal)
         {
             Initial_obj.SetActive(false);
             
@@ -1647,7 +1653,7 @@ public class SmeltMenu : MonoBehaviour
                                       NetLog.Init(NetLogId.Gold),
                                       preVal,
                                       changeVal,
-                                      postVal);
+                                      postVal, NetworkManager.CODE_DEFALT);
             }
         }
         else
@@ -1672,7 +1678,7 @@ public class SmeltMenu : MonoBehaviour
                                       NetLog.Init(NetLogId.Star),
                                       preVal,
                                       changeVal,
-                                      postVal);
+                                      postVal, NetworkManager.CODE_DEFALT);
             }
         }
     }

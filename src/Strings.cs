@@ -21,7 +21,7 @@ public class Strings : MonoBehaviour
 		return msg_name;
 	}
 	
-	public static Transform ShowPopupSelectMsg(GameObject target, MsgId msg, string[] strToken)
+	public static Transform ShowPopupSelectMsg(GameObject target, MsgId msg, params string[] strToken)
 	{
 		// Only one pop-up at a time: if either a select or an alert clone already exists, nothing
 		// is created and null is returned, so callers must accept a null result.
@@ -88,7 +88,7 @@ public class Strings : MonoBehaviour
 		return popup_transform;
 	}
 	
-	public static Transform ShowPopupAlertMsg(GameObject target, MsgId msg, string[] strToken)
+	public static Transform ShowPopupAlertMsg(GameObject target, MsgId msg, params string[] strToken)
 	{
 		if(GameObject.Find("PopupSelect(Clone)") != null)
 		{

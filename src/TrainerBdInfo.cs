@@ -431,9 +431,9 @@ public class TrainerBdInfo : MonoBehaviour
         GameObject go = sender.transform.parent.gameObject;
         PopupSelectManager uiManager = go.GetComponent<PopupSelectManager>();
 
-        // Only the button tagged "0" on the no-stars message opens the star shop; every button
+        // Only the button tagged "0" on the no-gold message opens the star shop; every button
         // then closes the pop-up.
-        if (uiManager.msgId == MsgId.MsgNoStarsBuyMore && sender.tag == "0") // Go to Buy Star
+        if (uiManager.msgId == MsgId.MsgNoGold && sender.tag == "0") // Go to Buy Gold
         {
             UserData.Instance.OpenStarShop(2);
         }

@@ -734,19 +734,19 @@ public class TrainerMenuManager : MonoBehaviour
         else
         {
             // network
-            int hid = AppGlobals.HUB_USER_ID;
+            string hid = AppGlobals.HUB_USER_ID;
 
             int blv = UserData.Instance.getUserLevel();
             int bexp = (int)UserData.Instance.userExp;
 
             int aid = NetworkManager.ACT_ID_TRAINING_COST;
-            int logid = NetLog.Init(NetLogId.TrainingCost);
-            int code = NetworkManager.CODE_DEFALT;
+            string logid = NetLog.Init(NetLogId.TrainingCost);
+            string code = NetworkManager.CODE_DEFALT;
             int mmids = 0;
             string mmids_hub = "None";
 
-            string ret_val = NetworkManager.ASSET_GOLD;
-            int retlogid = NetLog.Init(NetLogId.Gold);
+            int ret_val = NetworkManager.ASSET_GOLD;
+            string retlogid = NetLog.Init(NetLogId.Gold);
             // p_val is the balance before, w_val the negative charge and r_val the balance after.
             // For example, 5000 - 1152 gives 3848.
             int p_val = UserData.Instance.getUserGold();
@@ -802,12 +802,11 @@ public class TrainerMenuManager : MonoBehaviour
 		if (pmanager.msgId == MsgId.MsgUsedHeroTraininig) {
 			// Click OK Button
 			if (sender.tag == "0") {
-				// The hero is freed from its battle position before uiActionTarget refreshes the
-				// slot at selectIndex.
+				// The hero is freed from its battle position, then goes on to the training popup like
+				// any free hero; the menu closes when the training starts.
 				UserData.Instance.myHeroes[selectIndex].usedType = CodeDefine.BTLPOS_NONE;
-				uiActionTarget.SendMessage("SetTrainerHeroSlot", selectIndex);
+				HeroListClicked(selectIndex);
 				mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
-				MenuCloseClicked();
 			}
 		}
         else if (pmanager.msgId == MsgId.MsgNoGold)
@@ -822,19 +821,19 @@ public class TrainerMenuManager : MonoBehaviour
             if (sender.tag == "0")     // Click OK Button
             {
                 // network
-                int hid = AppGlobals.HUB_USER_ID;
+                string hid = AppGlobals.HUB_USER_ID;
 
                 int blv = UserData.Instance.getUserLevel();
                 int bexp = (int)UserData.Instance.userExp;
 
                 int aid = NetworkManager.ACT_ID_BD_UPGRADE_COST;
-                int logid = NetLog.Init(NetLogId.BdUpgrade);
-                int code = NetworkManager.CODE_DEFALT;
+                string logid = NetLog.Init(NetLogId.BdUpgrade);
+                string code = NetworkManager.CODE_DEFALT;
                 int mmids = 0;
                 string mmids_hub = "None";
 
-                string ret_val = NetworkManager.ASSET_GOLD;
-                int retlogid = NetLog.Init(NetLogId.Gold);
+                int ret_val = NetworkManager.ASSET_GOLD;
+                string retlogid = NetLog.Init(NetLogId.Gold);
                 int p_val = UserData.Instance.getUserGold();
                 int w_val = -mapMgr.selectedBdInfo.GetUpgradeGold();
                 int r_val = (int)(p_val + w_val);

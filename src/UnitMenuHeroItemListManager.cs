@@ -267,7 +267,7 @@ public class UnitMenuHeroItemListManager : MonoBehaviour
 						
 			// Items filtered out still use up their index. That way a card's name stays equal to
 			// its position in the full inventory list, not its position in the card list.
-			if (aItemData[i].itemClass == itemclass || itemclass == HeroItemClass.All) {
+			if (aItemData[i].itemClass == itemclass || itemclass == HeroItemClass.None) {
 				GameObject itemIcon = (GameObject)UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity);
 				Transform itemItemTransform = itemIcon.transform;
 				itemItemTransform.transform.parent = rootItemListGrid.transform;

@@ -1926,7 +1926,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 		{
 			if (UserData.Instance.myHeroes[this.selectedHeroIndex].training)
 			{
-				Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgHeroAlreadyTraining, null);
+				Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgHeroAlreadyTraining);
 				this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 				return;
 			}
@@ -1994,7 +1994,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 		this.selectedHeroIndex = num;
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].training)
 		{
-			Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgHeroAlreadyTraining, null);
+			Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgHeroAlreadyTraining);
 			if (this.mapUIMgr != null)
 			{
 				this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
@@ -2005,7 +2005,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 		// atlasName is non-empty.
 		if ((UserData.Instance.myHeroes[this.selectedHeroIndex].weapon.atlasName != null && UserData.Instance.myHeroes[this.selectedHeroIndex].weapon.atlasName != string.Empty) || (UserData.Instance.myHeroes[this.selectedHeroIndex].head.atlasName != null && UserData.Instance.myHeroes[this.selectedHeroIndex].head.atlasName != string.Empty) || (UserData.Instance.myHeroes[this.selectedHeroIndex].armor.atlasName != null && UserData.Instance.myHeroes[this.selectedHeroIndex].armor.atlasName != string.Empty) || (UserData.Instance.myHeroes[this.selectedHeroIndex].accessory.atlasName != null && UserData.Instance.myHeroes[this.selectedHeroIndex].accessory.atlasName != string.Empty))
 		{
-			Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgHeroSaleExistItem, null);
+			Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgHeroSaleExistItem);
 			if (this.mapUIMgr != null)
 			{
 				this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
@@ -2015,7 +2015,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 		// A hero in an active trade cannot be sold either.
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].trading)
 		{
-			Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgTradeNotice, null);
+			Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgTradeNotice);
 			if (this.mapUIMgr != null)
 			{
 				this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
@@ -2121,7 +2121,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 		{
 			if ((int)Xmls.Instance.starShop[num].price > UserData.Instance.getUserStar())
 			{
-				Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgNoStar, null);
+				Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgNoStar);
 				this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 			}
 			else if (UserData.Instance.userHeroSlotPack >= 50)
@@ -2365,13 +2365,13 @@ public class UnitMenuHeroManager : MonoBehaviour
 			}
 			else
 			{
-				Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroStatPointMax, null);
+				Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroStatPointMax);
 				this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 			}
 		}
 		else
 		{
-			Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroStatPointNone, null);
+			Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroStatPointNone);
 			this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 		}
 	}
@@ -2384,11 +2384,11 @@ public class UnitMenuHeroManager : MonoBehaviour
 		// more points are sold.
 		if (num >= 1500)
 		{
-			Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgNoticeMaxStat, null);
+			Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgNoticeMaxStat);
 		}
 		else if (this.STAT_UP_COST > UserData.Instance.getUserStar())
 		{
-			Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgNoStar, null);
+			Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgNoStar);
 			this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 		}
 		else
@@ -2419,7 +2419,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 		Debug.Log("-----StatResetBtnClicked!");
 		if (this.STAT_RESET_COST > UserData.Instance.getUserStar())
 		{
-			Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgNoStar, null);
+			Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgNoStar);
 			this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 		}
 		else
@@ -2447,7 +2447,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 			}
 			else
 			{
-				Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroResetStatNotice, null);
+				Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroResetStatNotice);
 				this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 			}
 		}
@@ -2589,7 +2589,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 				}
 				else
 				{
-					Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroMaxSkillPoint, null);
+					Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroMaxSkillPoint);
 					this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 				}
 			}
@@ -2618,7 +2618,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 				}
 				else
 				{
-					Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroMaxSkillPoint, null);
+					Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroMaxSkillPoint);
 					this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 				}
 			}
@@ -2647,7 +2647,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 				}
 				else
 				{
-					Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroMaxSkillPoint, null);
+					Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroMaxSkillPoint);
 					this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 				}
 			}
@@ -2660,7 +2660,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 		}
 		else
 		{
-			Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroSkillPointNone, null);
+			Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroSkillPointNone);
 			this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 			return;
 		}
@@ -2733,7 +2733,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 				}
 				else
 				{
-					Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroMaxSkillPoint, null);
+					Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroMaxSkillPoint);
 					this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 				}
 			}
@@ -2763,7 +2763,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 				}
 				else
 				{
-					Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroMaxSkillPoint, null);
+					Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroMaxSkillPoint);
 					this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 				}
 			}
@@ -2793,7 +2793,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 				}
 				else
 				{
-					Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroMaxSkillPoint, null);
+					Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroMaxSkillPoint);
 					this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 				}
 			}
@@ -2823,7 +2823,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 				}
 				else
 				{
-					Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroMaxSkillPoint, null);
+					Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroMaxSkillPoint);
 					this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 				}
 			}
@@ -2836,7 +2836,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 		}
 		else
 		{
-			Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroSkillPointNone, null);
+			Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroSkillPointNone);
 			this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 			return;
 		}
@@ -2904,7 +2904,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 		Debug.Log("--SkillPointUpClicked");
 		if (this.SKILL_UP_COST > UserData.Instance.getUserStar())
 		{
-			Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgNoStar, null);
+			Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgNoStar);
 			this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 		}
 		else
@@ -2946,7 +2946,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 		Debug.Log("--SkillPointResetClicked");
 		if (this.SKILL_RESET_COST > UserData.Instance.getUserStar())
 		{
-			Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgNoStar, null);
+			Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgNoStar);
 			this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 		}
 		else
@@ -2970,7 +2970,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 			}
 			else
 			{
-				Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroResetSkillNotice, null);
+				Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroResetSkillNotice);
 				this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 			}
 		}
@@ -3015,13 +3015,13 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	public void OpenPopSelectMsgNetErrorCmd010()
 	{
-		Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgNetErrorCmd010, null);
+		Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgNetErrorCmd010);
 		this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 	}
 
 	public void OpenPopLoginQuitCmd010()
 	{
-		Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgLoginQuitCmd010, null);
+		Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgLoginQuitCmd010);
 		this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 	}
 
@@ -3170,7 +3170,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 				string saveNetCharItemData = SaveManager.GetSaveNetCharItemData();
 				// Sends the updated user and hero data to the server. The reply comes back through
 				// CallbackCmd010SaleHero, which rebuilds the cards.
-				NetworkManager.CMD010(AppGlobals.USER_FACE_URL, UserData.Instance.getUserLevel(), AppGlobals.USER_WIN, AppGlobals.USER_BATTLE, UserData.Instance.getUserGold(), UserData.Instance.getUserStar(), UserData.Instance.getUserPotion(), UserData.Instance.userSocial, AppGlobals.USER_COMMENT, saveNetUserData, saveNetCharItemData, NetworkManager.CODE_CMD010_METHOD, base.gameObject, "CallbackCmd010SaleHero", false);
+				NetworkManager.CMD010(AppGlobals.USER_FACE_URL, UserData.Instance.getUserLevel(), AppGlobals.USER_WIN, AppGlobals.USER_BATTLE, UserData.Instance.getUserGold(), UserData.Instance.getUserStar(), UserData.Instance.getUserPotion(), UserData.Instance.userSocial, AppGlobals.USER_COMMENT, saveNetUserData, saveNetCharItemData, NetworkManager.CODE_CMD010_METHOD, base.gameObject, "CallbackCmd010SaleHero");
 				string heroLogData = UserData.Instance.GetHeroLogData();
 				NetworkManager.CMD032(1 + removeHeroLogKey);
 			}
@@ -3181,7 +3181,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 			{
 				string saveNetUserData2 = SaveManager.GetSaveNetUserData();
 				string saveNetCharItemData2 = SaveManager.GetSaveNetCharItemData();
-				NetworkManager.CMD010(AppGlobals.USER_FACE_URL, UserData.Instance.getUserLevel(), AppGlobals.USER_WIN, AppGlobals.USER_BATTLE, UserData.Instance.getUserGold(), UserData.Instance.getUserStar(), UserData.Instance.getUserPotion(), UserData.Instance.userSocial, AppGlobals.USER_COMMENT, saveNetUserData2, saveNetCharItemData2, NetworkManager.CODE_CMD010_METHOD, base.gameObject, "CallbackCmd010SaleHero", false);
+				NetworkManager.CMD010(AppGlobals.USER_FACE_URL, UserData.Instance.getUserLevel(), AppGlobals.USER_WIN, AppGlobals.USER_BATTLE, UserData.Instance.getUserGold(), UserData.Instance.getUserStar(), UserData.Instance.getUserPotion(), UserData.Instance.userSocial, AppGlobals.USER_COMMENT, saveNetUserData2, saveNetCharItemData2, NetworkManager.CODE_CMD010_METHOD, base.gameObject, "CallbackCmd010SaleHero");
 			}
 			else
 			{
@@ -3214,7 +3214,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 					this.InitHeroCards(this.curListType);
 					this.UpdateHeroNum();
 					string saveNetUserData3 = SaveManager.GetSaveNetUserData();
-					NetworkManager.CMD006(AppGlobals.USER_FACE_URL, UserData.Instance.getUserLevel(), AppGlobals.USER_WIN, AppGlobals.USER_BATTLE, UserData.Instance.getUserGold(), UserData.Instance.getUserStar(), UserData.Instance.getUserPotion(), UserData.Instance.userSocial, AppGlobals.USER_COMMENT, saveNetUserData3, string.Empty, null, string.Empty, false);
+					NetworkManager.CMD006(AppGlobals.USER_FACE_URL, UserData.Instance.getUserLevel(), AppGlobals.USER_WIN, AppGlobals.USER_BATTLE, UserData.Instance.getUserGold(), UserData.Instance.getUserStar(), UserData.Instance.getUserPotion(), UserData.Instance.userSocial, AppGlobals.USER_COMMENT, saveNetUserData3, string.Empty, null, string.Empty);
 					int userStar5 = UserData.Instance.getUserStar();
 					int num9 = -(int)Xmls.Instance.starShop[num8].price;
 					int num10 = userStar5 + num9;

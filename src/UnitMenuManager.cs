@@ -305,10 +305,10 @@ public class UnitMenuManager : MonoBehaviour {
                             return;
                         };
 
-                        // Back is only honoured on the trade tab while no trade is running (Idle)
+                        // Back is only honoured on the trade tab while no trade is running (Ready)
                         // or its result is being collected (Get); any other state swallows the
                         // key.
-                        if (this.panelUnitTrade.GetComponent<UnitMenuTradeManager>().GetTradeProcessing() == UnitMenuTradeManager.TradeState.Idle ||
+                        if (this.panelUnitTrade.GetComponent<UnitMenuTradeManager>().GetTradeProcessing() == UnitMenuTradeManager.TradeState.Ready ||
                             this.panelUnitTrade.GetComponent<UnitMenuTradeManager>().GetTradeProcessing() == UnitMenuTradeManager.TradeState.Get) {
                             // The trade tab reuses the hero panel for picking heroes, so the hero
                             // panel's state decides the step; SetTabView creates it before the
@@ -540,10 +540,10 @@ public class UnitMenuManager : MonoBehaviour {
                     menuHeroManager.UpdateHeroSaleButton();
 
                     UnitMenuTradeManager tradeMgr = this.panelUnitTrade.GetComponent<UnitMenuTradeManager>();
-                    // On the result screen the menu will not close while any hero is still marked
+                    // On the trade screen the menu will not close while any hero is still marked
                     // trading; the lost-trade popup asks first and PopupSelectBtnClicked closes on
                     // confirm.
-                    if (tradeMgr.mTradeUI == UnitMenuTradeManager.TradeUI.Result) {
+                    if (tradeMgr.mTradeUI == UnitMenuTradeManager.TradeUI.Trade) {
                         for (int i = 0; i < UserData.Instance.myHeroes.Count; i++) {
                             if (UserData.Instance.myHeroes[i].trading) {
                                 Strings.ShowPopupSelectMsg(this.gameObject, MsgId.MsgLostTrade);
@@ -618,7 +618,7 @@ public class UnitMenuManager : MonoBehaviour {
             if (this.panelUnitTrade != null) {
                 // Switching to the hero tab clears every trading flag and resets the slots, but
                 // only when no trade is running; otherwise the switch is refused.
-                if (this.panelUnitTrade.GetComponent<UnitMenuTradeManager>().TradeProcessing == UnitMenuTradeManager.TradeState.Idle || this.panelUnitTrade.GetComponent<UnitMenuTradeManager>().TradeProcessing == UnitMenuTradeManager.TradeState.Get) {
+                if (this.panelUnitTrade.GetComponent<UnitMenuTradeManager>().TradeProcessing == UnitMenuTradeManager.TradeState.Ready || this.panelUnitTrade.GetComponent<UnitMenuTradeManager>().TradeProcessing == UnitMenuTradeManager.TradeState.Get) {
 
                     for (int i = 0; i < UserData.Instance.myHeroes.Count; i++) {
                         if (UserData.Instance.myHeroes[i].trading) {

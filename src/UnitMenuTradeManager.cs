@@ -713,7 +713,7 @@ public class UnitMenuTradeManager : MonoBehaviour
 		
 		string mainHeroAdd = UserData.Instance.GetHeroAddSingleLog(mainHero);
 		// 데이터 로그 적재 - 영웅 획득
-		NetworkManager.CMD032(1+"|"+mainHeroAdd);
+		NetworkManager.CMD032(1+mainHeroAdd);
 	}
 	
 	// 조합 후 소진된 영웅 카드 정보 수정

@@ -165,7 +165,7 @@ public static class Utility
     /// With isMinus the digits keep their sign and every offset grows by one to skip the '-':
     /// -1234567 becomes "-1,234,567". Without it the sign is dropped: -1234 becomes "1,234".
     /// </summary>
-    public static string ReturnCommaNum(int num, bool isMinus)
+    public static string ReturnCommaNum(int num, bool isMinus = false)
     {
         CleanStrBuild();
         int newNum = num;
