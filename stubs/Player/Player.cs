@@ -19,7 +19,7 @@ public static class Player
 			("ChartboostModule", new[] { "DRATADEXChartboostScript" }), ("NewsBanner2Module", new[] { "DRATADEXNewsBanner2Script" }) },
 		["AOH_MapSwap"] = new[] { ("MapSwapLoader", new[] { "MapSwapLoader" }) },
 		["GameBuild"] = new[] {
-			("Map Manager", new[] { "MapManager" }), ("Map Main UI", new[] { "MapUIManager" }),
+			("Map Manager", new[] { "MapManager", "TileManager" }), ("Map Main UI", new[] { "MapUIManager" }),
 			("Building Manager", new[] { "BuildingManager" }), ("MapSound", new[] { "MapSound" }),
 			("InAppPurchaseModule", new[] { "InAppSampleScript" }), ("TapjoyModule", new[] { "DRATADEXTapjoySrcipt" }),
 			("MopubModule", new[] { "DRATADEXMopubScript" }) },

@@ -1,53 +1,37 @@
-// The login chain (S4) and the intro's version check (S1) through NetworkManager and HttpInstance
-// against the game server stand-in, started in-process on a free loopback port.
+// The login chain (S4), the intro's server and version check (S1) and the bundle download (S2) through
+// NetworkManager and HttpInstance against the game server stand-in, started in-process on a free loopback port.
 using System;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
 public class ServerLoginTests : IDisposable
 {
-	readonly GameServer server = new GameServer();
 	string scene;
 
 	public ServerLoginTests()
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		server.Start(port);
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
-		EngineHost.Reset();
-		// HttpInstance keeps its object in a static; the reset destroyed it
-		typeof(HttpInstance).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		TestGame.StartServer();
+		TestGame.Reset();
 		EngineHost.BuildScene = name => scene = name;
 	}
 
 	public void Dispose()
 	{
-		EngineHost.BuildScene = null;
-		server.Stop();
+		AppGlobals.isCDN = true;
 	}
 
 	static void RunUntil(Func<bool> done)
 	{
-		for (int i = 0; i < 1000 && !done(); i++) { EngineHost.Step(); Thread.Sleep(5); }
+		TestGame.RunUntil(done, 3000);
 	}
 
 	[Fact]
 	public void NewPlayerIsCreatedThenReturnsToTheTownTheySaved()
 	{
 		string name = "player" + Guid.NewGuid().ToString("N").Substring(0, 8);
-		AppGlobals.isCDN = false;                               // as the title does before the login: system, user, tables
-		SaveManager.LoadSystem();
-		UserData.Instance.Init();
-		Xmls.Instance.StartXmls();
+		TestGame.NewPlayer();                                   // as the title does before the login: system, user, tables
+		EngineHost.BuildScene = n => scene = n;
 		UserData.Instance.isTest = true;                        // the test account path: no hub sign-in
-		UserData.Instance.Reset(false);
 		UserData.Instance.userName = name;
 		AppGlobals.USER_CODE = "0";
 
@@ -57,7 +41,7 @@ public class ServerLoginTests : IDisposable
 		string code = AppGlobals.USER_CODE;
 		Assert.NotEqual("0", code);
 
-		UserData.Instance.landLevel = 2;
+		BuildingManager.Instance.bdsData.Add(new SaveData.BdData { refBdType = "bd", bdKey = 42 });
 		AppGlobals.SERVER_TIME = default(DateTime);
 		NetworkManager.CMD004(AppGlobals.USER_FACE_URL, UserData.Instance.getUserLevel(), 0, 0, UserData.Instance.getUserGold(), UserData.Instance.getUserStar(),
 			UserData.Instance.getUserPotion(), UserData.Instance.userSocial, AppGlobals.USER_COMMENT,
@@ -67,13 +51,13 @@ public class ServerLoginTests : IDisposable
 
 		scene = null;
 		UserData.Instance.Reset(false);
+		BuildingManager.Instance.Reset();
 		AppGlobals.USER_CODE = "0";
-		UserData.Instance.landLevel = 0;
 		NetworkManager.CMD002(name, "0");                       // returning → CMD005 → CMD009 → CMD007 → CMD019 → CMD021 → CMD034
 		RunUntil(() => scene != null);
 		Assert.Equal("AOH_MapSwap", scene);
 		Assert.Equal(code, AppGlobals.USER_CODE);
-		Assert.Equal(2, UserData.Instance.landLevel);
+		Assert.Contains(BuildingManager.Instance.bdsData, bd => bd.bdKey == 42);   // the town saved by CMD004
 	}
 
 	[Fact]
@@ -99,6 +83,36 @@ public class ServerLoginTests : IDisposable
 		Assert.Equal(FH_Intro.ViewMode.UpdateCheck, intro.CurViewMode);
 		RunUntil(() => !NetworkManager.CheckNet());
 		Assert.Equal(FH_Intro.ViewMode.HubInit, intro.CurViewMode);
+	}
+
+	[Fact]
+	public void BundleListDownloadsTheDataBundleAndTheTitleLoadsTablesFromIt()
+	{
+		AppGlobals.isCDN = true;
+		foreach (string id in new[] { "Data_New", "SceneTown_New", "SceneBattle_New", "Town_New", "Sound_New" })
+			PlayerPrefs.SetInt("fh_" + id, 0);                  // a first start: no bundle downloaded yet
+		GameObject root = new GameObject("CDNMenu");
+		Child(root, "ProgressBar").AddComponent<UISlider>();
+		Child(root, "ProgressText").AddComponent<UISysFontLabel>();
+		Child(root, "PercentText").AddComponent<UISysFontLabel>();
+		foreach (string panel in new[] { "PanelPopup", "PanelPopupSelect", "PanelPopupUpdate", "PanelPopupSdcard" })
+		{
+			GameObject p = Child(root, panel);
+			Child(p, "BtnOk").AddComponent<UIButtonMessage>();
+			Child(p, "BtnCancel").AddComponent<UIButtonMessage>();
+			foreach (string n in new[] { "LblPopup", "LblPopup_eng", "LblPopup_jpn", "LblPopup_chn_gan", "LblPopup_chn_bun" }) Child(p, n);
+		}
+		root.AddComponent<CDNMenu>();
+		EngineHost.Step();
+		RunUntil(() => !NetworkManager.CheckNet());             // CMD035: the list → asks before the first download
+		Assert.True(Utility.FindGameObject(root, "PanelPopupSelect").activeSelf);
+
+		root.SendMessage("DownloadContinueClicked");
+		RunUntil(() => scene != null);                          // every bundle, then the title
+		Assert.Equal("AOH_Title", scene);
+		Assert.Equal(AppGlobals.cdnInfo[AppGlobals.GetCDNIndex("Data_New")].version, PlayerPrefs.GetInt("fh_Data_New", 0));
+		EngineHost.Step();                                      // Xmls.Start: the tables, read from the Data_New bundle
+		Assert.NotEmpty(Xmls.Instance.heroTypes);
 	}
 
 	static GameObject Child(GameObject parent, string name)

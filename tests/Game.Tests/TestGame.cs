@@ -19,6 +19,9 @@ public static class TestGame
 		typeof(HttpInstance).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		NGUITools.btnTimer = NGUITools.btnPressTimer = 0f;
 		NGUITools.btnMemo = null;
+		// a request cut off by the reset leaves its "in flight" flag set, as a new program start would not
+		foreach (FieldInfo f in typeof(NetworkManager).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+			if (f.Name.StartsWith("isCMD") && f.FieldType == typeof(bool)) f.SetValue(null, false);
 	}
 
 	/// <summary>Starts the game server stand-in once for the test run and points WWW at it.</summary>
@@ -42,6 +45,7 @@ public static class TestGame
 		SaveManager.LoadSystem();
 		UserData.Instance.Init();
 		Xmls.Instance.StartXmls();
+		EngineHost.Step();                                      // the tables load in Xmls' Start
 		UserData.Instance.Reset(false);
 		return UserData.Instance;
 	}
@@ -53,10 +57,205 @@ public static class TestGame
 		EngineHost.Step();
 	}
 
+	/// <summary>A battle under way without its map: BattleControl (its Start and frames not run) with the party
+	/// put in the attack slots and the playing hero made from the hero prefab, as its Start does.</summary>
+	public static BattleControl Battle(params CharacterData[] party)
+	{
+		GameObject heroArt = Utility.GetBattleHerosPrefab("Heros/Prefabs/Hero");
+		if (heroArt.GetComponent<CharData>() == null)
+		{
+			heroArt.AddComponent<CharData>();
+			heroArt.AddComponent<CharacterAniController>();
+			Art(heroArt, "Character", typeof(tk2dAnimatedSprite));
+			Art(heroArt, "Height");
+			Art(heroArt, "Shadow", typeof(tk2dSprite));
+			Art(heroArt, "EffectPoint");
+		}
+		for (int i = 0; i < party.Length; i++)
+		{
+			party[i].usedType = CodeDefine.BTLPOS_ATTACK;
+			party[i].useSlot = i;
+			UserData.Instance.UserAddMyHero(party[i]);
+		}
+		GameObject blend = Utility.GetBattleUIsPrefab("UIs/Blends/Prefabs/Blend");
+		if (blend.GetComponent<BlendController>() == null) { blend.AddComponent<tk2dSprite>(); blend.AddComponent<BlendController>(); }
+		BattleControl btl = new GameObject("BattleControl").AddComponent<BattleControl>();
+		btl.enabled = false;
+		btl.mapCamera = new GameObject("Map Camera").AddComponent<Camera>();   // the scene's own references
+		btl.btlSound = new GameObject("BattleSound");
+		BattleSound sound = btl.btlSound.AddComponent<BattleSound>();
+		for (int i = 0; i < 5; i++)
+			typeof(BattleSound).GetField("soundPoint" + i).SetValue(sound, Art(btl.btlSound, "SoundPoint" + i, typeof(SoundPoint)));
+		for (int i = 0; i < Xmls.Instance.subEftBundleCodes.Length; i++)     // the sub-effects (casts, heals, tags)
+		{
+			GameObject eft = Utility.GetBattleEffectsPrefab(null, btl.ReturnSubEffectPath(i));
+			if (eft.GetComponent<EffectData>() == null) { eft.AddComponent<tk2dAnimatedSprite>(); eft.AddComponent<EffectAniController>(); eft.AddComponent<EffectData>(); }
+		}
+		BindingFlags all = BindingFlags.NonPublic | BindingFlags.Instance;
+		GameObject hero = (GameObject)UnityEngine.Object.Instantiate(btl.heroGO);
+		typeof(BattleControl).GetField("playHero", all).SetValue(btl, hero);
+		typeof(BattleControl).GetField("playHeroCharData", all).SetValue(btl, hero.GetComponent<CharData>());
+		typeof(BattleControl).GetField("playHeroAniCtrl", all).SetValue(btl, hero.GetComponent<CharacterAniController>());
+		typeof(BattleControl).GetMethod("SetPlayerHero", all).Invoke(btl, null);
+		btl.SetGameMode(CodeDefine.GAME_BATTLE);
+		return btl;
+	}
+
+	/// <summary>The battle scene loaded through the Player's scene table, with the scene objects and prefab art its
+	/// scripts look up: a new player with the given number of heroes, a dungeon stage set as the dungeon menu sets it
+	/// (chapters' dungeons cleared: no prologue), then its first frame (BattleControl.Start).</summary>
+	public static BattleControl BattleScene(string chapter, int stage, int heroes = 1, Action<UserData> prepare = null)
+	{
+		UserData ud = NewPlayer();
+		for (int i = 0; i < heroes; i++)
+		{
+			CharacterData hero = CharacterData.CreateHero(i, 0);
+			hero.usedType = CodeDefine.BTLPOS_ATTACK;
+			hero.useSlot = i;
+			ud.UserAddMyHero(hero);
+		}
+		ud.clearDungeonChapter1 = ud.clearDungeonChapter2 = ud.clearDungeonChapter3 = ud.clearDungeonChapter4 = 1;
+		if (prepare != null) prepare(ud);
+		Xmls.Instance.LoadXmlDungeonWave(int.Parse(chapter.Substring(7)));
+		Xmls.Instance.LoadXmlTrap(int.Parse(chapter.Substring(7)));
+		BattleControl.SetDundeonBattle(chapter, stage, "Easy");
+
+		foreach (string unit in new[] { "Heros/Prefabs/Hero", "Heros/Prefabs/Friend", "Monsters/Prefabs/Enemy" })
+		{
+			GameObject art = (GameObject)Resources.Load("AOH_Battle/" + unit, typeof(GameObject));
+			art.AddComponent<CharData>();
+			art.AddComponent<CharacterAniController>();
+			Art(art, "Height/Character", typeof(tk2dAnimatedSprite), typeof(BoxCollider));
+			Art(art, "Shadow", typeof(tk2dSprite));
+			Art(art, "EffectPoint");
+		}
+		Utility.GetBattleMapsPrefab("Maps/MapPublic/Prefabs/MapObj").AddComponent<tk2dAnimatedSprite>();
+		GameObject mass = Utility.GetBattleMapsPrefab("Maps/MapPublic/Prefabs/Mass");
+		foreach (Type t in new[] { typeof(MassData), typeof(MassAniController), typeof(Rigidbody), typeof(BoxCollider) }) mass.AddComponent(t);
+		Art(mass, "Character", typeof(tk2dAnimatedSprite));
+		GameObject blend = Utility.GetBattleUIsPrefab("UIs/Blends/Prefabs/Blend");
+		blend.AddComponent<tk2dSprite>();
+		blend.AddComponent<BlendController>();
+		GameObject start = Utility.GetBattleMapsPrefab("Maps/Etc/Prefabs/GameStartMarker");
+		start.AddComponent<tk2dAnimatedSprite>();
+		start.AddComponent<AniAutoDestroyer>();
+		foreach (XmlData.XmlMapBundleCode map in Xmls.Instance.btlmapBundleCode)
+			for (int i = 0; i < 3; i++) Art((GameObject)Resources.Load("AOH_Battle/Packs/MapPacks/" + map.mapPath, typeof(GameObject)), "MapLayer" + i);
+		foreach (XmlData.XmlEftBundleCode code in Xmls.Instance.trapBundleCodes)
+		{
+			GameObject trap = (GameObject)Resources.Load("AOH_Battle/Packs/TrapPacks/" + code.prefabPath, typeof(GameObject));
+			if (trap.GetComponent<TrapData>() != null) continue;
+			trap.AddComponent<tk2dAnimatedSprite>();
+			trap.AddComponent<TrapAniController>();
+			trap.AddComponent<TrapData>();
+			Art(trap, "Collider", typeof(TrapCollision), typeof(BoxCollider)).GetComponent<BoxCollider>().isTrigger = true;
+		}
+
+		Application.LoadLevel("AOH_Battle");
+		GameObject loader = GameObject.Find("NetLoader");
+		foreach (string part in new[] { "Camera", "Panel", "PanelBg" }) Art(loader, part);
+		Art(loader, "PanelBg/SSprBlackBg", typeof(UISlicedSprite));
+		for (int i = 1; i <= 12; i++) Art(loader, "SprLoadingPoint" + i, typeof(UISprite));
+		GameObject skills = new GameObject("Panel Skill Buttons");
+		foreach (string btn in new[] { "BtnProgSkill1A1", "BtnProgSkill2A2", "BtnProgSkill3A3", "BtnProgPotion" })
+		{
+			Art(skills, btn, typeof(UIButtonMessage));
+			Art(skills, btn + "/ProgIcon", typeof(UISlider));
+			Art(skills, btn + "/ProgIcon/Foreground", typeof(UISprite));
+			Art(skills, btn + "/ProgIcon/Background", typeof(UISprite));
+		}
+		Art(skills, "BtnProgPotion/SprPotionNum", typeof(UISprite));
+		Art(skills, "Button Skill0", typeof(UIButtonMessage));
+		skills.AddComponent<SkillButtonsManager>();
+		GameObject info = new GameObject("Panel EnemyInfo");
+		Art(info, "Progress Bar", typeof(UISlider));
+		Art(info, "SprFace", typeof(UISprite));
+		Art(info, "Label Name", typeof(UISysFontLabel));
+		foreach (string point in new[] { "PanelTrapGuide", "Buff Base Point", "Log Gen Point", "Combo Gen Point" }) new GameObject(point);
+		BattleControl btl = GameObject.Find("BattleControl").GetComponent<BattleControl>();
+		btl.mapCamera = new GameObject("Map Camera").AddComponent<Camera>();   // the scene's own references
+		btl.btlSound = new GameObject("BattleSound");
+		BattleSound sound = btl.btlSound.AddComponent<BattleSound>();
+		for (int i = 0; i < 5; i++)
+			typeof(BattleSound).GetField("soundPoint" + i).SetValue(sound, Art(btl.btlSound, "SoundPoint" + i, typeof(SoundPoint)));
+		JoystickControl stick = new GameObject("Joystick").AddComponent<JoystickControl>();
+		stick.mainCamera = btl.mapCamera;
+		stick.joystic = Art(stick.gameObject, "Joystic");
+		stick.joysticBracket = Art(stick.gameObject, "Joystic/Bracket");
+		stick.joysticLever = Art(stick.gameObject, "Joystic/Lever");
+		btl.joystick = stick.gameObject;
+		EngineHost.Step();
+		return btl;
+	}
+
 	/// <summary>Runs frames until the condition holds (network answers arrive between frames).</summary>
 	public static bool RunUntil(Func<bool> done, int maxFrames = 600)
 	{
 		for (int i = 0; i < maxFrames && !done(); i++) { EngineHost.Step(); Thread.Sleep(2); }
 		return done();
+	}
+
+	/// <summary>Signs the current player up with the server stand-in (CMD003, the test-account path of the
+	/// title), so the saves and logs the jobs send are answered.</summary>
+	public static void SignUp()
+	{
+		StartServer();
+		UserData.Instance.isTest = true;
+		UserData.Instance.userName = "t" + Guid.NewGuid().ToString("N").Substring(0, 12);
+		EngineHost.BuildScene = null;                           // the loading scene it asks for is not wanted here
+		NetworkManager.CMD003(UserData.Instance.userName, true, "0", 2, ".", SaveManager.GetSaveNetUserData());
+		RunUntil(() => !NetworkManager.CheckNet());
+		EngineHost.Step();
+		EngineHost.BuildScene = Player.BuildScene;
+	}
+
+	/// <summary>Gives a missing (placeholder) prefab a child the scripts look up, as the art has it: each part of
+	/// the path ("Panel/Child") is found or made, kept out of the scene like the prefab (in it under a scene object);
+	/// the last part gets the components.</summary>
+	public static GameObject Art(GameObject prefab, string path, params Type[] components)
+	{
+		Transform at = prefab.transform;
+		object inScene = typeof(GameObject).GetField("inScene", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(prefab);
+		foreach (string name in path.Split('/'))
+		{
+			Transform next = null;
+			foreach (Transform c in at) if (c.name == name) next = c;
+			if (next == null)
+			{
+				next = ((GameObject)Activator.CreateInstance(typeof(GameObject), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { name, inScene }, null)).transform;
+				next.parent = at;
+			}
+			at = next;
+		}
+		foreach (Type t in components) at.gameObject.AddComponent(t);
+		return at.gameObject;
+	}
+
+	/// <summary>The town's select and alert pop-up prefabs with the panel, buttons and label their managers look up.</summary>
+	public static void TownPopups()
+	{
+		foreach (string name in new[] { "PopupSelect", "PopupAlert" })
+		{
+			GameObject prefab = (GameObject)Utility.GetTownPrefab("Map/" + name);
+			Art(prefab, "Anchor/Window/PopupPanel", name == "PopupSelect" ? typeof(PopupSelectManager) : typeof(PopupAlertManager));
+			foreach (string button in new[] { "BtnOk", "BtnCancel", "BtnMoreGame" }) Art(prefab, "Anchor/Window/PopupPanel/" + button, typeof(UIButtonMessage));
+			Art(prefab, "Anchor/Window/PopupPanel/LblMsg", typeof(UISysFontLabel));
+		}
+	}
+
+	/// <summary>Taps a button of the open pop-up: its UIButtonMessage sends to the target it was wired to.</summary>
+	public static void TapPopup(string button)
+	{
+		GameObject popup = GameObject.Find("PopupSelect(Clone)") ?? GameObject.Find("PopupAlert(Clone)");
+		UIButtonMessage msg = Utility.FindGameObject(popup, button).GetComponent<UIButtonMessage>();
+		msg.target.SendMessage(msg.functionName, msg.gameObject);
+		EngineHost.Step();
+	}
+
+	/// <summary>The text of the open pop-up, or null when none is open.</summary>
+	public static string PopupText()
+	{
+		GameObject popup = GameObject.Find("PopupSelect(Clone)") ?? GameObject.Find("PopupAlert(Clone)");
+		return popup == null ? null : Utility.FindGameObject(popup, "LblMsg").GetComponent<UISysFontLabel>().Text;
 	}
 }
