@@ -14,9 +14,7 @@ public class ToolkitJoinTests : IDisposable
 	public ToolkitJoinTests()
 	{
 		Environment.SetEnvironmentVariable("PLAYER_DATA_DIR", dataDir);   // a fresh device: no prefs, no hub account
-		EngineHost.Reset();
-		NGUITools.btnTimer = NGUITools.btnPressTimer = 0f;                 // the tap guards as at a fresh start
-		NGUITools.btnMemo = null;
+		TestGame.Reset();                                                  // also the tap guards as at a fresh start
 	}
 
 	public void Dispose()
@@ -92,6 +90,9 @@ public class ToolkitJoinTests : IDisposable
 	[Fact]
 	public void ANewDevicesTitleSignsInAsTheGuestThatTheHubCreated()
 	{
+		AppGlobals.isCDN = false;                               // the tables load before the title, as after the download scene
+		Xmls.Instance.StartXmls();
+		EngineHost.Step();
 		GameObject basePanel = new GameObject("BasePanel");
 		Child(basePanel, "BtnOption", typeof(UIButtonMessage));
 		Child(basePanel, "SprWelcomeID");
