@@ -45,9 +45,7 @@ public partial class BattleControl : MonoBehaviour {
 				int subQuestIndex = Xmls.Instance.GetSubQuestIndex(125, 2);
 				XmlData.XmlSubQuests xmlSubQuests = Xmls.Instance.subQuests[subQuestIndex];
 				int goal = xmlSubQuests.goals[0].goalNum;
-					// This branch logs with the FishyMark string even though it awards
-					// StrangeMap2.
-					strA = StringText.Init(StringId.Str_FishyMark);
+					strA = StringText.Init(StringId.Str_StrangeMap2);
 					strB = strA + " " + current + " / " + goal;
 				CreateLog(strB, Color.magenta);
 

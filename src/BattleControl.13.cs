@@ -151,14 +151,14 @@ public partial class BattleControl : MonoBehaviour {
 		if (Xmls.Instance.btlStarShopItem[index].eftType == "HpAllMax") {		// HP全回復.
 			for (int i = 0; i < heroD.Length; i++) {
 				// Only living heroes are restored; a hero at 0 hp stays down.
-				if (heroD[i].hp > 0f) {
+				if (heroD[i] != null && heroD[i].hp > 0f) {
 					heroD[i].hp = heroD[i].hpMax;
 				}
 			}
 		} else if (Xmls.Instance.btlStarShopItem[index].eftType == "MpAllMax") {// MP全回復.
 			for (int i = 0; i < heroD.Length; i++) {
 				// Only heroes whose MP is above 0 are refilled; a hero with 0 MP keeps 0.
-				if (heroD[i].mp > 0f) {
+				if (heroD[i] != null && heroD[i].mp > 0f) {
 					heroD[i].mp = heroD[i].mpMax;
 				}
 			}

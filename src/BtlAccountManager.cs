@@ -1613,7 +1613,7 @@ public class BtlAccountManager : MonoBehaviour {
 					scequence = 25;
 					memoTime = Time.time;
 					duration = 1.2f;
-				} else {
+				} else if (scequence == 25) {
 					if (!isWin) {
 						CloseAccount();
 					} else {
@@ -2358,6 +2358,7 @@ public class BtlAccountManager : MonoBehaviour {
 			for (int i = 0; i < heroDatas.Length; i++) {
 				if (heroDatas[i] != null) {
 					myHeroExp += ((heroDatas[i].level + 1) * 3);
+					heroLvTotal += heroDatas[i].level;
 					heroCount++;
 				}
 			}

@@ -1730,7 +1730,7 @@ public class EnemyAI : MonoBehaviour
                 {
                     if ((tmpCharacters[i] as GameObject).GetComponent<CharData>().charType == CodeDefine.CHARTYPE_MONSTER)
                     {
-                        if ((tmpCharacters[i] as GameObject).GetComponent<EnemyAI>().groupLeaderKey == charData.keyID)
+                        if ((tmpCharacters[i] as GameObject).GetComponent<EnemyAI>().groupLeaderKey == GetComponent<CharData>().keyID)
                         {
                             groupLeaderKey = -1;
                             groupLeader = null;
@@ -1763,7 +1763,7 @@ public class EnemyAI : MonoBehaviour
                 {
                     if ((tmpCharacters[i] as GameObject).GetComponent<CharData>().charType == CodeDefine.CHARTYPE_MONSTER)
                     {
-                        if ((tmpCharacters[i] as GameObject).GetComponent<EnemyAI>().groupLeaderKey == charData.keyID)
+                        if ((tmpCharacters[i] as GameObject).GetComponent<EnemyAI>().groupLeaderKey == GetComponent<CharData>().keyID)
                         {
                             groupLeaderKey = -1;
                             groupLeader = null;

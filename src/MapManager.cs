@@ -1513,10 +1513,6 @@ public class MapManager : MonoBehaviour
 		{
 			if(UserData.Instance.messages.Count > 0)
 			{
-				// This is reset for every building loaded, so only matches found on the last
-				// building with messages keep the flag true.
-				UserData.Instance.isMsgApplySave = false;
-				
 				if(installBdInfo.refBd.bdWorkType == "make")
 				{
 					if(installBdInfo.working == true || installBdInfo.harvesting == true)

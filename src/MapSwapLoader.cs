@@ -517,7 +517,7 @@ public class MapSwapLoader : MonoBehaviour
 
     public void OpenPopNetErrorRetry()
     {
-        Strings.ShowPopupAlertMsg(this.gameObject, MsgId.MsgRetrySwapLoad);
+        Strings.ShowPopupSelectMsg(this.gameObject, MsgId.MsgRetrySwapLoad);
     }
 
     public void OpenAlertPopBlockUser(string block_ment)

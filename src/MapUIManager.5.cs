@@ -245,9 +245,9 @@ public partial class MapUIManager : MonoBehaviour
 				transform.parent = Utility.FindGameObject(GameObject.Find ("Map Background"), "Collect").transform;
 				Collect collect = transform.GetComponent<Collect>();
 				if (i == count - 1) {
-					collect.SetCollect(srcObj, collectType, tmpValue % unitVal);
+					collect.SetCollect(srcObj, collectType, tmpValue - unitVal * (count - 1));
 					collect.StartDropUpAnimation();
-					UserData.Instance.droppedCollectGold += tmpValue % unitVal;
+					UserData.Instance.droppedCollectGold += tmpValue - unitVal * (count - 1);
 				}
 				else {
 					collect.SetCollect(srcObj, collectType, unitVal);
@@ -271,9 +271,9 @@ public partial class MapUIManager : MonoBehaviour
 				transform.parent = Utility.FindGameObject(GameObject.Find ("Map Background"), "Collect").transform;
 				Collect collect = transform.GetComponent<Collect>();
 				if (i == count - 1) {
-					collect.SetCollect(srcObj, collectType, tmpValue % unitVal);
+					collect.SetCollect(srcObj, collectType, tmpValue - unitVal * (count - 1));
 					collect.StartDropUpAnimation();
-					UserData.Instance.droppedCollectGold += tmpValue % unitVal;
+					UserData.Instance.droppedCollectGold += tmpValue - unitVal * (count - 1);
 				}
 				else {
 					collect.SetCollect(srcObj, collectType, unitVal);

@@ -408,6 +408,7 @@ public partial class MapUIManager : MonoBehaviour {
 	private void BdSelectBuildingCancelBtnClicked()
 	{
         MapManager.isMapTouchActive = false;
+		bdSellMode = 0;
 		sb.Remove(0, sb.Length);
 		// Cancelling a building under construction uses the same sell message and the same
 		// tenth-of-price refund as a normal sale.

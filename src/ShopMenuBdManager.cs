@@ -760,8 +760,8 @@ public class ShopMenuBdManager : MonoBehaviour
                 }
             }
 
-            // The second argument is 0 on a normal build and 1 on a star buy-now confirm.
-            mapMgr.EnterBdBuildMode(Xmls.Instance.GetBdArrayIndex(buildingList[index].bdNameEng), 0);
+            // The second argument is the card's own price type (0 gold, 1 stars); a star buy-now confirm passes 1.
+            mapMgr.EnterBdBuildMode(Xmls.Instance.GetBdArrayIndex(buildingList[index].bdNameEng), buildingList[index].priceType);
             // This local variable hides the shopMenuMgr field and looks the menu up by name again.
             ShopMenuManager shopMenuMgr = GameObject.Find("ShopMenu").GetComponent<ShopMenuManager>();
             shopMenuMgr.CloseShopMenu();

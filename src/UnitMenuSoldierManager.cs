@@ -1409,7 +1409,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                 // SetSoldierCardMode does not touch LockRoot, so the lock overlay on a card bought
                 // with stars is hidden here by hand.
-                GameObject gameObject2 = Utility.FindGameObject(gameObject, "Soldier" + selectedCardIndex);
+                GameObject gameObject2 = Utility.FindGameObject(base.gameObject, "Soldier" + selectedCardIndex);
 
                 GameObject gameObject3 = Utility.FindGameObject(gameObject2, "LockRoot");
 

@@ -12,7 +12,7 @@ public static class Player
 	// scene -> (root object name, game script type names it carries)
 	public static readonly Dictionary<string, (string root, string[] scripts)[]> Scenes = new Dictionary<string, (string, string[])[]>
 	{
-		["FH_Intro"] = new[] { ("FH_Intro", new[] { "FH_Intro" }) },
+		["FH_Intro"] = new[] { ("FH_Intro", new[] { "FH_Intro" }), ("ProgressView", new[] { "ProgressView" }) },
 		["AOH_CDN"] = new[] { ("CDNMenu", new[] { "CDNMenu" }) },
 		["AOH_Title"] = new[] {
 			("Title", new[] { "TitleMenu" }), ("TitleSound", new[] { "TitleSound" }),
@@ -22,8 +22,11 @@ public static class Player
 			("Map Manager", new[] { "MapManager", "TileManager" }), ("Map Main UI", new[] { "MapUIManager" }),
 			("Building Manager", new[] { "BuildingManager" }), ("MapSound", new[] { "MapSound" }),
 			("InAppPurchaseModule", new[] { "InAppSampleScript" }), ("TapjoyModule", new[] { "DRATADEXTapjoySrcipt" }),
-			("MopubModule", new[] { "DRATADEXMopubScript" }) },
-		["AOH_Battle"] = new[] { ("BattleControl", new[] { "BattleControl" }), ("NetLoader", new[] { "NetLoad" }) },
+			("MopubModule", new[] { "DRATADEXMopubScript" }), ("Quest Observer", new[] { "QuestObserver" }) },
+		["AOH_Battle"] = new[] { ("BattleControl", new[] { "BattleControl" }), ("NetLoader", new[] { "NetLoad" }),
+			("Panel Skill Buttons", new[] { "SkillButtonsManager" }), ("PanelTrapGuide", new string[0]), ("Panel EnemyInfo", new string[0]),
+			("Buff Base Point", new string[0]), ("Log Gen Point", new string[0]), ("Combo Gen Point", new string[0]) },
+		["AOH_Intro"] = new[] { ("IntroManager", new[] { "IntroManager" }) },   // the story intro; no code names its scene
 	};
 
 	public static void BuildScene(string scene)

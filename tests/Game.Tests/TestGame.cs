@@ -4,6 +4,7 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 
@@ -79,6 +80,9 @@ public static class TestGame
 		}
 		GameObject blend = Utility.GetBattleUIsPrefab("UIs/Blends/Prefabs/Blend");
 		if (blend.GetComponent<BlendController>() == null) { blend.AddComponent<tk2dSprite>(); blend.AddComponent<BlendController>(); }
+		GameObject log = Utility.GetBattleUIsPrefab("UIs/NGUI UIs/Prefabs/LogItem");
+		if (log.GetComponent<LogController>() == null) { log.AddComponent<LogController>(); Art(log, "Bg", typeof(UISprite)); Art(log, "Label", typeof(UISysFontLabel)); }
+		new GameObject("Log Gen Point");
 		BattleControl btl = new GameObject("BattleControl").AddComponent<BattleControl>();
 		btl.enabled = false;
 		btl.mapCamera = new GameObject("Map Camera").AddComponent<Camera>();   // the scene's own references
@@ -103,7 +107,7 @@ public static class TestGame
 
 	/// <summary>The battle scene loaded through the Player's scene table, with the scene objects and prefab art its
 	/// scripts look up: a new player with the given number of heroes, a dungeon stage set as the dungeon menu sets it
-	/// (chapters' dungeons cleared: no prologue), then its first frame (BattleControl.Start).</summary>
+	/// (chapters' dungeons cleared: no prologue), prepare's changes, then its first frame (BattleControl.Start).</summary>
 	public static BattleControl BattleScene(string chapter, int stage, int heroes = 1, Action<UserData> prepare = null)
 	{
 		UserData ud = NewPlayer();
@@ -115,24 +119,47 @@ public static class TestGame
 			ud.UserAddMyHero(hero);
 		}
 		ud.clearDungeonChapter1 = ud.clearDungeonChapter2 = ud.clearDungeonChapter3 = ud.clearDungeonChapter4 = 1;
-		if (prepare != null) prepare(ud);
 		Xmls.Instance.LoadXmlDungeonWave(int.Parse(chapter.Substring(7)));
 		Xmls.Instance.LoadXmlTrap(int.Parse(chapter.Substring(7)));
 		BattleControl.SetDundeonBattle(chapter, stage, "Easy");
+		if (prepare != null) prepare(ud);
 
 		foreach (string unit in new[] { "Heros/Prefabs/Hero", "Heros/Prefabs/Friend", "Monsters/Prefabs/Enemy" })
 		{
 			GameObject art = (GameObject)Resources.Load("AOH_Battle/" + unit, typeof(GameObject));
 			art.AddComponent<CharData>();
 			art.AddComponent<CharacterAniController>();
-			Art(art, "Height/Character", typeof(tk2dAnimatedSprite), typeof(BoxCollider));
+			Art(art, "Height/Character", typeof(tk2dAnimatedSprite), typeof(BoxCollider)).GetComponent<BoxCollider>().size = new Vector3(40f, 80f, 10f);
 			Art(art, "Shadow", typeof(tk2dSprite));
 			Art(art, "EffectPoint");
 		}
 		Utility.GetBattleMapsPrefab("Maps/MapPublic/Prefabs/MapObj").AddComponent<tk2dAnimatedSprite>();
 		GameObject mass = Utility.GetBattleMapsPrefab("Maps/MapPublic/Prefabs/Mass");
-		foreach (Type t in new[] { typeof(MassData), typeof(MassAniController), typeof(Rigidbody), typeof(BoxCollider) }) mass.AddComponent(t);
-		Art(mass, "Character", typeof(tk2dAnimatedSprite));
+		foreach (Type t in new[] { typeof(tk2dAnimatedSprite), typeof(MassData), typeof(MassAniController), typeof(Rigidbody), typeof(BoxCollider) }) mass.AddComponent(t);
+		Art(Utility.GetBattleMapsPrefab("Maps/Etc/Prefabs/Question"), "SprMark").transform.parent.gameObject.AddComponent<QuestionObject>();
+		GameObject gate = Utility.GetBattleMapsPrefab("Maps/Gate/Prefabs/Gate");
+		gate.AddComponent<tk2dAnimatedSprite>();
+		gate.AddComponent<GateAniController>();
+		GameObject intro = Utility.GetBattleUIsPrefab("UIs/NGUI UIs/Prefabs/BossIntro");
+		Art(intro, "Anchor/TalkPanel/LblText", typeof(UISysFontLabel));
+		Art(intro, "Anchor/TalkPanel/BtnOk", typeof(UIButtonMessage));
+		Art(intro, "Anchor/GuidePanel/SSprGuideBg", typeof(UISprite));
+		Art(intro, "Anchor/BasePanel");
+		Art(intro, "AnchorLeft/SprCharacter", typeof(UISprite));
+		intro.AddComponent<BossIntroManager>();
+		GameObject prolog = Utility.GetBattleUIsPrefab("UIs/NGUI UIs/Prefabs/PrologMenu");
+		Art(prolog, "Anchor/GuidePanel/SSprGuideBg", typeof(UISprite));
+		Art(prolog, "Anchor/BasePanel");
+		Art(prolog, "Anchor/PrologPanel/LblText", typeof(UISysFontLabel));
+		Art(prolog, "Anchor/PrologPanel/BtnOk", typeof(UIButtonMessage));
+		Art(prolog, "Anchor/PrologPanel/SprChapterCut", typeof(UISprite));
+		Art(prolog, "Anchor/PrologPanel/SprBossCut", typeof(UISprite));
+		for (int i = 0; i < 4; i++) Art(prolog, "Anchor/PrologPanel/rootMonster/mon" + i, typeof(tk2dSprite));
+		Art(prolog, "AnchorTR/AlarmPanel");
+		Art(prolog, "AnchorTR/SprSphere", typeof(UISprite));
+		Art(prolog, "AnchorTR/LblText", typeof(UISysFontLabel));
+		Art(prolog, "AnchorLeft");
+		prolog.AddComponent<PrologMenuManager>();
 		GameObject blend = Utility.GetBattleUIsPrefab("UIs/Blends/Prefabs/Blend");
 		blend.AddComponent<tk2dSprite>();
 		blend.AddComponent<BlendController>();
@@ -141,6 +168,52 @@ public static class TestGame
 		start.AddComponent<AniAutoDestroyer>();
 		foreach (XmlData.XmlMapBundleCode map in Xmls.Instance.btlmapBundleCode)
 			for (int i = 0; i < 3; i++) Art((GameObject)Resources.Load("AOH_Battle/Packs/MapPacks/" + map.mapPath, typeof(GameObject)), "MapLayer" + i);
+		foreach (XmlData.XmlEftBundleCode code in Xmls.Instance.eftBundleCodes.Concat(Xmls.Instance.subEftBundleCodes))
+		{
+			GameObject eft = Utility.GetBattleEffectsPrefab(code.bundlePack, "Packs/EffectPacks/" + code.prefabPath);
+			if (eft.GetComponent<EffectData>() != null) continue;
+			eft.AddComponent<tk2dAnimatedSprite>();
+			eft.AddComponent<EffectAniController>();
+			eft.AddComponent<EffectData>();
+			BoxCollider box = Art(eft, "Collider", typeof(EffectCollision), typeof(BoxCollider)).GetComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = new Vector3(30f, 30f, 4f);
+		}
+		foreach (string flow in new[] { "DamageNumber", "CriticalNumber", "MpCureNumber", "HpCureNumber", "Miss", "Smash" })
+		{
+			GameObject number = Utility.GetBattleUIsPrefab("UIs/tk2dFont/Prefabs/tk2dNumbers/" + flow);
+			if (flow.Length < 6) number = Utility.GetBattleMapsPrefab("Maps/Etc/Prefabs/" + flow);
+			number.AddComponent<FlowData>();
+			number.AddComponent<FlowAniController>();
+			number.AddComponent<tk2dTextMesh>();
+		}
+		GameObject icon = Utility.GetBattleUIsPrefab("UIs/NGUI UIs/Prefabs/BuffIcon");
+		icon.AddComponent<UISlider>();
+		Art(icon, "Foreground", typeof(UISprite));
+		Art(icon, "Background", typeof(UISprite));
+		foreach (XmlData.XmlInstantItem item in Xmls.Instance.instantItem)
+		{
+			GameObject etc = Utility.GetBattleMapsPrefab("Maps/Etc/Prefabs/" + item.prefab);
+			if (etc.GetComponent<EtcData>() != null) continue;
+			foreach (Type t in new[] { typeof(tk2dAnimatedSprite), typeof(EtcAniController), typeof(EtcData), typeof(EtcCollision), typeof(BoxCollider) }) etc.AddComponent(t);
+			etc.GetComponent<BoxCollider>().isTrigger = true;
+			Art(etc, "Shadow", typeof(tk2dSprite));
+		}
+		GameObject bar = Utility.GetBattleUIsPrefab("UIs/NGUI UIs/Prefabs/Panel HpBar");
+		bar.AddComponent<CharHpBar>();
+		Art(bar, "Progress Bar", typeof(UISlider)).GetComponent<UISlider>().foreground = Art(bar, "Progress Bar/Foreground", typeof(UIFilledSprite)).transform;
+		Art(bar, "Label Name", typeof(UISysFontLabel));
+		GameObject combo = Utility.GetBattleUIsPrefab("UIs/NGUI UIs/Prefabs/ComboItem");
+		combo.AddComponent<ComboLogController>();
+		Art(combo, "Label", typeof(UILabel));
+		GameObject log = Utility.GetBattleUIsPrefab("UIs/NGUI UIs/Prefabs/LogItem");
+		log.AddComponent<LogController>();
+		Art(log, "Label", typeof(UISysFontLabel));
+		Art(log, "Bg", typeof(UISprite));
+		GameObject words = Utility.GetBattleUIsPrefab("UIs/NGUI UIs/Prefabs/Panel CharWordBox");
+		words.AddComponent<CharWordBox>();
+		Art(words, "Box", typeof(UISprite));
+		Art(words, "Text", typeof(UISysFontLabel));
 		foreach (XmlData.XmlEftBundleCode code in Xmls.Instance.trapBundleCodes)
 		{
 			GameObject trap = (GameObject)Resources.Load("AOH_Battle/Packs/TrapPacks/" + code.prefabPath, typeof(GameObject));
@@ -156,7 +229,7 @@ public static class TestGame
 		foreach (string part in new[] { "Camera", "Panel", "PanelBg" }) Art(loader, part);
 		Art(loader, "PanelBg/SSprBlackBg", typeof(UISlicedSprite));
 		for (int i = 1; i <= 12; i++) Art(loader, "SprLoadingPoint" + i, typeof(UISprite));
-		GameObject skills = new GameObject("Panel Skill Buttons");
+		GameObject skills = GameObject.Find("Panel Skill Buttons");
 		foreach (string btn in new[] { "BtnProgSkill1A1", "BtnProgSkill2A2", "BtnProgSkill3A3", "BtnProgPotion" })
 		{
 			Art(skills, btn, typeof(UIButtonMessage));
@@ -166,12 +239,10 @@ public static class TestGame
 		}
 		Art(skills, "BtnProgPotion/SprPotionNum", typeof(UISprite));
 		Art(skills, "Button Skill0", typeof(UIButtonMessage));
-		skills.AddComponent<SkillButtonsManager>();
-		GameObject info = new GameObject("Panel EnemyInfo");
-		Art(info, "Progress Bar", typeof(UISlider));
+		GameObject info = GameObject.Find("Panel EnemyInfo");
+		Art(info, "Progress Bar", typeof(UISlider)).GetComponent<UISlider>().foreground = Art(info, "Progress Bar/Foreground", typeof(UISprite)).transform;
 		Art(info, "SprFace", typeof(UISprite));
 		Art(info, "Label Name", typeof(UISysFontLabel));
-		foreach (string point in new[] { "PanelTrapGuide", "Buff Base Point", "Log Gen Point", "Combo Gen Point" }) new GameObject(point);
 		BattleControl btl = GameObject.Find("BattleControl").GetComponent<BattleControl>();
 		btl.mapCamera = new GameObject("Map Camera").AddComponent<Camera>();   // the scene's own references
 		btl.btlSound = new GameObject("BattleSound");
@@ -186,6 +257,22 @@ public static class TestGame
 		btl.joystick = stick.gameObject;
 		EngineHost.Step();
 		return btl;
+	}
+
+	/// <summary>The reward window's art (Reward/MainReward) as RewardMenuManager looks it up.</summary>
+	public static void RewardArt()
+	{
+		GameObject art = (GameObject)Utility.GetTownPrefab("Reward/MainReward");
+		art.AddComponent<RewardMenuManager>();
+		foreach (string b in new[] { "BasePanel/btnOK", "Base2Panel/btnOK" }) Art(art, b, typeof(UIButtonMessage));
+		foreach (string p in new[] { "BasePanel/SprTitleEffect", "EffectPanel", "QuestRewardPanel/BtnSpecialReward", "QuestSpecialRewardPanel/SprRewardItem", "GradeUpPanel/SkillLevel", "LevelUpRewardPanel/FacePanel/SprPhotoGuide" })
+			Art(art, p);
+		foreach (string l in new[] { "LevelUpRewardPanel/LblLevel", "LevelUpRewardPanel/LblVal1Num", "LevelUpRewardPanel/LblVal2Num",
+			"QuestRewardPanel/LblVal1Num", "QuestRewardPanel/LblVal2Num", "QuestRewardPanel/LblVal3Num", "QuestRewardPanel/LblName", "QuestRewardPanel/LblGoalText", "QuestRewardPanel/LblGoal",
+			"QuestSpecialRewardPanel/LblRewardNum", "QuestSpecialRewardPanel/LblRewardItemName",
+			"AchivementRewardPanel/LblVal1Num", "AchivementRewardPanel/LblVal2Num", "AchivementRewardPanel/LblVal3Num", "AchivementRewardPanel/LblVal4Num", "AchivementRewardPanel/LblAchivementName", "AchivementRewardPanel/LblText",
+			"GradeUpPanel/LblVal2Num", "GradeUpPanel/LblVal3Num", "GradeUpPanel/LblText" })
+			Art(art, l, typeof(UILabel), typeof(UISysFontLabel));
 	}
 
 	/// <summary>Runs frames until the condition holds (network answers arrive between frames).</summary>
