@@ -13,6 +13,37 @@ public class BattleMenuSettingManager : MonoBehaviour
 	{
 		selectedSlot = slot;
 		UpdateUsedHero();
+		OpenHeroList();
+	}
+
+	// The hero list opens over the battle menu in ListSelect mode; the hero picked there comes back to HeroListClicked.
+	void OpenHeroList()
+	{
+		BattleMenuManager battleMenuMgr = GameObject.Find("BattleMenu").GetComponent<BattleMenuManager>();
+		if( battleMenuMgr.panelUnitHero == null ) {
+			GameObject obj = Instantiate(Utility.GetTownPrefab("Unit/UnitMenuHero"), Vector3.zero, Quaternion.identity) as GameObject;
+			battleMenuMgr.panelUnitHero = obj.transform;
+			battleMenuMgr.panelUnitHero.parent = transform.parent;
+			battleMenuMgr.panelUnitHero.localPosition = new Vector3(0f, 0f, -5f);
+			battleMenuMgr.panelUnitHero.localScale = new Vector3(1f, 1f, 1f);
+		}
+		battleMenuMgr.settingMode = BattleMenuManager.Setting.SelectHero;
+		UnitMenuHeroManager unitMgr = battleMenuMgr.panelUnitHero.GetComponent<UnitMenuHeroManager>();
+		unitMgr.heroUIActionTarget = gameObject;
+		unitMgr.SetHeroUIMode(UnitMenuHeroManager.HeroUIMod.ListSelect);
+		unitMgr.SetHeroList(UnitMenuHeroManager.SortType.NormalGrade);
+	}
+
+	// The picked hero takes the selected attack slot; the hero who held it leaves the party.
+	public void HeroListClicked(int heroIndex)
+	{
+		if( usedHeroes[selectedSlot] != null ) {
+			usedHeroes[selectedSlot].usedType = CodeDefine.BTLPOS_NONE;
+		}
+		UserData.Instance.myHeroes[heroIndex].usedType = CodeDefine.BTLPOS_ATTACK;
+		UserData.Instance.myHeroes[heroIndex].useSlot = selectedSlot;
+		UpdateUsedHero();
+		GameObject.Find("BattleMenu").GetComponent<BattleMenuManager>().HeroListClicked(heroIndex, selectedSlot);
 	}
 
 	public void UpdateUsedHero()

@@ -124,30 +124,29 @@ public static class TestGame
 		BattleControl.SetDundeonBattle(chapter, stage, "Easy");
 		if (prepare != null) prepare(ud);
 
+		GameObject Prefab(string path) => (GameObject)Resources.Load("AOH_Battle/" + path, typeof(GameObject));
+		GameObject With(GameObject go, params Type[] scripts) { foreach (Type t in scripts) go.AddComponent(t); return go; }
 		foreach (string unit in new[] { "Heros/Prefabs/Hero", "Heros/Prefabs/Friend", "Monsters/Prefabs/Enemy" })
 		{
-			GameObject art = (GameObject)Resources.Load("AOH_Battle/" + unit, typeof(GameObject));
-			art.AddComponent<CharData>();
-			art.AddComponent<CharacterAniController>();
+			GameObject art = With(Prefab(unit), typeof(CharData), typeof(CharacterAniController));
 			Art(art, "Height/Character", typeof(tk2dAnimatedSprite), typeof(BoxCollider)).GetComponent<BoxCollider>().size = new Vector3(40f, 80f, 10f);
 			Art(art, "Shadow", typeof(tk2dSprite));
 			Art(art, "EffectPoint");
 		}
-		Utility.GetBattleMapsPrefab("Maps/MapPublic/Prefabs/MapObj").AddComponent<tk2dAnimatedSprite>();
-		GameObject mass = Utility.GetBattleMapsPrefab("Maps/MapPublic/Prefabs/Mass");
-		foreach (Type t in new[] { typeof(tk2dAnimatedSprite), typeof(MassData), typeof(MassAniController), typeof(Rigidbody), typeof(BoxCollider) }) mass.AddComponent(t);
-		Art(Utility.GetBattleMapsPrefab("Maps/Etc/Prefabs/Question"), "SprMark").transform.parent.gameObject.AddComponent<QuestionObject>();
-		GameObject gate = Utility.GetBattleMapsPrefab("Maps/Gate/Prefabs/Gate");
-		gate.AddComponent<tk2dAnimatedSprite>();
-		gate.AddComponent<GateAniController>();
-		GameObject intro = Utility.GetBattleUIsPrefab("UIs/NGUI UIs/Prefabs/BossIntro");
+		With(Prefab("Maps/MapPublic/Prefabs/MapObj"), typeof(tk2dAnimatedSprite));
+		With(Prefab("Maps/MapPublic/Prefabs/Mass"), typeof(tk2dAnimatedSprite), typeof(MassData), typeof(MassAniController), typeof(Rigidbody), typeof(BoxCollider));
+		With(Art(Prefab("Maps/Etc/Prefabs/Question"), "SprMark").transform.parent.gameObject, typeof(QuestionObject));
+		With(Prefab("Maps/Gate/Prefabs/Gate"), typeof(tk2dAnimatedSprite), typeof(GateAniController));
+		With(Prefab("Maps/Etc/Prefabs/GameStartMarker"), typeof(tk2dAnimatedSprite), typeof(AniAutoDestroyer));
+		With(Prefab("UIs/Blends/Prefabs/Blend"), typeof(tk2dSprite), typeof(BlendController));
+		GameObject intro = Prefab("UIs/NGUI UIs/Prefabs/BossIntro");
 		Art(intro, "Anchor/TalkPanel/LblText", typeof(UISysFontLabel));
 		Art(intro, "Anchor/TalkPanel/BtnOk", typeof(UIButtonMessage));
 		Art(intro, "Anchor/GuidePanel/SSprGuideBg", typeof(UISprite));
 		Art(intro, "Anchor/BasePanel");
 		Art(intro, "AnchorLeft/SprCharacter", typeof(UISprite));
-		intro.AddComponent<BossIntroManager>();
-		GameObject prolog = Utility.GetBattleUIsPrefab("UIs/NGUI UIs/Prefabs/PrologMenu");
+		With(intro, typeof(BossIntroManager));
+		GameObject prolog = Prefab("UIs/NGUI UIs/Prefabs/PrologMenu");
 		Art(prolog, "Anchor/GuidePanel/SSprGuideBg", typeof(UISprite));
 		Art(prolog, "Anchor/BasePanel");
 		Art(prolog, "Anchor/PrologPanel/LblText", typeof(UISysFontLabel));
@@ -159,70 +158,46 @@ public static class TestGame
 		Art(prolog, "AnchorTR/SprSphere", typeof(UISprite));
 		Art(prolog, "AnchorTR/LblText", typeof(UISysFontLabel));
 		Art(prolog, "AnchorLeft");
-		prolog.AddComponent<PrologMenuManager>();
-		GameObject blend = Utility.GetBattleUIsPrefab("UIs/Blends/Prefabs/Blend");
-		blend.AddComponent<tk2dSprite>();
-		blend.AddComponent<BlendController>();
-		GameObject start = Utility.GetBattleMapsPrefab("Maps/Etc/Prefabs/GameStartMarker");
-		start.AddComponent<tk2dAnimatedSprite>();
-		start.AddComponent<AniAutoDestroyer>();
+		With(prolog, typeof(PrologMenuManager));
 		foreach (XmlData.XmlMapBundleCode map in Xmls.Instance.btlmapBundleCode)
-			for (int i = 0; i < 3; i++) Art((GameObject)Resources.Load("AOH_Battle/Packs/MapPacks/" + map.mapPath, typeof(GameObject)), "MapLayer" + i);
+			for (int i = 0; i < 3; i++) Art(Prefab("Packs/MapPacks/" + map.mapPath), "MapLayer" + i);
 		foreach (XmlData.XmlEftBundleCode code in Xmls.Instance.eftBundleCodes.Concat(Xmls.Instance.subEftBundleCodes))
-		{
-			GameObject eft = Utility.GetBattleEffectsPrefab(code.bundlePack, "Packs/EffectPacks/" + code.prefabPath);
-			if (eft.GetComponent<EffectData>() != null) continue;
-			eft.AddComponent<tk2dAnimatedSprite>();
-			eft.AddComponent<EffectAniController>();
-			eft.AddComponent<EffectData>();
-			BoxCollider box = Art(eft, "Collider", typeof(EffectCollision), typeof(BoxCollider)).GetComponent<BoxCollider>();
-			box.isTrigger = true;
-			box.size = new Vector3(30f, 30f, 4f);
-		}
-		foreach (string flow in new[] { "DamageNumber", "CriticalNumber", "MpCureNumber", "HpCureNumber", "Miss", "Smash" })
-		{
-			GameObject number = Utility.GetBattleUIsPrefab("UIs/tk2dFont/Prefabs/tk2dNumbers/" + flow);
-			if (flow.Length < 6) number = Utility.GetBattleMapsPrefab("Maps/Etc/Prefabs/" + flow);
-			number.AddComponent<FlowData>();
-			number.AddComponent<FlowAniController>();
-			number.AddComponent<tk2dTextMesh>();
-		}
-		GameObject icon = Utility.GetBattleUIsPrefab("UIs/NGUI UIs/Prefabs/BuffIcon");
-		icon.AddComponent<UISlider>();
+			if (Prefab("Packs/EffectPacks/" + code.prefabPath).GetComponent<EffectData>() == null)
+			{
+				With(Prefab("Packs/EffectPacks/" + code.prefabPath), typeof(tk2dAnimatedSprite), typeof(EffectAniController), typeof(EffectData));
+				BoxCollider box = Art(Prefab("Packs/EffectPacks/" + code.prefabPath), "Collider", typeof(EffectCollision), typeof(BoxCollider)).GetComponent<BoxCollider>();
+				box.isTrigger = true;
+				box.size = new Vector3(30f, 30f, 4f);
+			}
+		foreach (XmlData.XmlEftBundleCode code in Xmls.Instance.trapBundleCodes)
+			if (Prefab("Packs/TrapPacks/" + code.prefabPath).GetComponent<TrapData>() == null)
+			{
+				With(Prefab("Packs/TrapPacks/" + code.prefabPath), typeof(tk2dAnimatedSprite), typeof(TrapAniController), typeof(TrapData));
+				Art(Prefab("Packs/TrapPacks/" + code.prefabPath), "Collider", typeof(TrapCollision), typeof(BoxCollider)).GetComponent<BoxCollider>().isTrigger = true;
+			}
+		foreach (XmlData.XmlInstantItem item in Xmls.Instance.instantItem)
+			if (Prefab("Maps/Etc/Prefabs/" + item.prefab).GetComponent<EtcData>() == null)
+			{
+				GameObject etc = With(Prefab("Maps/Etc/Prefabs/" + item.prefab), typeof(tk2dAnimatedSprite), typeof(EtcAniController), typeof(EtcData), typeof(EtcCollision), typeof(BoxCollider));
+				etc.GetComponent<BoxCollider>().isTrigger = true;
+				Art(etc, "Shadow", typeof(tk2dSprite));
+			}
+		foreach (string flow in new[] { "UIs/tk2dFont/Prefabs/tk2dNumbers/DamageNumber", "UIs/tk2dFont/Prefabs/tk2dNumbers/CriticalNumber", "UIs/tk2dFont/Prefabs/tk2dNumbers/MpCureNumber",
+			"UIs/tk2dFont/Prefabs/tk2dNumbers/HpCureNumber", "Maps/Etc/Prefabs/Miss", "Maps/Etc/Prefabs/Smash" })
+			With(Prefab(flow), typeof(FlowData), typeof(FlowAniController), typeof(tk2dTextMesh));
+		GameObject icon = With(Prefab("UIs/NGUI UIs/Prefabs/BuffIcon"), typeof(UISlider));
 		Art(icon, "Foreground", typeof(UISprite));
 		Art(icon, "Background", typeof(UISprite));
-		foreach (XmlData.XmlInstantItem item in Xmls.Instance.instantItem)
-		{
-			GameObject etc = Utility.GetBattleMapsPrefab("Maps/Etc/Prefabs/" + item.prefab);
-			if (etc.GetComponent<EtcData>() != null) continue;
-			foreach (Type t in new[] { typeof(tk2dAnimatedSprite), typeof(EtcAniController), typeof(EtcData), typeof(EtcCollision), typeof(BoxCollider) }) etc.AddComponent(t);
-			etc.GetComponent<BoxCollider>().isTrigger = true;
-			Art(etc, "Shadow", typeof(tk2dSprite));
-		}
-		GameObject bar = Utility.GetBattleUIsPrefab("UIs/NGUI UIs/Prefabs/Panel HpBar");
-		bar.AddComponent<CharHpBar>();
+		GameObject bar = With(Prefab("UIs/NGUI UIs/Prefabs/Panel HpBar"), typeof(CharHpBar));
 		Art(bar, "Progress Bar", typeof(UISlider)).GetComponent<UISlider>().foreground = Art(bar, "Progress Bar/Foreground", typeof(UIFilledSprite)).transform;
 		Art(bar, "Label Name", typeof(UISysFontLabel));
-		GameObject combo = Utility.GetBattleUIsPrefab("UIs/NGUI UIs/Prefabs/ComboItem");
-		combo.AddComponent<ComboLogController>();
-		Art(combo, "Label", typeof(UILabel));
-		GameObject log = Utility.GetBattleUIsPrefab("UIs/NGUI UIs/Prefabs/LogItem");
-		log.AddComponent<LogController>();
+		Art(With(Prefab("UIs/NGUI UIs/Prefabs/ComboItem"), typeof(ComboLogController)), "Label", typeof(UILabel));
+		GameObject log = With(Prefab("UIs/NGUI UIs/Prefabs/LogItem"), typeof(LogController));
 		Art(log, "Label", typeof(UISysFontLabel));
 		Art(log, "Bg", typeof(UISprite));
-		GameObject words = Utility.GetBattleUIsPrefab("UIs/NGUI UIs/Prefabs/Panel CharWordBox");
-		words.AddComponent<CharWordBox>();
+		GameObject words = With(Prefab("UIs/NGUI UIs/Prefabs/Panel CharWordBox"), typeof(CharWordBox));
 		Art(words, "Box", typeof(UISprite));
 		Art(words, "Text", typeof(UISysFontLabel));
-		foreach (XmlData.XmlEftBundleCode code in Xmls.Instance.trapBundleCodes)
-		{
-			GameObject trap = (GameObject)Resources.Load("AOH_Battle/Packs/TrapPacks/" + code.prefabPath, typeof(GameObject));
-			if (trap.GetComponent<TrapData>() != null) continue;
-			trap.AddComponent<tk2dAnimatedSprite>();
-			trap.AddComponent<TrapAniController>();
-			trap.AddComponent<TrapData>();
-			Art(trap, "Collider", typeof(TrapCollision), typeof(BoxCollider)).GetComponent<BoxCollider>().isTrigger = true;
-		}
 
 		Application.LoadLevel("AOH_Battle");
 		GameObject loader = GameObject.Find("NetLoader");
