@@ -23,6 +23,7 @@ public static class TestGame
 		// a request cut off by the reset leaves its "in flight" flag set, as a new program start would not
 		foreach (FieldInfo f in typeof(NetworkManager).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
 			if (f.Name.StartsWith("isCMD") && f.FieldType == typeof(bool)) f.SetValue(null, false);
+		AppGlobals.isCDN = AppGlobals.isPopsNetLoad = false;   // tables from the build; a test that downloads sets isCDN
 	}
 
 	/// <summary>Starts the game server stand-in once for the test run and points WWW at it.</summary>
