@@ -45,10 +45,8 @@ public class ResourceLoader : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		// The builder is static and shared by every instance; clearing and nulling it here leaves
-		// it null for any later instance of this class in the same run.
+		// The builder is static and shared by every instance, so it is only cleared here.
 		sb.Remove(0, sb.Length);
-		sb = null;
 		btlCtrl = null;
 	}
 

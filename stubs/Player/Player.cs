@@ -23,7 +23,7 @@ public static class Player
 			("Building Manager", new[] { "BuildingManager" }), ("MapSound", new[] { "MapSound" }),
 			("InAppPurchaseModule", new[] { "InAppSampleScript" }), ("TapjoyModule", new[] { "DRATADEXTapjoySrcipt" }),
 			("MopubModule", new[] { "DRATADEXMopubScript" }), ("Quest Observer", new[] { "QuestObserver" }) },
-		["AOH_Battle"] = new[] { ("BattleControl", new[] { "BattleControl" }), ("NetLoader", new[] { "NetLoad" }),
+		["AOH_Battle"] = new[] { ("BattleControl", new[] { "BattleControl" }), ("NetLoader", new[] { "NetLoad" }), ("ResourceLoader", new[] { "ResourceLoader" }),
 			("Panel Skill Buttons", new[] { "SkillButtonsManager" }), ("PanelTrapGuide", new string[0]), ("Panel EnemyInfo", new string[0]),
 			("Buff Base Point", new string[0]), ("Log Gen Point", new string[0]), ("Combo Gen Point", new string[0]) },
 		["AOH_Intro"] = new[] { ("IntroManager", new[] { "IntroManager" }) },   // the story intro; no code names its scene

@@ -28,6 +28,17 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void ASecondBattleInOneRunStillLoadsItsArtAheadOfTheFight()
+	{
+		for (int battle = 0; battle < 2; battle++)
+		{
+			TestGame.BattleScene("Chapter1", 2);
+			Transform loader = GameObject.Find("ResourceLoader").transform;
+			Assert.True(TestGame.RunUntil(() => loader.Cast<Transform>().Any(r => r.name.StartsWith("rBuf")), 30));
+		}
+	}
+
+	[Fact]
 	public void APartyBattlePutsEachEnemyHeroInAnAreaOfItsOwnWithTheBotsBesideIt()
 	{
 		BattleControl btl = TestGame.BattleScene("Chapter1", 1, 1, ud => {
