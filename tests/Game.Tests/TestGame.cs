@@ -1,6 +1,7 @@
 // Shared set-up for the job tests: a fresh engine, the game server stand-in on a free loopback port,
 // a new player as the title makes one, and scenes built from the Player's scene table.
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -321,4 +322,410 @@ public static class TestGame
 		GameObject popup = GameObject.Find("PopupSelect(Clone)") ?? GameObject.Find("PopupAlert(Clone)");
 		return popup == null ? null : Utility.FindGameObject(popup, "LblMsg").GetComponent<UISysFontLabel>().Text;
 	}
+
+	// The town UI under "Map Main UI" as the scene holds it: one name a line, a child one space deeper.
+	public const string UiTree = @"PostQuestPanel
+ BtnPost
+  SprNew
+ BtnHub
+  SSprHubCountBack
+  LblHubCount
+ProfilePanel
+ BtnProfile
+ Face
+ LblLevel
+FriendPanel
+ BtnSocialCare
+  Background
+ BtnSocialSupport
+  Background
+ BtnSocialSteal
+  Background
+ SprSocialCareNum
+ SprSocialSupportNum
+ SprSocialStealNum
+FriendMainCmdPanel
+ SubMenuRoot
+  BtnHome
+  BtnSocial
+  BtnOption
+  SprHomeOff
+  SprSocialOff
+  SprOptionOff
+UserInfoPanel
+ ProgExp
+ LblStar
+ LblGold
+ LblPotion
+ BtnStarPlus
+MainCmdPanel
+ SubMenuRoot
+  BtnVillage
+  BtnHero
+  BtnSocial
+  BtnEtc
+  SprVillageOff
+  SprHeroOff
+  SprSocialOff
+  SprEtcOff
+  SubVillageMenuRoot
+   BtnBuild
+   BtnDeco
+   BtnEdit
+  SubHeroMenuRoot
+   BtnHeroes
+   BtnScout
+   BtnCombine
+   BtnItem
+   BtnSoldier
+  SubSocialMenuRoot
+   BtnFriends
+   BtnAttack
+  SubEtcMenuRoot
+   BtnStarshop
+   BtnAchivement
+   BtnSetup
+BdBuildPanel
+ BtnBuild
+ BtnRotate
+ BtnRemove
+ BtnCancel
+ SprBuildBtnBg
+ SprRotateBtnBg
+ SprRemoveBtnBg
+ EmptyArea
+BdInfoPanel
+ LblBdName
+ BdConstructingCtrlPanel
+  LblBdComent
+  LblTimeNum
+  LblProgress
+  ProgProgress
+  BtnFinishNow
+  BtnCancel
+  CostPanel
+   LblFinishStar
+  SprBdIcon
+  SprConstruting
+ BdUpgradingCtrlPanel
+  LblChangeLv
+  LblTimeNum
+  LblProgress
+  ProgProgress
+  BtnFinishNow
+  CostPanel
+   LblFinishStar
+  SprBdIcon
+  SprBdUpgrading
+ BdMakingCtrlPanel
+  LblItemName
+  LblTimeNum
+  LblProgress
+  ProgProgress
+  SprWorkSlot
+  BtnFinishNow
+  BtnCancel
+  CostPanel
+   LblFinishStar
+  SprMaking
+ BdTrainingCtrlPanel
+  LblLevelName
+  LblTimeNum
+  LblProgress
+  ProgProgress
+  SprWorkSlot
+  BtnFinishNow
+  BtnCancel
+  CostPanel
+   LblFinishStar
+  SprTraining
+ BdRewardingCtrlPanel
+  LblItemName
+  LblTimeNum
+  LblProgress
+  ProgProgress
+  BtnFinishNow
+  BtnRemove
+  CostPanel
+   LblFinishStar
+  SprGoldIcon
+  SprExpIcon
+  SprMaking
+ EmptyAreaBdInfo
+AnchorLeft
+ QuestPanel
+ QuestButtonPanel
+  BtnQ
+ MultyMakePanel
+  BasePanel
+   HarvestPanel
+    BtnSelected
+     Background
+    LblSysName
+   BdSelectPanel
+    BtnSelected
+     Background
+    LblSysName
+   MakeSelectPanel
+    BtnSelected
+     Background
+    LblSysName
+    LblBdEA
+  MMakeBdSelectPanel
+   Panel0
+    BtnSelected
+    LblSysName
+   Panel1
+    BtnSelected
+    LblSysName
+   Panel2
+    BtnSelected
+    LblSysName
+   Panel3
+    BtnSelected
+    LblSysName
+ MultyMakeButtonPanel
+  BtnHammer
+ SimpleNoticePanel
+  LblSysNotice
+AnchorEdit
+ BtnEditBack
+CostUpPanel";
+
+	// A new player's town (with the town the login loaded, if any): the scene from the Player's table, then the
+	// objects its scripts find by name; its first frames build the town.
+	public static MapManager LoadTown(bool signUp, Action saved = null)
+	{
+		UserData ud = TestGame.NewPlayer();
+		if (signUp) TestGame.SignUp();
+		ud.tutorialCompleted = true;
+		ud.saveDataLoadCompleted = true;
+		MapManager.isMapTouchActive = true;
+		MapUIManager.isEditMode = false;
+		BuildingManager.Instance.Reset();
+		AppGlobals.noticePosters.Clear();                       // a first day: no posters, events or daily count yet
+		AppGlobals.starShopEvents.Clear();
+		AppGlobals.startDailyTick = AppGlobals.lastDateTick = 0;
+		AppGlobals.dailyCount = 0;
+		AppGlobals.SERVER_TIME = DateTime.Now;                  // the clock the login took from CMD099
+		AppGlobals.LAST_SERVER_PLAYTIME = Time.time;
+		if (saved != null) saved();
+		TownArt();
+		EngineHost.BuildScene = name => { Player.BuildScene(name); DressTown(); };
+		TestGame.LoadScene("GameBuild");
+		EngineHost.Step();
+		return GameObject.Find("Map Manager").GetComponent<MapManager>();
+	}
+
+	// Buildings of the saved town, at placement cell (row i, column j) of the land-0 grid.
+	public static void Save(params SaveData.BdData[] saved)
+	{
+		foreach (SaveData.BdData bd in saved)
+			(bd.refBdType == "deco" ? BuildingManager.Instance.decosData : BuildingManager.Instance.bdsData).Add(bd);
+	}
+
+	public static SaveData.BdData Saved(string name, int i, int j)
+	{
+		int index = Xmls.Instance.GetBdArrayIndex(name);
+		XmlData.XmlBuilding b = Xmls.Instance.buildings[index];
+		return new SaveData.BdData { refBdType = b.bdType, refBdIndex = index, curBdState = (int)BuildingData.BdState.Working,
+			bdKey = 100 + i * 20 + j, bdLevel = 1, expMax = 100, buildTilePos = Cell(i, j, (int)b.baseSize.x) };
+	}
+
+	public static Vector3 Cell(int i, int j, int w) { return new Vector3(1240f + (i + j) * 40f + 40f * (w - 1), 1480f + (i - j) * 20f, 0f); }
+
+	public static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	// Scene objects (built before the scripts wake): camera, sets, gestures and the UI tree.
+	public static void DressTown()
+	{
+		GameObject cam = new GameObject("Map Camera");
+		Camera camera = cam.AddComponent<Camera>();
+		camera.orthographicSize = Globals.CAMERA_ORIGIN_SIZE;
+		cam.AddComponent<TweenPosition>().enabled = false;
+		cam.AddComponent<MapZoomManager>().zoomMethod = MapZoomManager.ZoomMethod.FOV;   // the 2D map zooms by its ortho size
+		new GameObject("Tile Set");
+		new GameObject("Wall Set");
+		GameObject bdSet = new GameObject("BD Set");
+		Child(bdSet, "Bds");
+		Child(bdSet, "Decos");
+		Child(new GameObject("Map Background"), "Collect");
+		GameObject global = new GameObject("Global Components");
+		Child(global, "Default Long Press").AddComponent<LongPressGestureRecognizer>();
+		MapManager map = GameObject.Find("Map Manager").GetComponent<MapManager>();
+		map.mapCamera = camera;
+		map.dragGesture = Child(global, "Default Drag").AddComponent<DragGestureRecognizer>();
+
+		Widgets(GameObject.Find("Map Main UI"), UiTree);
+	}
+
+	// Builds a tree of widgets (one name a line, a child one space deeper) under root, in the scene or in a
+	// prefab as root is; each gets the widget its name tells: Btn/Chk/EmptyArea a button, Lbl a label, Spr a
+	// sprite, Prog a slider, UIGrid a grid.
+	public static void Widgets(GameObject root, string tree)
+	{
+		List<string> path = new List<string>();
+		foreach (string line in tree.Split('\n'))
+		{
+			string name = line.Trim();
+			int depth = line.Length - line.TrimStart().Length;
+			path.RemoveRange(depth, path.Count - depth);
+			path.Add(name);
+			List<Type> types = new List<Type>();
+			if (name.StartsWith("Btn") || name.StartsWith("Chk") || name.StartsWith("EmptyArea")) types.Add(typeof(UIButtonMessage));
+			else if (name.StartsWith("Lbl")) { types.Add(typeof(UILabel)); types.Add(typeof(UISysFontLabel)); }
+			else if (name.StartsWith("Spr") || name.StartsWith("SSpr") || name == "Background") types.Add(typeof(UISprite));
+			else if (name.StartsWith("Prog") || name == "SkillBar") types.Add(typeof(UISlider));
+			else if (name == "UIGrid") types.Add(typeof(UIGrid));
+			if (name == "BtnSelected") types.Add(typeof(UIImageButton));
+			TestGame.Art(root, string.Join("/", path), types.ToArray());
+		}
+	}
+
+	static GameObject Prefab(string name) { return (GameObject)Resources.Load("AOH_Build/Prefab/" + name, typeof(GameObject)); }
+
+	// The town prefabs' own parts and scripts, as the art holds them.
+	public static void TownArt()
+	{
+		GameObject tile = Prefab("Map/Build/Tile");
+		tile.AddComponent<MeshRenderer>();
+		tile.AddComponent<tk2dSprite>();
+		TestGame.Art(tile, "Net", typeof(MeshRenderer));
+		Prefab("Map/Build/Wall").AddComponent<tk2dSprite>().collection = (tk2dSpriteCollectionData)Resources.Load("TownFence", typeof(tk2dSpriteCollectionData));
+		for (int w = 1; w <= 4; w++)
+			for (int h = 1; h <= 4; h++)
+				Prefab("Map/BdBase" + w + "x" + h).AddComponent<tk2dStaticSpriteBatcher>().batchedSprites = new[] { new tk2dBatchedSprite() };
+		foreach (string name in new[] { "Map/Build/Bd", "Map/Build/BdCommand" })
+		{
+			GameObject bd = Prefab(name);
+			TestGame.Art(bd, "Bd", typeof(tk2dAnimatedSprite), typeof(BoxCollider)).GetComponent<BoxCollider>().size = new Vector3(80f, 80f, 1f);
+			GameObject construct = TestGame.Art(bd, "Construct", typeof(tk2dAnimatedSprite), typeof(BoxCollider));
+			construct.GetComponent<BoxCollider>().size = new Vector3(80f, 80f, 1f);
+			construct.tag = "BUILD_BD";
+			GameObject bubble = TestGame.Art(bd, "Bubble", typeof(BoxCollider));
+			bubble.GetComponent<BoxCollider>().size = new Vector3(40f, 40f, 1f);
+			bubble.tag = "BD_BUBBLE";
+			bubble.transform.localPosition = new Vector3(0f, 70f, 0f);
+			TestGame.Art(bd, "Bubble/SprResult", typeof(UISprite));
+			TestGame.Art(bd, "Bubble/SprRotten");
+			TestGame.Art(bd, "AniSelect", typeof(tk2dAnimatedSprite));
+			TestGame.Art(bd, "AniReady", typeof(tk2dAnimatedSprite));
+			TestGame.Art(bd, "AniWorking/Bar", typeof(tk2dSlicedSprite));
+			TestGame.Art(bd, "AniWorking/Working");
+			bd.AddComponent<BuildingData>();
+		}
+		GameObject icons = Prefab("Map/BtnIcons");
+		TestGame.Art(icons, "SprEIcon");
+		TestGame.Art(icons, "SprNIcon");
+		icons.AddComponent<ButtonIcons>();
+		GameObject scroll = Prefab("Map/QuestIconScroll");
+		TestGame.Art(scroll, "UIGrid", typeof(UIGrid));
+		scroll.AddComponent<UIDraggablePanel>();
+		Prefab("Map/ThumbnailFace").AddComponent<MyThumbnail>();
+		Prefab("Map/BdFace").AddComponent<MyThumbnail>();
+		Prefab("Map/BdFace").AddComponent<MeshRenderer>();
+		Prefab("Collect/GoldCollect").AddComponent<Collect>();
+		Prefab("Collect/ExpCollect").AddComponent<Collect>();
+		TestGame.TownPopups();
+
+		Widgets(Prefab("Shop/ShopMenu"), ShopTree);
+		Prefab("Shop/ShopMenu").AddComponent<ShopMenuManager>();
+		Widgets(Prefab("Shop/ShopMenuBd"), "SprLeftArrow\nSprRightArrow");
+		Prefab("Shop/ShopMenuBd").AddComponent<ShopMenuBdManager>();
+		TestGame.Art(Prefab("Shop/ShopMenuBdScroll"), "UIGrid", typeof(UIGrid));
+		GameObject card = Prefab("Shop/ShopMenuBdItem");
+		Widgets(card, CardTree);
+		card.AddComponent<UIButtonMessage>();
+		Utility.FindGameObject(card, "SprBd").AddComponent<UISpriteAnimation>();
+
+		Widgets(Prefab("Shop/ShopMenuExpand"), "UIGrid\nSprLeftArrow\nSprRightArrow");
+		Prefab("Shop/ShopMenuExpand").AddComponent<ShopMenuExpandManager>();
+		GameObject land = Prefab("Shop/ShopMenuExpandItem");
+		Widgets(land, CardTree + "\nSprLocked\nSprRewardIcon");
+		land.AddComponent<UIButtonMessage>();
+
+		Widgets(Prefab("Product/ProductPopup"), ProductTree);
+		Prefab("Product/ProductPopup").AddComponent<ProductPopup>();
+		GameObject item = Prefab("Product/ProductPopupTableItem");
+		Widgets(item, ProductItemTree);
+		item.AddComponent<UIButtonMessage>();
+	}
+
+	public const string ProductTree = @"MenuPanel
+ LblGold
+ LblStar
+ BtnClose
+ BtnUpgrade
+ LblBdName
+ LblUpgGold
+ SprUpgCostBox
+ SprUpgGoldIcon
+ SlicedBdNameBox
+ContentPanel
+ ScrollPanel
+  UIGrid";
+
+	public const string ProductItemTree = @"BtnInfo
+SprLocked
+SprBg
+FrontRoot
+ SprFrontBase
+ LblName
+ SkillLevel
+  SprStar0
+  SprStar1
+  SprStar2
+  SprStar3
+  SprStar4
+ SprProduct
+ SkillGauge
+  SkillBar
+  LblValue
+ LblCoin
+ LblTime
+ LblEA
+ LblLimit
+BackRoot
+ LblExplain
+ LblBonusGold
+ LblBonusExp";
+
+	public const string ShopTree = @"MenuPanel
+ SprTitleIcon
+ SprTitleFont
+ LblStar
+ LblGold
+ BtnClose
+ BtnBack
+DecoBottomPanel
+ SprTreeArrow
+ SprBeautyArrow
+ SprFloorArrow
+ ChkTabTree
+ ChkTabBeauty
+ ChkTabFloor
+ItemBottomPanel";
+
+	public const string CardTree = @"BtnInfo
+BtnBuy
+FrontRoot
+ SprBg
+ SprFrontBase
+ SprBd
+ LblName
+ LblLevel
+ SprLock
+ LblLockText
+ LblCoin
+ LblTime
+ SprCoinIcon
+ SprTimeIcon
+BackRoot
+ LblExplain
+ LblBonusExp";
 }

@@ -858,4 +858,87 @@ Type2Panel:BoxCollider
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server);
 		}
 	}
+
+	// ---- T29 support and steal in a friend's full town; T31 the pop-up timer; T35 the back key
+
+	[Fact]
+	public void SupportAndStealInAFriendsTownPayMeAndTellTheFriend()
+	{
+		string code = null;
+		MapManager map = TestGame.LoadTown(true, () => {
+			code = Other(out string name);
+			NetData.UserData friend = new NetData.UserData { userCode = code, userID = name, cureCount = 2, supportCount = 2, stealCount = 1 };
+			UserData.Instance.friendUsers.Add(friend);
+			UserData.Instance.isVisit = true;
+			UserData.Instance.selectedVisitUser = friend;
+			UserData.Instance.selectedVisitUserIdx = 0;
+			AppGlobals.startDailyTick = UserData.Instance.NowTime().Ticks;   // my own town seen today
+			SaveData.BdData mill = TestGame.Saved("windmill", 9, 3), gym = TestGame.Saved("herotraining", 3, 9);
+			mill.rewarding = mill.mResultAnimation = true;
+			gym.working = true;
+			gym.workingStartTime = UserData.Instance.NowTime();
+			gym.workingTimeMax = 600f;
+			TestGame.Save(TestGame.Saved("commander", 8, 8), mill, gym);
+		});
+		foreach (string cost in new[] { "Heart", "Gold", "Exp" })
+			Dress(Prefab("Map/Build/CostUp" + cost), "LblValue", true).AddComponent<Costup>();
+		UserData ud = UserData.Instance;
+		ud.userSocial = 20;
+		BuildingData windmill = BuildingManager.Instance.bds[1].GetComponent<BuildingData>(), training = BuildingManager.Instance.bds[2].GetComponent<BuildingData>();
+		int gold = ud.getUserGold();
+
+		map.BdBubbleClicked(Utility.FindGameObject(windmill.gameObject, "Bubble"));   // steal: CMD018 "SOCIAL" type 4
+		TestGame.RunUntil(() => ud.friendUsers[0].stealCount == 0);
+		Assert.Equal(gold + windmill.refBd.rewardGold / 2, ud.getUserGold());
+		Assert.Equal(19f, ud.userSocial);
+		Assert.Equal(4, windmill.socialType);
+		map.BdBubbleClicked(Utility.FindGameObject(windmill.gameObject, "Bubble"));   // the same building again: refused
+		Assert.Equal(MsgId.MsgSocialCmdRuned, Shown("PopupAlert(Clone)"));
+		TestGame.TapPopup("BtnOk");
+
+		gold = ud.getUserGold();
+		map.BdBubbleClicked(Utility.FindGameObject(training.gameObject, "Bubble"));   // support: type 2, paid as care
+		TestGame.RunUntil(() => ud.friendUsers[0].supportCount == 1);
+		Assert.Equal(gold + 19, ud.getUserGold());
+		Assert.Equal(20f, ud.userSocial);
+		Assert.Equal(2, training.socialType);
+		string inbox = Post("CMD019", code, "0");
+		Assert.StartsWith("2|", inbox);
+		Assert.Contains("|4|" + ud.userName + "|", inbox);
+		Assert.Contains("|2|" + ud.userName + "|", inbox);
+	}
+
+	[Fact]
+	public void ThePopUpTimerTakesTheServersRecallThenGivesTheReturningBonus()
+	{
+		TestGame.LoadTown(true, () => {
+			AppGlobals.startDailyTick = UserData.Instance.NowTime().AddDays(-8).Ticks;   // last played 8 days ago
+			UserData.Instance.serverRecalls.Add(new NetData.ServerGift { item_type = "2", amount = "-30" });
+		});
+		UserData ud = UserData.Instance;
+		ud.UserGoldChange(100);
+		TestGame.RunUntil(() => ud.serverRecalls.Count == 0, 120);   // the first tick: the recall
+		Assert.Equal(70, ud.getUserGold());
+		Assert.Null(GameObject.Find("PopupAlert(Clone)"));
+		TestGame.RunUntil(() => GameObject.Find("PopupAlert(Clone)") != null, 60);   // the next: the returning bonus
+		Assert.Equal(MsgId.MsgBackBonus, Shown("PopupAlert(Clone)"));
+		Assert.Equal(70 + AppGlobals.BACKUSER_GOLDBONUS, ud.getUserGold());
+		Assert.Equal(UserData.Instance.NowTime().DayOfYear, new DateTime(AppGlobals.startDailyTick).DayOfYear);
+		TestGame.RunUntil(() => !NetworkManager.CheckNet());    // CMD006 kept the recall on the server
+		SaveManager.LoadNetUserData(Post("CMD005", AppGlobals.USER_CODE, AppGlobals.USER_CODE).Split('|')[10], false);
+		Assert.Equal(70, ud.getUserGold());
+	}
+
+	[Fact]
+	public void TheBackKeyInTownAsksToEndTheGameAndASecondOneCancels()
+	{
+		TestGame.LoadTown(false);
+		Back();
+		Assert.Equal(MsgId.MsgEndGame, Shown("PopupSelect(Clone)"));
+		Assert.False(MapManager.isMapTouchActive);
+		Back();
+		EngineHost.Step();
+		Assert.Null(GameObject.Find("PopupSelect(Clone)"));
+		Assert.True(MapManager.isMapTouchActive);
+	}
 }
