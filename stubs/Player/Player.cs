@@ -12,7 +12,7 @@ public static class Player
 	// scene -> (root object name, game script type names it carries)
 	public static readonly Dictionary<string, (string root, string[] scripts)[]> Scenes = new Dictionary<string, (string, string[])[]>
 	{
-		["FH_Intro"] = new[] { ("FH_Intro", new[] { "FH_Intro" }), ("ProgressView", new[] { "ProgressView" }) },
+		["FH_Intro"] = new[] { ("FH_Intro", new[] { "FH_Intro" }), ("ProgressView", new[] { "ProgressView" }), ("DebugWindow", new[] { "DebugWindow" }) },
 		["AOH_CDN"] = new[] { ("CDNMenu", new[] { "CDNMenu" }) },
 		["AOH_Title"] = new[] {
 			("Title", new[] { "TitleMenu" }), ("TitleSound", new[] { "TitleSound" }),
