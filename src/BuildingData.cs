@@ -549,11 +549,11 @@ public class BuildingData : MonoBehaviour
 							{
 								tk2dAnimatedSprite sprite = sprBd.GetComponent<tk2dAnimatedSprite>();
 								
-								// Both halves of the time pick work_1, so logging and stock farms
-								// show a single work clip for the whole run.
+								// Logging and stock farms play work_0 for the first half of the
+								// time and work_1 for the second.
 								if (WorkingTime <= (workingTimeMax / 2))
 								{
-									string aniCompleteName = "work_1";
+									string aniCompleteName = "work_0";
 									if (sprite.clipId != sprite.GetClipIdByName(aniCompleteName))
 									{
 										sprite.clipId = sprite.GetClipIdByName(aniCompleteName);

@@ -806,7 +806,7 @@ public class CharacterData {
 		cd.hit = cd.level * Xmls.Instance.npcFomula[cd.typeId].hitVal1 + cd.dex * Xmls.Instance.npcFomula[cd.typeId].hitVal2;
 
 		//AVO
-		cd.avo = cd.level * Xmls.Instance.npcFomula[cd.typeId].hitVal1 + cd.dex * Xmls.Instance.npcFomula[cd.typeId].hitVal2;
+		cd.avo = cd.level * Xmls.Instance.npcFomula[cd.typeId].avoVal1 + cd.dex * Xmls.Instance.npcFomula[cd.typeId].avoVal2;
 
 		//CRI
 		cd.cri = Xmls.Instance.npcFomula[cd.typeId].criVal1 + cd.level * Xmls.Instance.npcFomula[cd.typeId].criVal2;

@@ -77,6 +77,7 @@ public partial class MapUIManager : MonoBehaviour
 							// the training unit.
 							CheckTrainingHero();
 
+							curBdInfoTrainingUnit = null;
 							if (bdInfo.refBd.bdNameEng == "herotraining")
 							{
 								for (int i = 0; i < UserData.Instance.myHeroes.Count; i++)
@@ -100,9 +101,7 @@ public partial class MapUIManager : MonoBehaviour
 								}
 							}
 
-							// curBdInfoTrainingUnit is only assigned inside the loops and is not
-							// cleared in this method, so a unit found on an earlier open is still
-							// held here when no unit matches now.
+							// No unit of mine training in this hall (e.g. a friend's) leaves it null.
 							if (curBdInfoTrainingUnit == null)
 							{
 								curBdInfoUI = BdInfoType.TrainerReady;

@@ -132,9 +132,7 @@ public static partial class NetworkManager
 	//012
 	public static void CMD012(string user_id, string nextCmd)
 	{
-		// This method clears its busy flag before sending, while CMD011 and the others set theirs
-		// to true.
-		isCMD012 = false;
+		isCMD012 = true;
 		sb.Remove (0, sb.Length);
 		sb.Append (user_id);
 		string[] service = new string[3];
