@@ -150,10 +150,9 @@ public class ShopMenuStorageManager : MonoBehaviour
                 Utility.FindGameObject(bdCard.gameObject, "FrontRoot").SetActive(true);
 
                 // The card's GameObject name is its index as set in InitItemCard, so renaming
-                // cards breaks this parse. The index is looked up in Xmls.Instance.buildings, not
-                // in storageBuilding.
+                // cards breaks this parse.
                 int idx = int.Parse(bdCard.gameObject.name.Trim());
-                if (Xmls.Instance.buildings[idx].bdWorkType == "reward")
+                if (UserData.Instance.storageBuilding[idx].bdWorkType == "reward")
                 {
                     Utility.FindGameObject(bdCard.gameObject, "SprFrontBase").GetComponent<UISprite>().spriteName = "ui_shop_build_infobase02";
                 }

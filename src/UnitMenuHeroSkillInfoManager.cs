@@ -163,9 +163,7 @@ public class UnitMenuHeroSkillInfoManager : MonoBehaviour {
 			else if(skill.skillInfo.id <= 11) {
 				tag = new string[2];
 				tag[0] = CharacterSkill.GetLastEftValue(skill.skillInfo.id, print_lv) + "";
-				// This uses the skill's current level, not print_lv, so on the next-level panel
-				// this tag still shows the current level.
-				tag[1] = skill.level + "";
+				tag[1] = print_lv + "";
 			}
 			//=====< id = 12 ~ 14 >=====
 			else if(skill.skillInfo.id <= 14) {

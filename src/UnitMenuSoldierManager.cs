@@ -1419,7 +1419,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         }
 
-        else if (component.msgId == MsgId.MsgNoStar)
+        else if (component.msgId == MsgId.MsgNoGold)
 
         {
 

@@ -236,6 +236,31 @@ public static class TestGame
 		return btl;
 	}
 
+	/// <summary>The soldier menu with its five cards (Unit/UnitMenuSoldier) under "UnitMenu", after its Start.</summary>
+	public static UnitMenuSoldierManager SoldierMenu()
+	{
+		GameObject art = (GameObject)Utility.GetTownPrefab("Unit/UnitMenuSoldier");
+		if (art.GetComponent<UnitMenuSoldierManager>() == null) art.AddComponent<UnitMenuSoldierManager>();
+		for (int i = 0; i < 5; i++)
+		{
+			string card = "SL_CardPanel/Soldier" + i + "/";
+			Art(art, card.TrimEnd('/'), typeof(UIButtonMessage));
+			Art(art, card + "Front/SprFrontBase", typeof(UISprite));
+			Art(art, card + "Front/SprFace", typeof(UISprite), typeof(UISpriteAnimation));
+			foreach (string l in new[] { "Back/LblExplain", "FrontTop/LblClass", "FrontTop/LblLevel", "LockRoot/LblLevel", "LockRoot/LblLockText" })
+				Art(art, card + l, typeof(UISysFontLabel));
+			foreach (string p in new[] { "FrontTop/ProgHP", "FrontTop/ProgEXP" }) Art(art, card + p, typeof(UISlider));
+			Art(art, card + "FrontTop/LblPriceFont", typeof(UILabel));
+			foreach (string b in new[] { "TopPanel/BtnInfo", "BtnBuyNow" }) Art(art, card + b, typeof(UIButtonMessage));
+			foreach (string p in new[] { "TopPanel/SprAniLevelUp", "TopPanel/SprAniUse", "SprPriceBase", "SprPriceIcon", "SprHPBase", "LockRoot/SprLock" })
+				Art(art, card + p);
+		}
+		UnitMenuSoldierManager soldiers = ((GameObject)UnityEngine.Object.Instantiate(art)).GetComponent<UnitMenuSoldierManager>();
+		soldiers.transform.parent = new GameObject("UnitMenu").transform;
+		EngineHost.Step();                                      // Start: the cards from the Building Manager
+		return soldiers;
+	}
+
 	/// <summary>The reward window's art (Reward/MainReward) as RewardMenuManager looks it up.</summary>
 	public static void RewardArt()
 	{

@@ -167,37 +167,12 @@ public class TownUnitTests
 		Assert.Equal(limit + 5, ud.GetHeroLimit());
 	}
 
-	// The soldier menu with its five cards (Unit/UnitMenuSoldier), as UnitMenuSoldierManager looks them up.
-	static UnitMenuSoldierManager Soldiers()
-	{
-		GameObject art = (GameObject)Utility.GetTownPrefab("Unit/UnitMenuSoldier");
-		art.AddComponent<UnitMenuSoldierManager>();
-		for (int i = 0; i < 5; i++)
-		{
-			string card = "SL_CardPanel/Soldier" + i + "/";
-			TestGame.Art(art, card.TrimEnd('/'), typeof(UIButtonMessage));
-			TestGame.Art(art, card + "Front/SprFrontBase", typeof(UISprite));
-			TestGame.Art(art, card + "Front/SprFace", typeof(UISprite), typeof(UISpriteAnimation));
-			foreach (string l in new[] { "Back/LblExplain", "FrontTop/LblClass", "FrontTop/LblLevel", "LockRoot/LblLevel", "LockRoot/LblLockText" })
-				TestGame.Art(art, card + l, typeof(UISysFontLabel));
-			foreach (string p in new[] { "FrontTop/ProgHP", "FrontTop/ProgEXP" }) TestGame.Art(art, card + p, typeof(UISlider));
-			TestGame.Art(art, card + "FrontTop/LblPriceFont", typeof(UILabel));
-			foreach (string b in new[] { "TopPanel/BtnInfo", "BtnBuyNow" }) TestGame.Art(art, card + b, typeof(UIButtonMessage));
-			foreach (string p in new[] { "TopPanel/SprAniLevelUp", "TopPanel/SprAniUse", "SprPriceBase", "SprPriceIcon", "SprHPBase", "LockRoot/SprLock" })
-				TestGame.Art(art, card + p);
-		}
-		UnitMenuSoldierManager soldiers = ((GameObject)Object.Instantiate(art)).GetComponent<UnitMenuSoldierManager>();
-		soldiers.transform.parent = new GameObject("UnitMenu").transform;
-		EngineHost.Step();                                                  // Start: the cards from the Building Manager
-		return soldiers;
-	}
-
 	[Fact]
 	public void ASoldierIsHiredForGoldOnceItsTrainingHallAndLevelAllowIt()
 	{
 		Town();
 		BuildingManager building = BuildingManager.Instance;
-		UnitMenuSoldierManager soldiers = Soldiers();
+		UnitMenuSoldierManager soldiers = TestGame.SoldierMenu();
 		ud.UserGoldChange(ud.mySoldiers[0].priceGold + 7);
 
 		Tap(soldiers.gameObject, "Soldier0");
@@ -221,7 +196,7 @@ public class TownUnitTests
 	public void ASoldierHiredForStarsIsUnlockedAtOnce()
 	{
 		Town();
-		UnitMenuSoldierManager soldiers = Soldiers();
+		UnitMenuSoldierManager soldiers = TestGame.SoldierMenu();
 		ud.UserStarChange(ud.mySoldiers[3].priceStar + 2);
 
 		Tap(Utility.FindGameObject(soldiers.gameObject, "Soldier3"), "BtnBuyNow");
@@ -450,27 +425,11 @@ public class TownUnitTests
 		Assert.Equal(success ? atk + Xmls.Instance.itemUpgrade[level].swordAtk : atk, ud.invenItemWeapon[0].atk);
 	}
 
-	// The reward window's art (Reward/MainReward) as RewardMenuManager looks it up.
-	static void RewardArt()
-	{
-		GameObject art = (GameObject)Utility.GetTownPrefab("Reward/MainReward");
-		art.AddComponent<RewardMenuManager>();
-		foreach (string b in new[] { "BasePanel/btnOK", "Base2Panel/btnOK" }) TestGame.Art(art, b, typeof(UIButtonMessage));
-		foreach (string p in new[] { "BasePanel/SprTitleEffect", "EffectPanel", "QuestRewardPanel/BtnSpecialReward", "QuestSpecialRewardPanel/SprRewardItem", "GradeUpPanel/SkillLevel", "LevelUpRewardPanel/FacePanel/SprPhotoGuide" })
-			TestGame.Art(art, p);
-		foreach (string l in new[] { "LevelUpRewardPanel/LblLevel", "LevelUpRewardPanel/LblVal1Num", "LevelUpRewardPanel/LblVal2Num",
-			"QuestRewardPanel/LblVal1Num", "QuestRewardPanel/LblVal2Num", "QuestRewardPanel/LblVal3Num", "QuestRewardPanel/LblName", "QuestRewardPanel/LblGoalText", "QuestRewardPanel/LblGoal",
-			"QuestSpecialRewardPanel/LblRewardNum", "QuestSpecialRewardPanel/LblRewardItemName",
-			"AchivementRewardPanel/LblVal1Num", "AchivementRewardPanel/LblVal2Num", "AchivementRewardPanel/LblVal3Num", "AchivementRewardPanel/LblVal4Num", "AchivementRewardPanel/LblAchivementName", "AchivementRewardPanel/LblText",
-			"GradeUpPanel/LblVal2Num", "GradeUpPanel/LblVal3Num", "GradeUpPanel/LblText" })
-			TestGame.Art(art, l, typeof(UILabel), typeof(UISysFontLabel));
-	}
-
 	[Fact]
 	public void RewardsWaitInTheRewardWindowAndArePaidOneOkAtATime()
 	{
 		Town();
-		RewardArt();
+		TestGame.RewardArt();
 		ud.tutorialCompleted = true;
 		XmlData.XmlAchivement first = Xmls.Instance.achivements[5], second = Xmls.Instance.achivements[79];
 		int gold = ud.getUserGold(), star = ud.getUserStar();
@@ -495,7 +454,7 @@ public class TownUnitTests
 	public void QuestActionsCountUpToTheGoalThenTheQuestPaysItsRewardAndMovesOn()
 	{
 		MapUIManager ui = Town();
-		RewardArt();
+		TestGame.RewardArt();
 		Set(ui, "panelLeftQuest", new GameObject("QuestPanel"));               // the town's left quest list
 		Set(ui, "panelLeftQuestBtn", new GameObject("QuestButtonPanel"));
 		GameObject scroll = (GameObject)Utility.GetTownPrefab("Map/QuestIconScroll");
