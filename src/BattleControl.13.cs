@@ -157,8 +157,8 @@ public partial class BattleControl : MonoBehaviour {
 			}
 		} else if (Xmls.Instance.btlStarShopItem[index].eftType == "MpAllMax") {// MP全回復.
 			for (int i = 0; i < heroD.Length; i++) {
-				// Only heroes whose MP is above 0 are refilled; a hero with 0 MP keeps 0.
-				if (heroD[i] != null && heroD[i].mp > 0f) {
+				// Only living heroes are refilled, as for HP.
+				if (heroD[i] != null && heroD[i].hp > 0f) {
 					heroD[i].mp = heroD[i].mpMax;
 				}
 			}

@@ -28,7 +28,7 @@ public partial class BattleControl : MonoBehaviour
 				
 				// The first two arguments must match the GetSubQuestIndex call below. Otherwise
 				// the logged progress and the goal come from different sub-quests.
-				int userGoalNum = UserData.Instance.UserMyQuestCurrentGoalNum(101,2,0);
+				int userGoalNum = UserData.Instance.UserMyQuestCurrentGoalNum(101,2,1);
 				int subIdx = Xmls.Instance.GetSubQuestIndex(101,2);
 				XmlData.XmlSubQuests subData = Xmls.Instance.subQuests[subIdx];
 				// Only the first goal of the sub-quest is compared. A sub-quest with several goals

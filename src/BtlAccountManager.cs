@@ -329,6 +329,7 @@ public class BtlAccountManager : MonoBehaviour {
 				accountIdx = Xmls.Instance.dungeonAccount.Length - 1;
 			}
 		}
+		baseTime = (int)Xmls.Instance.dungeonAccount[accountIdx].timeBase;
 	}
 
 	/// <summary>
@@ -1737,8 +1738,8 @@ public class BtlAccountManager : MonoBehaviour {
 				}
 			}
 		} else {
-			// On a loss heroes get half the total, split by head count, at least 1.
-			int setHeroExp = totalHeroExp / 2 / heroEA;
+			// On a loss totalHeroExp is already halved: the same per-hero share as on screen, at least 1.
+			int setHeroExp = totalHeroExp / heroEA;
 			if (totalHeroExp < 3) {
 				setHeroExp = 1;
 			}
@@ -2452,8 +2453,8 @@ public class BtlAccountManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// accountIdx is recomputed here because this setter can run before Start. baseTime must match
-	/// the row that ReturnLimitTimeRank reads later.
+	/// accountIdx is recomputed here because this setter can run before Start; Start sets baseTime
+	/// again from the dungeon's row. baseTime must match the row that ReturnLimitTimeRank reads later.
 	/// </summary>
 	public void SetPlayTime(int play_time) {
 		playTime = play_time;

@@ -639,12 +639,13 @@ public class UserData : MonoBehaviour
 	/// </summary>
 	public int UserMyQuestCurrentGoalNum(int quest_no, int sub_quest_no, int goal_index)
 	{
+		// goal_index counts from 1: the callers pass 1 for the sub-quest's goals[0].
 		QuestData qd = myQuest.Find(q => q.questNo == quest_no && q.subQuestNo == sub_quest_no);
-		if (qd == null || goal_index >= qd.goalAchivement.Length)
+		if (qd == null || goal_index < 1 || goal_index > qd.goalAchivement.Length)
 		{
 			return 0;
 		}
-		return qd.goalAchivement[goal_index];
+		return qd.goalAchivement[goal_index - 1];
 	}
 
 	/// <summary>

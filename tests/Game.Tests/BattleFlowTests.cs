@@ -469,7 +469,7 @@ public class BattleFlowTests
 		ud.myQuest.Add(new QuestData { questNo = 125, subQuestNo = 2, goalAchivement = new int[1] });
 		typeof(BattleControl).GetField("isQAB_GetItem_StrangeMap2", Own).SetValue(btl, true);
 		for (int chest = 0; chest < 400 && log.childCount == 2; chest++) btl.CountMassBreak(CodeDefine.MASS_CHAPTER02);   // 5% a chest
-		Assert.StartsWith(StringText.Init(StringId.Str_StrangeMap2) + " ", log.GetChild(2).GetComponentInChildren<UISysFontLabel>().Text);
+		Assert.Equal(StringText.Init(StringId.Str_StrangeMap2) + " 1 / 99", log.GetChild(2).GetComponentInChildren<UISysFontLabel>().Text);
 		MapManager.commandCenterBuilt = false;
 	}
 

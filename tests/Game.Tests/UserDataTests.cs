@@ -119,7 +119,7 @@ public class UserDataTests
 		Assert.Equal(6, ud.clearDungeonChapter2);
 		Assert.Equal(2, ud.openDifficultDungeonChapter3[4]);
 		Assert.Equal(reset, ud.GetDungionResetTime(3, 9));
-		Assert.Equal(3, ud.UserMyQuestCurrentGoalNum(101, 2, 0));
+		Assert.Equal(3, ud.UserMyQuestCurrentGoalNum(101, 2, 1));
 		Assert.Equal(2, Assert.Single(ud.myAchivement).completedNum);
 		Assert.True(ud.tutorialCompleted);
 		Assert.Equal(9, ud.tutorialIndex);
