@@ -588,19 +588,20 @@ public class SocialMenu : MonoBehaviour
 			if(strAry[0].ToString().Trim() == "1")
 			{
 				//前フレンドデータ保存
-				NetData.UserData tmp_d = UserData.Instance.CopyNetUserData(UserData.Instance.friendUsers[UserData.Instance.selectedNetUserIdx]);
+				System.Collections.Generic.List<NetData.UserData> users = isSearchView ? UserData.Instance.searchUsers : UserData.Instance.friendUsers;
+				NetData.UserData tmp_d = UserData.Instance.CopyNetUserData(users[UserData.Instance.selectedNetUserIdx]);
 				tmp_d.faceImageUrl					=							strAry[5].ToString().Trim() ;//5  
 				// int.Parse throws if these fields are not numeric.
 				tmp_d.userLevel						=	int.Parse(			strAry[6].ToString().Trim() );//6  
 				tmp_d.userWin						=	int.Parse(			strAry[7].ToString().Trim() );//7  
 				tmp_d.userBattle					=	int.Parse(			strAry[8].ToString().Trim() );//8  
 				tmp_d.userComment					=							strAry[9].ToString().Trim() ;//9  
-				tmp_d.cureCount						=	UserData.Instance.friendUsers[UserData.Instance.selectedNetUserIdx].cureCount;
-				tmp_d.supportCount					=	UserData.Instance.friendUsers[UserData.Instance.selectedNetUserIdx].supportCount;
-				tmp_d.stealCount					=	UserData.Instance.friendUsers[UserData.Instance.selectedNetUserIdx].stealCount;
+				tmp_d.cureCount						=	users[UserData.Instance.selectedNetUserIdx].cureCount;
+				tmp_d.supportCount					=	users[UserData.Instance.selectedNetUserIdx].supportCount;
+				tmp_d.stealCount					=	users[UserData.Instance.selectedNetUserIdx].stealCount;
 				//前フレンドデータ保存
 				//保存すると画像が更新できないので毎回更新する仕様に変る
-				UserData.Instance.friendUsers[UserData.Instance.selectedNetUserIdx] = tmp_d;
+				users[UserData.Instance.selectedNetUserIdx] = tmp_d;
 				OpenFriendInfo();
 			}
 			else
