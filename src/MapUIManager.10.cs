@@ -266,7 +266,7 @@ public partial class MapUIManager : MonoBehaviour {
 		{
 			if(sender.tag.Equals("0")) // 예 버튼
 			{
-				UserData.Instance.OpenStarShop(1);
+				UserData.Instance.OpenStarShop(2);
 			}
 		}
 		else if(target.msgId == MsgId.MsgReviewGuideGoogle)

@@ -1543,7 +1543,7 @@ public class MedicalMenuManager : MonoBehaviour
             if (sender.tag == "0")
             {
                 // no gold
-                UserData.Instance.OpenStarShop(1);
+                UserData.Instance.OpenStarShop(2);
             }
         }
         Destroy(popAlert.uiRoot);

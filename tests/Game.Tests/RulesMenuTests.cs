@@ -1,0 +1,82 @@
+// Rules of the town's unit/item menus and the battle menus (T13-T20, T30, B22-B25): branches and refusals
+// through the handlers a tap reaches.
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class RulesMenuTests
+{
+	static void Set(object script, string field, object value)
+	{
+		script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(script, value);
+	}
+
+	// The star shop's art as StarShopMenu looks it up (its panels, tabs, list and card).
+	static void StarShopArt()
+	{
+		new GameObject("InAppPurchaseModule").AddComponent<InAppSampleScript>();
+		EngineHost.Step();
+		GameObject art = (GameObject)Utility.GetTownPrefab("Starshop/StarShopMenu");
+		art.AddComponent<StarShopMenu>();
+		foreach (string n in new[] { "ContentPanel", "TabPanel/SprCashArrow", "TabPanel/SprItemArrow", "TabPanel/SprGoldArrow" }) TestGame.Art(art, n);
+		foreach (string n in new[] { "MenuPanel/LblStar", "MenuPanel/LblGold" }) TestGame.Art(art, n, typeof(UILabel));
+		foreach (string n in new[] { "MenuPanel/BtnClose", "MenuPanel/BtnBack" }) TestGame.Art(art, n, typeof(UIButtonMessage));
+		foreach (string n in new[] { "CheckBoxCash", "CheckBoxItem", "CheckboxGold" }) TestGame.Art(art, "TabPanel/" + n, typeof(UIButtonMessage), typeof(UICheckbox));
+		TestGame.Art((GameObject)Utility.GetTownPrefab("Starshop/StarShopScroll"), "UIGrid", typeof(UIGrid));
+		GameObject card = (GameObject)Utility.GetTownPrefab("Starshop/StarShopScrollItem");
+		card.AddComponent<UIButtonMessage>();
+		TestGame.Widgets(card, "FrontRoot\n SprFrontBase\n SprItem\n SprClass\n SprSetType\n LblName\n LblText\n LblItemNum\n LblCoin\n SprCoinIcon\n LblTapSale\n SprTapLeft\n SprTapSaleBase\n BtnInfo\nBackRoot\n LblExplain");
+	}
+
+	[Fact]
+	public void TheMedicalCentresNoGoldPopupOpensTheStarShopOnTheGoldTab()
+	{
+		TestGame.LoadTown(false);
+		UserData ud = UserData.Instance;
+		CharacterData hero = CharacterData.CreateHero(0, 0);
+		ud.UserAddMyHero(hero);
+		hero.hp = hero.hpMax / 2f;
+		MedicalMenuManager medical = new GameObject("MedicalMenu").AddComponent<MedicalMenuManager>();
+		EngineHost.Step();
+		Set(medical, "cureHeroData", hero);
+		Set(medical, "selectedHeroIndex", ud.myHeroes.IndexOf(hero));
+		ud.UserGoldChange(-ud.getUserGold());
+		StarShopArt();
+
+		medical.SendMessage("HeroCureClicked");
+		Assert.Equal(Strings.InitString(MsgId.MsgNoGold), TestGame.PopupText());
+		TestGame.TapPopup("BtnOk");
+
+		StarShopMenu shop = GameObject.Find("ShopMenu").GetComponent<StarShopMenu>();
+		Assert.Equal(StarShopMenu.TabMenu.Gold, shop.SelectedTabMenu);      // as every other menu's no-gold answer
+	}
+
+	[Fact]
+	public void SkillPointsAreBoughtForStarsOneAtATimeUpToTheCap()
+	{
+		TestGame.LoadTown(false);
+		UserData ud = UserData.Instance;
+		CharacterData hero = CharacterData.CreateHero(0, 0);                 // level 1: every point is a bought one
+		ud.UserAddMyHero(hero);
+		GameObject menu = new GameObject("UnitMenuHero(Clone)");
+		menu.transform.parent = new GameObject("UnitMenu").transform;
+		UnitMenuHeroManager roster = menu.AddComponent<UnitMenuHeroManager>();
+		roster.selectedHeroIndex = ud.myHeroes.IndexOf(hero);
+		GameObject skills = new GameObject("HeroSkillSkills");
+		new GameObject("LblPoint", typeof(UISysFontLabel)).transform.parent = skills.transform;
+		Set(roster, "panelHeroSkillSkills", skills);
+		ud.UserStarChange(25 - ud.getUserStar());
+		hero.skillPoint = 17;
+
+		roster.SendMessage("SkillPointUpClicked");
+		TestGame.TapPopup("BtnOk");
+		Assert.Equal(18, hero.skillPoint);
+		Assert.Equal(15, ud.getUserStar());                                 // 10 stars a point
+
+		roster.SendMessage("SkillPointUpClicked");                           // 18 is the cap
+		Assert.Equal(Strings.InitToken(MsgId.MsgUnitHeroAddSkillLimit, new[] { "18" }), TestGame.PopupText());
+		TestGame.TapPopup("BtnOk");
+		Assert.Equal(18, hero.skillPoint);
+		Assert.Equal(15, ud.getUserStar());
+	}
+}
