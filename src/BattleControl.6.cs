@@ -563,11 +563,11 @@ public partial class BattleControl : MonoBehaviour {
 				playHeroD.comboDefMax = (int)((float)playHeroD.comboDef * CharacterData.GetPassiveTotalValue2(heroD[hero_idx], CodeDefine.PASSIVE_IRONWALL));
 			}
 			float passiveButterflyVal = CharacterData.GetPassiveTotalValue1(heroD[hero_idx], CodeDefine.PASSIVE_BUTTERFLY);
+			playHeroD.hpLowBoostRate = CharacterData.GetPassiveTotalValue2(heroD[hero_idx], CodeDefine.PASSIVE_BUTTERFLY);
 			if(passiveButterflyVal != 0.0f) {
 				// Example: atk 200 with a butterfly value of 15 gives a boost of 30.
 				playHeroD.hpLowBoostAtk = (int)((float)playHeroD.atk * passiveButterflyVal / 100);
 				playHeroD.hpLowBoostMatk = (int)((float)playHeroD.mAtk * passiveButterflyVal / 100);
-				playHeroD.hpLowBoostRate = CharacterData.GetPassiveTotalValue2(heroD[hero_idx], CodeDefine.PASSIVE_BUTTERFLY);
 			}
 			playHeroD.hpGenDrain = (int)CharacterData.GetPassiveTotalValue1(heroD[hero_idx], CodeDefine.PASSIVE_HPDRAIN);
 			if(playHeroD.hpGenDrain != 0.0f) {

@@ -143,13 +143,11 @@ public class TrapCollision : MonoBehaviour {
 						}
 						else if(trapData.trapID == CodeDefine.TRAP_FIRECONTACT_UP_TRIGGER)
 						{
-							// The up-cast reuses the down-cast's offsets and force from the effect
-							// table.
 							btlCtrl.CreateTrap(CodeDefine.TRAP_FIRECONTACT_UP_CAST, transform.parent.GetComponent<TrapAniController>().gameObject,
 							                   transform.parent.GetComponent<TrapAniController>().gameObject,
-							                   Xmls.Instance.trapEffects[CodeDefine.TRAP_FIRECONTACT_DOWN_CAST].offsetX,
-							                   Xmls.Instance.trapEffects[CodeDefine.TRAP_FIRECONTACT_DOWN_CAST].offsetZ,
-							                   Xmls.Instance.trapEffects[CodeDefine.TRAP_FIRECONTACT_DOWN_CAST].moveForce,
+							                   Xmls.Instance.trapEffects[CodeDefine.TRAP_FIRECONTACT_UP_CAST].offsetX,
+							                   Xmls.Instance.trapEffects[CodeDefine.TRAP_FIRECONTACT_UP_CAST].offsetZ,
+							                   Xmls.Instance.trapEffects[CodeDefine.TRAP_FIRECONTACT_UP_CAST].moveForce,
 							                   0,0,0);
 							Destroy(gameObject.transform.parent.gameObject);
 							return;
