@@ -439,9 +439,9 @@ public class ProductPopup : MonoBehaviour
 			// 생산품의 레벨에 따라 스킬레벨 폴이 다르므로 레블별 폴을 검색해두고 툴팁도 표시한다.
 			// 미리 계산한 폴값을 있는 것을 사용하여 계산 최소화
 			int userSkillLevel = UserData.Instance.UserGetSkillLevel(type, productIndex) - 1;
-			// The stored skill level minus one indexes needExp, floored at 1 so levels 0, 1 and 2
-			// all read needExp[1]; for example, stored level 4 reads needExp[3].
-			if (userSkillLevel < 1) userSkillLevel = 1;
+			// The stored skill level minus one indexes needExp, floored at 0 so levels 0 and 1
+			// both read needExp[0]; for example, stored level 4 reads needExp[3].
+			if (userSkillLevel < 0) userSkillLevel = 0;
 			
 			UISlider slider = Utility.FindGameObject(goSkillGauge, "SkillBar").GetComponent<UISlider>();
 			// The cast to float keeps the fill from collapsing to 0 under integer division; with

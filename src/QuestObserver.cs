@@ -1191,7 +1191,7 @@ public class QuestObserver : MonoBehaviour
 
                     // If no sub-quest data is found, the quest is still added and true is still
                     // returned, but there are no checks, no slide-in and no log.
-                    if( idxSubQuest > 0 )
+                    if( idxSubQuest >= 0 )
                     {
                         XmlData.XmlSubQuests    subQuest = Xmls.Instance.subQuests[idxSubQuest];
 

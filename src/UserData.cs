@@ -599,9 +599,10 @@ public class UserData : MonoBehaviour
 		}
 		XmlData.XmlProductSkillLevelInfo info = Xmls.Instance.productSkillLevelInfo[product_index];
 		skill.exp += add_exp;
-		if (skill.exp >= info.needExp[skill.level])
+		int need = info.needExp[Math.Max(skill.level - 1, 0)];   // the bar ProductPopup shows
+		if (skill.exp >= need)
 		{
-			skill.exp -= info.needExp[skill.level];
+			skill.exp -= need;
 			skill.level++;
 			if (skill.level >= PRODUCT_SKILL_MAX) skill.exp = 0;
 

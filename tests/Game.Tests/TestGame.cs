@@ -269,12 +269,29 @@ public static class TestGame
 		foreach (string b in new[] { "BasePanel/btnOK", "Base2Panel/btnOK" }) Art(art, b, typeof(UIButtonMessage));
 		foreach (string p in new[] { "BasePanel/SprTitleEffect", "EffectPanel", "QuestRewardPanel/BtnSpecialReward", "QuestSpecialRewardPanel/SprRewardItem", "GradeUpPanel/SkillLevel", "LevelUpRewardPanel/FacePanel/SprPhotoGuide" })
 			Art(art, p);
+		foreach (string p in new[] { "GradeUpPanel/SprProdcutIcon", "GradeUpPanel/SkillLevel/SprStar0", "GradeUpPanel/SkillLevel/SprStar1", "GradeUpPanel/SkillLevel/SprStar2",
+			"GradeUpPanel/SkillLevel/SprStar3", "GradeUpPanel/SkillLevel/SprStar4" })
+			Art(art, p, typeof(UISprite));
 		foreach (string l in new[] { "LevelUpRewardPanel/LblLevel", "LevelUpRewardPanel/LblVal1Num", "LevelUpRewardPanel/LblVal2Num",
 			"QuestRewardPanel/LblVal1Num", "QuestRewardPanel/LblVal2Num", "QuestRewardPanel/LblVal3Num", "QuestRewardPanel/LblName", "QuestRewardPanel/LblGoalText", "QuestRewardPanel/LblGoal",
 			"QuestSpecialRewardPanel/LblRewardNum", "QuestSpecialRewardPanel/LblRewardItemName",
 			"AchivementRewardPanel/LblVal1Num", "AchivementRewardPanel/LblVal2Num", "AchivementRewardPanel/LblVal3Num", "AchivementRewardPanel/LblVal4Num", "AchivementRewardPanel/LblAchivementName", "AchivementRewardPanel/LblText",
 			"GradeUpPanel/LblVal2Num", "GradeUpPanel/LblVal3Num", "GradeUpPanel/LblText" })
 			Art(art, l, typeof(UILabel), typeof(UISysFontLabel));
+	}
+
+	/// <summary>The town's left quest list art: the icon scroll (Map/QuestIconScroll) and its icons (Quest/QuestIcon).</summary>
+	public static void QuestIconArt()
+	{
+		GameObject scroll = (GameObject)Utility.GetTownPrefab("Map/QuestIconScroll");
+		scroll.AddComponent<UIDraggablePanel>();
+		Art(scroll, "UIGrid", typeof(UIGrid));
+		GameObject icon = (GameObject)Utility.GetTownPrefab("Quest/QuestIcon");
+		icon.AddComponent<UIButtonMessage>();
+		icon.AddComponent<QuestIcon>();
+		Art(icon, "SprIcon", typeof(UISprite));
+		Art(icon, "SprTextBg", typeof(UISprite));
+		foreach (string l in new[] { "LblQuestText0", "LblQuestText1" }) Art(icon, l, typeof(UISysFontLabel));
 	}
 
 	/// <summary>Runs frames until the condition holds (network answers arrive between frames).</summary>
