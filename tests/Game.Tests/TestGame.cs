@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.IO;
 using System.Reflection;
 using System.Linq;
 using System.Threading;
@@ -17,6 +18,11 @@ public static class TestGame
 	public static void Reset()
 	{
 		EngineHost.BuildScene = Player.BuildScene;
+		if (Environment.GetEnvironmentVariable("PLAYER_DATA_DIR") == null)   // a fresh device: no saves or prefs of another test
+		{
+			if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
+			Directory.CreateDirectory(Application.persistentDataPath);
+		}
 		EngineHost.Reset();
 		typeof(HttpInstance).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		NGUITools.btnTimer = NGUITools.btnPressTimer = 0f;
@@ -549,7 +555,7 @@ CostUpPanel";
 		AppGlobals.starShopEvents.Clear();
 		AppGlobals.startDailyTick = AppGlobals.lastDateTick = 0;
 		AppGlobals.dailyCount = 0;
-		AppGlobals.SERVER_TIME = DateTime.Now;                  // the clock the login took from CMD099
+		AppGlobals.SERVER_TIME = DateTime.Today.AddHours(12);   // the clock the login took from CMD099; midday, so a test's hours stay in one day
 		AppGlobals.LAST_SERVER_PLAYTIME = Time.time;
 		if (saved != null) saved();
 		TownArt();
