@@ -532,17 +532,15 @@ public class BuildingManager : MonoBehaviour
 		// 농장 6개 제한
 		if (bdNameEng == "farm") {
 			// Below six farms this always returns true. At six or more it returns true only if
-			// some building in bds has bdLevel under level. Example: level 3 with one building at
-			// level 2 gives maxLevel 2, so true.
+			// some farm has bdLevel under level. Example: level 3 with one farm at level 2 gives
+			// maxLevel 2, so true.
 			num_limit = 6;
 			for (int i = 0; i < bds.Count; i++) {
 				bdData = bds[i].gameObject.GetComponent<BuildingData>();
 				if (bdData.refBd.bdNameEng == bdNameEng) {
 					num_count++;
 				}
-				// The minimum is taken over every building in bds, not only those named bdNameEng,
-				// so any low-level building of another kind can make this return true.
-				if (bdData.bdLevel < maxLevel) {
+				if (bdData.refBd.bdNameEng == bdNameEng && bdData.bdLevel < maxLevel) {
 					maxLevel = bdData.bdLevel;
 				}
 			}
@@ -564,7 +562,7 @@ public class BuildingManager : MonoBehaviour
 				if (bdData.refBd.bdNameEng == bdNameEng) {
 					num_count++;
 				}
-				if (bdData.bdLevel < maxLevel) {
+				if (bdData.refBd.bdNameEng == bdNameEng && bdData.bdLevel < maxLevel) {
 					maxLevel = bdData.bdLevel;
 				}
 			}
@@ -586,7 +584,7 @@ public class BuildingManager : MonoBehaviour
 				if (bdData.refBd.bdNameEng == bdNameEng) {
 					num_count++;
 				}
-				if (bdData.bdLevel < maxLevel) {
+				if (bdData.refBd.bdNameEng == bdNameEng && bdData.bdLevel < maxLevel) {
 					maxLevel = bdData.bdLevel;
 				}
 			}
@@ -608,7 +606,7 @@ public class BuildingManager : MonoBehaviour
 				if (bdData.refBd.bdNameEng == bdNameEng) {
 					num_count++;
 				}
-				if (bdData.bdLevel < maxLevel) {
+				if (bdData.refBd.bdNameEng == bdNameEng && bdData.bdLevel < maxLevel) {
 					maxLevel = bdData.bdLevel;
 				}
 			}

@@ -1094,7 +1094,6 @@ public class MapManager : MonoBehaviour
 			{
 				return;
 			}
-			// Unlike drag begin, the fallback strip below stops at 415, not 480.
 			if(gesture.Position.x >= 75f*width && gesture.Position.x <= (125f*width) && gesture.Position.y >= 310f*height && gesture.Position.y <= (415f*height))
 			{
 				return;
@@ -1119,7 +1118,7 @@ public class MapManager : MonoBehaviour
 		}
 		else
 		{
-			if(gesture.Position.x >= 0f && gesture.Position.x <= (50f*width) && gesture.Position.y >= 310f*height && gesture.Position.y <= (415f*height))
+			if(gesture.Position.x >= 0f && gesture.Position.x <= (50f*width) && gesture.Position.y >= 310f*height && gesture.Position.y <= (480f*height))
 			{
 				return;
 			}
