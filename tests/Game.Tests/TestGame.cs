@@ -300,10 +300,10 @@ public static class TestGame
 		foreach (string l in new[] { "LblQuestText0", "LblQuestText1" }) Art(icon, l, typeof(UISysFontLabel));
 	}
 
-	/// <summary>Runs frames until the condition holds (network answers arrive between frames).</summary>
+	/// <summary>Runs frames until the condition holds (network answers arrive between frames, so each frame leaves them time).</summary>
 	public static bool RunUntil(Func<bool> done, int maxFrames = 600)
 	{
-		for (int i = 0; i < maxFrames && !done(); i++) { EngineHost.Step(); Thread.Sleep(2); }
+		for (int i = 0; i < maxFrames && !done(); i++) { EngineHost.Step(); Thread.Sleep(5); }
 		return done();
 	}
 
