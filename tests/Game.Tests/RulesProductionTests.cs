@@ -18,15 +18,6 @@ public class RulesProductionTests : IDisposable
 
 	void NoFaults() { Assert.DoesNotContain("Exception", log.ToString()); }
 
-	Vector2 ScreenOf(Vector3 at)
-	{
-		float k = Screen.height / 2f / map.mapCamera.orthographicSize;
-		Vector3 c = map.mapCamera.transform.position;
-		return new Vector2(Screen.width / 2f + (at.x - c.x) * k, Screen.height / 2f + (at.y - c.y) * k);
-	}
-
-	void Tap(BuildingData bd) { FingerGestures.RaiseTap(ScreenOf(bd.transform.position), 1); EngineHost.Step(); }
-
 	// The skill gauge's text on the first crop's card of the product pop-up the idle farm opens, pop-up closed after.
 	string Gauge(BuildingData idle)
 	{

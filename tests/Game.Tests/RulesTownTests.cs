@@ -19,25 +19,6 @@ public class RulesTownTests : IDisposable
 
 	void NoFaults() { Assert.DoesNotContain("Exception", log.ToString()); }
 
-	static GameObject UI(string path) { return GameObject.Find("Map Main UI").transform.Find(path).gameObject; }
-
-	static void Click(GameObject button)
-	{
-		Assert.True(button.activeInHierarchy, button.name + " is not shown");
-		while (Time.time < NGUITools.btnTimer) EngineHost.Step();
-		button.SendMessage("OnClick");
-		EngineHost.Step();
-	}
-
-	Vector2 ScreenOf(Vector3 at)
-	{
-		float k = Screen.height / 2f / map.mapCamera.orthographicSize;
-		Vector3 c = map.mapCamera.transform.position;
-		return new Vector2(Screen.width / 2f + (at.x - c.x) * k, Screen.height / 2f + (at.y - c.y) * k);
-	}
-
-	void Tap(BuildingData bd) { FingerGestures.RaiseTap(ScreenOf(bd.transform.position), 1); EngineHost.Step(); }
-
 	static BuildingData Bd(string name) { return BuildingManager.Instance.bds.Find(t => t.GetComponent<BuildingData>().refBd.bdNameEng == name).GetComponent<BuildingData>(); }
 
 	// The message of the open alert, closed after reading.

@@ -9,6 +9,7 @@ using System.Reflection;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
+using Xunit;
 
 public static class TestGame
 {
@@ -299,6 +300,30 @@ public static class TestGame
 		Art(icon, "SprTextBg", typeof(UISprite));
 		foreach (string l in new[] { "LblQuestText0", "LblQuestText1" }) Art(icon, l, typeof(UISysFontLabel));
 	}
+
+	/// <summary>A tap on a shown button once the last one's cool-down is over, as NGUI hands it on.</summary>
+	public static void Click(GameObject button)
+	{
+		Assert.True(button.activeInHierarchy, button.name + " is not shown");
+		while (Time.time < NGUITools.btnTimer) EngineHost.Step();
+		button.SendMessage("OnClick");
+		EngineHost.Step();
+	}
+
+	/// <summary>A part of the town's HUD by its path under "Map Main UI".</summary>
+	public static GameObject UI(string path) { return GameObject.Find("Map Main UI").transform.Find(path).gameObject; }
+
+	/// <summary>The screen point (origin bottom-left) that the town's map camera shows a map point at.</summary>
+	public static Vector2 ScreenOf(Vector3 at)
+	{
+		Camera cam = GameObject.Find("Map Manager").GetComponent<MapManager>().mapCamera;
+		float k = Screen.height / 2f / cam.orthographicSize;
+		Vector3 c = cam.transform.position;
+		return new Vector2(Screen.width / 2f + (at.x - c.x) * k, Screen.height / 2f + (at.y - c.y) * k);
+	}
+
+	/// <summary>A finger's tap on a building of the town.</summary>
+	public static void Tap(BuildingData bd) { FingerGestures.RaiseTap(ScreenOf(bd.transform.position), 1); EngineHost.Step(); }
 
 	/// <summary>Runs frames until the condition holds (network answers arrive between frames, so each frame leaves them time).</summary>
 	public static bool RunUntil(Func<bool> done, int maxFrames = 600)

@@ -45,28 +45,7 @@ public class TownBuildingTests : IDisposable
 		return all;
 	}
 
-	// A tap on a shown button once the last one's cool-down is over, as NGUI hands it on.
-	static void Click(GameObject button)
-	{
-		Assert.True(button.activeInHierarchy, button.name + " is not shown");
-		while (Time.time < NGUITools.btnTimer) EngineHost.Step();
-		button.SendMessage("OnClick");
-		EngineHost.Step();
-	}
-
-	static GameObject UI(string path) { return GameObject.Find("Map Main UI").transform.Find(path).gameObject; }
-
 	static void Confirm() { Assert.NotNull(GameObject.Find("PopupSelect(Clone)")); TestGame.TapPopup("BtnOk"); }
-
-	// The screen point (origin bottom-left) that the map camera shows a map point at.
-	Vector2 ScreenOf(Vector3 at)
-	{
-		float k = Screen.height / 2f / map.mapCamera.orthographicSize;
-		Vector3 c = map.mapCamera.transform.position;
-		return new Vector2(Screen.width / 2f + (at.x - c.x) * k, Screen.height / 2f + (at.y - c.y) * k);
-	}
-
-	void Tap(BuildingData bd) { FingerGestures.RaiseTap(ScreenOf(bd.transform.position), 1); EngineHost.Step(); }
 
 	// A finger drag on the map from a map point by a map distance (the game's own screen-to-map rates; half a
 	// pixel further, as the game counts only whole tiles).
