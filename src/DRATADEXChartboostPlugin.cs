@@ -14,7 +14,7 @@ public class DRATADEXChartboostPlugin : DRATADEXChartboostPluginInterface
 		// The Java plugin needs the current Unity activity as its constructor argument, so this
 		// must run after the player activity exists.
 		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 		chartboost = new AndroidJavaObject("com.galrarex.cpi.chartboost.plugin.ChartboostUnityPlugin", new object[1]{activity});
 	}
 	
@@ -36,8 +36,6 @@ public class DRATADEXChartboostPlugin : DRATADEXChartboostPluginInterface
 	public override void setNotifier(string unityObjName, string unityFuncName)
 	{
 		chartboost.Call("setNotifier", unityObjName, unityFuncName);
-		notifierObjName = unityObjName;
-		notifierFuncName = unityFuncName;
 	}
 	
 	public override void install(string appID, string appSignature)
@@ -48,7 +46,6 @@ public class DRATADEXChartboostPlugin : DRATADEXChartboostPluginInterface
 	public override void loadInterstitial()
 	{
 		chartboost.Call("loadInterstitial");
-		AnswerWithoutDevice(CB_LOAD_FAILED);
 	}
 	
 	public override void showInterstitial()

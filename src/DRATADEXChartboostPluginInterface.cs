@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Result codes below are the integers the native Chartboost module sends as callback strings.
 /// </summary>
-public abstract class DRATADEXChartboostPluginInterface : DRATADEXCommonPluginInterface
+public abstract class DRATADEXChartboostPluginInterface
 { 
 	//Interface Result Code
 	public const int CB_REQUEST = 0;

@@ -10,7 +10,7 @@ public class DRATADEXMopubPlugin : DRATADEXMopubPluginInterface
 	public DRATADEXMopubPlugin()
 	{
 		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 		mopub = new AndroidJavaObject("com.galrarex.ad.mopub.plugin.MopubUnityPlugin", new object[1]{activity});
 	}
 	
@@ -46,8 +46,6 @@ public class DRATADEXMopubPlugin : DRATADEXMopubPluginInterface
 	public override void setNotifier(string unityObjName, string unityFuncName)
 	{
 		mopub.Call("setNotifier", unityObjName, unityFuncName);
-		notifierObjName = unityObjName;
-		notifierFuncName = unityFuncName;
 	}
 	
 	public override void setMopubID(int adSize, string mopubID)
@@ -60,7 +58,6 @@ public class DRATADEXMopubPlugin : DRATADEXMopubPluginInterface
 		// The leading 0 passed to the native call is a fixed value used in every ad call of this
 		// class.
 		mopub.Call("adCreate", 0, adSize);
-		AnswerWithoutDevice(AD_NETWORK_DISCONNECT_BANNER + adSize);
 	}
 	
 	public override void setAdProperty(int adSize, int x, int y, int align)

@@ -11,7 +11,7 @@ public class DRATADEXNewsBanner2Plugin : DRATADEXNewsBanner2PluginInterface
 	public DRATADEXNewsBanner2Plugin()
 	{
 		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 		newsbanner2 = new AndroidJavaObject("com.galrarex.module.newsbanner2.plugin.NewsBannerPlugin", new object[1]{activity});
 	}
 
@@ -28,8 +28,6 @@ public class DRATADEXNewsBanner2Plugin : DRATADEXNewsBanner2PluginInterface
 	public override void setNotifier(string unityObjName, string unityFuncName)
 	{
 		newsbanner2.Call("setNotifier", unityObjName, unityFuncName);
-		notifierObjName = unityObjName;
-		notifierFuncName = unityFuncName;
 	}
 	
 	public override void setCPINotifier(string unityObjName, string unityFuncName)
@@ -46,7 +44,6 @@ public class DRATADEXNewsBanner2Plugin : DRATADEXNewsBanner2PluginInterface
 	public override void show()
 	{
 		newsbanner2.Call("newsBannerShow");
-		AnswerWithoutDevice(RESULT_FAIL_NO_BANNER);
 	}
 	
 	public override void forceShow(bool showTab)

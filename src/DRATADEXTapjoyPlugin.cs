@@ -12,7 +12,7 @@ public class DRATADEXTapjoyPlugin : DRATADEXTapjoyPluginInterface
 		Debug.Log("DRATADEXTapjoyPlugin()");
 		
 		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 		tapjoy = new AndroidJavaObject("com.galrarex.tapjoy.plugin.TapjoyUnityPlugin", new object[1]{activity});
 	}
 	
@@ -32,8 +32,6 @@ public class DRATADEXTapjoyPlugin : DRATADEXTapjoyPluginInterface
 	public override void setNotifier(string unityObjName, string unityFuncName)
 	{
 		tapjoy.Call("setNotifier", unityObjName, unityFuncName);
-		notifierObjName = unityObjName;
-		notifierFuncName = unityFuncName;
 	}
 	
 	public override void setUserID(string userID)
@@ -76,25 +74,21 @@ public class DRATADEXTapjoyPlugin : DRATADEXTapjoyPluginInterface
 	public override void getFeaturedApp()
 	{
 		tapjoy.Call("getFeaturedApp");
-		AnswerWithoutDevice(TAPJOY_FEATUREDAPP_FAILED);
 	}
 	
 	public override void getPoints()
 	{
 		tapjoy.Call("getPoints");
-		AnswerWithoutDevice(TAPJOY_GETPOINTS_FAILED);
 	}
 	
 	public override void spendPoints(int pnt)
 	{
 		tapjoy.Call("spendPoints", pnt);
-		AnswerWithoutDevice(TAPJOY_SPENDPOINTS_FAILED);
 	}
 
 	public override void awardPoints(int pnt)
 	{
 		tapjoy.Call("awardPoints", pnt);
-		AnswerWithoutDevice(TAPJOY_AWARDPOINTS_FAILED);
 	}
 
 	public override void pause()
