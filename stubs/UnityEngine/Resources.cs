@@ -1,5 +1,5 @@
-// Stand-in for the engine's Resources: loads from <BaseDirectory>/Resources; text files load as TextAsset,
-// missing art (prefab, texture, atlas, sound...) is a blank placeholder of the asked type.
+// Stand-in for the engine's Resources: loads from <BaseDirectory>/Resources, a path in any case as the engine does;
+// text files load as TextAsset, missing art (prefab, texture, atlas, sound...) is a blank placeholder of the asked type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,12 +19,13 @@ namespace UnityEngine
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			Object found;
-			if (loaded.TryGetValue((path, systemTypeInstance), out found) && found) return found;
-			string file = null, dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? "");
+			string key = path.ToLowerInvariant();
+			if (loaded.TryGetValue((key, systemTypeInstance), out found) && found) return found;
+			string file = null, root = Path.Combine(AppContext.BaseDirectory, "Resources");
 			string name = Path.GetFileName(path);
-			if (Directory.Exists(dir))
-				foreach (string f in Directory.GetFiles(dir, name + ".*"))
-					if (Path.GetFileNameWithoutExtension(f) == name) { file = f; break; }
+			if (Directory.Exists(root))
+				foreach (string f in Directory.GetFiles(root, "*", SearchOption.AllDirectories))
+					if (string.Equals(Path.ChangeExtension(Path.GetRelativePath(root, f), null), path, StringComparison.OrdinalIgnoreCase)) { file = f; break; }
 			bool wantsText = systemTypeInstance == null || systemTypeInstance.IsAssignableFrom(typeof(TextAsset));
 			if (file != null && wantsText && Array.IndexOf(TextExtensions, Path.GetExtension(file).ToLowerInvariant()) >= 0)
 				found = new TextAsset(File.ReadAllBytes(file)) { name = name };
@@ -32,7 +33,7 @@ namespace UnityEngine
 				found = null;
 			else
 				found = Placeholder(name, systemTypeInstance ?? typeof(GameObject));
-			loaded[(path, systemTypeInstance)] = found;
+			loaded[(key, systemTypeInstance)] = found;
 			return found;
 		}
 
