@@ -2,12 +2,15 @@
 // answers each CMD header NetworkManager posts ("param=" + ZipCompBase64 payload, reply split on '|')
 // from the users' records it keeps in memory, serves the intro's notice text, the bundles listed by
 // CMD035 (Data_New = zip of Resources/Xml, art bundles empty zips) and a blank answer for images.
+// What an operator posts (the notice text, CMD042's notices, CMD034's gifts and recalls) comes from the
+// JSON file that GAME_SERVER_POSTS names, read on each request; with no file, nothing is posted.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Text.Json;
 using System.Threading;
 using Ionic.Zip;
 using Ionic.Zlib;
@@ -23,12 +26,16 @@ public class GameServer
 		public bool Guest = true, PushOn = true;
 		public List<string[]> Inbox = new List<string[]>(), Visits = new List<string[]>(), Gifts = new List<string[]>();
 		public Dictionary<string, Friend> Friends = new Dictionary<string, Friend>();
+		public HashSet<string> PostedGifts = new HashSet<string>();
 	}
+	// the posts file: { "notice": "1|...", "notices": [ "7 fields", ... ], "gifts": [ "7 fields", ... ] }
+	class Posts { public string Notice = "0|server up"; public string[] Notices = { }, Gifts = { }; }
+	static readonly JsonSerializerOptions PostsJson = new JsonSerializerOptions { IncludeFields = true, PropertyNameCaseInsensitive = true };
 
 	static readonly string[] ArtBundles = { "SceneTown_New|Town Scene", "SceneBattle_New|Battle Scene", "Town_New|Town", "Sound_New|Sound" };
 
 	readonly List<User> users = new List<User>();
-	readonly List<string> logs = new List<string>(), broadcasts = new List<string>(), notices = new List<string>();
+	readonly List<string> logs = new List<string>(), broadcasts = new List<string>();
 	readonly Dictionary<string, (string name, int count)> bought = new Dictionary<string, (string, int)>();
 	readonly Dictionary<string, byte[]> bundles = new Dictionary<string, byte[]>();
 	int dataVersion = 1;
@@ -80,7 +87,7 @@ public class GameServer
 			return Encoding.UTF8.GetBytes(reply);
 		}
 		if (path.EndsWith(".txt"))
-			return Encoding.UTF8.GetBytes("0|server up");   // leading "1" would mean the server is down
+			return Encoding.UTF8.GetBytes(Posted().Notice);   // leading "1" means the server is down
 		string name = Path.GetFileNameWithoutExtension(path);
 		if (path.Contains("/bundles") && bundles.TryGetValue(name, out byte[] zip))
 		{
@@ -102,7 +109,7 @@ public class GameServer
 			{
 				User u = ById(p[0]);
 				if (u == null) return "0";
-				return Join("1", u.Code, u.UserBlob != "" ? "3" : "1", u.Comment, notices.Count.ToString());
+				return Join("1", u.Code, u.UserBlob != "" ? "3" : "1", u.Comment, "0");
 			}
 			case "CMD003":
 			{
@@ -197,7 +204,12 @@ public class GameServer
 				if (me == null) return "0";
 				logs.Add(now + " " + me.Code + " " + cmd + " " + string.Join("|", p));
 				return "1";
-			case "CMD034": return me == null ? "0" : List(me.Gifts, g => string.Join("|", g));
+			case "CMD034":
+			{
+				if (me == null) return "0";
+				string[] posted = Posted().Gifts.Where(g => me.PostedGifts.Add(g)).ToArray();   // each posted gift reaches a user once
+				return List(me.Gifts.Select(g => string.Join("|", g)).Concat(posted), g => g);
+			}
 			case "CMD035":
 			{
 				string sb = req.Url.GetLeftPart(UriPartial.Authority) + "/|" + bundles.Count;
@@ -214,7 +226,7 @@ public class GameServer
 			}
 			case "CMD039": if (me == null) return "2"; Save(me, p, 0, 3); me.Inbox.Clear(); me.Visits.Clear(); me.Gifts.Clear(); return "1";
 			case "CMD041": return ById(p[0]) != null ? "1" : "0";
-			case "CMD042": return "1|" + notices.Count + string.Concat(notices.Select(n => "|" + n));
+			case "CMD042": { string[] notices = Posted().Notices; return "1|" + notices.Length + string.Concat(notices.Select(n => "|" + n)); }
 			case "CMD044":
 			{
 				User u = users.FirstOrDefault(x => x.Code == p[0]);
@@ -229,6 +241,12 @@ public class GameServer
 				return "1";
 		}
 		return "0";
+	}
+
+	static Posts Posted()
+	{
+		string file = Environment.GetEnvironmentVariable("GAME_SERVER_POSTS");
+		return file != null && File.Exists(file) ? JsonSerializer.Deserialize<Posts>(File.ReadAllText(file), PostsJson) : new Posts();
 	}
 
 	User ById(string id) => users.FirstOrDefault(u => u.Id == id);

@@ -1,6 +1,8 @@
 // The login chain (S4), the intro's server and version check (S1) and the bundle download (S2) through
 // NetworkManager and HttpInstance against the game server stand-in, started in-process on a free loopback port.
 using System;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +20,7 @@ public class ServerLoginTests : IDisposable
 	public void Dispose()
 	{
 		AppGlobals.isCDN = true;
+		Environment.SetEnvironmentVariable("GAME_SERVER_POSTS", null);
 	}
 
 	static void RunUntil(Func<bool> done)
@@ -113,6 +116,56 @@ public class ServerLoginTests : IDisposable
 		Assert.Equal(AppGlobals.cdnInfo[AppGlobals.GetCDNIndex("Data_New")].version, PlayerPrefs.GetInt("fh_Data_New", 0));
 		EngineHost.Step();                                      // Xmls.Start: the tables, read from the Data_New bundle
 		Assert.NotEmpty(Xmls.Instance.heroTypes);
+	}
+
+	// What an operator posts, in the file that GAME_SERVER_POSTS names (on this test's device; cleared in Dispose).
+	static void Post(string json)
+	{
+		string file = Path.Combine(Application.persistentDataPath, "posts.json");
+		File.WriteAllText(file, json);
+		Environment.SetEnvironmentVariable("GAME_SERVER_POSTS", file);
+	}
+
+	[Fact]
+	public void IntroAsksForTheUpdateAndKeepsThePosterThatTheServerPosts()
+	{
+		Post("{ \"notices\": [ \"1|9.0.0|http://market.example/app|-|-|-|-\", \"3|0|http://poster.example/1.png|-|-|-|-\" ] }");
+		GameObject root = new GameObject("FH_Intro");
+		GameObject panelCI = Child(root, "PanelCI");
+		panelCI.AddComponent<UIButtonMessage>();
+		foreach (string n in new[] { "SprBriraren", "SprEvnenex", "SprRescue", "LblAllText" }) Child(panelCI, n);
+		Child(panelCI, "SprGalrarex").AddComponent<UISprite>();
+		Child(root, "SprAll");
+		foreach (string panel in new[] { "PanelPopup", "PanelServerPopup", "PanelUpdatePopup" })
+		{
+			GameObject p = Child(root, panel);
+			Child(p, "BtnOk").AddComponent<UIButtonMessage>();
+			foreach (string n in new[] { "LblPopup", "LblPopup_eng", "LblPopup_jpn", "LblPopup_chn_gan", "LblPopup_chn_bun" }) Child(p, n);
+		}
+		FH_Intro intro = root.AddComponent<FH_Intro>();
+		int posters = AppGlobals.noticePosters.Count, frames = 0;
+		RunUntil(() => ++frames > 30);
+
+		for (int i = 0; i < 3; i++) root.SendMessage("LogoClicked");   // logos skipped → CMD042 → CallbackUpdateCheck
+		RunUntil(() => !NetworkManager.CheckNet());
+		Assert.True(Utility.FindGameObject(root, "PanelUpdatePopup").activeSelf);
+		Assert.Equal(FH_Intro.ViewMode.UpdateCheck, intro.CurViewMode);
+		Assert.Equal("http://poster.example/1.png", AppGlobals.noticePosters[posters].posterUrl);
+	}
+
+	[Fact]
+	public void LoginKeepsTheGiftAndTheRecallThatTheServerPosts()
+	{
+		TestGame.NewPlayer();
+		TestGame.SignUp();
+		Post("{ \"gifts\": [ \"0|0|1|event|A gift|1|500\", \"0|0|2|recall|Taken back|2|-30\" ] }");
+		EngineHost.BuildScene = n => scene = n;
+
+		NetworkManager.CMD034(UserData.Instance.userName);      // the login chain's last step → the loading scene
+		RunUntil(() => scene != null);
+		Assert.Equal("AOH_MapSwap", scene);
+		Assert.Equal("gift^1^500", UserData.Instance.messages.Single(m => m.message == "A gift").info);
+		Assert.Equal("-30", UserData.Instance.serverRecalls.Single().amount);
 	}
 
 	static GameObject Child(GameObject parent, string name)
