@@ -207,6 +207,30 @@ public class BattleFlowTests
 	}
 
 	[Fact]
+	public void AStageFiveBattleIsWonOnceItsMidBossAndTheOthersAreDead()
+	{
+		BattleControl btl = TestGame.BattleScene("Chapter1", 5);
+		TestGame.RunUntil(() => !btl.IsPause(), 200);
+		new GameObject("Anchor C");
+		SystemButtons();
+		btl.patternTrap = new[] { -1, -1, -1 };                  // no rock pattern between the areas
+		for (int area = 1; area < 3; area++)
+		{
+			btl.RemoveAllEnemy();
+			EngineHost.RunFrames(31);                            // the areas are checked once a second
+		}
+		Assert.Equal(3, btl.GetCurGenPosition());
+		CharData boss = GameObject.Find("Monster").GetComponent<CharData>();    // area 3: the mid boss alone, as a monster
+		Assert.Equal(CodeDefine.MONSTER_MBOSS00, boss.charID);
+		Assert.Equal(CodeDefine.CHARTYPE_MONSTER, boss.charType);
+
+		btl.RemoveAllEnemy();
+		EngineHost.RunFrames(31);
+		Assert.Equal(CodeDefine.GAME_END, btl.GetGameMode());
+		Assert.NotNull(GameObject.Find("EndGameBar(Clone)"));
+	}
+
+	[Fact]
 	public void TheBattleStarShopSpendsStarsToFillTheLivingHeroesHp()
 	{
 		UserData ud = TestGame.NewPlayer();

@@ -262,7 +262,7 @@ public class BattleTests
 	[Fact]
 	public void ABossStagesGateLeadsThroughTheBossIntroBackToTheBattle()
 	{
-		BattleControl btl = TestGame.BattleScene("Chapter1", 5); // its mid boss waits in area 3
+		BattleControl btl = TestGame.BattleScene("Chapter1", 10); // its boss waits in area 3
 		TestGame.RunUntil(() => !btl.IsPause(), 200);
 		btl.RemoveAllEnemy();
 		EngineHost.RunFrames(31);

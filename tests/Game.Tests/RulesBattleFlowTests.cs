@@ -15,7 +15,7 @@ public class RulesBattleFlowTests
 	[Fact]
 	public void InTheBossZoneHelpersCopyHalfOfTheAreaBeforeUpToHalfOfAllMonsters()
 	{
-		BattleControl btl = TestGame.BattleScene("Chapter1", 5);  // areas: 2 Goblin Mace + 1 Bow, 2 Orc Mace + 1 Spear, the mid boss
+		BattleControl btl = TestGame.BattleScene("Chapter1", 10); // areas: 2 Goblin Mace + 1 Bow, 2 Orc Mace + 1 Spear, the boss
 		TestGame.RunUntil(() => !btl.IsPause(), 200);
 		FieldInfo pos = typeof(BattleControl).GetField("genPosition", BindingFlags.NonPublic | BindingFlags.Instance);
 		pos.SetValue(btl, 3);                                     // in the boss zone
@@ -26,7 +26,7 @@ public class RulesBattleFlowTests
 
 		CharData[] helpers = Monsters().Where(m => m.charID == 3).ToArray();
 		Assert.Single(helpers);                                   // half of 2 Orc Mace; half of 1 Spear is none
-		Assert.Equal(6, helpers[0].level);
+		Assert.Equal(11, helpers[0].level);
 		Assert.Equal(2, Monsters().Length);                       // below the cap of 7 / 2 = 3
 		Assert.Equal(3, (int)pos.GetValue(btl));
 	}
