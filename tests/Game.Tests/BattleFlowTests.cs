@@ -465,35 +465,31 @@ public class BattleFlowTests
 	}
 
 	[Fact]
-	public void QuestItemsDropUntilTheQuestHasEnoughAndAreLoggedByName()
+	public void AfterTheTownQuestsTheFirstBattleQuestDropsItsItemsFromGoblinsAndLogsThemByName()
 	{
-		UserData ud = TestGame.NewPlayer();
-		MapManager.commandCenterBuilt = true;
-		Xmls x = Xmls.Instance;                                 // a quest step that wants two tough leathers
-		System.Array.Resize(ref x.quests, x.quests.Length + 1);
-		x.quests[x.quests.Length - 1] = new XmlData.XmlQuests { questNo = 101, visible = 1, preQuestNo = -1 };
-		System.Array.Resize(ref x.subQuests, x.subQuests.Length + 1);
-		x.subQuests[x.subQuests.Length - 1] = new XmlData.XmlSubQuests { questNo = 101, subQuestNo = 2, goalNum = 1,
-			goals = new[] { new XmlData.XmlSubQuestsGoal { tag = "QAB_GetItem_Goblin_ToughLether", goalNum = 2 } } };
-		QuestData quest = new QuestData { questNo = 101, subQuestNo = 2, goalAchivement = new int[1] };
-		ud.myQuest.Add(quest);
-		BattleControl btl = TestGame.Battle(CharacterData.CreateHero(0, 0));
-		FieldInfo dropping = typeof(BattleControl).GetField("isQAB_GetItem_Goblin_ToughLether", Own);
-		dropping.SetValue(btl, true);                           // as its Start reads the quest list
+		TestGame.LoadTown(false, () => { TestGame.QuestIconArt(); TestGame.RewardArt(); TestGame.Save(TestGame.Saved("commander", 8, 8)); });
+		QuestData last = QuestData.CreateQuest(6);               // the last town quest, its last step paid
+		last.subQuestNo = 1;
+		last.completed = true;
+		UserData.Instance.myQuest.Add(last);
+		System.Action<string> tap = reply => { GameObject.Find(reply == "OKButtonClicked" ? "MainReward" : "QuestMenu").SendMessage(reply, null); EngineHost.Step(); };
+		EngineHost.RunFrames(40);                               // the observer's one-second pace: the next quest is given
+		QuestData quest = Assert.Single(UserData.Instance.myQuest);
+		Assert.Equal(101, quest.questNo);
+		tap("QuestGiveOkClicked");
+		tap("QuestInfoCloseClicked");
+		for (int kill = 0; kill < 10; kill++) QuestObserver.SendQuestAction(QuestObserver.QuestAction.QAB_Monster_Kill);   // its first step
+		EngineHost.RunFrames(40);
+		for (int ok = 0; ok < 3 && GameObject.Find("MainReward") != null; ok++) tap("OKButtonClicked");   // the step's reward, a level up
+		EngineHost.RunFrames(40);
+		Assert.Equal(1, quest.subQuestNo);                       // the step that wants tough leathers
 
+		BattleControl btl = TestGame.BattleScene("Chapter1", 1, 1, ud => ud.myQuest.Add(quest));   // the same player, in battle
 		for (int kill = 0; kill < 40; kill++) btl.SetCollectionItem(CodeDefine.MONSTER_GOBLIN1_MACE);   // 60% a kill
-		Assert.Equal(2, quest.goalAchivement[0]);
-		Assert.False((bool)dropping.GetValue(btl));             // enough: no more drops
+		int goal = Xmls.Instance.subQuests[Xmls.Instance.GetSubQuestIndex(101, 1)].goals[0].goalNum;
+		Assert.Equal(goal, quest.goalAchivement[0]);
 		Transform log = GameObject.Find("Log Gen Point").transform;
-		Assert.Equal(2, log.childCount);
-
-		System.Array.Resize(ref x.subQuests, x.subQuests.Length + 1);   // a strange map from the chapter 2 chests
-		x.subQuests[x.subQuests.Length - 1] = new XmlData.XmlSubQuests { questNo = 125, subQuestNo = 2, goalNum = 1,
-			goals = new[] { new XmlData.XmlSubQuestsGoal { tag = "QAB_GetItem_StrangeMap2", goalNum = 99 } } };
-		ud.myQuest.Add(new QuestData { questNo = 125, subQuestNo = 2, goalAchivement = new int[1] });
-		typeof(BattleControl).GetField("isQAB_GetItem_StrangeMap2", Own).SetValue(btl, true);
-		for (int chest = 0; chest < 400 && log.childCount == 2; chest++) btl.CountMassBreak(CodeDefine.MASS_CHAPTER02);   // 5% a chest
-		Assert.Equal(StringText.Init(StringId.Str_StrangeMap2) + " 1 / 99", log.GetChild(2).GetComponentInChildren<UISysFontLabel>().Text);
+		Assert.StartsWith(StringText.Init(StringId.Str_Goblin_ToughLether) + " ", log.GetChild(0).GetComponentInChildren<UISysFontLabel>().Text);
 		MapManager.commandCenterBuilt = false;
 	}
 

@@ -67,10 +67,6 @@ public class RulesProductionTests : IDisposable
 	{
 		map = LoadTown(false, () => {
 			QuestIconArt();
-			GameObject art = (GameObject)Utility.GetTownPrefab("Quest/QuestMenu");
-			art.AddComponent<QuestMenu>();
-			Widgets(art, "BasePanel\nQuestGivePanel\n BtnSpecialReward\n BtnOk\n SprCharacter\n LblQuestName\n LblQuestScript\nQuestInfoPanel\n ScrollBar\n BtnClose\n BtnSpecialReward\nSpecialRewardPanel\n BtnClose");
-			Art(art, "BasePanel", typeof(BoxCollider));
 			Save(Saved("commander", 8, 8), Saved("farm", 0, 0), Saved("farm", 0, 2), Saved("farm", 0, 4),
 				Saved("farm", 2, 0), Saved("farm", 2, 2), Saved("farm", 2, 4));
 		});

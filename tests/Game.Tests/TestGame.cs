@@ -279,7 +279,7 @@ public static class TestGame
 		foreach (string p in new[] { "GradeUpPanel/SprProdcutIcon", "GradeUpPanel/SkillLevel/SprStar0", "GradeUpPanel/SkillLevel/SprStar1", "GradeUpPanel/SkillLevel/SprStar2",
 			"GradeUpPanel/SkillLevel/SprStar3", "GradeUpPanel/SkillLevel/SprStar4" })
 			Art(art, p, typeof(UISprite));
-		foreach (string l in new[] { "LevelUpRewardPanel/LblLevel", "LevelUpRewardPanel/LblVal1Num", "LevelUpRewardPanel/LblVal2Num",
+		foreach (string l in new[] { "LevelUpRewardPanel/LblLevel", "LevelUpRewardPanel/LblLevelUpText", "LevelUpRewardPanel/LblVal1Num", "LevelUpRewardPanel/LblVal2Num",
 			"QuestRewardPanel/LblVal1Num", "QuestRewardPanel/LblVal2Num", "QuestRewardPanel/LblVal3Num", "QuestRewardPanel/LblName", "QuestRewardPanel/LblGoalText", "QuestRewardPanel/LblGoal",
 			"QuestSpecialRewardPanel/LblRewardNum", "QuestSpecialRewardPanel/LblRewardItemName",
 			"AchivementRewardPanel/LblVal1Num", "AchivementRewardPanel/LblVal2Num", "AchivementRewardPanel/LblVal3Num", "AchivementRewardPanel/LblVal4Num", "AchivementRewardPanel/LblAchivementName", "AchivementRewardPanel/LblText",
@@ -287,9 +287,14 @@ public static class TestGame
 			Art(art, l, typeof(UILabel), typeof(UISysFontLabel));
 	}
 
-	/// <summary>The town's left quest list art: the icon scroll (Map/QuestIconScroll) and its icons (Quest/QuestIcon).</summary>
+	/// <summary>The town's quest art: the left list's icon scroll (Map/QuestIconScroll) and its icons (Quest/QuestIcon),
+	/// and the quest window (Quest/QuestMenu).</summary>
 	public static void QuestIconArt()
 	{
+		GameObject menu = (GameObject)Utility.GetTownPrefab("Quest/QuestMenu");
+		menu.AddComponent<QuestMenu>();
+		Widgets(menu, "BasePanel\nQuestGivePanel\n BtnSpecialReward\n BtnOk\n SprCharacter\n LblQuestName\n LblQuestScript\nQuestInfoPanel\n ScrollBar\n BtnClose\n BtnSpecialReward\nSpecialRewardPanel\n BtnClose");
+		Art(menu, "BasePanel", typeof(BoxCollider));
 		GameObject scroll = (GameObject)Utility.GetTownPrefab("Map/QuestIconScroll");
 		scroll.AddComponent<UIDraggablePanel>();
 		Art(scroll, "UIGrid", typeof(UIGrid));
