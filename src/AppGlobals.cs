@@ -168,6 +168,8 @@ public class AppGlobals {
 		public static bool isStarShopEvent = false;
 		public static bool isDungeonEvent = false;
 
+		public enum YES_OR_NO { NO = 0, YES = 1 }
+
 	public int rateShopSale          =   0;
 
 	public float rateHeroTradeExp    =   1.0f;

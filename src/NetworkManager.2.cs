@@ -254,7 +254,7 @@ public static partial class NetworkManager
                         int tutorialCurIdx = UserData.Instance.tutorialIndex - 1;
 
                         // show reward button
-                        if (Xmls.Instance.GetTutorial(tutorialCurIdx).rewardExist == 1)
+                        if (Xmls.Instance.GetTutorial(tutorialCurIdx).rewardExist == (int)AppGlobals.YES_OR_NO.YES)
                         {
                             // create reward button
                             uiCtlObjsw.GetComponent<MapUIManager>().CreateTutorialReward(tutorialCurIdx);
