@@ -560,8 +560,8 @@ public partial class MapUIManager : MonoBehaviour {
 				// nothing here.
 				NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp,
 					NetworkManager.ACT_ID_BUILD_COSTGOLD, NetLog.Init(NetLogId.BuildCostGold), 
-					0, "None", NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold), UserData.Instance.getUserGold(), savePrice, 
-					UserData.Instance.getUserGold() - savePrice, NetworkManager.CODE_SAVEMAP, null, string.Empty, false);
+					0, "None", NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold), UserData.Instance.getUserGold() + savePrice, savePrice, 
+					UserData.Instance.getUserGold(), NetworkManager.CODE_SAVEMAP, null, string.Empty, false);
 			}
 			#endregion -------------------------------------------------------------------------------------------- [ Buy Gold ] [CMD028]
 		}

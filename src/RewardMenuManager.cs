@@ -870,7 +870,8 @@ public class RewardMenuManager : MonoBehaviour
         Debug.Log("--SetUserLevelUpReward");
 
         // スター基本 + レベルアップ現在値 / 20
-        UserData.Instance.UserStarChange(1 + 1 * (UserData.Instance.getUserLevel() / 20));
+        int rewardStar = 1 + 1 * (UserData.Instance.getUserLevel() / 20);
+        UserData.Instance.UserStarChange(rewardStar);
         // The gold ticket is granted on every fifth level, as the label shows.
         if ((UserData.Instance.getUserLevel() % 5) == 0)
         {
@@ -880,7 +881,7 @@ public class RewardMenuManager : MonoBehaviour
         // ユーザーログ記録
         NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp,
             NetworkManager.ACT_ID_USER_LEVELUP_REWARD, NetLog.Init(NetLogId.UserLevelUpReward), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star),
-            UserData.Instance.getUserStar(), 10, UserData.Instance.getUserStar() + 10,
+            UserData.Instance.getUserStar() - rewardStar, rewardStar, UserData.Instance.getUserStar(),
             NetworkManager.CODE_DEFALT);
 
 

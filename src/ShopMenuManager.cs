@@ -421,11 +421,11 @@ public class ShopMenuManager : MonoBehaviour
 
                     // Reports the session's item-shop gold change to the server. The return keeps
                     // the shop and its view open, so the caller sees no close until other code
-                    // closes it. The last value is gold after the change: with 500 gold and
-                    // changeGold -120 it sends 380.
+                    // closes it. Gold already holds the session's trades, so the first value takes
+                    // changeGold back out: with 380 gold and changeGold -120 it sends 500, -120, 380.
                     NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, activityId, NetLog.Init(NetLogId.ShopCloseAccont), 0, ulhStr,
-                                   NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold), UserData.Instance.getUserGold(), curView.GetComponent<ShopMenuItemManager>().changeGold,
-                                   UserData.Instance.getUserGold() + curView.GetComponent<ShopMenuItemManager>().changeGold, NetworkManager.CODE_SHOP_CLOSE);
+                                   NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold), UserData.Instance.getUserGold() - curView.GetComponent<ShopMenuItemManager>().changeGold, curView.GetComponent<ShopMenuItemManager>().changeGold,
+                                   UserData.Instance.getUserGold(), NetworkManager.CODE_SHOP_CLOSE);
                     return;
                 }
             }

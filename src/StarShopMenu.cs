@@ -902,9 +902,9 @@ public class StarShopMenu : MonoBehaviour {
 	public void SendCostLog() {
 	
 		if (itemList[selectedCardIndex].priceType == "star") {
-			NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_STARSHOP_BUY_GOLD, NetLog.Init(NetLogId.HeroScoutCost), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star), UserData.Instance.getUserStar(), -(int)itemList[selectedCardIndex].price, (UserData.Instance.getUserStar() - (int)itemList[selectedCardIndex].price), NetworkManager.CODE_DEFALT);
+			NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_STARSHOP_COST, NetLog.Init(NetLogId.StarshopCost), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star), UserData.Instance.getUserStar() + (int)itemList[selectedCardIndex].price, -(int)itemList[selectedCardIndex].price, UserData.Instance.getUserStar(), NetworkManager.CODE_DEFALT);
 		} else if (itemList[selectedCardIndex].priceType == "gold") {
-			NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_STARSHOP_BUY_GOLD, NetLog.Init(NetLogId.HeroScoutCost), 0, "None", NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold), UserData.Instance.getUserGold(), -(int)itemList[selectedCardIndex].price, (UserData.Instance.getUserGold() - (int)itemList[selectedCardIndex].price), NetworkManager.CODE_DEFALT);
+			NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_STARSHOP_COST, NetLog.Init(NetLogId.StarshopCost), 0, "None", NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold), UserData.Instance.getUserGold() + (int)itemList[selectedCardIndex].price, -(int)itemList[selectedCardIndex].price, UserData.Instance.getUserGold(), NetworkManager.CODE_DEFALT);
 		}
 
 		NetworkManager.CMD102((itemList[selectedCardIndex].no) + (string.Empty), itemList[selectedCardIndex].name, gameObject, "StarShopLogCallBack");		

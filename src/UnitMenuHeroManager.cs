@@ -2990,7 +2990,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 			{
 				this.InitHeroCards(this.curListType);
 				this.UpdateHeroNum();
-				NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_SALEHERO, NetLog.Init(NetLogId.SaleHero), 0, "None", NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold), UserData.Instance.getUserGold(), this.sellHeroPrice, UserData.Instance.getUserGold() + this.sellHeroPrice, NetworkManager.CODE_DEFALT, null, string.Empty, false);
+				NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_SALEHERO, NetLog.Init(NetLogId.SaleHero), 0, "None", NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold), UserData.Instance.getUserGold() - this.sellHeroPrice, this.sellHeroPrice, UserData.Instance.getUserGold(), NetworkManager.CODE_DEFALT, null, string.Empty, false);
 			}
 			else if (array[0].ToString().Trim() == "9")
 			{
@@ -3215,7 +3215,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 					this.UpdateHeroNum();
 					string saveNetUserData3 = SaveManager.GetSaveNetUserData();
 					NetworkManager.CMD006(AppGlobals.USER_FACE_URL, UserData.Instance.getUserLevel(), AppGlobals.USER_WIN, AppGlobals.USER_BATTLE, UserData.Instance.getUserGold(), UserData.Instance.getUserStar(), UserData.Instance.getUserPotion(), UserData.Instance.userSocial, AppGlobals.USER_COMMENT, saveNetUserData3, string.Empty, null, string.Empty);
-					int userStar5 = UserData.Instance.getUserStar();
+					int userStar5 = UserData.Instance.getUserStar() + (int)Xmls.Instance.starShop[num8].price;
 					int num9 = -(int)Xmls.Instance.starShop[num8].price;
 					int num10 = userStar5 + num9;
 					NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_STARSHOP_COST, NetLog.Init(NetLogId.StarshopBuySlot), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star), userStar5, num9, num10, NetworkManager.CODE_DEFALT, null, string.Empty, false);
