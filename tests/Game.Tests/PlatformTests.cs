@@ -1,75 +1,56 @@
 // The platform pieces the game joins: the star shop's cash purchase through InAppSampleScript and the billing
-// stand-in (S8), and the sign-in hub's guest and member login as TitleMenu and HubManager keep it (S4, T33).
-// A small loopback server logs each CMD the game sends and answers it.
+// stand-in (S8), and the sign-in hub's guest and member login as TitleMenu and HubManager keep it (S4, T33),
+// against the game server stand-in and the records it keeps.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
+using System.Linq;
 using System.Reflection;
-using System.Text;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
 public class PlatformTests : IDisposable
 {
-	readonly HttpListener server = new HttpListener();
-	readonly List<string> commands = new List<string>();
 	readonly string dataDir = Path.Combine(Path.GetTempPath(), "platform-tests-" + Guid.NewGuid().ToString("N"));
-	readonly string serverUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+	string scene;
 
 	public PlatformTests()
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		server.Prefixes.Add("http://127.0.0.1:" + port + "/");
-		server.Start();
-		new Thread(Serve) { IsBackground = true }.Start();
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
-		Environment.SetEnvironmentVariable("PLAYER_DATA_DIR", dataDir);
+		Environment.SetEnvironmentVariable("PLAYER_DATA_DIR", dataDir);   // kept over a restart: prefs and the hub's accounts
+		TestGame.StartServer();
 		Restart();
 	}
 
 	public void Dispose()
 	{
 		DRATADEXInAppPlugin.TestAnswerPaid = false;
-		server.Stop();
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
 		Environment.SetEnvironmentVariable("PLAYER_DATA_DIR", null);
 		if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
 	}
 
-	// Every command answers "1"; the time sync answers the time.
-	void Serve()
+	// A new start of the program on the same device: objects and singletons go, PlayerPrefs and the hub stay.
+	void Restart()
 	{
-		while (server.IsListening)
-		{
-			HttpListenerContext ctx;
-			try { ctx = server.GetContext(); } catch (Exception) { return; }
-			string cmd = ctx.Request.Headers["CMD"];
-			lock (commands) commands.Add(cmd);
-			byte[] body = Encoding.UTF8.GetBytes(cmd == "CMD099" ? DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss") : "1");
-			ctx.Response.OutputStream.Write(body, 0, body.Length);
-			ctx.Response.Close();
-		}
+		TestGame.Reset();
+		EngineHost.BuildScene = name => scene = name;
 	}
 
-	bool Sent(string cmd) { lock (commands) return commands.Contains(cmd); }
-
-	// A new start of the program on the same device: objects and singletons go, PlayerPrefs and the hub stay.
-	static void Restart()
+	// The server's log line of this player's command.
+	static bool Logged(string cmd)
 	{
-		EngineHost.Reset();
-		// HttpInstance keeps its object in a static; the reset destroyed it
-		typeof(HttpInstance).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		return TestGame.ServerRecords<List<string>>("logs").Any(l => l.Contains(" " + AppGlobals.USER_CODE + " " + cmd + " "));
+	}
+
+	// How many of a star shop product the server has recorded as bought.
+	static int Bought(string no)
+	{
+		return TestGame.ServerRecords<Dictionary<string, (string, int)>>("bought").TryGetValue(no, out var b) ? b.Item2 : 0;
 	}
 
 	static void RunUntil(Func<bool> done)
 	{
-		for (int i = 0; i < 1000 && !done(); i++) { EngineHost.Step(); Thread.Sleep(5); }
+		TestGame.RunUntil(done, 1000);
 	}
 
 	static GameObject Child(GameObject parent, string name)
@@ -84,6 +65,8 @@ public class PlatformTests : IDisposable
 	// The town's billing module and an open star shop whose cash card for 10+5 stars is selected.
 	static StarShopMenu OpenStarShopWithCashCard()
 	{
+		TestGame.NewPlayer();
+		TestGame.SignUp();                                       // a player the server keeps records of
 		new GameObject("InAppPurchaseModule").AddComponent<InAppSampleScript>();
 		EngineHost.Step();                                       // InAppSampleScript.Start adds the billing module
 
@@ -122,14 +105,14 @@ public class PlatformTests : IDisposable
 	public void CashPurchaseEndsUnpaidWithNoStarsAndNoCMD101()
 	{
 		StarShopMenu shop = OpenStarShopWithCashCard();
-		int stars = UserData.Instance.getUserStar();
+		int stars = UserData.Instance.getUserStar(), bought = Bought("10");
 
 		ConfirmCashPurchase(shop);
-		for (int i = 0; i < 30; i++) { EngineHost.Step(); Thread.Sleep(10); }
+		TestGame.RunUntil(() => false, 60);
 
 		Assert.Equal(stars, UserData.Instance.getUserStar());
-		Assert.False(Sent("CMD101"));
-		Assert.False(Sent("CMD102"));
+		Assert.False(Logged("CMD101"));
+		Assert.Equal(bought, Bought("10"));
 	}
 
 	[Fact]
@@ -137,14 +120,14 @@ public class PlatformTests : IDisposable
 	{
 		DRATADEXInAppPlugin.TestAnswerPaid = true;
 		StarShopMenu shop = OpenStarShopWithCashCard();
-		int stars = UserData.Instance.getUserStar();
+		int stars = UserData.Instance.getUserStar(), bought = Bought("10");
 
 		ConfirmCashPurchase(shop);                              // paid → CMD101 → CMD102 → stars
 		RunUntil(() => UserData.Instance.getUserStar() != stars);
 
 		Assert.Equal(stars + 15, UserData.Instance.getUserStar());
-		Assert.True(Sent("CMD101"));
-		Assert.True(Sent("CMD102"));
+		Assert.True(Logged("CMD101"));
+		Assert.Equal(bought + 1, Bought("10"));
 	}
 
 	// ---- title and hub
@@ -176,11 +159,13 @@ public class PlatformTests : IDisposable
 		Assert.Equal(guest, UserData.Instance.userName);
 		Assert.Equal(guest, AppGlobals.HUB_USER_ID);
 		Assert.Equal(TitleMenu.ViewMode.GameStart, title.CurViewMode);
+		Assert.Equal(StringText.Init(StringId.Str_GeustLogIn), GameObject.Find("LblWelcomeText").GetComponent<UISysFontLabel>().Text);
 
 		// The ad cannot load without a device; its failure ends the title's ad wait, so the start button logs in.
-		title.SendMessage("BaseGameStartClicked");
-		RunUntil(() => Sent("CMD002"));
-		Assert.True(Sent("CMD002"));
+		title.SendMessage("BaseGameStartClicked");              // CMD002: a new player → CMD003 → the loading scene
+		RunUntil(() => scene != null);
+		Assert.Equal("AOH_MapSwap", scene);
+		Assert.Contains(TestGame.ServerRecords<IList>("users").Cast<object>(), u => (string)u.GetType().GetField("Id").GetValue(u) == guest);
 
 		Restart();                                               // the next start authenticates the same guest
 		StartTitle();

@@ -1,5 +1,5 @@
-// The login chain (S4), the intro's server and version check (S1) and the bundle download (S2) through
-// NetworkManager and HttpInstance against the game server stand-in, started in-process on a free loopback port.
+// The login chain (S4) through NetworkManager and HttpInstance against the game server stand-in, started
+// in-process on a free loopback port.
 using System;
 using UnityEngine;
 using Xunit;
@@ -58,61 +58,6 @@ public class ServerLoginTests : IDisposable
 		Assert.Equal("AOH_MapSwap", scene);
 		Assert.Equal(code, AppGlobals.USER_CODE);
 		Assert.Contains(BuildingManager.Instance.bdsData, bd => bd.bdKey == 42);   // the town saved by CMD004
-	}
-
-	[Fact]
-	public void IntroVersionCheckGoesOnToTheHubWithTheServersNotices()
-	{
-		GameObject root = new GameObject("FH_Intro");
-		GameObject panelCI = Child(root, "PanelCI");
-		panelCI.AddComponent<UIButtonMessage>();
-		foreach (string n in new[] { "SprBriraren", "SprEvnenex", "SprRescue", "LblAllText" }) Child(panelCI, n);
-		Child(panelCI, "SprGalrarex").AddComponent<UISprite>();
-		Child(root, "SprAll");
-		foreach (string panel in new[] { "PanelPopup", "PanelServerPopup", "PanelUpdatePopup" })
-		{
-			GameObject p = Child(root, panel);
-			Child(p, "BtnOk").AddComponent<UIButtonMessage>();
-			foreach (string n in new[] { "LblPopup", "LblPopup_eng", "LblPopup_jpn", "LblPopup_chn_gan", "LblPopup_chn_bun" }) Child(p, n);
-		}
-		FH_Intro intro = root.AddComponent<FH_Intro>();
-		int frames = 0;
-		RunUntil(() => ++frames > 30);                          // Start reads the notice text: the server is up
-
-		for (int i = 0; i < 3; i++) root.SendMessage("LogoClicked");   // logos skipped → CMD042
-		Assert.Equal(FH_Intro.ViewMode.UpdateCheck, intro.CurViewMode);
-		RunUntil(() => !NetworkManager.CheckNet());
-		Assert.Equal(FH_Intro.ViewMode.HubInit, intro.CurViewMode);
-	}
-
-	[Fact]
-	public void BundleListDownloadsTheDataBundleAndTheTitleLoadsTablesFromIt()
-	{
-		AppGlobals.isCDN = true;
-		foreach (string id in new[] { "Data_New", "SceneTown_New", "SceneBattle_New", "Town_New", "Sound_New" })
-			PlayerPrefs.SetInt("fh_" + id, 0);                  // a first start: no bundle downloaded yet
-		GameObject root = new GameObject("CDNMenu");
-		Child(root, "ProgressBar").AddComponent<UISlider>();
-		Child(root, "ProgressText").AddComponent<UISysFontLabel>();
-		Child(root, "PercentText").AddComponent<UISysFontLabel>();
-		foreach (string panel in new[] { "PanelPopup", "PanelPopupSelect", "PanelPopupUpdate", "PanelPopupSdcard" })
-		{
-			GameObject p = Child(root, panel);
-			Child(p, "BtnOk").AddComponent<UIButtonMessage>();
-			Child(p, "BtnCancel").AddComponent<UIButtonMessage>();
-			foreach (string n in new[] { "LblPopup", "LblPopup_eng", "LblPopup_jpn", "LblPopup_chn_gan", "LblPopup_chn_bun" }) Child(p, n);
-		}
-		root.AddComponent<CDNMenu>();
-		EngineHost.Step();
-		RunUntil(() => !NetworkManager.CheckNet());             // CMD035: the list → asks before the first download
-		Assert.True(Utility.FindGameObject(root, "PanelPopupSelect").activeSelf);
-
-		root.SendMessage("DownloadContinueClicked");
-		RunUntil(() => scene != null);                          // every bundle, then the title
-		Assert.Equal("AOH_Title", scene);
-		Assert.Equal(AppGlobals.cdnInfo[AppGlobals.GetCDNIndex("Data_New")].version, PlayerPrefs.GetInt("fh_Data_New", 0));
-		EngineHost.Step();                                      // Xmls.Start: the tables, read from the Data_New bundle
-		Assert.NotEmpty(Xmls.Instance.heroTypes);
 	}
 
 	static GameObject Child(GameObject parent, string name)

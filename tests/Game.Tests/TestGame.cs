@@ -47,6 +47,13 @@ public static class TestGame
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
 	}
 
+	/// <summary>A record list the game server stand-in keeps: "logs" (a "date time user-code CMD fields" line for each
+	/// log command), "users" (the accounts) or "bought" (the star shop's purchases by product).</summary>
+	public static T ServerRecords<T>(string list)
+	{
+		return (T)typeof(GameServer).GetField(list, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
+	}
+
 	/// <summary>A fresh engine and a new player with the game tables loaded, as the title makes one.</summary>
 	public static UserData NewPlayer()
 	{

@@ -1,5 +1,5 @@
-// The game's code where it rests on the toolkits: a tapped NGUI button (S7 story intro), tk2d animation events
-// driving a battle character (B4), and the sign-in hub's JSON reply read by the title (S4).
+// The game's code where it rests on the toolkits: a tapped NGUI button (S7 story intro) and tk2d animation events
+// driving a battle character (B4).
 using System;
 using System.IO;
 using UnityEngine;
@@ -9,7 +9,6 @@ public class ToolkitJoinTests : IDisposable
 {
 	readonly string dataDir = Path.Combine(Path.GetTempPath(), "toolkit-tests-" + Guid.NewGuid().ToString("N"));
 	readonly string oldDataDir = Environment.GetEnvironmentVariable("PLAYER_DATA_DIR");
-	readonly DateTime oldServerTime = AppGlobals.SERVER_TIME;
 
 	public ToolkitJoinTests()
 	{
@@ -20,7 +19,6 @@ public class ToolkitJoinTests : IDisposable
 	public void Dispose()
 	{
 		EngineHost.Reset();
-		AppGlobals.SERVER_TIME = oldServerTime;
 		Environment.SetEnvironmentVariable("PLAYER_DATA_DIR", oldDataDir);
 		try { Directory.Delete(dataDir, true); } catch (IOException) { }
 	}
@@ -85,30 +83,5 @@ public class ToolkitJoinTests : IDisposable
 		EngineHost.RunFrames(3);                                // the clip ends: back to Stand, free to act
 		Assert.Equal(CodeDefine.STAND, ctrl.GetActCode());
 		Assert.False(ctrl.IsFreeze());
-	}
-
-	[Fact]
-	public void ANewDevicesTitleSignsInAsTheGuestThatTheHubCreated()
-	{
-		AppGlobals.isCDN = false;                               // the tables load before the title, as after the download scene
-		Xmls.Instance.StartXmls();
-		EngineHost.Step();
-		GameObject basePanel = new GameObject("BasePanel");
-		Child(basePanel, "BtnOption", typeof(UIButtonMessage));
-		Child(basePanel, "SprWelcomeID");
-		GameObject welcome = Child(basePanel, "LblWelcomeText", typeof(UISysFontLabel));
-		Child(basePanel, "BtnGameStart", typeof(UIButtonMessage));
-		new GameObject("SprBg", typeof(UISprite));
-		new GameObject("NewsBanner2Module", typeof(DRATADEXNewsBanner2Script));
-		new GameObject("ChartboostModule", typeof(DRATADEXChartboostScript));
-		AppGlobals.SERVER_TIME = DateTime.Now;                  // server time known: the title asks no server
-		new GameObject("Title", typeof(TitleMenu));
-		EngineHost.RunFrames(3);                                // Start asks the hub for a guest; its JSON answer comes a frame later
-
-		string guest = HubManager.Instance.GetGuestuid();
-		Assert.NotEqual(string.Empty, guest);
-		Assert.Equal(guest, UserData.Instance.userName);
-		Assert.True(HubManager.Instance.loggedin);
-		Assert.Equal(StringText.Init(StringId.Str_GeustLogIn), welcome.GetComponent<UISysFontLabel>().Text);
 	}
 }
