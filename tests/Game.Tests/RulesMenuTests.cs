@@ -1,5 +1,5 @@
-// Rules of the town's unit/item menus and the battle menus (T13-T20, T30, B22-B25): branches and refusals
-// through the handlers a tap reaches.
+// Rules of the town's unit/item menus and the battle menus (T13-T20, T23, T30, B22-B25): branches and refusals
+// through the handlers a tap reaches, and the balances the cost and reward logs (CMD028) send.
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -78,5 +78,30 @@ public class RulesMenuTests
 		TestGame.TapPopup("BtnOk");
 		Assert.Equal(18, hero.skillPoint);
 		Assert.Equal(15, ud.getUserStar());
+	}
+
+	[Fact]
+	public void TheItemShopsCloseAndTheLevelUpRewardLogTheBalanceBeforeTheChangeAndAfter()
+	{
+		UserData ud = TestGame.NewPlayer();
+		TestGame.SignUp();
+		ud.UserGoldChange(500);
+		int gold = ud.getUserGold();
+		ShopMenuManager shop = new GameObject("ShopMenu").AddComponent<ShopMenuManager>();
+		ShopMenuItemManager trades = new GameObject("ShopMenuItem(Clone)").AddComponent<ShopMenuItemManager>();
+		trades.transform.parent = shop.transform;
+		shop.curView = trades.transform;
+		trades.isChange = true;
+		trades.changeGold = -120;                                            // the visit's trades, paid as they were made
+		ud.UserGoldChange(-120);
+
+		shop.CloseShopMenu();
+		Assert.True(TestGame.RunUntil(() => !NetworkManager.CheckNet()));
+		Assert.Equal(NetworkManager.ACT_ID_SHOP_CLOSE_SUB + "|" + gold + "|-120|" + (gold - 120), TestGame.LastCostLog());
+
+		int star = ud.getUserStar(), grant = 1 + ud.getUserLevel() / 20;
+		new GameObject("MainReward").AddComponent<RewardMenuManager>().SetUserLevelUpReward();
+		Assert.True(TestGame.RunUntil(() => !NetworkManager.CheckNet()));
+		Assert.Equal(NetworkManager.ACT_ID_USER_LEVELUP_REWARD + "|" + star + "|" + grant + "|" + (star + grant), TestGame.LastCostLog());
 	}
 }

@@ -54,6 +54,15 @@ public static class TestGame
 		return (T)typeof(GameServer).GetField(list, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
 	}
 
+	/// <summary>The player's last CMD028 log as the server stand-in keeps it: the action id, the balance before, the
+	/// change and the balance after ("2001|1000|300|700").</summary>
+	public static string LastCostLog()
+	{
+		string line = ServerRecords<List<string>>("logs").FindLast(l => l.Contains(" " + AppGlobals.USER_CODE + " CMD028 "));
+		string[] f = line.Substring(line.IndexOf(" CMD028 ") + 8).Split('|');
+		return string.Join("|", f[2], f[8], f[9], f[10]);
+	}
+
 	/// <summary>A fresh engine and a new player with the game tables loaded, as the title makes one.</summary>
 	public static UserData NewPlayer()
 	{

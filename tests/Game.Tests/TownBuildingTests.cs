@@ -196,10 +196,12 @@ public class TownBuildingTests : IDisposable
 		Assert.Equal(MapUIManager.MapUIMod.BuildMenu, ui.curMapUIMod);
 		Assert.False(UI("BdBuildPanel/BtnBuild").activeSelf);       // on top of the commander: no build button
 
-		int exp = (int)UserData.Instance.userExp;
+		int exp = (int)UserData.Instance.userExp, gold = UserData.Instance.getUserGold();
 		Drag(map.installBd.position, -240f, 120f);               // off the commander, three tiles up-left
 		Click(UI("BdBuildPanel/BtnBuild"));
 		Assert.True(TestGame.RunUntil(() => !NetworkManager.CheckNet(), 300));   // CMD028, then CMD008 saves the town
+		int price = gold - UserData.Instance.getUserGold();
+		Assert.Equal(NetworkManager.ACT_ID_BUILD_COSTGOLD + "|" + gold + "|" + price + "|" + (gold - price), TestGame.LastCostLog());
 		EngineHost.RunFrames(20);                               // the exp pickup flies in
 		BuildingData farm = Bd("farm");
 		Assert.Equal(BuildingData.BdState.Building, farm.curBdState);

@@ -544,10 +544,11 @@ BackRoot
 		shop.SendMessage("ScrollCardClicked", card);
 		Assert.Equal(MsgId.MsgStarShopBuyStar, Shown("PopupSelect(Clone)"));
 		TestGame.TapPopup("BtnOk");                   // CMD028 → SetStarShopBuyGold → CMD102
-		TestGame.RunUntil(() => ud.getUserStar() == 5);
+		TestGame.RunUntil(() => ud.getUserStar() == 5 && !NetworkManager.CheckNet());
 		Assert.Equal(5, ud.getUserStar());
 		Assert.Equal(gold + shop.itemList[0].itemQuantity, ud.getUserGold());
 		Assert.True(shop.itemList[0].itemQuantity > 0);
+		Assert.Equal(NetworkManager.ACT_ID_STARSHOP_COST + "|10|-5|5", TestGame.LastCostLog());   // the stars it cost
 	}
 
 	// ---- T32 options: push (CMD027), logout (CMD001), sound, language, reset

@@ -69,6 +69,25 @@ public class TownUnitTests
 		return t.gameObject;
 	}
 
+	// The roster's hero list as InitHeroCards rebuilds it after a sale or a slot pack: the title, the count, the
+	// list and its card.
+	static void RosterArt(UnitMenuHeroManager roster)
+	{
+		foreach (string f in new[] { "sprTitleIcon", "sprTitleFont" }) Set(roster, f, new GameObject(f, typeof(UISprite)));
+		Set(roster, "lblHeroNum", new GameObject("LblHeroNum", typeof(UILabel)));
+		TestGame.Art((GameObject)Utility.GetTownPrefab("Unit/UnitMenuHeroList"), "ScrollPanel/UIGrid", typeof(UIGrid));
+		GameObject card = (GameObject)Utility.GetTownPrefab("Unit/UnitMenuHeroListItem");
+		card.AddComponent<UIButtonMessage>();
+		foreach (string n in new[] { "SprFaceAni", "SprTypeColor", "SprTypeBg", "SprGrade", "SprClassIcon", "SprBg", "SprGoldIcon", "BtnInfo/Background", "BtnSaleX/Background" })
+			TestGame.Art(card, n, typeof(UISprite));
+		foreach (string n in new[] { "LblLevel", "LblGold" }) TestGame.Art(card, n, typeof(UILabel));
+		foreach (string n in new[] { "SprInfoBase", "SprLevelBase", "SalePanel" }) TestGame.Art(card, n);
+		TestGame.Art(card, "BtnInfo", typeof(UIButtonMessage), typeof(UIImageButton));
+		TestGame.Art(card, "BtnSaleX", typeof(UIButtonMessage));
+		foreach (string bar in new[] { "ProgHp", "ProgExp" })
+			TestGame.Art(card, bar, typeof(UISlider)).GetComponent<UISlider>().foreground = TestGame.Art(card, bar + "/Foreground", typeof(UISprite)).transform;
+	}
+
 	static CharacterData Hero(int level)
 	{
 		CharacterData hero = CharacterData.CreateHero(0, 0);
@@ -86,14 +105,16 @@ public class TownUnitTests
 		CharacterData hero = Hero(5);
 		int gold = ud.getUserGold(), price = CharacterData.GetPrice(hero.level, hero.grade);
 		UnitMenuHeroManager roster = Menu<UnitMenuHeroManager>("UnitMenu", "UnitMenuHero(Clone)");
+		RosterArt(roster);
 		roster.SaleHeroClicked(SaleButton(ud.myHeroes.IndexOf(hero)));
 		Assert.Contains(Utility.ReturnCommaNum(price, false), TestGame.PopupText());
 		TestGame.TapPopup("BtnOk");
 
 		Assert.Equal(gold + price, ud.getUserGold());
 		Assert.DoesNotContain(hero, ud.myHeroes);
-		Assert.True(TestGame.RunUntil(() => !NetworkManager.CheckNet()));   // CMD010 answered
+		Assert.True(TestGame.RunUntil(() => !NetworkManager.CheckNet()));   // CMD010 answered, then CMD028
 		Assert.Null(TestGame.PopupText());                                  // no retry pop-up
+		Assert.Equal(NetworkManager.ACT_ID_SALEHERO + "|" + gold + "|" + price + "|" + (gold + price), TestGame.LastCostLog());
 	}
 
 	[Fact]
@@ -148,8 +169,10 @@ public class TownUnitTests
 	[Fact]
 	public void ASlotPackAddsFiveHeroSlotsForItsStarsUpToFifty()
 	{
+		TestGame.SignUp();
 		Town();
 		UnitMenuHeroManager roster = Menu<UnitMenuHeroManager>("UnitMenu", "UnitMenuHero(Clone)");
+		RosterArt(roster);
 		XmlData.XmlStarShop pack = System.Array.Find(Xmls.Instance.starShop, s => s.no == 30);
 		ud.UserStarChange((int)pack.price + 3);
 
@@ -165,6 +188,8 @@ public class TownUnitTests
 		TestGame.TapPopup("BtnOk");
 		Assert.Equal(3, ud.getUserStar());
 		Assert.Equal(limit + 5, ud.GetHeroLimit());
+		Assert.True(TestGame.RunUntil(() => !NetworkManager.CheckNet()));   // CMD006, CMD028
+		Assert.Equal(NetworkManager.ACT_ID_STARSHOP_COST + "|" + ((int)pack.price + 3) + "|" + -(int)pack.price + "|3", TestGame.LastCostLog());
 	}
 
 	[Fact]
