@@ -739,14 +739,14 @@ public class RewardMenuManager : MonoBehaviour
         // ユーザーログ記録
         NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp,
             NetworkManager.ACT_ID_ACHIVEMENT_REWARD, NetLog.Init(NetLogId.AchivementReward), 0, "None", NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold),
-            UserData.Instance.getUserGold(), Xmls.Instance.achivements[achivmentIndex].rewardGold, UserData.Instance.getUserGold() + Xmls.Instance.achivements[achivmentIndex].rewardGold,
+            UserData.Instance.getUserGold() - Xmls.Instance.achivements[achivmentIndex].rewardGold, Xmls.Instance.achivements[achivmentIndex].rewardGold, UserData.Instance.getUserGold(),
             string.Empty);
         // Star changes are logged only when the achievement actually gives stars.
         if (Xmls.Instance.achivements[achivmentIndex].rewardStar != 0)
         {
             NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp,
                 NetworkManager.ACT_ID_ACHIVEMENT_REWARD, NetLog.Init(NetLogId.AchivementReward), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star),
-                UserData.Instance.getUserStar(), Xmls.Instance.achivements[achivmentIndex].rewardStar, UserData.Instance.getUserStar() + Xmls.Instance.achivements[achivmentIndex].rewardStar,
+                UserData.Instance.getUserStar() - Xmls.Instance.achivements[achivmentIndex].rewardStar, Xmls.Instance.achivements[achivmentIndex].rewardStar, UserData.Instance.getUserStar(),
                 NetworkManager.CODE_DEFALT);
         }
     }
@@ -764,11 +764,11 @@ public class RewardMenuManager : MonoBehaviour
         // ユーザーログ記録
         NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp,
             NetworkManager.ACT_ID_TUTORIAL_REWARD, NetLog.Init(NetLogId.TutorialReward), 0, "None", NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold),
-            UserData.Instance.getUserGold(), xmlTutorial.rewardGold, UserData.Instance.getUserGold() + xmlTutorial.rewardGold,
+            UserData.Instance.getUserGold() - xmlTutorial.rewardGold, xmlTutorial.rewardGold, UserData.Instance.getUserGold(),
             string.Empty);
         NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp,
             NetworkManager.ACT_ID_TUTORIAL_REWARD, NetLog.Init(NetLogId.TutorialReward), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star),
-            UserData.Instance.getUserStar(), xmlTutorial.rewardStar, UserData.Instance.getUserStar() + xmlTutorial.rewardStar,
+            UserData.Instance.getUserStar() - xmlTutorial.rewardStar, xmlTutorial.rewardStar, UserData.Instance.getUserStar(),
             NetworkManager.CODE_DEFALT);
     }
 
@@ -786,11 +786,11 @@ public class RewardMenuManager : MonoBehaviour
         // ユーザーログ記録
         NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp,
             NetworkManager.ACT_ID_QUEST_REWARD, NetLog.Init(NetLogId.QuestReward), 0, "None", NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold),
-            UserData.Instance.getUserGold(), xmlSubQuest.rewardGold, UserData.Instance.getUserGold() + xmlSubQuest.rewardGold,
+            UserData.Instance.getUserGold() - xmlSubQuest.rewardGold, xmlSubQuest.rewardGold, UserData.Instance.getUserGold(),
             string.Empty);
         NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp,
             NetworkManager.ACT_ID_QUEST_REWARD, NetLog.Init(NetLogId.QuestReward), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star),
-            UserData.Instance.getUserStar(), xmlSubQuest.rewardStar, UserData.Instance.getUserStar() + xmlSubQuest.rewardStar,
+            UserData.Instance.getUserStar() - xmlSubQuest.rewardStar, xmlSubQuest.rewardStar, UserData.Instance.getUserStar(),
             NetworkManager.CODE_DEFALT);
 
         // ユーザー進捗記録
@@ -854,11 +854,11 @@ public class RewardMenuManager : MonoBehaviour
         // ユーザーログ記録
         NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp,
             NetworkManager.ACT_ID_GRADEUP_REWARD, NetLog.Init(NetLogId.GradeUpReward), 0, "None", NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold),
-            UserData.Instance.getUserGold(), gradeUpRewardGold, UserData.Instance.getUserGold() + gradeUpRewardGold,
+            UserData.Instance.getUserGold() - gradeUpRewardGold, gradeUpRewardGold, UserData.Instance.getUserGold(),
             string.Empty);
         NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp,
             NetworkManager.ACT_ID_GRADEUP_REWARD, NetLog.Init(NetLogId.GradeUpReward), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star),
-            UserData.Instance.getUserStar(), gradeUpRewardStar, UserData.Instance.getUserStar() + gradeUpRewardStar,
+            UserData.Instance.getUserStar() - gradeUpRewardStar, gradeUpRewardStar, UserData.Instance.getUserStar(),
             NetworkManager.CODE_DEFALT);
     }
 
