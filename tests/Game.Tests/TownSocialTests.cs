@@ -783,7 +783,7 @@ Type2Panel:BoxCollider
 			GameObject loader = Dress(new GameObject("MapSwapLoader"), "LblTip\nLblChapterTitle\nCutPanel\n SprCut", false);
 			for (int i = 1; i <= 12; i++) Dress(loader, "SprLoadingPoint" + i, false);
 			loader.AddComponent<MapSwapLoader>();               // Start: CMD002 fails
-			TestGame.RunUntil(() => TestGame.PopupText() != null);
+			TestGame.RunUntil(() => TestGame.PopupText() != null, 3000);
 			Assert.Equal(MsgId.MsgRetrySwapLoad, Shown("PopupSelect(Clone)"));   // retry or quit
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server);
 			TestGame.TapPopup("BtnOk");                          // retry: the login chain goes through to the loading scene
@@ -842,7 +842,7 @@ Type2Panel:BoxCollider
 			NoServer();
 			Strings.ShowPopupSelectMsg(ui, MsgId.MsgEndGame);   // as the town's back key asks
 			TestGame.TapPopup("BtnOk");                          // CMD001 fails: the game stays
-			TestGame.RunUntil(() => GameObject.Find("PopupAlert(Clone)") != null);
+			TestGame.RunUntil(() => GameObject.Find("PopupAlert(Clone)") != null, 3000);
 			Assert.Equal(MsgId.MsgQuitSaveFail, Shown("PopupAlert(Clone)"));
 			TestGame.TapPopup("BtnOk");
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server);
