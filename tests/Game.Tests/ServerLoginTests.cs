@@ -76,17 +76,7 @@ public class ServerLoginTests : IDisposable
 	{
 		Post("{ \"notices\": [ \"1|9.0.0|http://market.example/app|-|-|-|-\", \"3|0|http://poster.example/1.png|-|-|-|-\" ] }");
 		GameObject root = new GameObject("FH_Intro");
-		GameObject panelCI = Child(root, "PanelCI");
-		panelCI.AddComponent<UIButtonMessage>();
-		foreach (string n in new[] { "SprBriraren", "SprEvnenex", "SprRescue", "LblAllText" }) Child(panelCI, n);
-		Child(panelCI, "SprGalrarex").AddComponent<UISprite>();
-		Child(root, "SprAll");
-		foreach (string panel in new[] { "PanelPopup", "PanelServerPopup", "PanelUpdatePopup" })
-		{
-			GameObject p = Child(root, panel);
-			Child(p, "BtnOk").AddComponent<UIButtonMessage>();
-			foreach (string n in new[] { "LblPopup", "LblPopup_eng", "LblPopup_jpn", "LblPopup_chn_gan", "LblPopup_chn_bun" }) Child(p, n);
-		}
+		StartJobsTests.IntroArt(root);
 		FH_Intro intro = root.AddComponent<FH_Intro>();
 		int posters = AppGlobals.noticePosters.Count, frames = 0;
 		RunUntil(() => ++frames > 30);
@@ -111,12 +101,5 @@ public class ServerLoginTests : IDisposable
 		Assert.Equal("AOH_MapSwap", scene);
 		Assert.Equal("gift^1^500", UserData.Instance.messages.Single(m => m.message == "A gift").info);
 		Assert.Equal("-30", UserData.Instance.serverRecalls.Single().amount);
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 }

@@ -73,17 +73,20 @@ public class StartJobsTests : IDisposable
 
 	// ---- S1 boot
 
+	// The intro's logo panel and its three popups, under the FH_Intro object.
+	public static void IntroArt(GameObject root)
+	{
+		GameObject ci = Child(root, "PanelCI", typeof(UIButtonMessage));
+		foreach (string n in new[] { "SprBriraren", "SprEvnenex", "SprRescue", "LblAllText" }) Child(ci, n);
+		Child(ci, "SprGalrarex", typeof(UISprite));
+		Child(root, "SprAll");
+		foreach (string n in new[] { "PanelPopup", "PanelServerPopup", "PanelUpdatePopup" }) Popup(root, n);
+	}
+
 	[Fact]
 	public void TheIntroKeepsTheServersNoticesAsksForANewerVersionAndElseStartsTheHub()
 	{
-		art["FH_Intro"] = root =>
-		{
-			GameObject ci = Child(root, "PanelCI", typeof(UIButtonMessage));
-			foreach (string n in new[] { "SprBriraren", "SprEvnenex", "SprRescue", "LblAllText" }) Child(ci, n);
-			Child(ci, "SprGalrarex", typeof(UISprite));
-			Child(root, "SprAll");
-			foreach (string n in new[] { "PanelPopup", "PanelServerPopup", "PanelUpdatePopup" }) Popup(root, n);
-		};
+		art["FH_Intro"] = IntroArt;
 		TestGame.LoadScene("FH_Intro");
 		FH_Intro intro = GameObject.Find("FH_Intro").GetComponent<FH_Intro>();
 		int posters = AppGlobals.noticePosters.Count, pushes = AppGlobals.periodPushs.Count, rates = AppGlobals.periodEvents.Count;
