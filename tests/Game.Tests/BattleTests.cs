@@ -316,6 +316,9 @@ public class BattleTests
 			&& Mathf.Abs(go.transform.position.x - hero.transform.position.x) < 1f);
 		EngineHost.Step();
 		Assert.True(data.hp < data.hpMax);
+
+		btl.CreateFireTrap(CodeDefine.TRAPGEN_FIRE, 0);          // a fire trap's cast spews its fire every CoolTime
+		Assert.True(TestGame.RunUntil(() => EngineHost.AllObjects.Any(go => go.GetComponent<TrapData>()?.trapID == CodeDefine.TRAP_FIRETRAP_DOWN), 120));
 	}
 
 	[Fact]
@@ -331,6 +334,7 @@ public class BattleTests
 		FingerGestures.RaiseFingerMove(0, new Vector2(300f, 200f));
 		EngineHost.RunFrames(5);
 		Assert.Equal(x, btl.GetHeroPosition().x);                // jailed: the joystick does not move the hero
+		Assert.Contains(EngineHost.AllObjects, go => go.GetComponent<TrapData>()?.trapID == CodeDefine.TRAP_JAIL_CAST0_FRONT);   // the jail stays till it breaks
 		FingerGestures.RaiseFingerUp(0, new Vector2(300f, 200f));
 
 		for (int i = 0; i < 9; i++) panel.SendMessage("SkillButtonsClicked", attack);
@@ -338,6 +342,8 @@ public class BattleTests
 		panel.SendMessage("SkillButtonsClicked", attack);
 		Assert.Equal(0, btl.GetJailCount());
 		Assert.Contains(EngineHost.AllObjects, go => go.GetComponent<TrapData>()?.trapID == CodeDefine.TRAP_JAIL_CAST1_FRONT);   // the jail breaks open
+		EngineHost.Step();                                       // the release plays once and is gone
+		Assert.DoesNotContain(EngineHost.AllObjects, go => go.GetComponent<TrapData>()?.trapID >= CodeDefine.TRAP_JAIL_CAST1_FRONT);
 	}
 
 	[Fact]
