@@ -1873,8 +1873,8 @@ public class BattleMenuDungeonManager : MonoBehaviour {
                 AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp,
                 NetworkManager.ACT_ID_DUNGIONCOOL_COST, NetLog.Init(NetLogId.DungionReset), 0,
                 "None", NetworkManager.ASSET_STAR,
-                    NetLog.Init(NetLogId.Star), UserData.Instance.getUserStar(),
-                (-coolTimeCost), (UserData.Instance.getUserStar() - coolTimeCost),
+                    NetLog.Init(NetLogId.Star), UserData.Instance.getUserStar() + coolTimeCost,
+                (-coolTimeCost), UserData.Instance.getUserStar(),
                     NetworkManager.CODE_DEFALT, null, string.Empty, false);
 			}
             else if (sSplit[0].ToString().Trim() == "9")//유저테이블 룩업 불가 메인 으로 이동

@@ -225,18 +225,19 @@ public partial class MapUIManager : MonoBehaviour {
             // 네트워크 연결 불가 상황
             if (sender.tag.Equals("0")) // 예 버튼
             {
-                // installBdPriceType 0 means gold and 1 means stars; any other type logs a need of
-                // 0. The call always logs under the gold asset id, even when the price is in
-                // stars.
+                // The placed building's price type (InstallBd has reset installBdPriceType): 0
+                // means gold and 1 means stars, logged under the star asset id; any other type
+                // logs a need of 0.
                 int needValue = 0;
-                if (mapMgr.installBdPriceType == 0) {
+                bool star = mapMgr.installBdInfo.buyPriceType == 1;
+                if (mapMgr.installBdInfo.buyPriceType == 0) {
                     needValue = mapMgr.installBdInfo.refBd.priceGold;
                 }
-                else if (mapMgr.installBdPriceType == 1) {
+                else if (star) {
                     needValue = mapMgr.installBdInfo.refBd.priceStar;
                 }
-                
-                NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_BUILD_COSTGOLD, NetLog.Init(NetLogId.BuildCostGold), 0, "None", NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold), UserData.Instance.getUserGold(), needValue, UserData.Instance.getUserGold()-needValue, NetworkManager.CODE_SAVEMAP);
+                int left = star ? UserData.Instance.getUserStar() : UserData.Instance.getUserGold();
+                NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_BUILD_COSTGOLD, NetLog.Init(NetLogId.BuildCostGold), 0, "None", star ? NetworkManager.ASSET_STAR : NetworkManager.ASSET_GOLD, NetLog.Init(star ? NetLogId.Star : NetLogId.Gold), left + needValue, needValue, left, NetworkManager.CODE_SAVEMAP);
             }
             else // 아니오 버튼 
             {

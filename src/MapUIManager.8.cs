@@ -544,6 +544,7 @@ public partial class MapUIManager : MonoBehaviour {
 		{
 			savePrice = mapMgr.installBdInfo.refBd.priceStar;
 		}
+		bool star = mapMgr.installBdPriceType == 1;
 		BuildingData.BdState saveBdState = mapMgr.installBdInfo.curBdState;
 		mapMgr.InstallBd(false);
 
@@ -554,14 +555,15 @@ public partial class MapUIManager : MonoBehaviour {
 			#region ----- [ Buy Gold ] [CMD028] ------------------------------------------------------------------------------------------
 			if (UserData.Instance.tutorialCompleted)
 			{
-				// The log records the player's gold before the purchase, the price and the gold
-				// left after it. For example, 1000 gold and a 300 price give 1000, 300, 700. It is
-				// sent only once the tutorial is completed, so placements during the tutorial send
-				// nothing here.
+				// The log records the player's gold (stars for a star-priced building) before the
+				// purchase, the price and what is left after it. For example, 1000 gold and a 300
+				// price give 1000, 300, 700. It is sent only once the tutorial is completed, so
+				// placements during the tutorial send nothing here.
+				int left = star ? UserData.Instance.getUserStar() : UserData.Instance.getUserGold();
 				NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp,
 					NetworkManager.ACT_ID_BUILD_COSTGOLD, NetLog.Init(NetLogId.BuildCostGold), 
-					0, "None", NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold), UserData.Instance.getUserGold() + savePrice, savePrice, 
-					UserData.Instance.getUserGold(), NetworkManager.CODE_SAVEMAP, null, string.Empty, false);
+					0, "None", star ? NetworkManager.ASSET_STAR : NetworkManager.ASSET_GOLD, NetLog.Init(star ? NetLogId.Star : NetLogId.Gold), left + savePrice, savePrice, 
+					left, NetworkManager.CODE_SAVEMAP, null, string.Empty, false);
 			}
 			#endregion -------------------------------------------------------------------------------------------- [ Buy Gold ] [CMD028]
 		}

@@ -1253,9 +1253,9 @@ public class MedicalMenuManager : MonoBehaviour
                     "None", 
                     NetworkManager.ASSET_GOLD, 
                     NetLog.Init(NetLogId.Gold), 
-                    UserData.Instance.getUserGold(), 
+                    UserData.Instance.getUserGold() - this.sellHeroPrice, 
                     this.sellHeroPrice, 
-                    UserData.Instance.getUserGold() + this.sellHeroPrice, 
+                    UserData.Instance.getUserGold(), 
                     NetworkManager.CODE_DEFALT, 
                     null, 
                     string.Empty, 
@@ -1504,7 +1504,7 @@ public class MedicalMenuManager : MonoBehaviour
 
                     // 골드 연산, but star data
                     #region // cmd028 Star data = selectStarPoint
-                    int origine = UserData.Instance.getUserStar();
+                    int origine = UserData.Instance.getUserStar() + (int)Xmls.Instance.starShop[starShopIndex].price;
                     int selectStarPoint = -(int)Xmls.Instance.starShop[starShopIndex].price;
                     int changedStarPoint = origine + selectStarPoint;
 

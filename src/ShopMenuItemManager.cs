@@ -1794,10 +1794,9 @@ public class ShopMenuItemManager : MonoBehaviour
                 {
                     act_id = NetworkManager.ACT_ID_SHOP_CLOSE_SUB;
                 }
-                // The log sends the current gold, the accumulated change, and their sum as
-                // separate values. Gold was already updated for each trade, so the sum is current
-                // gold plus the change once more.
-                NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, act_id, NetLog.Init(NetLogId.ShopCloseAccont), 0, desc_msg, NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold), UserData.Instance.getUserGold(), this.changeGold, UserData.Instance.getUserGold() + this.changeGold, NetworkManager.CODE_SHOP_CLOSE, null, string.Empty, false);
+                // The log resends the shop close's: gold already holds each trade, so the first
+                // value takes the accumulated change back out and the last is the current gold.
+                NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, act_id, NetLog.Init(NetLogId.ShopCloseAccont), 0, desc_msg, NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold), UserData.Instance.getUserGold() - this.changeGold, this.changeGold, UserData.Instance.getUserGold(), NetworkManager.CODE_SHOP_CLOSE, null, string.Empty, false);
             }
             else
             {
