@@ -432,6 +432,7 @@ public class BattleFlowTests
 		Assert.Equal(2, ud.getUserStar());
 		Assert.True(dungeon.GetRestCoolTime(0, 1) <= 0f);
 		Assert.True(TestGame.RunUntil(() => !NetworkManager.CheckNet(), 300));   // CMD006, then the CMD028 log
+		Assert.Equal(NetworkManager.ACT_ID_DUNGIONCOOL_COST + "|12|-10|2", TestGame.LastCostLog());
 	}
 
 	[Fact]

@@ -81,10 +81,11 @@ public class RulesMenuTests
 	}
 
 	[Fact]
-	public void TheItemShopsCloseAndTheLevelUpRewardLogTheBalanceBeforeTheChangeAndAfter()
+	public void TheItemShopsCloseTheLevelUpRewardAndTheRetriesLogTheBalanceBeforeTheChangeAndAfter()
 	{
 		UserData ud = TestGame.NewPlayer();
 		TestGame.SignUp();
+		TestGame.TownPopups();
 		ud.UserGoldChange(500);
 		int gold = ud.getUserGold();
 		ShopMenuManager shop = new GameObject("ShopMenu").AddComponent<ShopMenuManager>();
@@ -103,5 +104,26 @@ public class RulesMenuTests
 		new GameObject("MainReward").AddComponent<RewardMenuManager>().SetUserLevelUpReward();
 		Assert.True(TestGame.RunUntil(() => !NetworkManager.CheckNet()));
 		Assert.Equal(NetworkManager.ACT_ID_USER_LEVELUP_REWARD + "|" + star + "|" + grant + "|" + (star + grant), TestGame.LastCostLog());
+
+		trades = new GameObject("ShopMenuItem(Clone)").AddComponent<ShopMenuItemManager>();   // the shop close's log, sent again
+		trades.changeGold = -120;
+		trades.OpenPopSelectNetErrorCmd028ShopClose();
+		TestGame.TapPopup("BtnOk");
+		Assert.True(TestGame.RunUntil(() => !NetworkManager.CheckNet()));
+		Assert.Equal(NetworkManager.ACT_ID_SHOP_CLOSE_SUB + "|" + gold + "|-120|" + (gold - 120), TestGame.LastCostLog());
+
+		MapManager map = new GameObject("Map Manager").AddComponent<MapManager>();   // a star building placed: its log sent again
+		map.enabled = false;
+		MapUIManager ui = new GameObject("Map Main UI").AddComponent<MapUIManager>();
+		ui.enabled = false;
+		BuildingData bd = map.installBdInfo = new GameObject("windmill_s").AddComponent<BuildingData>();
+		bd.enabled = false;
+		bd.refBd = Xmls.Instance.buildings[Xmls.Instance.GetBdArrayIndex("windmill_s")];
+		bd.buyPriceType = 1;                                                  // InstallBd has reset the map's price type to 0
+		ui.OpenPopSelectNetErrorCmd028SaveMap();
+		TestGame.TapPopup("BtnOk");
+		Assert.True(TestGame.RunUntil(() => !NetworkManager.CheckNet()));
+		star = ud.getUserStar();
+		Assert.EndsWith("|" + NetworkManager.ASSET_STAR + "|" + NetLog.Init(NetLogId.Star) + "|" + (star + 20) + "|20|" + star, TestGame.ServerRecords<System.Collections.Generic.List<string>>("logs")[^1]);
 	}
 }

@@ -236,13 +236,15 @@ public class TownBuildingTests : IDisposable
 	[Fact]
 	public void AStarPricedBuildingIsPaidInStars()
 	{
-		LoadTown(false);
+		LoadTown(true);
 		UserData.Instance.setUserLevel(2);
 		UserData.Instance.memoUserLv = 2;                       // its level-up reward long taken
 		UserData.Instance.UserStarChange(25);
 		ClickCard(OpenShop("BtnBuild"), "windmill_s");
 		Drag(map.installBd.position, -240f, 120f);
 		Click(UI("BdBuildPanel/BtnBuild"));
+		Assert.True(TestGame.RunUntil(() => !NetworkManager.CheckNet(), 300));   // CMD028, then CMD008
+		Assert.EndsWith("|" + NetworkManager.ASSET_STAR + "|" + NetLog.Init(NetLogId.Star) + "|25|20|5", ServerRecords<List<string>>("logs")[^1]);
 		Assert.Equal("windmill_s", BuildingManager.Instance.bds[1].GetComponent<BuildingData>().refBd.bdNameEng);
 		Assert.Equal(25 - 20, UserData.Instance.getUserStar());
 		Assert.Equal(0, UserData.Instance.getUserGold());

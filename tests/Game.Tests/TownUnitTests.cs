@@ -69,19 +69,19 @@ public class TownUnitTests
 		return t.gameObject;
 	}
 
-	// The roster's hero list as InitHeroCards rebuilds it after a sale or a slot pack: the title, the count, the
-	// list and its card.
-	static void RosterArt(UnitMenuHeroManager roster)
+	// The roster's (or the medical centre's) hero list as InitHeroCards rebuilds it after a sale or a slot pack: the
+	// title (the anchor), the count, the list and its card.
+	static void RosterArt(Component roster, string list = "Unit/UnitMenuHeroList", string title = "sprTitleIcon,sprTitleFont")
 	{
-		foreach (string f in new[] { "sprTitleIcon", "sprTitleFont" }) Set(roster, f, new GameObject(f, typeof(UISprite)));
+		foreach (string f in title.Split(',')) Set(roster, f, new GameObject(f, typeof(UISprite)));
 		Set(roster, "lblHeroNum", new GameObject("LblHeroNum", typeof(UILabel)));
-		TestGame.Art((GameObject)Utility.GetTownPrefab("Unit/UnitMenuHeroList"), "ScrollPanel/UIGrid", typeof(UIGrid));
+		TestGame.Art((GameObject)Utility.GetTownPrefab(list), "ScrollPanel/UIGrid", typeof(UIGrid));
 		GameObject card = (GameObject)Utility.GetTownPrefab("Unit/UnitMenuHeroListItem");
 		card.AddComponent<UIButtonMessage>();
 		foreach (string n in new[] { "SprFaceAni", "SprTypeColor", "SprTypeBg", "SprGrade", "SprClassIcon", "SprBg", "SprGoldIcon", "BtnInfo/Background", "BtnSaleX/Background" })
 			TestGame.Art(card, n, typeof(UISprite));
 		foreach (string n in new[] { "LblLevel", "LblGold" }) TestGame.Art(card, n, typeof(UILabel));
-		foreach (string n in new[] { "SprInfoBase", "SprLevelBase", "SalePanel" }) TestGame.Art(card, n);
+		foreach (string n in new[] { "SprInfoBase", "SprLevelBase", "SalePanel", "AniPanel" }) TestGame.Art(card, n);
 		TestGame.Art(card, "BtnInfo", typeof(UIButtonMessage), typeof(UIImageButton));
 		TestGame.Art(card, "BtnSaleX", typeof(UIButtonMessage));
 		foreach (string bar in new[] { "ProgHp", "ProgExp" })
@@ -345,6 +345,28 @@ public class TownUnitTests
 		Assert.Equal(hurt.hpMax, hurt.hp);
 		Assert.False(dead.isDeath);
 		Assert.Equal(dead.mpMax, dead.mp);
+	}
+
+	[Fact]
+	public void TheMedicalCentreLogsAHeroSaleAndASlotPackAsTheRosterDoes()
+	{
+		TestGame.SignUp();
+		Town();
+		MedicalMenuManager medical = Menu<MedicalMenuManager>(null, "MedicalMenu");
+		RosterArt(medical, "Medical/MedicalMenuHeroList", "anchor");
+		CharacterData hero = Hero(5);
+		int gold = ud.getUserGold(), price = CharacterData.GetPrice(hero.level, hero.grade);
+		medical.SaleHeroClicked(SaleButton(ud.myHeroes.IndexOf(hero)));
+		TestGame.TapPopup("BtnOk");
+		Assert.True(TestGame.RunUntil(() => !NetworkManager.CheckNet()));   // CMD010 answered, then CMD028
+		Assert.Equal(NetworkManager.ACT_ID_SALEHERO + "|" + gold + "|" + price + "|" + (gold + price), TestGame.LastCostLog());
+
+		XmlData.XmlStarShop pack = System.Array.Find(Xmls.Instance.starShop, s => s.no == 30);
+		ud.UserStarChange((int)pack.price + 3);
+		medical.SendMessage("HeroPlusClicked", Button("BtnHeroPlus"));
+		TestGame.TapPopup("BtnOk");
+		Assert.True(TestGame.RunUntil(() => !NetworkManager.CheckNet()));   // CMD006, CMD028
+		Assert.Equal(NetworkManager.ACT_ID_STARSHOP_COST + "|" + ((int)pack.price + 3) + "|" + -(int)pack.price + "|3", TestGame.LastCostLog());
 	}
 
 	[Fact]
