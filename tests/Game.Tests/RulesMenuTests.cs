@@ -1,16 +1,11 @@
 // Rules of the town's unit/item menus and the battle menus (T13-T20, T23, T30, B22-B25): branches and refusals
 // through the handlers a tap reaches, and the balances the cost and reward logs (CMD028) send.
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class RulesMenuTests
 {
-	static void Set(object script, string field, object value)
-	{
-		script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(script, value);
-	}
-
 	// The star shop's art as StarShopMenu looks it up (its panels, tabs, list and card).
 	static void StarShopArt()
 	{

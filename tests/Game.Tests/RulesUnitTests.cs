@@ -1,16 +1,11 @@
 // Rules of the town's unit, item, training and quest jobs (T13-T24) and their refusals, each through the
 // handler a tap reaches (or the method the menu calls), in the town the Player's scene table builds.
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class RulesUnitTests
 {
-	static void Set(object script, string field, object value)
-	{
-		script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(script, value);
-	}
-
 	static GameObject Tagged(string name, string tag)
 	{
 		GameObject go = new GameObject(name);

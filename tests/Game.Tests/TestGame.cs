@@ -15,6 +15,12 @@ public static class TestGame
 {
 	static GameServer server;
 
+	/// <summary>Sets a script's field, public or not, as the scene's art would.</summary>
+	public static void Set(object script, string field, object value)
+	{
+		script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(script, value);
+	}
+
 	/// <summary>A fresh engine: every object gone, the game's own statics that hold objects cleared.</summary>
 	public static void Reset()
 	{

@@ -8,6 +8,7 @@ using System.Net.Http;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class TownSocialTests : IDisposable
 {
@@ -429,11 +430,6 @@ LblScore";
 		TestGame.RunUntil(() => scene != null);
 		Assert.False(ud.isVisit);
 		Assert.DoesNotContain(BuildingManager.Instance.bdsData, bd => bd.bdKey == 77);
-	}
-
-	static void Set(object script, string field, object value)
-	{
-		script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(script, value);
 	}
 
 	// In the friend's town: a farm at work, the map's camera and the counters and cost-up art the care shows.

@@ -5,6 +5,7 @@
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class TownUnitTests
 {
@@ -35,11 +36,6 @@ public class TownUnitTests
 		GameObject go = new GameObject(name);
 		if (root != null) go.transform.parent = new GameObject(root).transform;
 		return go.AddComponent<T>();
-	}
-
-	static void Set(object script, string field, object value)
-	{
-		script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(script, value);
 	}
 
 	static GameObject Button(string name, string tag = "Untagged")
