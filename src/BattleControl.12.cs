@@ -215,7 +215,7 @@ public partial class BattleControl : MonoBehaviour
 		}
 		zero.x += offsetX;
 		// Centering lifts the effect by half the height of the character's box collider.
-		if (isCenterY)
+		if (isCenterY && gameObject != null)
 		{
 			zero.y += gameObject.GetComponent<BoxCollider>().bounds.size.y / 2f;
 		}
