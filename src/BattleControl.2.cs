@@ -226,7 +226,7 @@ public partial class BattleControl : MonoBehaviour {
 			}
 
 			// 전투 시작하고 전투 팝업이 없는 상태에서 ESC를 누른 경우 팝업 생성.
-			if (UserData.Instance.tutorialCompleted == true && gameMode == CodeDefine.GAME_BATTLE && Input.GetKey (KeyCode.Escape)) {
+			if (UserData.Instance.tutorialCompleted == true && gameMode == CodeDefine.GAME_BATTLE && Input.GetKeyDown (KeyCode.Escape)) {
 				GameObject popupBoard = GameObject.Find("PopupAlert(Clone)") as GameObject;
 				GameObject popupPanel = null;
 				if (popupBoard != null) {

@@ -1268,7 +1268,7 @@ public class BtlAccountManager : MonoBehaviour {
 		}
 
 		// Escape acts like a tap, but is ignored while a MainReward object exists.
-		if (Input.GetKey(KeyCode.Escape)) {
+		if (Input.GetKeyDown(KeyCode.Escape)) {
 			if (GameObject.Find("MainReward") != null) {
 				return;
 			}
