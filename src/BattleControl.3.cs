@@ -44,7 +44,6 @@ public partial class BattleControl : MonoBehaviour
 				memoMapCamActionTime = Time.time;
 				mapCamActionTime = 2f;
 				mapCamMode = CodeDefine.CAMERA_ZOOMOUT;
-				mapCamActionTime = 0;
 			}
 		}
 		else if(mapCamMode == CodeDefine.CAMERA_ZOOMOUT)
@@ -369,7 +368,7 @@ public partial class BattleControl : MonoBehaviour
 		{
 			if((Xmls.Instance.trapGen[stageID].patternMax - Xmls.Instance.trapGen[stageID].patternMin) > 0)
 			{
-				patternCount = Random.Range(Xmls.Instance.trapGen[stageID].patternMin, (Xmls.Instance.trapGen[stageID].patternMax + 1) * 100) / 100;
+				patternCount = Random.Range(Xmls.Instance.trapGen[stageID].patternMin * 100, (Xmls.Instance.trapGen[stageID].patternMax + 1) * 100) / 100;
 			}
 			else
 			{
@@ -594,7 +593,7 @@ public partial class BattleControl : MonoBehaviour
 				int tempLimit = FIRETRAP_LIMIT / max;
 				for(int i=0;i<max;i++)
 				{
-					CreateFireTrap(((TrapGenData)arrFireTrapGen[i]).trapID, Random.Range(i * tempLimit, i * (tempLimit + 1)));
+					CreateFireTrap(((TrapGenData)arrFireTrapGen[i]).trapID, Random.Range(i * tempLimit, (i + 1) * tempLimit));
 				}
 			}
 			else
@@ -662,7 +661,7 @@ public partial class BattleControl : MonoBehaviour
 				int tempLimit = tempMax / max;
 				for(int i=0;i<max;i++)
 				{
-					CreateSingleTrap(((TrapGenData)arrSingleTrapGen[i]).trapID, Random.Range(i * tempLimit, i * (tempLimit + 1)));
+					CreateSingleTrap(((TrapGenData)arrSingleTrapGen[i]).trapID, Random.Range(i * tempLimit, (i + 1) * tempLimit));
 				}
 			}
 			else
