@@ -105,7 +105,8 @@ if (group_normal > groupMinAIEA && Random.Range(0, 200) < 60)
 {
 group_type = 0;
 group_limit = groupMinAIEA;
-for (k = 0; k < arrGroupGenList.Count; k++)
+group_count++;
+for (k = 0; k < arrGroupGenList.Count && group_limit > 0; k++)
 {
 if (((GameObject)this.arrGroupGenList[k]).GetComponent<CharData>().charType != CodeDefine.CHARTYPE_MONSTER)
 continue;
@@ -122,14 +123,13 @@ if (((GameObject)this.arrGroupGenList[k]).GetComponent<CharData>().charID == Cod
 ((GameObject)this.arrGroupGenList[k]).GetComponent<EnemyAI>().groupInPosIdx = group_limit - 1;
 ((GameObject)this.arrGroupGenList[k]).GetComponent<EnemyAI>().groupSize = groupMinAIEA;
 ((GameObject)this.arrGroupGenList[k]).GetComponent<EnemyAI>().groupPattern = CodeDefine.GROUPTYPE_BOWTROOPER;
-// group_limit is not checked here, so bow troopers past groupMinAIEA get negative slot indexes
-// while groupSize stays groupMinAIEA.
+// The scan stops once group_limit reaches 0, so bow troopers past groupMinAIEA stay in the list
+// and are grouped with ordinary monsters below.
 group_limit--;
 
-// Removing at k without stepping k back skips the next element, so two bow troopers in a row are
-// not both taken here; a skipped one stays in the list and is grouped with ordinary monsters
-// below.
+// k is stepped back after removing at k, so the next element is examined too.
 arrGroupGenList.RemoveAt(k);
+k--;
 }
 }
 }
@@ -206,8 +206,8 @@ group_limit = Random.Range(this.groupMinAIEA, this.groupMaxAIEA + 1);
 group_size = group_limit;
 group_order = Random.Range(0, group_limit) + 1;
 group_inpos = order_count;
-// group_count counts only ordinary groups. The bow line uses groupID 0 and the first ordinary
-// group also becomes 0, because group_type starts at -1 and is raised to 0 here.
+// group_count counts ordinary groups and, when formed, the bow line, which has groupID 0. Without
+// the bow line the first ordinary group gets 0, because group_type starts at -1 and is raised here.
 group_count++;
 }
 }
@@ -509,7 +509,7 @@ private void SetGroupInPosition(int index, float pos_x, float pos_y, int formati
 			}
 			else
 			{
-				tmp_vector.y += ((dx - 1) / 2) * 24.0f;
+				tmp_vector.y += ((dx + 1) / 2) * 24.0f;
 			}
 		}
 		((GameObject)this.arrCharacters[index]).GetComponent<Transform>().position = tmp_vector;
