@@ -168,7 +168,7 @@ public partial class BattleControl : MonoBehaviour
 									}
 									else if( ((BuffData)heroD[i].buff[j]).buffID == CodeDefine.BUFF_SWAMP )
 									{
-										playHeroAniCtrl.SetSpeedBuff(-100.0f);
+										if( heroIndex == i ) playHeroAniCtrl.SetSpeedBuff(-100.0f);
 									}
 									else if( ((BuffData)heroD[i].buff[j]).buffID == CodeDefine.BUFF_HEALING || ((BuffData)heroD[i].buff[j]).buffID == CodeDefine.BUFF_HEALING_GEN )
 									{
