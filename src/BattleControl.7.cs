@@ -539,6 +539,9 @@ public partial class BattleControl : MonoBehaviour
 			}
 		}
 		
+		if(copyArrGen.Count == 0)
+			return;
+
 		int alive_monster = 0;
 		// Roll 0-99: 2 or 3 monsters. Roll 100-199: 3, 4 or 5 monsters. Roll 200-299: 4 monsters,
 		// two on each side. The exclusive upper bound makes Range(0,199)/100 give only 0 or 1.
@@ -556,8 +559,7 @@ public partial class BattleControl : MonoBehaviour
 			
 			for(int i=0; i<alive_monster; i++)
 			{
-				// If copyArrGen is empty, Range(0,0) returns 0 and the index below is out of
-				// range.
+				// copyArrGen is never empty here, so the index below is always in range.
 				int index = UnityEngine.Random.Range(0, copyArrGen.Count);
 					
 				if(((GenData)copyArrGen[index]).genPosition == genPosition)
