@@ -448,8 +448,6 @@ public partial class BattleControl : MonoBehaviour
             }
             else if (cd.charID == CodeDefine.MONSTER_ORC4_SPEAR)
             {
-                // MONSTER_ORC4_SPEAR reports the GoblinSpear04 action as it stands.
-                QuestObserver.SendQuestAction(QuestObserver.QuestAction.QAB_GoblinSpear04_Kill);
                 QuestObserver.SendQuestAction(QuestObserver.QuestAction.QAB_Orc04All_Kill);
             }
             else if (cd.charID == CodeDefine.MONSTER_ORC4_BOW)
