@@ -82,7 +82,7 @@ public class BattleStarShopManager : MonoBehaviour {
 		// Escape closes an open alert first, then cancels an open select popup, does nothing while
 		// the reward screen is up, and only otherwise closes the shop.
 		if( !NetworkManager.CheckNet() && !NetLoad.isNetLoad ) {
-			if( Input.GetKey(KeyCode.Escape) ) {
+			if( Input.GetKeyDown(KeyCode.Escape) ) {
 				if( GameObject.Find("PopupAlert(Clone)") != null ) {
 					PopupAlertBtnClicked( Utility.FindGameObject( GameObject.Find( "PopupAlert(Clone)" ), "BtnOk" ) );
 					return;
