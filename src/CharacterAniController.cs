@@ -811,18 +811,20 @@ public class CharacterAniController : MonoBehaviour {
 				}
 			}
 			
-			if (isStun == true) {
+			if (isStun == true && act != CodeDefine.HIT && act != CodeDefine.DEAD) {
 				actCode = CodeDefine.STAND;
 				isFreeze = true;
 				skillCode = CodeDefine.SKILL_NONE;
 				skillBtnIndex = 0;
 				runSkill = null;
+				act = CodeDefine.STAND;
 			}
 			if (isSilence == true && isSkill == true) {
 				isFreeze = false;
 				skillCode = CodeDefine.SKILL_NONE;
 				skillBtnIndex = 0;
 				runSkill = null;
+				act = CodeDefine.STAND;
 			}
 			
 			actCode = act;
