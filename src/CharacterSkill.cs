@@ -17,8 +17,8 @@ public class CharacterSkill
 	public int id;
 
 	/// <summary>
-	/// Returns null when id is outside the table for the given type. The cost check below always
-	/// reads activeEffects by the same id, even for passive skills.
+	/// Returns null when id is outside the table for the given type. The cost check below
+	/// reads activeEffects by the same id for active skills only; passive skills fall to MP.
 	/// </summary>
 	public static CharacterSkill CreateSkill(int id, SkillType type)
 	{
@@ -41,9 +41,9 @@ public class CharacterSkill
 		
 		// HP and MP both above zero gives HPMP; HP only gives HP; anything else, including no cost
 		// at all, falls to MP.
-		if(Xmls.Instance.activeEffects[id].hpCost > 0 && Xmls.Instance.activeEffects[id].mpCost > 0) {
+		if(type == SkillType.Active && Xmls.Instance.activeEffects[id].hpCost > 0 && Xmls.Instance.activeEffects[id].mpCost > 0) {
 			skill.useType = (int)SkillUseType.HPMP;
-		}else if(Xmls.Instance.activeEffects[id].hpCost > 0) {
+		}else if(type == SkillType.Active && Xmls.Instance.activeEffects[id].hpCost > 0) {
 			skill.useType = (int)SkillUseType.HP;
 		}else{
 			skill.useType = (int)SkillUseType.MP;
