@@ -14,6 +14,7 @@ public class DecoBossAI : MonoBehaviour
     private float locationX;
     private float locationY;
     private bool isGoal;
+    private bool isSetUp;
     private Vector3 posMovePos = Vector3.zero;
 
     // Use this for initialization
@@ -31,10 +32,12 @@ public class DecoBossAI : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // The setup below runs only on a frame where the controller has not yet been found.
-        if (btlCtrl==null)
+        // The setup below runs once, on the first frame.
+        if (!isSetUp)
         {
-            btlCtrl = GameObject.Find("BattleControl").GetComponent<BattleControl>();
+            isSetUp = true;
+            if (btlCtrl==null)
+                btlCtrl = GameObject.Find("BattleControl").GetComponent<BattleControl>();
             charAniCtrl.SetHeadLocation(CodeDefine.LEFT);
             SetAction(CodeDefine.STAND, null, false);
             locationX = 0;
