@@ -865,11 +865,11 @@ public class EnemyAI : MonoBehaviour
 
                                 for (int i = 0; i < tmpCharacters.Count; i++)
                                 {
-                                    // Only the first monster in the list is checked. If it names
-                                    // this enemy as its own leader, this enemy drops its leader so
-                                    // the two never follow each other. Otherwise that monster
-                                    // becomes the leader.
-                                    if ((tmpCharacters[i] as GameObject).GetComponent<CharData>().charType == CodeDefine.CHARTYPE_MONSTER)
+                                    // Only the monster whose key matches groupLeaderKey is checked.
+                                    // If it names this enemy as its own leader, this enemy drops its
+                                    // leader so the two never follow each other. Otherwise that
+                                    // monster becomes the leader.
+                                    if ((tmpCharacters[i] as GameObject).GetComponent<CharData>().charType == CodeDefine.CHARTYPE_MONSTER && (tmpCharacters[i] as GameObject).GetComponent<CharData>().keyID == groupLeaderKey)
                                     {
                                         if ((tmpCharacters[i] as GameObject).GetComponent<EnemyAI>().groupLeaderKey == charData.keyID)
                                         {
@@ -992,7 +992,7 @@ public class EnemyAI : MonoBehaviour
 
                                 for (int i = 0; i < tmpCharacters.Count; i++)
                                 {
-                                    if ((tmpCharacters[i] as GameObject).GetComponent<CharData>().charType == CodeDefine.CHARTYPE_MONSTER)
+                                    if ((tmpCharacters[i] as GameObject).GetComponent<CharData>().charType == CodeDefine.CHARTYPE_MONSTER && (tmpCharacters[i] as GameObject).GetComponent<CharData>().keyID == groupLeaderKey)
                                     {
                                         if ((tmpCharacters[i] as GameObject).GetComponent<EnemyAI>().groupLeaderKey == charData.keyID)
                                         {
@@ -1728,7 +1728,7 @@ public class EnemyAI : MonoBehaviour
 
                 for (int i = 0; i < tmpCharacters.Count; i++)
                 {
-                    if ((tmpCharacters[i] as GameObject).GetComponent<CharData>().charType == CodeDefine.CHARTYPE_MONSTER)
+                    if ((tmpCharacters[i] as GameObject).GetComponent<CharData>().charType == CodeDefine.CHARTYPE_MONSTER && (tmpCharacters[i] as GameObject).GetComponent<CharData>().keyID == groupLeaderKey)
                     {
                         if ((tmpCharacters[i] as GameObject).GetComponent<EnemyAI>().groupLeaderKey == GetComponent<CharData>().keyID)
                         {
@@ -1761,7 +1761,7 @@ public class EnemyAI : MonoBehaviour
 
                 for (int i = 0; i < tmpCharacters.Count; i++)
                 {
-                    if ((tmpCharacters[i] as GameObject).GetComponent<CharData>().charType == CodeDefine.CHARTYPE_MONSTER)
+                    if ((tmpCharacters[i] as GameObject).GetComponent<CharData>().charType == CodeDefine.CHARTYPE_MONSTER && (tmpCharacters[i] as GameObject).GetComponent<CharData>().keyID == groupLeaderKey)
                     {
                         if ((tmpCharacters[i] as GameObject).GetComponent<EnemyAI>().groupLeaderKey == GetComponent<CharData>().keyID)
                         {
