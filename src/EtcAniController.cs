@@ -137,7 +137,7 @@ public class EtcAniController : MonoBehaviour
         if (forceH != 0)
         {
             Vector3 actualPos = transform.position;
-            actualPos.y = myPosY + height;
+            actualPos.y = myPosY + moveY + height;
             transform.position = actualPos;
         }
     }
