@@ -25,6 +25,7 @@ public class FH_Intro : MonoBehaviour
     protected ProgressView progressView = null;
 
     private bool isServerDown = false;
+    private bool isServerChecked = false;
     private bool isTest = false;
     private ViewMode m_ViewMode = ViewMode.BrirarenCI;
     private DateTime updateTime;
@@ -99,6 +100,7 @@ public class FH_Intro : MonoBehaviour
 
         //server check
         yield return www;
+        isServerChecked = true;
         String wwwtext = System.Text.Encoding.UTF8.GetString(www.bytes);
         string[] strSplit = wwwtext.Split('|');
         if (strSplit[0].ToString().Trim() == "1"){
@@ -141,6 +143,7 @@ public class FH_Intro : MonoBehaviour
   	    }
   	    else if (CurViewMode == ViewMode.ServerCheck)
   	    {
+  	        if (!isServerChecked) return;
   	        if (isServerDown)
   	        {
   	            ActivePanelServerPopupLanguage(true);
@@ -392,7 +395,11 @@ public class FH_Intro : MonoBehaviour
         }
         else if (CurViewMode == ViewMode.EvnenexCI)
         {
-            if (isServerDown)
+            if (!isServerChecked)
+            {
+                CurViewMode = ViewMode.ServerCheck;
+            }
+            else if (isServerDown)
             {
                 ActivePanelServerPopupLanguage(true);
   		        CurViewMode = ViewMode.ServerCheck;
