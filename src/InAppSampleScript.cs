@@ -6,13 +6,13 @@ public class InAppSampleScript : MonoBehaviour {
 	
 	static DRATADEXInAppPlugin inAppPlugin;
 	
-	static int screenW = Screen.width > Screen.height ? Screen.width : Screen.height;
-	static int screenH = Screen.height > Screen.width ? Screen.height : Screen.width;
+	static int screenW;
+	static int screenH;
 	static int btnWidth = 150;
 	static int btnHeight = 50;
 
-	int btnX = screenW / 2 - btnWidth / 2;
-	int btnY = screenH / 6 - btnHeight;
+	int btnX;
+	int btnY;
 	
 	InAppCB inappcb;
 
@@ -37,7 +37,10 @@ public class InAppSampleScript : MonoBehaviour {
 
 	void Awake()
 	{
-
+		screenW = Screen.width > Screen.height ? Screen.width : Screen.height;
+		screenH = Screen.height > Screen.width ? Screen.height : Screen.width;
+		btnX = screenW / 2 - btnWidth / 2;
+		btnY = screenH / 6 - btnHeight;
 	}
 
 	// Update
