@@ -957,6 +957,7 @@ public class MedicalMenuManager : MonoBehaviour
     {
         if (this.cureHeroData != null)
         {
+            this.selectedHeroIndex = UserData.Instance.myHeroes.IndexOf(this.cureHeroData);
             if (cureHeroData.hp == cureHeroData.hpMax && cureHeroData.mp == cureHeroData.mpMax && !cureHeroData.isDeath)
             {
                 Strings.ShowPopupAlertMsg(gameObject, MsgId.MsgHeroCureNotice);
