@@ -432,13 +432,13 @@ public static partial class NetworkManager
 				string[] returnDatas = value.Split('|');
 				
 				GameObject mainUIObj = GameObject.Find("Map Main UI");
-				if (returnDatas[0].ToString().Trim() == "1012" || returnDatas[0].ToString().Trim() == "1013" || returnDatas[0].ToString().Trim() == "1014")
+				if (returnDatas.Length < 4 || returnDatas[0].ToString().Trim() == "1012" || returnDatas[0].ToString().Trim() == "1013" || returnDatas[0].ToString().Trim() == "1014")
 				{
 					mainUIObj.GetComponent<MapUIManager>().OpenPopAlertNetErrorCode(value.ToString().Trim());					
 					return;
 				}
-					// Any response that is not 1012-1014 is handled as a successful visit. That
-					// includes "0" and "9", which the other commands treat as failures.
+					// Any response that is not 1012-1014 and carries the header fields is handled
+					// as a successful visit. A lone result code such as "0" or "9" shows the error popup.
 					UserData.Instance.isVisit = true;
 					UserData.Instance.selectedVisitUser = UserData.Instance.selectedNetUser;
 					// The selected user index is kept so the caller can find this friend again
