@@ -482,6 +482,11 @@ public static partial class NetworkManager
 					AppGlobals.starShopBests.Clear();
 				}
 				
+				if(arrayUserData[0].ToString().Trim() == "1012" || arrayUserData[0].ToString().Trim() == "1013" || arrayUserData[0].ToString().Trim() == "1014") {
+					Debug.Log ("------net error 046");
+					return;
+				}
+				
 				int bestCount = int.Parse(arrayUserData[0]);
 				
 				for(int i=0; i<bestCount; i++) {
