@@ -58,6 +58,11 @@ public class NoticePopManager : MonoBehaviour
 			width = temp_www.texture.width;
 			height = temp_www.texture.height;
 		}
+		else {
+			isLoaded = true;
+			btnClose.SetActive(true);
+			panelAni.SetActive(false);
+		}
 	}
 
 	void Update()
