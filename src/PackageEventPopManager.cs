@@ -334,7 +334,10 @@ public class PackageEventPopManager : MonoBehaviour
 		// between them.
 		if(bonusEA == 1)
 		{
-			SetIcon(65.0f, se_d.bonusType1, se_d.bonusVal1);
+			if(se_d.bonusType1 != "N")
+				SetIcon(65.0f, se_d.bonusType1, se_d.bonusVal1);
+			else
+				SetIcon(65.0f, se_d.bonusType2, se_d.bonusVal2);
 		}
 		if(bonusEA == 2)
 		{
