@@ -383,6 +383,13 @@ public class PrologMenuManager : MonoBehaviour
                 Xmls.Instance.RemoveBattlePrologs();
                 Destroy(this.gameObject);
             }
+            else
+            {
+                lblText.GetComponent<UISysFontLabel>().Text = texts[textIndex];
+                
+                //NGUIの座標補正
+                lblText.GetComponent<UISysFontLabel>().MakePixelPerfect();
+            }
 
         }
     }
