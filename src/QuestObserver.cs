@@ -704,9 +704,11 @@ public class QuestObserver : MonoBehaviour
                 else if( subQuest.goals[i].tag == "QA_Land_Expand_Lv2" )
                 {
                     if( UserData.Instance.landLevel >= 2 )
+                    {
                         SendQuestAction(QuestAction.QA_Land_Expand_Lv2);
 
-                    qd.goalAchivement[i] = subQuest.goals[i].goalNum;
+                        qd.goalAchivement[i] = subQuest.goals[i].goalNum;
+                    }
                 }
                 else if( subQuest.goals[i].tag == "QA_Land_Expand_Lv3" )
                 {
@@ -1256,9 +1258,11 @@ public class QuestObserver : MonoBehaviour
                             else if( subQuest.goals[i].tag == "QA_Land_Expand_Lv2" )
                             {
                                 if( UserData.Instance.landLevel >= 2 )
+                                {
                                     SendQuestAction(QuestAction.QA_Land_Expand_Lv2);
 
-                                qd.goalAchivement[i] = subQuest.goals[i].goalNum;
+                                    qd.goalAchivement[i] = subQuest.goals[i].goalNum;
+                                }
                             }
                             else if( subQuest.goals[i].tag == "QA_Land_Expand_Lv3" )
                             {
