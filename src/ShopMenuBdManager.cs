@@ -796,8 +796,20 @@ public class ShopMenuBdManager : MonoBehaviour
                 //확장으로 저장한다음
                 //토지레벨을 1증가 시키는것
                 int priceGold = 0;
-                // Only the gold price is sent here, even for a type-2 expansion that also shows a
-                // star price. The callback named in the last argument applies the change locally.
+                // A star-only expansion (type 1) sends its star price, as the buy-now confirm
+                // does; any other type sends the gold price. The callback named in the last
+                // argument applies the change locally.
+                if (Xmls.Instance.expands[UserData.Instance.landLevel].priceType == 1)
+                {
+                    int priceStar = Xmls.Instance.expands[UserData.Instance.landLevel].priceStar;
+                    int star = UserData.Instance.getUserStar();
+                    int star_diff = -priceStar;
+                    int star_after = star + star_diff;
+
+                    NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_EXPAND_LAND_COST, NetLog.Init(NetLogId.ExpandLandCost), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star), star, star_diff, star_after, string.Empty, this.gameObject, "SetExpandLandForStar");
+                }
+                else
+                {
                 priceGold = Xmls.Instance.expands[UserData.Instance.landLevel].priceGold;
                 
                 int gold = UserData.Instance.getUserGold();
@@ -805,6 +817,7 @@ public class ShopMenuBdManager : MonoBehaviour
                 int gold_after = gold + gold_diff;
 
                 NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_EXPAND_LAND_COST, NetLog.Init(NetLogId.ExpandLandCost), 0, "None", NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold), gold, gold_diff, gold_after, string.Empty, this.gameObject, "SetExpandLandForGold");
+                }
             }
         }
         else if (popupSelect.msgId == MsgId.MsgExpandBuyNow)
