@@ -1676,11 +1676,11 @@ public class ShopMenuItemManager : MonoBehaviour
                     {
                         UserData.Instance.UserSendMyAchivement(98, 1);
                     }
-                    else if (Xmls.Instance.armors[this.selectedCardIndex].itemClass == HeroItemClass.Club)
+                    else if (Xmls.Instance.armors[this.selectedCardIndex].itemClass == HeroItemClass.Tunic)
                     {
                         UserData.Instance.UserSendMyAchivement(94, 1);
                     }
-                    else if (Xmls.Instance.armors[this.selectedCardIndex].itemClass == HeroItemClass.Spear)
+                    else if (Xmls.Instance.armors[this.selectedCardIndex].itemClass == HeroItemClass.Armor)
                     {
                         UserData.Instance.UserSendMyAchivement(96, 1);
                     }
