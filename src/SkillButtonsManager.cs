@@ -81,6 +81,10 @@ public class SkillButtonsManager : MonoBehaviour {
 		sprIconPotionB = Utility.FindGameObject (progIconPotion, "Background");
 		sprPotionEA = Utility.FindGameObject (btnPotion, "SprPotionNum");
 
+		if ( btlCtrl == null ) {
+			return;
+		}
+
 		// スキルボタンの背景・アイコン画像を主人公のスキルの保持状態に合わせて変化させる
 		SetButtonImages ();
 
@@ -99,6 +103,8 @@ public class SkillButtonsManager : MonoBehaviour {
 			GameObject btlCtrlGameObject = GameObject.Find ("BattleControl");
 			if ( btlCtrlGameObject != null ) {
 				btlCtrl = GameObject.Find("BattleControl").GetComponent<BattleControl> ();
+				SetButtonImages ();
+				SetAllCoolMax ();
 			} else {
 				// Nothing runs until a BattleControl object exists in the scene.
 				return;
