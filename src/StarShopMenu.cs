@@ -907,8 +907,14 @@ public class StarShopMenu : MonoBehaviour {
 			NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_STARSHOP_COST, NetLog.Init(NetLogId.StarshopCost), 0, "None", NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold), UserData.Instance.getUserGold() + (int)itemList[selectedCardIndex].price, -(int)itemList[selectedCardIndex].price, UserData.Instance.getUserGold(), NetworkManager.CODE_DEFALT);
 		}
 
-		NetworkManager.CMD102((itemList[selectedCardIndex].no) + (string.Empty), itemList[selectedCardIndex].name, gameObject, "StarShopLogCallBack");		
+		NetworkManager.CMD102((itemList[selectedCardIndex].no) + (string.Empty), itemList[selectedCardIndex].name, gameObject, "StarShopCostLogCallBack");		
 
+	}
+	
+	void StarShopCostLogCallBack(string code) {
+		if (code == "9") {
+			Strings.ShowPopupAlertMsg(gameObject, MsgId.MsgLoginQuitStarShop);
+		}
 	}
 	
 	public void SetStarShopBuyGold() {
