@@ -505,7 +505,7 @@ public class FH_Intro : MonoBehaviour
                             data1 = new NetData.PeriodEventData();
 
                             data1.type = int.Parse(eventStr[n*2+7].ToString());
-                            data1.rateVal = float.Parse(eventStr[n*2+8].ToString());
+                            data1.rateVal = float.Parse(eventStr[n*2+8].ToString(), System.Globalization.CultureInfo.InvariantCulture);
                             data1.startTime = day;
                             data1.endTime = lastDay;
                             data1.subCondition = packageConditionStr;

@@ -179,7 +179,7 @@ public class TestGUI : MonoBehaviour
 							eventData = new NetData.PeriodEventData();
 							
 							eventData.type = int.Parse(eventsplit[i*2+7].ToString());
-							eventData.rateVal = float.Parse(eventsplit[i*2+8].ToString());
+							eventData.rateVal = float.Parse(eventsplit[i*2+8].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 							eventData.startTime = startTime;
 							eventData.endTime = endTime;
 							
