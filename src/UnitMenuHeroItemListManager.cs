@@ -230,9 +230,9 @@ public class UnitMenuHeroItemListManager : MonoBehaviour
 		panelItemList.localPosition = new Vector3(-142f, 0f, -10f);
 		panelItemList.localScale = new Vector3(1f, 1f, 1f);
 		
-		// The grid is looked up after the new list is parented under this object, so the search
-		// finds the new list's grid.
-		rootItemListGrid = Utility.FindGameObject(base.gameObject, "UIGrid");
+		// The grid is looked up inside the new list only, so the search finds the new list's
+		// grid.
+		rootItemListGrid = Utility.FindGameObject(gameObject, "UIGrid");
 		
 		int invenItemCount = 0;
 		System.Collections.Generic.List<XmlData.XmlItem> aItemData = null;
@@ -469,6 +469,10 @@ public class UnitMenuHeroItemListManager : MonoBehaviour
 	/// </summary>
 	private void EquipItemClicked() {
 		Debug.Log("-EquipItemClicked");
+		
+		if (selectedCardIndex < 0) {
+			return;
+		}
 		
 		UnitMenuHeroManager unitMenu = unitMenuHero.GetComponent<UnitMenuHeroManager>();
 		
