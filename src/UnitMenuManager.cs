@@ -635,10 +635,12 @@ public class UnitMenuManager : MonoBehaviour {
             }
 
             tempTabView = TabView.Hero;
-            // Assumes the hero panel already exists; it is created on first SetTabView for Hero or
+            // The hero panel may not exist yet; it is created on first SetTabView for Hero or
             // Trade.
-            UnitMenuHeroManager menuHeroMgr = this.panelUnitHero.GetComponent<UnitMenuHeroManager>();
-            menuHeroMgr.SetHeroUIMode(UnitMenuHeroManager.HeroUIMod.List);
+            if (this.panelUnitHero != null) {
+                UnitMenuHeroManager menuHeroMgr = this.panelUnitHero.GetComponent<UnitMenuHeroManager>();
+                menuHeroMgr.SetHeroUIMode(UnitMenuHeroManager.HeroUIMod.List);
+            }
 
             this.sprHeroArrow.SetActive(true);
             this.sprUnitArrow.SetActive(false);
