@@ -162,26 +162,26 @@ public static class Utility
     }
 
     /// <summary>
-    /// With isMinus the digits keep their sign and every offset grows by one to skip the '-':
+    /// With isMinus the digits keep their sign and every length threshold grows by one to skip the '-':
     /// -1234567 becomes "-1,234,567". Without it the sign is dropped: -1234 becomes "1,234".
     /// </summary>
     public static string ReturnCommaNum(int num, bool isMinus = false)
     {
         CleanStrBuild();
         int newNum = num;
-        // A positive number passed with isMinus set gets its comma one place too far left, since
-        // the offsets assume a leading '-'.
+        // A positive number passed with isMinus set gets too few commas, since
+        // the length thresholds assume a leading '-'.
         if (isMinus)
         {
             strBuild.Append(newNum);
             if (strBuild.Length > 7)
             {
-                strBuild.Insert(strBuild.Length - 7, ",");
-                strBuild.Insert(strBuild.Length - 4, ",");
+                strBuild.Insert(strBuild.Length - 6, ",");
+                strBuild.Insert(strBuild.Length - 3, ",");
             }
             else if (strBuild.Length > 4)
             {
-                strBuild.Insert(strBuild.Length - 4, ",");
+                strBuild.Insert(strBuild.Length - 3, ",");
             }
         }
         else
