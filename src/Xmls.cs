@@ -1758,8 +1758,9 @@ public class Xmls : MonoBehaviour
 		// body armor; any other value falls through to accessories.
 		if (id_idx == 0) {
 			// Each weapon subtype owns a block of ten info rows, and each row covers five levels,
-			// so the row is idx*10 + level/5. A Spear (idx 2) at level 23 maps to row 24.
-			row_idx = idx*10 + level/5;
+			// so the row is idx*10 + level/5, with level 50 kept in the block's last row. A Spear
+			// (idx 2) at level 23 maps to row 24.
+			row_idx = idx*10 + Math.Min(level/5, 9);
 			if(row_idx < 0) {
 				row_idx = 0;
 			}
@@ -1796,7 +1797,7 @@ public class Xmls : MonoBehaviour
 				resultItem.limitLevel = UnityEngine.Random.Range(_instance.headFomulas[mk_idx].minLevel, _instance.headFomulas[mk_idx].maxLevel);
 			}
 		} else if (id_idx == 2) {
-			row_idx = idx*10 + level/5;
+			row_idx = idx*10 + Math.Min(level/5, 9);
 			if(row_idx < 0) {
 				row_idx = 0;
 			}
