@@ -32,6 +32,20 @@ public class RulesBattleFlowTests
 	}
 
 	[Fact]
+	public void ACallForAidWhereTheAreaHoldsOnlyTheBossBringsNoOneAndDoesNotThrow()
+	{
+		BattleControl btl = TestGame.BattleScene("Chapter2", 10); // area 3 holds only Boss 2
+		TestGame.RunUntil(() => !btl.IsPause(), 200);
+		typeof(BattleControl).GetField("genPosition", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(btl, 3);
+		CharData caller = Monsters()[0];
+		int count = Monsters().Length;
+
+		btl.SetCallAidMonster(caller.gameObject);                // what EnemyAI calls at 30% hp
+		Assert.Equal(3f, caller.GetComponent<EnemyAI>().wordFreezeTime);
+		Assert.Equal(count, Monsters().Length);
+	}
+
+	[Fact]
 	public void AnAllKillStageEndsOnlyWhenItsLastAreaHasNoEnemyLeft()
 	{
 		BattleControl btl = TestGame.BattleScene("Chapter1", 1);  // three areas, all to be killed
