@@ -112,6 +112,17 @@ public class TablesTests
 	}
 
 	[Fact]
+	public void ASetPackageAtTheLevelCapGivesTheJobsOwnWeaponAndArmor()
+	{
+		UserData ud = TestGame.NewPlayer();
+
+		Xmls.Instance.CreateSetPackageEquipItems(Xmls.JobClass.Slayer, 50, 50);   // the top star shop set's highest level
+
+		Assert.Equal(HeroItemClass.Sword, Assert.Single(ud.invenItemWeapon).itemClass);
+		Assert.Equal(HeroItemClass.Tunic, Assert.Single(ud.invenItemArmor).itemClass);
+	}
+
+	[Fact]
 	public void ReloadingTheTablesDoesNotGrantTheStarterSoldiersAgain()
 	{
 		Xmls x = StartGameData(1);
