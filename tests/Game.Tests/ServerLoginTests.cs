@@ -89,6 +89,23 @@ public class ServerLoginTests : IDisposable
 	}
 
 	[Fact]
+	public void IntroShowsTheServerDownNoticeThatArrivesAfterTheLogosAreSkipped()
+	{
+		Post("{ \"notice\": \"1|server down\" }");
+		GameObject root = new GameObject("FH_Intro");
+		StartJobsTests.IntroArt(root);
+		Utility.FindGameObject(root, "PanelUpdatePopup").SetActive(false);   // hidden in the scene's art
+		FH_Intro intro = root.AddComponent<FH_Intro>();
+		EngineHost.Step();                                       // Start asks for the notice
+
+		for (int i = 0; i < 3; i++) root.SendMessage("LogoClicked");   // logos skipped before the notice is read
+		GameObject popup = Utility.FindGameObject(root, "PanelServerPopup");
+		TestGame.RunUntil(() => popup.activeSelf, 300);
+		Assert.True(popup.activeSelf);
+		Assert.Equal(FH_Intro.ViewMode.ServerCheck, intro.CurViewMode);
+	}
+
+	[Fact]
 	public void LoginKeepsTheGiftAndTheRecallThatTheServerPosts()
 	{
 		TestGame.NewPlayer();
