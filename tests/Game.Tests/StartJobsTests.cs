@@ -4,6 +4,7 @@
 // scene table, with the children the scripts look up added before Awake, as the scene's art would hold them.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -106,6 +107,20 @@ public class StartJobsTests : IDisposable
 
 		intro.CallbackUpdateCheck("1|1|1|1.1.4|http://market.example/app|-|-|-|-");          // the version this build has
 		Assert.Equal(new[] { "FH_Intro", "AOH_CDN" }, scenes);
+	}
+
+	[Fact]
+	public void TheIntroReadsTheServersDottedRateOnADeviceThatWritesDecimalsWithAComma()
+	{
+		art["FH_Intro"] = IntroArt;
+		TestGame.LoadScene("FH_Intro");
+		FH_Intro intro = GameObject.Find("FH_Intro").GetComponent<FH_Intro>();
+		int rates = AppGlobals.periodEvents.Count;
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try { intro.CallbackUpdateCheck("1|2|1|9.0.0|http://market.example/app|-|-|-|-|5|0|Come back^7^12^cond^2026:1:1:0^2026:12:31:23^1^2^1.5|-|-|-|-"); }
+		finally { CultureInfo.CurrentCulture = culture; }
+		Assert.Equal(1.5f, AppGlobals.periodEvents[rates].rateVal);
 	}
 
 	// ---- S2 resource download
