@@ -90,12 +90,12 @@ public class PlatformTests : IDisposable
 		return shop;
 	}
 
-	// The OK button of the "buy with cash?" popup.
-	static void ConfirmCashPurchase(StarShopMenu shop)
+	// The OK button of the "buy with cash?" (or "buy with stars?") popup.
+	static void ConfirmCashPurchase(StarShopMenu shop, MsgId msgId = MsgId.MsgStarShopBuyCash)
 	{
 		GameObject popup = new GameObject("PopupSelect(Clone)");
 		GameObject panel = Child(Child(Child(popup, "Anchor"), "Offset"), "PopupPanel");
-		panel.AddComponent<PopupSelectManager>().msgId = MsgId.MsgStarShopBuyCash;
+		panel.AddComponent<PopupSelectManager>().msgId = msgId;
 		GameObject ok = Child(panel, "BtnOk");
 		ok.tag = "0";
 		shop.SendMessage("PopupSelectBtnClicked", ok);
@@ -128,6 +128,26 @@ public class PlatformTests : IDisposable
 		Assert.Equal(stars + 15, UserData.Instance.getUserStar());
 		Assert.True(Logged("CMD101"));
 		Assert.Equal(bought + 1, Bought("10"));
+	}
+
+	[Fact]
+	public void GoldBoughtWithStarsAfterACashPurchaseDoesNotGrantThoseStarsAgain()
+	{
+		DRATADEXInAppPlugin.TestAnswerPaid = true;
+		StarShopMenu shop = OpenStarShopWithCashCard();
+		UserData.Instance.tutorialCompleted = true;              // purchases go through the server's cost log
+		int stars = UserData.Instance.getUserStar();
+		ConfirmCashPurchase(shop);                              // paid: 15 stars
+		RunUntil(() => UserData.Instance.getUserStar() == stars + 15 && !NetworkManager.CheckNet());
+
+		XmlData.XmlStarShop gold = new XmlData.XmlStarShop();
+		gold.no = 1; gold.name = "Gold"; gold.category = "gold"; gold.priceType = "star"; gold.price = 5; gold.itemQuantity = 100;
+		shop.itemList.Add(gold);
+		typeof(StarShopMenu).GetField("selectedCardIndex", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(shop, 1);
+		ConfirmCashPurchase(shop, MsgId.MsgStarShopBuyStar);    // CMD028 → SetStarShopBuyGold → CMD102
+		RunUntil(() => UserData.Instance.getUserStar() != stars + 15 && !NetworkManager.CheckNet());
+
+		Assert.Equal(stars + 10, UserData.Instance.getUserStar());
 	}
 
 	// ---- title and hub
