@@ -535,6 +535,24 @@ public class TownBuildingTests : IDisposable
 	}
 
 	[Fact]
+	public void StarPricedLandBoughtFromTheCardFrontIsPaidInStars()
+	{
+		LoadTown(true, () => { Town(); UserData.Instance.landLevel = 6; });
+		XmlData.XmlExpand land = Xmls.Instance.expands[6];      // land 7 is priced in stars
+		UserData.Instance.setUserLevel(land.preUserLevel);
+		UserData.Instance.memoUserLv = land.preUserLevel;
+		UserData.Instance.UserGoldChange(land.priceGold);
+		UserData.Instance.UserStarChange(land.priceStar);
+		ClickCard(OpenShop("BtnBuild"), "expand");
+		Confirm();
+		Assert.True(TestGame.RunUntil(() => UserData.Instance.landLevel == 7 && !NetworkManager.CheckNet(), 300));   // CMD028 answered
+		Assert.Equal(0, UserData.Instance.getUserStar());
+		Assert.Equal(land.priceGold, UserData.Instance.getUserGold());
+		Assert.Equal(NetworkManager.ACT_ID_EXPAND_LAND_COST + "|" + land.priceStar + "|" + -land.priceStar + "|0", TestGame.LastCostLog());
+		NoFaults();
+	}
+
+	[Fact]
 	public void TheLandShopSellsOnlyTheNextLandTheLevelAllows()
 	{
 		LoadTown(false, Town);
