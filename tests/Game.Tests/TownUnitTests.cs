@@ -344,6 +344,26 @@ public class TownUnitTests
 	}
 
 	[Fact]
+	public void AHeroPickedForCureIsCuredAfterTheListIsSorted()
+	{
+		Town();
+		MedicalMenuManager medical = Menu<MedicalMenuManager>(null, "MedicalMenu");
+		RosterArt(medical, "Medical/MedicalMenuHeroList", "anchor");
+		Hero(3);
+		CharacterData hurt = Hero(5);
+		hurt.hp = 1;
+		Set(medical, "cureHeroData", hurt);                                 // picked, as its card's tap leaves it
+		medical.SetHeroList(MedicalMenuManager.SortType.NormalLevel);       // the sort tab rebuilds the list
+		ud.UserGoldChange(1000);
+
+		medical.SendMessage("HeroCureClicked");
+		Assert.Equal(Strings.InitString(MsgId.MsgHeroCure), TestGame.PopupText());
+		TestGame.TapPopup("BtnOk");
+		Assert.Equal(hurt.hpMax, hurt.hp);
+		Assert.True(ud.getUserGold() < 1000);
+	}
+
+	[Fact]
 	public void TheMedicalCentreLogsAHeroSaleAndASlotPackAsTheRosterDoes()
 	{
 		TestGame.SignUp();
