@@ -321,6 +321,28 @@ public class TownUnitTests
 	}
 
 	[Fact]
+	public void BuyingATunicCountsTowardsTheTunicPurchaseAchievement()
+	{
+		Town();
+		ShopMenuItemManager shop = Menu<ShopMenuItemManager>("ShopMenu", "ShopMenuItem(Clone)");
+		EngineHost.Step();                                                  // its Start opens the weapon tab
+		int index = Xmls.Instance.armors.FindIndex(a => a.itemClass == HeroItemClass.Tunic);
+		XmlData.XmlItem tunic = Xmls.Instance.armors[index];
+		ud.UserGoldChange(tunic.price * ((int)tunic.itemRare + 1));
+		Set(shop, "selectedMainTab", ShopMenuItemManager.MainTab.Armor);
+		Set(shop, "selectedCardIndex", index);
+		MainItemInfo info = new GameObject("MainItemInfo").AddComponent<MainItemInfo>();
+		Set(info, "selectedCardIndex", index);
+		Set(info, "selectedItemClass", tunic.itemClass);
+		Set(info, "strItemName", tunic.itemName);
+
+		info.SendMessage("BtnBuyClicked");
+		EngineHost.Step();
+		TestGame.TapPopup("BtnOk");
+		Assert.Contains(ud.myAchivement, a => a.refId == 94 && a.completedNum == 1);
+	}
+
+	[Fact]
 	public void AllHeroesAreCuredForFiveStarsOnlyWhenOneIsHurt()
 	{
 		Town();
