@@ -321,6 +321,28 @@ public class TownUnitTests
 	}
 
 	[Fact]
+	public void BuyingATunicCountsTowardsTheTunicPurchaseAchievement()
+	{
+		Town();
+		ShopMenuItemManager shop = Menu<ShopMenuItemManager>("ShopMenu", "ShopMenuItem(Clone)");
+		EngineHost.Step();                                                  // its Start opens the weapon tab
+		int index = Xmls.Instance.armors.FindIndex(a => a.itemClass == HeroItemClass.Tunic);
+		XmlData.XmlItem tunic = Xmls.Instance.armors[index];
+		ud.UserGoldChange(tunic.price * ((int)tunic.itemRare + 1));
+		Set(shop, "selectedMainTab", ShopMenuItemManager.MainTab.Armor);
+		Set(shop, "selectedCardIndex", index);
+		MainItemInfo info = new GameObject("MainItemInfo").AddComponent<MainItemInfo>();
+		Set(info, "selectedCardIndex", index);
+		Set(info, "selectedItemClass", tunic.itemClass);
+		Set(info, "strItemName", tunic.itemName);
+
+		info.SendMessage("BtnBuyClicked");
+		EngineHost.Step();
+		TestGame.TapPopup("BtnOk");
+		Assert.Contains(ud.myAchivement, a => a.refId == 94 && a.completedNum == 1);
+	}
+
+	[Fact]
 	public void AllHeroesAreCuredForFiveStarsOnlyWhenOneIsHurt()
 	{
 		Town();
@@ -341,6 +363,26 @@ public class TownUnitTests
 		Assert.Equal(hurt.hpMax, hurt.hp);
 		Assert.False(dead.isDeath);
 		Assert.Equal(dead.mpMax, dead.mp);
+	}
+
+	[Fact]
+	public void AHeroPickedForCureIsCuredAfterTheListIsSorted()
+	{
+		Town();
+		MedicalMenuManager medical = Menu<MedicalMenuManager>(null, "MedicalMenu");
+		RosterArt(medical, "Medical/MedicalMenuHeroList", "anchor");
+		Hero(3);
+		CharacterData hurt = Hero(5);
+		hurt.hp = 1;
+		Set(medical, "cureHeroData", hurt);                                 // picked, as its card's tap leaves it
+		medical.SetHeroList(MedicalMenuManager.SortType.NormalLevel);       // the sort tab rebuilds the list
+		ud.UserGoldChange(1000);
+
+		medical.SendMessage("HeroCureClicked");
+		Assert.Equal(Strings.InitString(MsgId.MsgHeroCure), TestGame.PopupText());
+		TestGame.TapPopup("BtnOk");
+		Assert.Equal(hurt.hpMax, hurt.hp);
+		Assert.True(ud.getUserGold() < 1000);
 	}
 
 	[Fact]
