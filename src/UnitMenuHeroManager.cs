@@ -233,51 +233,51 @@ public class UnitMenuHeroManager : MonoBehaviour
 		// Menus are searched in a fixed order: UnitMenu, BattleMenu, TrainerMenu, MedicalMenu.
 		// Only the UnitMenu branch finds panelUnitTab. In the other menus BtnHeroSale is looked up
 		// under AnchorBottom instead of the sort tab.
-		GameObject gameObject = GameObject.Find("UnitMenu");
-		if (gameObject != null)
+		GameObject menu = GameObject.Find("UnitMenu");
+		if (menu != null)
 		{
-			GameObject gameObject2 = Utility.FindGameObject(gameObject, "AnchorBottom");
-			this.panelHeroDataTab = Utility.FindGameObject(gameObject2, "HeroDataTabPanel");
-			this.panelUnitTab = Utility.FindGameObject(gameObject2, "UnitTabPanel");
-			this.panelHeroSortTab = Utility.FindGameObject(gameObject2, "HeroSortTabPanel");
+			GameObject anchorBottom = Utility.FindGameObject(menu, "AnchorBottom");
+			this.panelHeroDataTab = Utility.FindGameObject(anchorBottom, "HeroDataTabPanel");
+			this.panelUnitTab = Utility.FindGameObject(anchorBottom, "UnitTabPanel");
+			this.panelHeroSortTab = Utility.FindGameObject(anchorBottom, "HeroSortTabPanel");
 			this.btnHeroPlus = Utility.FindGameObject(this.panelHeroSortTab, "BtnHeroPlus");
 			this.btnHeroSale = Utility.FindGameObject(this.panelHeroSortTab, "BtnHeroSale");
 			this.lblHeroNum = Utility.FindGameObject(this.panelHeroSortTab, "LblHeroNum");
 		}
 		else
 		{
-			gameObject = GameObject.Find("BattleMenu");
-			if (gameObject != null)
+			menu = GameObject.Find("BattleMenu");
+			if (menu != null)
 			{
-				GameObject gameObject3 = Utility.FindGameObject(gameObject, "AnchorBottom");
-				this.panelHeroDataTab = Utility.FindGameObject(gameObject3, "HeroDataTabPanel");
-				this.panelHeroSortTab = Utility.FindGameObject(gameObject3, "HeroSortTabPanel");
+				GameObject anchorBottom = Utility.FindGameObject(menu, "AnchorBottom");
+				this.panelHeroDataTab = Utility.FindGameObject(anchorBottom, "HeroDataTabPanel");
+				this.panelHeroSortTab = Utility.FindGameObject(anchorBottom, "HeroSortTabPanel");
 				this.btnHeroPlus = Utility.FindGameObject(this.panelHeroSortTab, "BtnHeroPlus");
-				this.btnHeroSale = Utility.FindGameObject(gameObject3, "BtnHeroSale");
+				this.btnHeroSale = Utility.FindGameObject(anchorBottom, "BtnHeroSale");
 				this.lblHeroNum = Utility.FindGameObject(this.panelHeroSortTab, "LblHeroNum");
 			}
 			else
 			{
-				gameObject = GameObject.Find("TrainerMenu");
-				if (gameObject != null)
+				menu = GameObject.Find("TrainerMenu");
+				if (menu != null)
 				{
-					GameObject gameObject4 = Utility.FindGameObject(gameObject, "AnchorBottom");
-					this.panelHeroDataTab = Utility.FindGameObject(gameObject4, "HeroDataTabPanel");
-					this.panelHeroSortTab = Utility.FindGameObject(gameObject4, "HeroSortTabPanel");
+					GameObject anchorBottom = Utility.FindGameObject(menu, "AnchorBottom");
+					this.panelHeroDataTab = Utility.FindGameObject(anchorBottom, "HeroDataTabPanel");
+					this.panelHeroSortTab = Utility.FindGameObject(anchorBottom, "HeroSortTabPanel");
 					this.btnHeroPlus = Utility.FindGameObject(this.panelHeroSortTab, "BtnHeroPlus");
-					this.btnHeroSale = Utility.FindGameObject(gameObject4, "BtnHeroSale");
+					this.btnHeroSale = Utility.FindGameObject(anchorBottom, "BtnHeroSale");
 					this.lblHeroNum = Utility.FindGameObject(this.panelHeroSortTab, "LblHeroNum");
 				}
 				else
 				{
-					gameObject = GameObject.Find("MedicalMenu");
-					if (gameObject != null)
+					menu = GameObject.Find("MedicalMenu");
+					if (menu != null)
 					{
-						GameObject gameObject5 = Utility.FindGameObject(gameObject, "AnchorBottom");
-						this.panelHeroDataTab = Utility.FindGameObject(gameObject5, "HeroDataTabPanel");
-						this.panelHeroSortTab = Utility.FindGameObject(gameObject5, "HeroSortTabPanel");
+						GameObject anchorBottom = Utility.FindGameObject(menu, "AnchorBottom");
+						this.panelHeroDataTab = Utility.FindGameObject(anchorBottom, "HeroDataTabPanel");
+						this.panelHeroSortTab = Utility.FindGameObject(anchorBottom, "HeroSortTabPanel");
 						this.btnHeroPlus = Utility.FindGameObject(this.panelHeroSortTab, "BtnHeroPlus");
-						this.btnHeroSale = Utility.FindGameObject(gameObject5, "BtnHeroSale");
+						this.btnHeroSale = Utility.FindGameObject(anchorBottom, "BtnHeroSale");
 						this.lblHeroNum = Utility.FindGameObject(this.panelHeroSortTab, "LblHeroNum");
 					}
 				}
@@ -318,144 +318,144 @@ public class UnitMenuHeroManager : MonoBehaviour
 		// count label under the same check.
 		if (GameObject.Find("MedicalMenu") == null)
 		{
-			UIButtonMessage uIButtonMessage = this.btnHeroPlus.GetComponent<UIButtonMessage>();
-			uIButtonMessage.target = base.gameObject;
-			uIButtonMessage.functionName = "HeroPlusClicked";
-			uIButtonMessage = this.btnHeroSale.GetComponent<UIButtonMessage>();
-			uIButtonMessage.target = base.gameObject;
-			uIButtonMessage.functionName = "HeroSaleModeClicked";
+			UIButtonMessage heroButtonMessage = this.btnHeroPlus.GetComponent<UIButtonMessage>();
+			heroButtonMessage.target = base.gameObject;
+			heroButtonMessage.functionName = "HeroPlusClicked";
+			heroButtonMessage = this.btnHeroSale.GetComponent<UIButtonMessage>();
+			heroButtonMessage.target = base.gameObject;
+			heroButtonMessage.functionName = "HeroSaleModeClicked";
 		}
-		GameObject gameObject6 = Utility.FindGameObject(this.panelHeroBaseStat, "BtnSTRPlus");
+		GameObject btnSTRPlus = Utility.FindGameObject(this.panelHeroBaseStat, "BtnSTRPlus");
 		// Button tags are used as small integer indices that the handlers compare or int.Parse.
 		// For stats, "0".."4" map to STR, CON, DEX, INT, WIS in StatusPlusBtnClicked.
-		gameObject6.tag = "0";
-		UIButtonMessage uIButtonMessage2 = gameObject6.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "StatusPlusBtnClicked";
-		GameObject gameObject7 = Utility.FindGameObject(this.panelHeroBaseStat, "BtnCONPlus");
-		gameObject7.tag = "1";
-		uIButtonMessage2 = gameObject7.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "StatusPlusBtnClicked";
-		GameObject gameObject8 = Utility.FindGameObject(this.panelHeroBaseStat, "BtnDEXPlus");
-		gameObject8.tag = "2";
-		uIButtonMessage2 = gameObject8.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "StatusPlusBtnClicked";
-		GameObject gameObject9 = Utility.FindGameObject(this.panelHeroBaseStat, "BtnINTPlus");
-		gameObject9.tag = "3";
-		uIButtonMessage2 = gameObject9.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "StatusPlusBtnClicked";
-		GameObject gameObject10 = Utility.FindGameObject(this.panelHeroBaseStat, "BtnWISPlus");
-		gameObject10.tag = "4";
-		uIButtonMessage2 = gameObject10.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "StatusPlusBtnClicked";
-		GameObject gameObject11 = Utility.FindGameObject(this.panelHeroBaseStat, "BtnPointUp");
-		uIButtonMessage2 = gameObject11.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "StatPointUpBtnClicked";
-		GameObject gameObject12 = Utility.FindGameObject(this.panelHeroBaseStat, "BtnReset");
-		uIButtonMessage2 = gameObject12.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "StatResetBtnClicked";
-		GameObject gameObject13 = Utility.FindGameObject(this.panelHeroBaseItem, "BtnWeapon");
-		uIButtonMessage2 = gameObject13.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "WeaponItemBtnClicked";
-		GameObject gameObject14 = Utility.FindGameObject(this.panelHeroBaseItem, "BtnHead");
-		uIButtonMessage2 = gameObject14.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "HeadItemBtnClicked";
-		GameObject gameObject15 = Utility.FindGameObject(this.panelHeroBaseItem, "BtnArmor");
-		uIButtonMessage2 = gameObject15.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "ArmorItemBtnClicked";
-		GameObject gameObject16 = Utility.FindGameObject(this.panelHeroBaseItem, "BtnAccessory");
-		uIButtonMessage2 = gameObject16.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "AccessoryItemBtnClicked";
-		GameObject gameObject17 = Utility.FindGameObject(this.panelHeroSkillSkills, "BtnPointUp");
-		uIButtonMessage2 = gameObject17.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "SkillPointUpClicked";
-		GameObject gameObject18 = Utility.FindGameObject(this.panelHeroSkillSkills, "BtnReset");
-		uIButtonMessage2 = gameObject18.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "SkillPointResetClicked";
+		btnSTRPlus.tag = "0";
+		UIButtonMessage buttonMessage = btnSTRPlus.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "StatusPlusBtnClicked";
+		GameObject btnCONPlus = Utility.FindGameObject(this.panelHeroBaseStat, "BtnCONPlus");
+		btnCONPlus.tag = "1";
+		buttonMessage = btnCONPlus.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "StatusPlusBtnClicked";
+		GameObject btnDEXPlus = Utility.FindGameObject(this.panelHeroBaseStat, "BtnDEXPlus");
+		btnDEXPlus.tag = "2";
+		buttonMessage = btnDEXPlus.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "StatusPlusBtnClicked";
+		GameObject btnINTPlus = Utility.FindGameObject(this.panelHeroBaseStat, "BtnINTPlus");
+		btnINTPlus.tag = "3";
+		buttonMessage = btnINTPlus.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "StatusPlusBtnClicked";
+		GameObject btnWISPlus = Utility.FindGameObject(this.panelHeroBaseStat, "BtnWISPlus");
+		btnWISPlus.tag = "4";
+		buttonMessage = btnWISPlus.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "StatusPlusBtnClicked";
+		GameObject btnStatPointUp = Utility.FindGameObject(this.panelHeroBaseStat, "BtnPointUp");
+		buttonMessage = btnStatPointUp.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "StatPointUpBtnClicked";
+		GameObject btnStatReset = Utility.FindGameObject(this.panelHeroBaseStat, "BtnReset");
+		buttonMessage = btnStatReset.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "StatResetBtnClicked";
+		GameObject btnWeapon = Utility.FindGameObject(this.panelHeroBaseItem, "BtnWeapon");
+		buttonMessage = btnWeapon.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "WeaponItemBtnClicked";
+		GameObject btnHead = Utility.FindGameObject(this.panelHeroBaseItem, "BtnHead");
+		buttonMessage = btnHead.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "HeadItemBtnClicked";
+		GameObject btnArmor = Utility.FindGameObject(this.panelHeroBaseItem, "BtnArmor");
+		buttonMessage = btnArmor.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "ArmorItemBtnClicked";
+		GameObject btnAccessory = Utility.FindGameObject(this.panelHeroBaseItem, "BtnAccessory");
+		buttonMessage = btnAccessory.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "AccessoryItemBtnClicked";
+		GameObject btnSkillPointUp = Utility.FindGameObject(this.panelHeroSkillSkills, "BtnPointUp");
+		buttonMessage = btnSkillPointUp.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "SkillPointUpClicked";
+		GameObject btnSkillReset = Utility.FindGameObject(this.panelHeroSkillSkills, "BtnReset");
+		buttonMessage = btnSkillReset.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "SkillPointResetClicked";
 		// Skill icon and plus-button tags are 0-based slot numbers. Active skills use 0..2 and
 		// passive skills 0..3, matching skillA1..A3 and skillP1..P4 in the click handlers.
-		GameObject gameObject19 = Utility.FindGameObject(this.panelSkillActive, "SprSkill1Icon");
-		gameObject19.tag = "0";
-		uIButtonMessage2 = gameObject19.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "ActiveSkillIconClicked";
-		GameObject gameObject20 = Utility.FindGameObject(this.panelSkillActive, "SprSkill2Icon");
-		gameObject20.tag = "1";
-		uIButtonMessage2 = gameObject20.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "ActiveSkillIconClicked";
-		GameObject gameObject21 = Utility.FindGameObject(this.panelSkillActive, "SprSkill3Icon");
-		gameObject21.tag = "2";
-		uIButtonMessage2 = gameObject21.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "ActiveSkillIconClicked";
-		GameObject gameObject22 = Utility.FindGameObject(this.panelSkillActive, "Skill1Btn");
-		gameObject22.tag = "0";
-		uIButtonMessage2 = gameObject22.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "ActiveSkillPlusClicked";
-		GameObject gameObject23 = Utility.FindGameObject(this.panelSkillActive, "Skill2Btn");
-		gameObject23.tag = "1";
-		uIButtonMessage2 = gameObject23.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "ActiveSkillPlusClicked";
-		GameObject gameObject24 = Utility.FindGameObject(this.panelSkillActive, "Skill3Btn");
-		gameObject24.tag = "2";
-		uIButtonMessage2 = gameObject24.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "ActiveSkillPlusClicked";
-		gameObject19 = Utility.FindGameObject(this.panelSkillPassive, "SprSkill1Icon");
-		gameObject19.tag = "0";
-		uIButtonMessage2 = gameObject19.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "PassiveSkillIconClicked";
-		gameObject20 = Utility.FindGameObject(this.panelSkillPassive, "SprSkill2Icon");
-		gameObject20.tag = "1";
-		uIButtonMessage2 = gameObject20.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "PassiveSkillIconClicked";
-		gameObject21 = Utility.FindGameObject(this.panelSkillPassive, "SprSkill3Icon");
-		gameObject21.tag = "2";
-		uIButtonMessage2 = gameObject21.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "PassiveSkillIconClicked";
-		GameObject gameObject25 = Utility.FindGameObject(this.panelSkillPassive, "SprSkill4Icon");
-		gameObject25.tag = "3";
-		uIButtonMessage2 = gameObject25.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "PassiveSkillIconClicked";
-		gameObject22 = Utility.FindGameObject(this.panelSkillPassive, "Skill1Btn");
-		gameObject22.tag = "0";
-		uIButtonMessage2 = gameObject22.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "PassiveSkillPlusClicked";
-		gameObject23 = Utility.FindGameObject(this.panelSkillPassive, "Skill2Btn");
-		gameObject23.tag = "1";
-		uIButtonMessage2 = gameObject23.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "PassiveSkillPlusClicked";
-		gameObject24 = Utility.FindGameObject(this.panelSkillPassive, "Skill3Btn");
-		gameObject24.tag = "2";
-		uIButtonMessage2 = gameObject24.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "PassiveSkillPlusClicked";
-		GameObject gameObject26 = Utility.FindGameObject(this.panelSkillPassive, "Skill4Btn");
-		gameObject26.tag = "3";
-		uIButtonMessage2 = gameObject26.GetComponent<UIButtonMessage>();
-		uIButtonMessage2.target = base.gameObject;
-		uIButtonMessage2.functionName = "PassiveSkillPlusClicked";
+		GameObject sprSkill1Icon = Utility.FindGameObject(this.panelSkillActive, "SprSkill1Icon");
+		sprSkill1Icon.tag = "0";
+		buttonMessage = sprSkill1Icon.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "ActiveSkillIconClicked";
+		GameObject sprSkill2Icon = Utility.FindGameObject(this.panelSkillActive, "SprSkill2Icon");
+		sprSkill2Icon.tag = "1";
+		buttonMessage = sprSkill2Icon.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "ActiveSkillIconClicked";
+		GameObject sprSkill3Icon = Utility.FindGameObject(this.panelSkillActive, "SprSkill3Icon");
+		sprSkill3Icon.tag = "2";
+		buttonMessage = sprSkill3Icon.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "ActiveSkillIconClicked";
+		GameObject skill1Btn = Utility.FindGameObject(this.panelSkillActive, "Skill1Btn");
+		skill1Btn.tag = "0";
+		buttonMessage = skill1Btn.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "ActiveSkillPlusClicked";
+		GameObject skill2Btn = Utility.FindGameObject(this.panelSkillActive, "Skill2Btn");
+		skill2Btn.tag = "1";
+		buttonMessage = skill2Btn.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "ActiveSkillPlusClicked";
+		GameObject skill3Btn = Utility.FindGameObject(this.panelSkillActive, "Skill3Btn");
+		skill3Btn.tag = "2";
+		buttonMessage = skill3Btn.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "ActiveSkillPlusClicked";
+		sprSkill1Icon = Utility.FindGameObject(this.panelSkillPassive, "SprSkill1Icon");
+		sprSkill1Icon.tag = "0";
+		buttonMessage = sprSkill1Icon.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "PassiveSkillIconClicked";
+		sprSkill2Icon = Utility.FindGameObject(this.panelSkillPassive, "SprSkill2Icon");
+		sprSkill2Icon.tag = "1";
+		buttonMessage = sprSkill2Icon.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "PassiveSkillIconClicked";
+		sprSkill3Icon = Utility.FindGameObject(this.panelSkillPassive, "SprSkill3Icon");
+		sprSkill3Icon.tag = "2";
+		buttonMessage = sprSkill3Icon.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "PassiveSkillIconClicked";
+		GameObject sprSkill4Icon = Utility.FindGameObject(this.panelSkillPassive, "SprSkill4Icon");
+		sprSkill4Icon.tag = "3";
+		buttonMessage = sprSkill4Icon.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "PassiveSkillIconClicked";
+		skill1Btn = Utility.FindGameObject(this.panelSkillPassive, "Skill1Btn");
+		skill1Btn.tag = "0";
+		buttonMessage = skill1Btn.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "PassiveSkillPlusClicked";
+		skill2Btn = Utility.FindGameObject(this.panelSkillPassive, "Skill2Btn");
+		skill2Btn.tag = "1";
+		buttonMessage = skill2Btn.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "PassiveSkillPlusClicked";
+		skill3Btn = Utility.FindGameObject(this.panelSkillPassive, "Skill3Btn");
+		skill3Btn.tag = "2";
+		buttonMessage = skill3Btn.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "PassiveSkillPlusClicked";
+		GameObject skill4Btn = Utility.FindGameObject(this.panelSkillPassive, "Skill4Btn");
+		skill4Btn.tag = "3";
+		buttonMessage = skill4Btn.GetComponent<UIButtonMessage>();
+		buttonMessage.target = base.gameObject;
+		buttonMessage.functionName = "PassiveSkillPlusClicked";
 		this.heroUIMod = UnitMenuHeroManager.HeroUIMod.List;
 	}
 
@@ -493,8 +493,8 @@ public class UnitMenuHeroManager : MonoBehaviour
 			{
 				// The HP label refreshes at most once per second rather than every frame.
 				this.updateTimer = 1f;
-				UISysFontLabel component = this.lblHP.GetComponent<UISysFontLabel>();
-				component.Text = string.Concat(new object[]
+				UISysFontLabel hpLabel = this.lblHP.GetComponent<UISysFontLabel>();
+				hpLabel.Text = string.Concat(new object[]
 				{
 					(int)UserData.Instance.myHeroes[this.selectedHeroIndex].hp,
 					" / ",
@@ -536,10 +536,10 @@ public class UnitMenuHeroManager : MonoBehaviour
 		if (list_type == UnitMenuHeroManager.SortType.Trade)
 		{
 			this.SetTitle(false);
-			GameObject gameObject = GameObject.Find("UnitMenuTrade(Clone)");
-			if (gameObject != null)
+			GameObject tradeMenu = GameObject.Find("UnitMenuTrade(Clone)");
+			if (tradeMenu != null)
 			{
-				unitMenuTradeManager = gameObject.GetComponent<UnitMenuTradeManager>();
+				unitMenuTradeManager = tradeMenu.GetComponent<UnitMenuTradeManager>();
 			}
 		}
 		else
@@ -567,22 +567,22 @@ public class UnitMenuHeroManager : MonoBehaviour
 		this.panelScroll = Utility.FindGameObject(this.panelHeroList.gameObject, "ScrollPanel");
 		this.rootScrollGrid = Utility.FindGameObject(this.panelScroll, "UIGrid");
 		int heroLimit = UserData.Instance.GetHeroLimit();
-		int num = UserData.Instance.GetHeroLimit();
-		if (num % 5 != 0)
+		int cardCount = UserData.Instance.GetHeroLimit();
+		if (cardCount % 5 != 0)
 		{
 			// Rounds the card count up to a multiple of 5 so the grid rows stay full. Example: a
 			// limit of 23 gives (23 / 5 + 1) * 5 = 25 cards; cards 23 and 24 are built as
 			// invisible fillers further down.
-			num = (UserData.Instance.GetHeroLimit() / 5 + 1) * 5;
+			cardCount = (UserData.Instance.GetHeroLimit() / 5 + 1) * 5;
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < cardCount; i++)
 		{
 			Transform cardTransform = (UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Unit/UnitMenuHeroListItem"), Vector3.zero, Quaternion.identity) as GameObject).transform;
 			cardTransform.transform.parent = this.rootScrollGrid.transform;
 			cardTransform.localPosition = new Vector3(0f, 0f, 0f);
 			cardTransform.localScale = new Vector3(1.4f, 1.4f, 1f);
 			Color color = Color.white;
-			bool flag = false;
+			bool highlighted = false;
 			// Card states: below the hero count it is a real hero card; from the hero count up to
 			// the limit it is an empty but visible slot (alpha 1); at or past the limit it is an
 			// invisible filler (alpha 0).
@@ -592,7 +592,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 				{
 					// During a trade, the hero already chosen as the trade's main hero is drawn
 					// grey. Other heroes marked as trading get the highlight background through
-					// flag.
+					// highlighted.
 					if (list_type == UnitMenuHeroManager.SortType.Trade && UserData.Instance.myHeroes[i].trading)
 					{
 						if (unitMenuTradeManager != null && unitMenuTradeManager.mainHero != null && unitMenuTradeManager.mainHero.key == UserData.Instance.myHeroes[i].key)
@@ -602,125 +602,125 @@ public class UnitMenuHeroManager : MonoBehaviour
 						else
 						{
 							color = Color.white;
-							flag = true;
+							highlighted = true;
 						}
 					}
 					else
 					{
 						color = Color.white;
 					}
-					UIButtonMessage component = cardTransform.GetComponent<UIButtonMessage>();
-					component.target = base.gameObject;
-					component.functionName = "ScrollCardClicked";
-					GameObject gameObject2 = Utility.FindGameObject(cardTransform.gameObject, "SprFaceAni");
-					UISprite component2 = gameObject2.GetComponent<UISprite>();
-					component2.atlas = Utility.GetTownCardAtlas(Xmls.Instance.heroNames[UserData.Instance.myHeroes[i].nameId].faceAniAtlas);
-					component2.spriteName = Xmls.Instance.heroNames[UserData.Instance.myHeroes[i].nameId].faceAniSpritePrefixName + "0";
-					component2.color = color;
-					component2.MakePixelPerfect();
-					component2 = Utility.FindGameObject(cardTransform.gameObject, "SprTypeColor").GetComponent<UISprite>();
-					component2.spriteName = Xmls.Instance.heroNames[UserData.Instance.myHeroes[i].nameId].listGuideColorType;
-					component2.color = color;
-					component2.MakePixelPerfect();
-					component2 = Utility.FindGameObject(cardTransform.gameObject, "SprTypeBg").GetComponent<UISprite>();
-					component2.spriteName = Xmls.Instance.heroNames[UserData.Instance.myHeroes[i].nameId].listColorType;
-					component2.color = color;
-					component2.MakePixelPerfect();
-					component2 = Utility.FindGameObject(cardTransform.gameObject, "SprGrade").GetComponent<UISprite>();
-					component2.spriteName = "ui_unit_sellectcard_rank_" + UserData.Instance.myHeroes[i].grade;
-					component2.color = color;
-					component2.MakePixelPerfect();
-					component2 = Utility.FindGameObject(cardTransform.gameObject, "SprClassIcon").GetComponent<UISprite>();
+					UIButtonMessage buttonMessage = cardTransform.GetComponent<UIButtonMessage>();
+					buttonMessage.target = base.gameObject;
+					buttonMessage.functionName = "ScrollCardClicked";
+					GameObject sprFaceAni = Utility.FindGameObject(cardTransform.gameObject, "SprFaceAni");
+					UISprite sprite = sprFaceAni.GetComponent<UISprite>();
+					sprite.atlas = Utility.GetTownCardAtlas(Xmls.Instance.heroNames[UserData.Instance.myHeroes[i].nameId].faceAniAtlas);
+					sprite.spriteName = Xmls.Instance.heroNames[UserData.Instance.myHeroes[i].nameId].faceAniSpritePrefixName + "0";
+					sprite.color = color;
+					sprite.MakePixelPerfect();
+					sprite = Utility.FindGameObject(cardTransform.gameObject, "SprTypeColor").GetComponent<UISprite>();
+					sprite.spriteName = Xmls.Instance.heroNames[UserData.Instance.myHeroes[i].nameId].listGuideColorType;
+					sprite.color = color;
+					sprite.MakePixelPerfect();
+					sprite = Utility.FindGameObject(cardTransform.gameObject, "SprTypeBg").GetComponent<UISprite>();
+					sprite.spriteName = Xmls.Instance.heroNames[UserData.Instance.myHeroes[i].nameId].listColorType;
+					sprite.color = color;
+					sprite.MakePixelPerfect();
+					sprite = Utility.FindGameObject(cardTransform.gameObject, "SprGrade").GetComponent<UISprite>();
+					sprite.spriteName = "ui_unit_sellectcard_rank_" + UserData.Instance.myHeroes[i].grade;
+					sprite.color = color;
+					sprite.MakePixelPerfect();
+					sprite = Utility.FindGameObject(cardTransform.gameObject, "SprClassIcon").GetComponent<UISprite>();
 					if (UserData.Instance.myHeroes[i].typeId == 0)
 					{
-						component2.spriteName = "ui_starshop_sicon_set_pink";
+						sprite.spriteName = "ui_starshop_sicon_set_pink";
 					}
 					else if (UserData.Instance.myHeroes[i].typeId == 1)
 					{
-						component2.spriteName = "ui_starshop_sicon_set_yellow";
+						sprite.spriteName = "ui_starshop_sicon_set_yellow";
 					}
 					else if (UserData.Instance.myHeroes[i].typeId == 2)
 					{
-						component2.spriteName = "ui_starshop_sicon_set_blue";
+						sprite.spriteName = "ui_starshop_sicon_set_blue";
 					}
 					else if (UserData.Instance.myHeroes[i].typeId == 3)
 					{
-						component2.spriteName = "ui_starshop_sicon_set_red";
+						sprite.spriteName = "ui_starshop_sicon_set_red";
 					}
 					else if (UserData.Instance.myHeroes[i].typeId == 4)
 					{
-						component2.spriteName = "ui_starshop_sicon_set_purple";
+						sprite.spriteName = "ui_starshop_sicon_set_purple";
 					}
 					else if (UserData.Instance.myHeroes[i].typeId == 5)
 					{
-						component2.spriteName = "ui_starshop_sicon_set_green";
+						sprite.spriteName = "ui_starshop_sicon_set_green";
 					}
-					component2.color = color;
-					component2.MakePixelPerfect();
-					Vector3 localScale = component2.transform.localScale;
+					sprite.color = color;
+					sprite.MakePixelPerfect();
+					Vector3 localScale = sprite.transform.localScale;
 					localScale.x *= 0.66f;
 					localScale.y *= 0.66f;
-					component2.transform.localScale = localScale;
+					sprite.transform.localScale = localScale;
 					Utility.FindGameObject(cardTransform.gameObject, "LblLevel").GetComponent<UILabel>().text = "LV." + UserData.Instance.myHeroes[i].level;
 					Utility.FindGameObject(cardTransform.gameObject, "LblLevel").GetComponent<UILabel>().MakePixelPerfect();
 					Utility.FindGameObject(cardTransform.gameObject, "LblLevel").GetComponent<UILabel>().color = color;
-					GameObject gameObject3 = Utility.FindGameObject(cardTransform.gameObject, "ProgHp");
-					UISlider component3 = gameObject3.GetComponent<UISlider>();
-					component3.sliderValue = UserData.Instance.myHeroes[i].hp / UserData.Instance.myHeroes[i].hpMax;
-					component3.foreground.GetComponent<UISprite>().color = color;
-					GameObject gameObject4 = Utility.FindGameObject(cardTransform.gameObject, "ProgExp");
-					component3 = gameObject4.GetComponent<UISlider>();
-					component3.sliderValue = UserData.Instance.myHeroes[i].exp / UserData.Instance.myHeroes[i].expMax;
-					component3.foreground.GetComponent<UISprite>().color = color;
-					UILabel component4 = Utility.FindGameObject(cardTransform.gameObject, "LblGold").GetComponent<UILabel>();
-					component4.text = Utility.ReturnCommaNum(CharacterData.GetPrice(UserData.Instance.myHeroes[i].level, UserData.Instance.myHeroes[i].grade), false);
-					component4.color = color;
-					component2 = Utility.FindGameObject(cardTransform.gameObject, "SprBg").GetComponent<UISprite>();
-					if (!flag)
+					GameObject progHp = Utility.FindGameObject(cardTransform.gameObject, "ProgHp");
+					UISlider slider = progHp.GetComponent<UISlider>();
+					slider.sliderValue = UserData.Instance.myHeroes[i].hp / UserData.Instance.myHeroes[i].hpMax;
+					slider.foreground.GetComponent<UISprite>().color = color;
+					GameObject progExp = Utility.FindGameObject(cardTransform.gameObject, "ProgExp");
+					slider = progExp.GetComponent<UISlider>();
+					slider.sliderValue = UserData.Instance.myHeroes[i].exp / UserData.Instance.myHeroes[i].expMax;
+					slider.foreground.GetComponent<UISprite>().color = color;
+					UILabel goldLabel = Utility.FindGameObject(cardTransform.gameObject, "LblGold").GetComponent<UILabel>();
+					goldLabel.text = Utility.ReturnCommaNum(CharacterData.GetPrice(UserData.Instance.myHeroes[i].level, UserData.Instance.myHeroes[i].grade), false);
+					goldLabel.color = color;
+					sprite = Utility.FindGameObject(cardTransform.gameObject, "SprBg").GetComponent<UISprite>();
+					if (!highlighted)
 					{
 						if (UserData.Instance.myHeroes[i].usedType == CodeDefine.BTLPOS_NONE)
 						{
-							component2.spriteName = "ui_unit_sellectcard_base";
+							sprite.spriteName = "ui_unit_sellectcard_base";
 						}
 						else if (UserData.Instance.myHeroes[i].usedType == CodeDefine.BTLPOS_ATTACK)
 						{
-							component2.spriteName = "ui_unit_sellectcard_usebase_att";
+							sprite.spriteName = "ui_unit_sellectcard_usebase_att";
 						}
 						else
 						{
-							component2.spriteName = "ui_unit_sellectcard_usebase_dfe";
+							sprite.spriteName = "ui_unit_sellectcard_usebase_dfe";
 						}
 					}
 					else
 					{
-						component2.spriteName = "ui_unit_sellectcard_sellecreff";
+						sprite.spriteName = "ui_unit_sellectcard_sellecreff";
 					}
-					component2.color = color;
-					GameObject gameObject5 = Utility.FindGameObject(cardTransform.gameObject, "BtnInfo");
-					component = gameObject5.GetComponent<UIButtonMessage>();
-					component.target = base.gameObject;
-					component.functionName = "ScrollCardInfoClicked";
-					GameObject gameObject6 = Utility.FindGameObject(gameObject5, "Background");
-					gameObject6.GetComponent<UISprite>().alpha = 1f;
-					GameObject gameObject7 = Utility.FindGameObject(cardTransform.gameObject, "BtnSaleX");
-					component = gameObject7.GetComponent<UIButtonMessage>();
-					component.target = base.gameObject;
-					component.functionName = "SaleHeroClicked";
-					GameObject gameObject8 = Utility.FindGameObject(gameObject7, "Background");
-					gameObject8.GetComponent<UISprite>().color = color;
-					GameObject gameObject9 = Utility.FindGameObject(cardTransform.gameObject, "SprGoldIcon");
-					gameObject9.GetComponent<UISprite>().color = color;
+					sprite.color = color;
+					GameObject btnInfo = Utility.FindGameObject(cardTransform.gameObject, "BtnInfo");
+					buttonMessage = btnInfo.GetComponent<UIButtonMessage>();
+					buttonMessage.target = base.gameObject;
+					buttonMessage.functionName = "ScrollCardInfoClicked";
+					GameObject btnInfoBg = Utility.FindGameObject(btnInfo, "Background");
+					btnInfoBg.GetComponent<UISprite>().alpha = 1f;
+					GameObject btnSaleX = Utility.FindGameObject(cardTransform.gameObject, "BtnSaleX");
+					buttonMessage = btnSaleX.GetComponent<UIButtonMessage>();
+					buttonMessage.target = base.gameObject;
+					buttonMessage.functionName = "SaleHeroClicked";
+					GameObject btnSaleXBg = Utility.FindGameObject(btnSaleX, "Background");
+					btnSaleXBg.GetComponent<UISprite>().color = color;
+					GameObject sprGoldIcon = Utility.FindGameObject(cardTransform.gameObject, "SprGoldIcon");
+					sprGoldIcon.GetComponent<UISprite>().color = color;
 					if (this.isHeroSaleMode)
 					{
 						Utility.FindGameObject(cardTransform.gameObject, "SalePanel").SetActive(true);
-						gameObject3.SetActive(false);
-						gameObject4.SetActive(false);
+						progHp.SetActive(false);
+						progExp.SetActive(false);
 					}
 					else
 					{
 						Utility.FindGameObject(cardTransform.gameObject, "SalePanel").SetActive(false);
-						gameObject3.SetActive(true);
-						gameObject4.SetActive(true);
+						progHp.SetActive(true);
+						progExp.SetActive(true);
 					}
 				}
 				else
@@ -735,17 +735,17 @@ public class UnitMenuHeroManager : MonoBehaviour
 					Utility.FindGameObject(cardTransform.gameObject, "SprInfoBase").SetActive(false);
 					Utility.FindGameObject(cardTransform.gameObject, "SprLevelBase").SetActive(false);
 					Utility.FindGameObject(cardTransform.gameObject, "SalePanel").SetActive(false);
-					UISprite component2 = Utility.FindGameObject(cardTransform.gameObject, "SprBg").GetComponent<UISprite>();
-					component2.spriteName = "ui_unit_sellectcard_base";
-					component2.alpha = 1f;
-					GameObject gameObject5 = Utility.FindGameObject(cardTransform.gameObject, "BtnInfo");
-					UIImageButton component5 = gameObject5.GetComponent<UIImageButton>();
-					component5.normalSprite = "ui_unit_sellectcard_infobt_off";
-					component5.hoverSprite = "ui_unit_sellectcard_infobt_off";
-					component5.pressedSprite = "ui_unit_sellectcard_infobt_off";
-					GameObject gameObject6 = Utility.FindGameObject(gameObject5, "Background");
-					gameObject6.GetComponent<UISprite>().spriteName = "ui_unit_sellectcard_infobt_off";
-					gameObject6.GetComponent<UISprite>().alpha = 1f;
+					UISprite sprite = Utility.FindGameObject(cardTransform.gameObject, "SprBg").GetComponent<UISprite>();
+					sprite.spriteName = "ui_unit_sellectcard_base";
+					sprite.alpha = 1f;
+					GameObject btnInfo = Utility.FindGameObject(cardTransform.gameObject, "BtnInfo");
+					UIImageButton infoButton = btnInfo.GetComponent<UIImageButton>();
+					infoButton.normalSprite = "ui_unit_sellectcard_infobt_off";
+					infoButton.hoverSprite = "ui_unit_sellectcard_infobt_off";
+					infoButton.pressedSprite = "ui_unit_sellectcard_infobt_off";
+					GameObject btnInfoBg = Utility.FindGameObject(btnInfo, "Background");
+					btnInfoBg.GetComponent<UISprite>().spriteName = "ui_unit_sellectcard_infobt_off";
+					btnInfoBg.GetComponent<UISprite>().alpha = 1f;
 					Utility.FindGameObject(cardTransform.gameObject, "SprClassIcon").SetActive(false);
 				}
 			}
@@ -761,17 +761,17 @@ public class UnitMenuHeroManager : MonoBehaviour
 				Utility.FindGameObject(cardTransform.gameObject, "SprInfoBase").SetActive(false);
 				Utility.FindGameObject(cardTransform.gameObject, "SprLevelBase").SetActive(false);
 				Utility.FindGameObject(cardTransform.gameObject, "SalePanel").SetActive(false);
-				UISprite component2 = Utility.FindGameObject(cardTransform.gameObject, "SprBg").GetComponent<UISprite>();
-				component2.spriteName = "ui_unit_sellectcard_base";
-				component2.alpha = 0f;
-				GameObject gameObject5 = Utility.FindGameObject(cardTransform.gameObject, "BtnInfo");
-				UIImageButton component5 = gameObject5.GetComponent<UIImageButton>();
-				component5.normalSprite = "ui_unit_sellectcard_infobt_off";
-				component5.hoverSprite = "ui_unit_sellectcard_infobt_off";
-				component5.pressedSprite = "ui_unit_sellectcard_infobt_off";
-				GameObject gameObject6 = Utility.FindGameObject(gameObject5, "Background");
-				gameObject6.GetComponent<UISprite>().spriteName = "ui_unit_sellectcard_infobt_off";
-				gameObject6.GetComponent<UISprite>().alpha = 0f;
+				UISprite sprite = Utility.FindGameObject(cardTransform.gameObject, "SprBg").GetComponent<UISprite>();
+				sprite.spriteName = "ui_unit_sellectcard_base";
+				sprite.alpha = 0f;
+				GameObject btnInfo = Utility.FindGameObject(cardTransform.gameObject, "BtnInfo");
+				UIImageButton infoButton = btnInfo.GetComponent<UIImageButton>();
+				infoButton.normalSprite = "ui_unit_sellectcard_infobt_off";
+				infoButton.hoverSprite = "ui_unit_sellectcard_infobt_off";
+				infoButton.pressedSprite = "ui_unit_sellectcard_infobt_off";
+				GameObject btnInfoBg = Utility.FindGameObject(btnInfo, "Background");
+				btnInfoBg.GetComponent<UISprite>().spriteName = "ui_unit_sellectcard_infobt_off";
+				btnInfoBg.GetComponent<UISprite>().alpha = 0f;
 				Utility.FindGameObject(cardTransform.gameObject, "SprClassIcon").SetActive(false);
 			}
 			// The card name must stay the bare index. ScrollCardClicked, ScrollCardInfoClicked,
@@ -786,18 +786,18 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	public void UpdateSelectedListCard(int heroIndex)
 	{
-		GameObject gameObject = Utility.FindGameObject(this.rootScrollGrid, heroIndex + string.Empty);
-		if (!(gameObject != null))
+		GameObject card = Utility.FindGameObject(this.rootScrollGrid, heroIndex + string.Empty);
+		if (!(card != null))
 		{
 			return;
 		}
 		UnitMenuTradeManager unitMenuTradeManager = null;
-		GameObject gameObject2 = GameObject.Find("UnitMenuTrade(Clone)");
-		if (gameObject2 != null)
+		GameObject tradeMenu = GameObject.Find("UnitMenuTrade(Clone)");
+		if (tradeMenu != null)
 		{
-			unitMenuTradeManager = gameObject2.GetComponent<UnitMenuTradeManager>();
+			unitMenuTradeManager = tradeMenu.GetComponent<UnitMenuTradeManager>();
 		}
-		bool flag = false;
+		bool highlighted = false;
 		Color color = Color.white;
 		if (UserData.Instance.myHeroes[heroIndex].trading)
 		{
@@ -808,67 +808,67 @@ public class UnitMenuHeroManager : MonoBehaviour
 			else
 			{
 				color = Color.white;
-				flag = true;
+				highlighted = true;
 			}
 		}
 		else
 		{
 			color = Color.white;
 		}
-		GameObject gameObject3 = Utility.FindGameObject(gameObject, "SprFaceAni");
-		UISprite component = gameObject3.GetComponent<UISprite>();
-		component.color = color;
-		component.MakePixelPerfect();
-		component = Utility.FindGameObject(gameObject, "SprTypeColor").GetComponent<UISprite>();
-		component.color = color;
-		component.MakePixelPerfect();
-		component = Utility.FindGameObject(gameObject, "SprTypeBg").GetComponent<UISprite>();
-		component.color = color;
-		component.MakePixelPerfect();
-		component = Utility.FindGameObject(gameObject, "SprGrade").GetComponent<UISprite>();
-		component.color = color;
-		component.MakePixelPerfect();
-		component = Utility.FindGameObject(gameObject, "SprClassIcon").GetComponent<UISprite>();
-		component.color = color;
-		component.MakePixelPerfect();
-		Vector3 localScale = component.transform.localScale;
+		GameObject sprFaceAni = Utility.FindGameObject(card, "SprFaceAni");
+		UISprite sprite = sprFaceAni.GetComponent<UISprite>();
+		sprite.color = color;
+		sprite.MakePixelPerfect();
+		sprite = Utility.FindGameObject(card, "SprTypeColor").GetComponent<UISprite>();
+		sprite.color = color;
+		sprite.MakePixelPerfect();
+		sprite = Utility.FindGameObject(card, "SprTypeBg").GetComponent<UISprite>();
+		sprite.color = color;
+		sprite.MakePixelPerfect();
+		sprite = Utility.FindGameObject(card, "SprGrade").GetComponent<UISprite>();
+		sprite.color = color;
+		sprite.MakePixelPerfect();
+		sprite = Utility.FindGameObject(card, "SprClassIcon").GetComponent<UISprite>();
+		sprite.color = color;
+		sprite.MakePixelPerfect();
+		Vector3 localScale = sprite.transform.localScale;
 		localScale.x *= 0.66f;
 		localScale.y *= 0.66f;
-		component.transform.localScale = localScale;
-		Utility.FindGameObject(gameObject, "LblLevel").GetComponent<UILabel>().color = color;
-		GameObject gameObject4 = Utility.FindGameObject(gameObject, "ProgHp");
-		UISlider component2 = gameObject4.GetComponent<UISlider>();
-		component2.foreground.GetComponent<UISprite>().color = color;
-		GameObject gameObject5 = Utility.FindGameObject(gameObject, "ProgExp");
-		component2 = gameObject5.GetComponent<UISlider>();
-		component2.foreground.GetComponent<UISprite>().color = color;
-		Utility.FindGameObject(gameObject, "LblGold").GetComponent<UILabel>().color = color;
-		component = Utility.FindGameObject(gameObject, "SprBg").GetComponent<UISprite>();
-		if (!flag)
+		sprite.transform.localScale = localScale;
+		Utility.FindGameObject(card, "LblLevel").GetComponent<UILabel>().color = color;
+		GameObject progHp = Utility.FindGameObject(card, "ProgHp");
+		UISlider slider = progHp.GetComponent<UISlider>();
+		slider.foreground.GetComponent<UISprite>().color = color;
+		GameObject progExp = Utility.FindGameObject(card, "ProgExp");
+		slider = progExp.GetComponent<UISlider>();
+		slider.foreground.GetComponent<UISprite>().color = color;
+		Utility.FindGameObject(card, "LblGold").GetComponent<UILabel>().color = color;
+		sprite = Utility.FindGameObject(card, "SprBg").GetComponent<UISprite>();
+		if (!highlighted)
 		{
 			if (UserData.Instance.myHeroes[heroIndex].usedType == CodeDefine.BTLPOS_NONE)
 			{
-				component.spriteName = "ui_unit_sellectcard_base";
+				sprite.spriteName = "ui_unit_sellectcard_base";
 			}
 			else if (UserData.Instance.myHeroes[heroIndex].usedType == CodeDefine.BTLPOS_ATTACK)
 			{
-				component.spriteName = "ui_unit_sellectcard_usebase_att";
+				sprite.spriteName = "ui_unit_sellectcard_usebase_att";
 			}
 			else
 			{
-				component.spriteName = "ui_unit_sellectcard_usebase_dfe";
+				sprite.spriteName = "ui_unit_sellectcard_usebase_dfe";
 			}
 		}
 		else
 		{
-			component.spriteName = "ui_unit_sellectcard_sellecreff";
+			sprite.spriteName = "ui_unit_sellectcard_sellecreff";
 		}
-		component.color = color;
-		GameObject gameObject6 = Utility.FindGameObject(gameObject, "BtnSaleX");
-		GameObject gameObject7 = Utility.FindGameObject(gameObject6, "Background");
-		gameObject7.GetComponent<UISprite>().color = color;
-		GameObject gameObject8 = Utility.FindGameObject(gameObject, "SprGoldIcon");
-		gameObject8.GetComponent<UISprite>().color = color;
+		sprite.color = color;
+		GameObject btnSaleX = Utility.FindGameObject(card, "BtnSaleX");
+		GameObject btnSaleXBg = Utility.FindGameObject(btnSaleX, "Background");
+		btnSaleXBg.GetComponent<UISprite>().color = color;
+		GameObject sprGoldIcon = Utility.FindGameObject(card, "SprGoldIcon");
+		sprGoldIcon.GetComponent<UISprite>().color = color;
 	}
 
 	private void ClearHeroCardList()
@@ -898,12 +898,12 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	public void UpdateHeroListStateTag()
 	{
-		UnitTagAni[] componentsInChildren = this.rootScrollGrid.GetComponentsInChildren<UnitTagAni>();
-		if (componentsInChildren != null)
+		UnitTagAni[] tagAnis = this.rootScrollGrid.GetComponentsInChildren<UnitTagAni>();
+		if (tagAnis != null)
 		{
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			for (int i = 0; i < tagAnis.Length; i++)
 			{
-				componentsInChildren[i].SetDataIndex(i);
+				tagAnis[i].SetDataIndex(i);
 			}
 		}
 	}
@@ -965,17 +965,17 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	private void SetHeroCardInfo()
 	{
-		GameObject gameObject = Utility.FindGameObject(this.panelHeroData, "HeroCardFacePanel");
-		UISprite component = Utility.FindGameObject(gameObject, "SprHeroFace").GetComponent<UISprite>();
-		component.atlas = Utility.GetTownCardAtlas(Xmls.Instance.heroNames[UserData.Instance.myHeroes[this.selectedHeroIndex].nameId].standAtlas);
-		component.spriteName = Xmls.Instance.heroNames[UserData.Instance.myHeroes[this.selectedHeroIndex].nameId].standSpritePrefixName + "0";
-		component.MakePixelPerfect();
-		component = Utility.FindGameObject(gameObject, "SprHeroCardBg").GetComponent<UISprite>();
-		component.spriteName = Xmls.Instance.heroNames[UserData.Instance.myHeroes[this.selectedHeroIndex].nameId].cardColorType;
-		component.MakePixelPerfect();
-		component = Utility.FindGameObject(this.panelHeroCard, "SprRank").GetComponent<UISprite>();
-		component.spriteName = "ui_shop_scout_herocard_rank_" + UserData.Instance.myHeroes[this.selectedHeroIndex].grade;
-		component.MakePixelPerfect();
+		GameObject heroCardFacePanel = Utility.FindGameObject(this.panelHeroData, "HeroCardFacePanel");
+		UISprite sprite = Utility.FindGameObject(heroCardFacePanel, "SprHeroFace").GetComponent<UISprite>();
+		sprite.atlas = Utility.GetTownCardAtlas(Xmls.Instance.heroNames[UserData.Instance.myHeroes[this.selectedHeroIndex].nameId].standAtlas);
+		sprite.spriteName = Xmls.Instance.heroNames[UserData.Instance.myHeroes[this.selectedHeroIndex].nameId].standSpritePrefixName + "0";
+		sprite.MakePixelPerfect();
+		sprite = Utility.FindGameObject(heroCardFacePanel, "SprHeroCardBg").GetComponent<UISprite>();
+		sprite.spriteName = Xmls.Instance.heroNames[UserData.Instance.myHeroes[this.selectedHeroIndex].nameId].cardColorType;
+		sprite.MakePixelPerfect();
+		sprite = Utility.FindGameObject(this.panelHeroCard, "SprRank").GetComponent<UISprite>();
+		sprite.spriteName = "ui_shop_scout_herocard_rank_" + UserData.Instance.myHeroes[this.selectedHeroIndex].grade;
+		sprite.MakePixelPerfect();
 		Utility.FindGameObject(this.panelHeroCard, "LblName").GetComponent<UISysFontLabel>().Text = Xmls.Instance.heroNames[UserData.Instance.myHeroes[this.selectedHeroIndex].nameId].name;
 		Utility.FindGameObject(this.panelHeroCard, "LblName").GetComponent<UISysFontLabel>().MakePixelPerfect();
 		Utility.FindGameObject(this.panelHeroCard, "LblLevel").GetComponent<UISysFontLabel>().Text = "LV." + UserData.Instance.myHeroes[this.selectedHeroIndex].level;
@@ -983,61 +983,61 @@ public class UnitMenuHeroManager : MonoBehaviour
 		Utility.FindGameObject(this.panelHeroCard, "ProgHP").GetComponent<UISlider>().sliderValue = UserData.Instance.myHeroes[this.selectedHeroIndex].hp / UserData.Instance.myHeroes[this.selectedHeroIndex].hpMax;
 		Utility.FindGameObject(this.panelHeroCard, "ProgMP").GetComponent<UISlider>().sliderValue = UserData.Instance.myHeroes[this.selectedHeroIndex].mp / UserData.Instance.myHeroes[this.selectedHeroIndex].mpMax;
 		Utility.FindGameObject(this.panelHeroCard, "ProgEXP").GetComponent<UISlider>().sliderValue = UserData.Instance.myHeroes[this.selectedHeroIndex].exp / UserData.Instance.myHeroes[this.selectedHeroIndex].expMax;
-		GameObject gameObject2 = Utility.FindGameObject(this.panelHeroCard, "SprAni1");
-		component = gameObject2.GetComponent<UISprite>();
-		UISpriteAnimation component2 = gameObject2.GetComponent<UISpriteAnimation>();
+		GameObject sprAni1 = Utility.FindGameObject(this.panelHeroCard, "SprAni1");
+		sprite = sprAni1.GetComponent<UISprite>();
+		UISpriteAnimation spriteAnimation = sprAni1.GetComponent<UISpriteAnimation>();
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].usedType != CodeDefine.BTLPOS_NONE)
 		{
-			gameObject2.SetActive(true);
-			component2.enabled = true;
-			component.spriteName = "ui_unit_sellectcard_tap_use00";
-			component2.namePrefix = "ui_unit_sellectcard_tap_use";
+			sprAni1.SetActive(true);
+			spriteAnimation.enabled = true;
+			sprite.spriteName = "ui_unit_sellectcard_tap_use00";
+			spriteAnimation.namePrefix = "ui_unit_sellectcard_tap_use";
 		}
 		else
 		{
-			gameObject2.SetActive(false);
+			sprAni1.SetActive(false);
 		}
-		GameObject gameObject3 = Utility.FindGameObject(this.panelHeroCard, "SprAni2");
-		component = gameObject3.GetComponent<UISprite>();
-		component2 = gameObject3.GetComponent<UISpriteAnimation>();
+		GameObject sprAni2 = Utility.FindGameObject(this.panelHeroCard, "SprAni2");
+		sprite = sprAni2.GetComponent<UISprite>();
+		spriteAnimation = sprAni2.GetComponent<UISpriteAnimation>();
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].isNewAdd)
 		{
-			gameObject3.SetActive(true);
-			component2.enabled = true;
-			component.spriteName = "ui_unit_sellectcard_tap_new00";
-			component2.namePrefix = "ui_unit_sellectcard_tap_new";
+			sprAni2.SetActive(true);
+			spriteAnimation.enabled = true;
+			sprite.spriteName = "ui_unit_sellectcard_tap_new00";
+			spriteAnimation.namePrefix = "ui_unit_sellectcard_tap_new";
 		}
 		else if (UserData.Instance.myHeroes[this.selectedHeroIndex].isLevelup)
 		{
-			gameObject3.SetActive(true);
-			component2.enabled = true;
-			component.spriteName = "ui_unit_sellectcard_tap_levelup00";
-			component2.namePrefix = "ui_unit_sellectcard_tap_levelup";
+			sprAni2.SetActive(true);
+			spriteAnimation.enabled = true;
+			sprite.spriteName = "ui_unit_sellectcard_tap_levelup00";
+			spriteAnimation.namePrefix = "ui_unit_sellectcard_tap_levelup";
 		}
 		else if (UserData.Instance.myHeroes[this.selectedHeroIndex].isDeath)
 		{
-			gameObject3.SetActive(true);
-			component2.enabled = false;
-			component.spriteName = "ui_unit_sellectcard_tap_death";
+			sprAni2.SetActive(true);
+			spriteAnimation.enabled = false;
+			sprite.spriteName = "ui_unit_sellectcard_tap_death";
 		}
 		else
 		{
-			gameObject3.SetActive(false);
+			sprAni2.SetActive(false);
 		}
 	}
 
 	private void SetHeroStatPoint(int point)
 	{
-		GameObject gameObject = Utility.FindGameObject(this.panelHeroBaseStat, "LblPoint");
-		gameObject.GetComponent<UISysFontLabel>().Text = "POINT " + point;
-		gameObject.GetComponent<UISysFontLabel>().MakePixelPerfect();
+		GameObject lblPoint = Utility.FindGameObject(this.panelHeroBaseStat, "LblPoint");
+		lblPoint.GetComponent<UISysFontLabel>().Text = "POINT " + point;
+		lblPoint.GetComponent<UISysFontLabel>().MakePixelPerfect();
 	}
 
 	private void SetHeroSkillPoint(int point)
 	{
-		GameObject gameObject = Utility.FindGameObject(this.panelHeroSkillSkills, "LblPoint");
-		gameObject.GetComponent<UISysFontLabel>().Text = "POINT " + point;
-		gameObject.GetComponent<UISysFontLabel>().MakePixelPerfect();
+		GameObject lblPoint = Utility.FindGameObject(this.panelHeroSkillSkills, "LblPoint");
+		lblPoint.GetComponent<UISysFontLabel>().Text = "POINT " + point;
+		lblPoint.GetComponent<UISysFontLabel>().MakePixelPerfect();
 	}
 
 	private void SetHeroBaseInfo()
@@ -1049,55 +1049,55 @@ public class UnitMenuHeroManager : MonoBehaviour
 			(int)UserData.Instance.myHeroes[this.selectedHeroIndex].hpMax
 		});
 		this.lblHP.GetComponent<UISysFontLabel>().MakePixelPerfect();
-		GameObject gameObject = Utility.FindGameObject(this.panelHeroBaseInfo, "LblMP");
-		gameObject.GetComponent<UISysFontLabel>().Text = string.Concat(new object[]
+		GameObject lblMP = Utility.FindGameObject(this.panelHeroBaseInfo, "LblMP");
+		lblMP.GetComponent<UISysFontLabel>().Text = string.Concat(new object[]
 		{
 			(int)UserData.Instance.myHeroes[this.selectedHeroIndex].mp,
 			" / ",
 			(int)UserData.Instance.myHeroes[this.selectedHeroIndex].mpMax
 		});
-		gameObject.GetComponent<UISysFontLabel>().MakePixelPerfect();
-		GameObject gameObject2 = Utility.FindGameObject(this.panelHeroBaseInfo, "LblEXP");
-		gameObject2.GetComponent<UISysFontLabel>().Text = string.Concat(new object[]
+		lblMP.GetComponent<UISysFontLabel>().MakePixelPerfect();
+		GameObject lblEXP = Utility.FindGameObject(this.panelHeroBaseInfo, "LblEXP");
+		lblEXP.GetComponent<UISysFontLabel>().Text = string.Concat(new object[]
 		{
 			(int)UserData.Instance.myHeroes[this.selectedHeroIndex].exp,
 			" / ",
 			(int)UserData.Instance.myHeroes[this.selectedHeroIndex].expMax
 		});
-		gameObject2.GetComponent<UISysFontLabel>().MakePixelPerfect();
-		GameObject gameObject3 = Utility.FindGameObject(this.panelHeroBaseInfo, "LblATK");
-		gameObject3.GetComponent<UISysFontLabel>().Text = string.Empty + (int)UserData.Instance.myHeroes[this.selectedHeroIndex].atk;
-		gameObject3.GetComponent<UISysFontLabel>().MakePixelPerfect();
-		GameObject gameObject4 = Utility.FindGameObject(this.panelHeroBaseInfo, "LblMATK");
-		gameObject4.GetComponent<UISysFontLabel>().Text = string.Empty + (int)UserData.Instance.myHeroes[this.selectedHeroIndex].mAtk;
-		gameObject4.GetComponent<UISysFontLabel>().MakePixelPerfect();
-		GameObject gameObject5 = Utility.FindGameObject(this.panelHeroBaseInfo, "LblDEF");
-		gameObject5.GetComponent<UISysFontLabel>().Text = string.Empty + (int)UserData.Instance.myHeroes[this.selectedHeroIndex].def;
-		gameObject5.GetComponent<UISysFontLabel>().MakePixelPerfect();
-		GameObject gameObject6 = Utility.FindGameObject(this.panelHeroBaseInfo, "LblMDEF");
-		gameObject6.GetComponent<UISysFontLabel>().Text = string.Empty + (int)UserData.Instance.myHeroes[this.selectedHeroIndex].mDef;
-		gameObject6.GetComponent<UISysFontLabel>().MakePixelPerfect();
-		GameObject gameObject7 = Utility.FindGameObject(this.panelHeroBaseInfo, "LblACC");
-		gameObject7.GetComponent<UISysFontLabel>().Text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].hit;
-		gameObject7.GetComponent<UISysFontLabel>().MakePixelPerfect();
-		GameObject gameObject8 = Utility.FindGameObject(this.panelHeroBaseInfo, "LblAVO");
-		gameObject8.GetComponent<UISysFontLabel>().Text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].avo;
-		gameObject8.GetComponent<UISysFontLabel>().MakePixelPerfect();
-		GameObject gameObject9 = Utility.FindGameObject(this.panelHeroBaseInfo, "LblCRI");
-		gameObject9.GetComponent<UISysFontLabel>().Text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].cri;
-		gameObject9.GetComponent<UISysFontLabel>().MakePixelPerfect();
-		GameObject gameObject10 = Utility.FindGameObject(this.panelHeroBaseInfo, "LblRES");
-		gameObject10.GetComponent<UISysFontLabel>().Text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].res;
-		gameObject10.GetComponent<UISysFontLabel>().MakePixelPerfect();
-		GameObject gameObject11 = Utility.FindGameObject(this.panelHeroBaseInfo, "LblText");
-		gameObject11.GetComponent<UISysFontLabel>().Text = Xmls.Instance.heroNames[UserData.Instance.myHeroes[this.selectedHeroIndex].nameId].text;
-		gameObject11.GetComponent<UISysFontLabel>().MakePixelPerfect();
+		lblEXP.GetComponent<UISysFontLabel>().MakePixelPerfect();
+		GameObject lblATK = Utility.FindGameObject(this.panelHeroBaseInfo, "LblATK");
+		lblATK.GetComponent<UISysFontLabel>().Text = string.Empty + (int)UserData.Instance.myHeroes[this.selectedHeroIndex].atk;
+		lblATK.GetComponent<UISysFontLabel>().MakePixelPerfect();
+		GameObject lblMATK = Utility.FindGameObject(this.panelHeroBaseInfo, "LblMATK");
+		lblMATK.GetComponent<UISysFontLabel>().Text = string.Empty + (int)UserData.Instance.myHeroes[this.selectedHeroIndex].mAtk;
+		lblMATK.GetComponent<UISysFontLabel>().MakePixelPerfect();
+		GameObject lblDEF = Utility.FindGameObject(this.panelHeroBaseInfo, "LblDEF");
+		lblDEF.GetComponent<UISysFontLabel>().Text = string.Empty + (int)UserData.Instance.myHeroes[this.selectedHeroIndex].def;
+		lblDEF.GetComponent<UISysFontLabel>().MakePixelPerfect();
+		GameObject lblMDEF = Utility.FindGameObject(this.panelHeroBaseInfo, "LblMDEF");
+		lblMDEF.GetComponent<UISysFontLabel>().Text = string.Empty + (int)UserData.Instance.myHeroes[this.selectedHeroIndex].mDef;
+		lblMDEF.GetComponent<UISysFontLabel>().MakePixelPerfect();
+		GameObject lblACC = Utility.FindGameObject(this.panelHeroBaseInfo, "LblACC");
+		lblACC.GetComponent<UISysFontLabel>().Text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].hit;
+		lblACC.GetComponent<UISysFontLabel>().MakePixelPerfect();
+		GameObject lblAVO = Utility.FindGameObject(this.panelHeroBaseInfo, "LblAVO");
+		lblAVO.GetComponent<UISysFontLabel>().Text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].avo;
+		lblAVO.GetComponent<UISysFontLabel>().MakePixelPerfect();
+		GameObject lblCRI = Utility.FindGameObject(this.panelHeroBaseInfo, "LblCRI");
+		lblCRI.GetComponent<UISysFontLabel>().Text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].cri;
+		lblCRI.GetComponent<UISysFontLabel>().MakePixelPerfect();
+		GameObject lblRES = Utility.FindGameObject(this.panelHeroBaseInfo, "LblRES");
+		lblRES.GetComponent<UISysFontLabel>().Text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].res;
+		lblRES.GetComponent<UISysFontLabel>().MakePixelPerfect();
+		GameObject lblText = Utility.FindGameObject(this.panelHeroBaseInfo, "LblText");
+		lblText.GetComponent<UISysFontLabel>().Text = Xmls.Instance.heroNames[UserData.Instance.myHeroes[this.selectedHeroIndex].nameId].text;
+		lblText.GetComponent<UISysFontLabel>().MakePixelPerfect();
 	}
 
 	private void SetHeroStatusSTR(int val)
 	{
-		GameObject gameObject = Utility.FindGameObject(this.panelHeroBaseStat, "LblSTR");
-		int num = CharacterData.GetEquipItemStr(UserData.Instance.myHeroes[this.selectedHeroIndex]) + UserData.Instance.myHeroes[this.selectedHeroIndex].strBonus;
+		GameObject lblSTR = Utility.FindGameObject(this.panelHeroBaseStat, "LblSTR");
+		int bonus = CharacterData.GetEquipItemStr(UserData.Instance.myHeroes[this.selectedHeroIndex]) + UserData.Instance.myHeroes[this.selectedHeroIndex].strBonus;
 		int con = UserData.Instance.myHeroes[this.selectedHeroIndex].con + UserData.Instance.myHeroes[this.selectedHeroIndex].conBonus;
 		float passiveTotalValue = CharacterData.GetPassiveTotalValue1(UserData.Instance.myHeroes[this.selectedHeroIndex], CodeDefine.PASSIVE_WINWIN);
 		if (passiveTotalValue > 0f)
@@ -1105,78 +1105,78 @@ public class UnitMenuHeroManager : MonoBehaviour
 			// The PASSIVE_WINWIN passive adds total CON divided by the passive value to the STR
 			// bonus. Example: CON 40 with a value of 4 shows "+10". The > 0 guard keeps a zero
 			// value from dividing.
-			num += (int)((float)con / passiveTotalValue);
+			bonus += (int)((float)con / passiveTotalValue);
 		}
 		// A zero bonus shows only the base value, with no "(+0)" suffix.
-		if (num != 0)
+		if (bonus != 0)
 		{
-			gameObject.GetComponent<UISysFontLabel>().Text = val + " (+" + num + ")";
+			lblSTR.GetComponent<UISysFontLabel>().Text = val + " (+" + bonus + ")";
 		}
 		else
 		{
-			gameObject.GetComponent<UISysFontLabel>().Text = val + string.Empty;
+			lblSTR.GetComponent<UISysFontLabel>().Text = val + string.Empty;
 		}
-		gameObject.GetComponent<UISysFontLabel>().MakePixelPerfect();
+		lblSTR.GetComponent<UISysFontLabel>().MakePixelPerfect();
 	}
 
 	private void SetHeroStatusCON(int val)
 	{
-		GameObject gameObject = Utility.FindGameObject(this.panelHeroBaseStat, "LblCON");
-		int num = CharacterData.GetEquipItemCon(UserData.Instance.myHeroes[this.selectedHeroIndex]) + UserData.Instance.myHeroes[this.selectedHeroIndex].conBonus;
-		if (num != 0)
+		GameObject lblCON = Utility.FindGameObject(this.panelHeroBaseStat, "LblCON");
+		int bonus = CharacterData.GetEquipItemCon(UserData.Instance.myHeroes[this.selectedHeroIndex]) + UserData.Instance.myHeroes[this.selectedHeroIndex].conBonus;
+		if (bonus != 0)
 		{
-			gameObject.GetComponent<UISysFontLabel>().Text = val + " (+" + num + ")";
+			lblCON.GetComponent<UISysFontLabel>().Text = val + " (+" + bonus + ")";
 		}
 		else
 		{
-			gameObject.GetComponent<UISysFontLabel>().Text = val + string.Empty;
+			lblCON.GetComponent<UISysFontLabel>().Text = val + string.Empty;
 		}
-		gameObject.GetComponent<UISysFontLabel>().MakePixelPerfect();
+		lblCON.GetComponent<UISysFontLabel>().MakePixelPerfect();
 	}
 
 	private void SetHeroStatusDEX(int val)
 	{
-		GameObject gameObject = Utility.FindGameObject(this.panelHeroBaseStat, "LblDEX");
-		int num = CharacterData.GetEquipItemDex(UserData.Instance.myHeroes[this.selectedHeroIndex]) + UserData.Instance.myHeroes[this.selectedHeroIndex].dexBonus;
-		if (num != 0)
+		GameObject lblDEX = Utility.FindGameObject(this.panelHeroBaseStat, "LblDEX");
+		int bonus = CharacterData.GetEquipItemDex(UserData.Instance.myHeroes[this.selectedHeroIndex]) + UserData.Instance.myHeroes[this.selectedHeroIndex].dexBonus;
+		if (bonus != 0)
 		{
-			gameObject.GetComponent<UISysFontLabel>().Text = val + " (+" + num + ")";
+			lblDEX.GetComponent<UISysFontLabel>().Text = val + " (+" + bonus + ")";
 		}
 		else
 		{
-			gameObject.GetComponent<UISysFontLabel>().Text = val + string.Empty;
+			lblDEX.GetComponent<UISysFontLabel>().Text = val + string.Empty;
 		}
-		gameObject.GetComponent<UISysFontLabel>().MakePixelPerfect();
+		lblDEX.GetComponent<UISysFontLabel>().MakePixelPerfect();
 	}
 
 	private void SetHeroStatusINT(int val)
 	{
-		GameObject gameObject = Utility.FindGameObject(this.panelHeroBaseStat, "LblINT");
-		int num = CharacterData.GetEquipItemInt(UserData.Instance.myHeroes[this.selectedHeroIndex]) + UserData.Instance.myHeroes[this.selectedHeroIndex].intelBonus;
-		if (num != 0)
+		GameObject lblINT = Utility.FindGameObject(this.panelHeroBaseStat, "LblINT");
+		int bonus = CharacterData.GetEquipItemInt(UserData.Instance.myHeroes[this.selectedHeroIndex]) + UserData.Instance.myHeroes[this.selectedHeroIndex].intelBonus;
+		if (bonus != 0)
 		{
-			gameObject.GetComponent<UISysFontLabel>().Text = val + " (+" + num + ")";
+			lblINT.GetComponent<UISysFontLabel>().Text = val + " (+" + bonus + ")";
 		}
 		else
 		{
-			gameObject.GetComponent<UISysFontLabel>().Text = val + string.Empty;
+			lblINT.GetComponent<UISysFontLabel>().Text = val + string.Empty;
 		}
-		gameObject.GetComponent<UISysFontLabel>().MakePixelPerfect();
+		lblINT.GetComponent<UISysFontLabel>().MakePixelPerfect();
 	}
 
 	private void SetHeroStatusWIS(int val)
 	{
-		GameObject gameObject = Utility.FindGameObject(this.panelHeroBaseStat, "LblWIS");
-		int num = CharacterData.GetEquipItemWis(UserData.Instance.myHeroes[this.selectedHeroIndex]) + UserData.Instance.myHeroes[this.selectedHeroIndex].wisBonus;
-		if (num != 0)
+		GameObject lblWIS = Utility.FindGameObject(this.panelHeroBaseStat, "LblWIS");
+		int bonus = CharacterData.GetEquipItemWis(UserData.Instance.myHeroes[this.selectedHeroIndex]) + UserData.Instance.myHeroes[this.selectedHeroIndex].wisBonus;
+		if (bonus != 0)
 		{
-			gameObject.GetComponent<UISysFontLabel>().Text = val + " (+" + num + ")";
+			lblWIS.GetComponent<UISysFontLabel>().Text = val + " (+" + bonus + ")";
 		}
 		else
 		{
-			gameObject.GetComponent<UISysFontLabel>().Text = val + string.Empty;
+			lblWIS.GetComponent<UISysFontLabel>().Text = val + string.Empty;
 		}
-		gameObject.GetComponent<UISysFontLabel>().MakePixelPerfect();
+		lblWIS.GetComponent<UISysFontLabel>().MakePixelPerfect();
 	}
 
 	public void RemoveAllItemGameObjects()
@@ -1295,288 +1295,288 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	private void CreateItemIcon(GameObject pos_target, XmlData.XmlItem item, string go_name)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
-		Transform transform = gameObject.transform;
-		transform.transform.parent = pos_target.transform.parent;
-		transform.localScale = transform.parent.localScale;
-		transform.localPosition = pos_target.transform.localPosition;
+		GameObject icon = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
+		Transform iconTransform = icon.transform;
+		iconTransform.transform.parent = pos_target.transform.parent;
+		iconTransform.localScale = iconTransform.parent.localScale;
+		iconTransform.localPosition = pos_target.transform.localPosition;
 		// The icon's button and collider are removed so the equipped icon cannot be clicked. It is
 		// named after the slot so RemoveAllItemGameObjects and the equip methods can find and
 		// destroy it.
-		UnityEngine.Object.Destroy(transform.GetComponent<UIButtonMessage>());
-		UnityEngine.Object.Destroy(transform.GetComponent<BoxCollider>());
-		transform.name = go_name;
-		GameObject gameObject2 = Utility.FindGameObject(transform.gameObject, "SpriteIcon");
-		UISprite component = gameObject2.GetComponent<UISprite>();
-		component.atlas = Utility.GetTownAtlas(item.atlasName);
-		component.spriteName = item.spriteName;
-		component.MakePixelPerfect();
-		GameObject gameObject3 = Utility.FindGameObject(transform.gameObject, "SprInitial");
-		GameObject gameObject4 = Utility.FindGameObject(transform.gameObject, "SprOutline");
+		UnityEngine.Object.Destroy(iconTransform.GetComponent<UIButtonMessage>());
+		UnityEngine.Object.Destroy(iconTransform.GetComponent<BoxCollider>());
+		iconTransform.name = go_name;
+		GameObject spriteIcon = Utility.FindGameObject(iconTransform.gameObject, "SpriteIcon");
+		UISprite sprite = spriteIcon.GetComponent<UISprite>();
+		sprite.atlas = Utility.GetTownAtlas(item.atlasName);
+		sprite.spriteName = item.spriteName;
+		sprite.MakePixelPerfect();
+		GameObject sprInitial = Utility.FindGameObject(iconTransform.gameObject, "SprInitial");
+		GameObject sprOutline = Utility.FindGameObject(iconTransform.gameObject, "SprOutline");
 		// itemRare 0 means a plain item: the rarity marker is hidden and only the normal frame is
 		// shown. Any rarity other than 0 or Magic is drawn with the rare frame.
 		if (item.itemRare == 0)
 		{
-			gameObject3.SetActive(false);
-			component = gameObject4.GetComponent<UISprite>();
-			component.spriteName = "ui_shop_item_iconbox_nomal";
-			component.MakePixelPerfect();
+			sprInitial.SetActive(false);
+			sprite = sprOutline.GetComponent<UISprite>();
+			sprite.spriteName = "ui_shop_item_iconbox_nomal";
+			sprite.MakePixelPerfect();
 		}
 		else if (item.itemRare == HeroItemRare.Magic)
 		{
-			component = gameObject3.GetComponent<UISprite>();
-			component.spriteName = "ui_shop_item_iconbox_magicicon";
-			component.MakePixelPerfect();
-			component = gameObject4.GetComponent<UISprite>();
-			component.spriteName = "ui_shop_item_iconbox_magic";
-			component.MakePixelPerfect();
+			sprite = sprInitial.GetComponent<UISprite>();
+			sprite.spriteName = "ui_shop_item_iconbox_magicicon";
+			sprite.MakePixelPerfect();
+			sprite = sprOutline.GetComponent<UISprite>();
+			sprite.spriteName = "ui_shop_item_iconbox_magic";
+			sprite.MakePixelPerfect();
 		}
 		else
 		{
-			component = gameObject3.GetComponent<UISprite>();
-			component.spriteName = "ui_shop_item_iconbox_rareicon";
-			component.MakePixelPerfect();
-			component = gameObject4.GetComponent<UISprite>();
-			component.spriteName = "ui_shop_item_iconbox_rare";
-			component.MakePixelPerfect();
+			sprite = sprInitial.GetComponent<UISprite>();
+			sprite.spriteName = "ui_shop_item_iconbox_rareicon";
+			sprite.MakePixelPerfect();
+			sprite = sprOutline.GetComponent<UISprite>();
+			sprite.spriteName = "ui_shop_item_iconbox_rare";
+			sprite.MakePixelPerfect();
 		}
-		GameObject gameObject5 = Utility.FindGameObject(transform.gameObject, "LblItemLv");
+		GameObject lblItemLv = Utility.FindGameObject(iconTransform.gameObject, "LblItemLv");
 		// Item level 0 hides the "+N" label entirely.
 		if (item.itemLevel == 0)
 		{
-			gameObject5.SetActive(false);
+			lblItemLv.SetActive(false);
 		}
 		else
 		{
-			UISysFontLabel component2 = gameObject5.GetComponent<UISysFontLabel>();
-			component2.Text = "+" + item.itemLevel;
+			UISysFontLabel itemLvLabel = lblItemLv.GetComponent<UISysFontLabel>();
+			itemLvLabel.Text = "+" + item.itemLevel;
 		}
 	}
 
 	public void SetHeroSkillActive()
 	{
 		int nameId = UserData.Instance.myHeroes[this.selectedHeroIndex].nameId;
-		string spriteName = "ui_unit_heroinfo_skill_levelguage_actbar";
-		string spriteName2 = "ui_unit_heroinfo_skill_levelguage_actbase";
-		UISprite component = Utility.FindGameObject(this.panelSkillActive, "SprSkill1Icon").GetComponent<UISprite>();
-		component.atlas = Utility.GetTownAtlas(UserData.Instance.myHeroes[this.selectedHeroIndex].skillA1.skillInfo.atlasName);
-		component.spriteName = UserData.Instance.myHeroes[this.selectedHeroIndex].skillA1.skillInfo.spriteOnName;
+		string lineOnSprite = "ui_unit_heroinfo_skill_levelguage_actbar";
+		string lineOffSprite = "ui_unit_heroinfo_skill_levelguage_actbase";
+		UISprite sprite = Utility.FindGameObject(this.panelSkillActive, "SprSkill1Icon").GetComponent<UISprite>();
+		sprite.atlas = Utility.GetTownAtlas(UserData.Instance.myHeroes[this.selectedHeroIndex].skillA1.skillInfo.atlasName);
+		sprite.spriteName = UserData.Instance.myHeroes[this.selectedHeroIndex].skillA1.skillInfo.spriteOnName;
 		// Hero table rows are read at nameId * 5. The unlock levels openA1..openP4 come from that
 		// row, e.g. nameId 3 reads row 15.
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].level >= Xmls.Instance.heroes[nameId * 5].openA1)
 		{
-			component.color = new Color(1f, 1f, 1f, 1f);
+			sprite.color = new Color(1f, 1f, 1f, 1f);
 		}
 		else
 		{
 			// A skill the hero's level has not unlocked yet is drawn darkened at 0.3 brightness.
 			// It is still shown and can be tapped for info.
-			component.color = new Color(0.3f, 0.3f, 0.3f, 1f);
+			sprite.color = new Color(0.3f, 0.3f, 0.3f, 1f);
 		}
-		component.MakePixelPerfect();
+		sprite.MakePixelPerfect();
 		Utility.FindGameObject(this.panelSkillActive, "LblSkill1Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillA1.level;
-		GameObject gameObject = Utility.FindGameObject(this.panelSkillActive, "Skill1Btn");
+		GameObject skill1Btn = Utility.FindGameObject(this.panelSkillActive, "Skill1Btn");
 		// 10 is the skill level cap, the same as MAXIMUM_SKILL. The plus button fades to 0.3 alpha
 		// once the cap is reached.
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA1.level < 10)
 		{
-			Utility.FindGameObject(gameObject, "Background").GetComponent<UISprite>().alpha = 1f;
+			Utility.FindGameObject(skill1Btn, "Background").GetComponent<UISprite>().alpha = 1f;
 		}
 		else
 		{
-			Utility.FindGameObject(gameObject, "Background").GetComponent<UISprite>().alpha = 0.3f;
+			Utility.FindGameObject(skill1Btn, "Background").GetComponent<UISprite>().alpha = 0.3f;
 		}
-		component = Utility.FindGameObject(this.panelSkillActive, "SprSkill2Icon").GetComponent<UISprite>();
-		component.atlas = Utility.GetTownAtlas(UserData.Instance.myHeroes[this.selectedHeroIndex].skillA2.skillInfo.atlasName);
-		component.spriteName = UserData.Instance.myHeroes[this.selectedHeroIndex].skillA2.skillInfo.spriteOnName;
+		sprite = Utility.FindGameObject(this.panelSkillActive, "SprSkill2Icon").GetComponent<UISprite>();
+		sprite.atlas = Utility.GetTownAtlas(UserData.Instance.myHeroes[this.selectedHeroIndex].skillA2.skillInfo.atlasName);
+		sprite.spriteName = UserData.Instance.myHeroes[this.selectedHeroIndex].skillA2.skillInfo.spriteOnName;
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].level >= Xmls.Instance.heroes[nameId * 5].openA2)
 		{
-			component.color = new Color(1f, 1f, 1f, 1f);
+			sprite.color = new Color(1f, 1f, 1f, 1f);
 		}
 		else
 		{
-			component.color = new Color(0.3f, 0.3f, 0.3f, 1f);
+			sprite.color = new Color(0.3f, 0.3f, 0.3f, 1f);
 		}
-		component.MakePixelPerfect();
+		sprite.MakePixelPerfect();
 		Utility.FindGameObject(this.panelSkillActive, "LblSkill2Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillA2.level;
-		GameObject gameObject2 = Utility.FindGameObject(this.panelSkillActive, "Skill2Btn");
+		GameObject skill2Btn = Utility.FindGameObject(this.panelSkillActive, "Skill2Btn");
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA2.level < 10)
 		{
-			Utility.FindGameObject(gameObject2, "Background").GetComponent<UISprite>().alpha = 1f;
+			Utility.FindGameObject(skill2Btn, "Background").GetComponent<UISprite>().alpha = 1f;
 		}
 		else
 		{
-			Utility.FindGameObject(gameObject2, "Background").GetComponent<UISprite>().alpha = 0.3f;
+			Utility.FindGameObject(skill2Btn, "Background").GetComponent<UISprite>().alpha = 0.3f;
 		}
-		component = Utility.FindGameObject(this.panelSkillActive, "SprSkill3Icon").GetComponent<UISprite>();
-		component.atlas = Utility.GetTownAtlas(UserData.Instance.myHeroes[this.selectedHeroIndex].skillA3.skillInfo.atlasName);
-		component.spriteName = UserData.Instance.myHeroes[this.selectedHeroIndex].skillA3.skillInfo.spriteOnName;
+		sprite = Utility.FindGameObject(this.panelSkillActive, "SprSkill3Icon").GetComponent<UISprite>();
+		sprite.atlas = Utility.GetTownAtlas(UserData.Instance.myHeroes[this.selectedHeroIndex].skillA3.skillInfo.atlasName);
+		sprite.spriteName = UserData.Instance.myHeroes[this.selectedHeroIndex].skillA3.skillInfo.spriteOnName;
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].level >= Xmls.Instance.heroes[nameId * 5].openA3)
 		{
-			component.color = new Color(1f, 1f, 1f, 1f);
+			sprite.color = new Color(1f, 1f, 1f, 1f);
 		}
 		else
 		{
-			component.color = new Color(0.3f, 0.3f, 0.3f, 1f);
+			sprite.color = new Color(0.3f, 0.3f, 0.3f, 1f);
 		}
-		component.MakePixelPerfect();
+		sprite.MakePixelPerfect();
 		Utility.FindGameObject(this.panelSkillActive, "LblSkill3Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillA3.level;
-		GameObject gameObject3 = Utility.FindGameObject(this.panelSkillActive, "Skill3Btn");
+		GameObject skill3Btn = Utility.FindGameObject(this.panelSkillActive, "Skill3Btn");
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA3.level < 10)
 		{
-			Utility.FindGameObject(gameObject3, "Background").GetComponent<UISprite>().alpha = 1f;
+			Utility.FindGameObject(skill3Btn, "Background").GetComponent<UISprite>().alpha = 1f;
 		}
 		else
 		{
-			Utility.FindGameObject(gameObject3, "Background").GetComponent<UISprite>().alpha = 0.3f;
+			Utility.FindGameObject(skill3Btn, "Background").GetComponent<UISprite>().alpha = 0.3f;
 		}
 		// Each connector line lights up when the skill after it unlocks: line 0 follows A2's level
 		// and line 1 follows A3's.
-		component = Utility.FindGameObject(this.panelSkillActive, "SprLine0").GetComponent<UISprite>();
+		sprite = Utility.FindGameObject(this.panelSkillActive, "SprLine0").GetComponent<UISprite>();
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].level >= Xmls.Instance.heroes[nameId * 5].openA2)
 		{
-			component.spriteName = spriteName;
+			sprite.spriteName = lineOnSprite;
 		}
 		else
 		{
-			component.spriteName = spriteName2;
+			sprite.spriteName = lineOffSprite;
 		}
-		component.MakePixelPerfect();
-		component = Utility.FindGameObject(this.panelSkillActive, "SprLine1").GetComponent<UISprite>();
+		sprite.MakePixelPerfect();
+		sprite = Utility.FindGameObject(this.panelSkillActive, "SprLine1").GetComponent<UISprite>();
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].level >= Xmls.Instance.heroes[nameId * 5].openA3)
 		{
-			component.spriteName = spriteName;
+			sprite.spriteName = lineOnSprite;
 		}
 		else
 		{
-			component.spriteName = spriteName2;
+			sprite.spriteName = lineOffSprite;
 		}
-		component.MakePixelPerfect();
+		sprite.MakePixelPerfect();
 	}
 
 	public void SetHeroSkillPassive()
 	{
 		int nameId = UserData.Instance.myHeroes[this.selectedHeroIndex].nameId;
-		string spriteName = "ui_unit_heroinfo_skill_levelguage_bar";
-		string spriteName2 = "ui_unit_heroinfo_skill_levelguage_actbase";
-		UISprite component = Utility.FindGameObject(this.panelSkillPassive, "SprSkill1Icon").GetComponent<UISprite>();
-		component.atlas = Utility.GetTownAtlas(UserData.Instance.myHeroes[this.selectedHeroIndex].skillP1.skillInfo.atlasName);
-		component.spriteName = UserData.Instance.myHeroes[this.selectedHeroIndex].skillP1.skillInfo.spriteOnName;
+		string lineOnSprite = "ui_unit_heroinfo_skill_levelguage_bar";
+		string lineOffSprite = "ui_unit_heroinfo_skill_levelguage_actbase";
+		UISprite sprite = Utility.FindGameObject(this.panelSkillPassive, "SprSkill1Icon").GetComponent<UISprite>();
+		sprite.atlas = Utility.GetTownAtlas(UserData.Instance.myHeroes[this.selectedHeroIndex].skillP1.skillInfo.atlasName);
+		sprite.spriteName = UserData.Instance.myHeroes[this.selectedHeroIndex].skillP1.skillInfo.spriteOnName;
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].level >= Xmls.Instance.heroes[nameId * 5].openP1)
 		{
-			component.color = new Color(1f, 1f, 1f, 1f);
+			sprite.color = new Color(1f, 1f, 1f, 1f);
 		}
 		else
 		{
-			component.color = new Color(0.3f, 0.3f, 0.3f, 1f);
+			sprite.color = new Color(0.3f, 0.3f, 0.3f, 1f);
 		}
-		component.MakePixelPerfect();
+		sprite.MakePixelPerfect();
 		Utility.FindGameObject(this.panelSkillPassive, "LblSkill1Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillP1.level;
-		GameObject gameObject = Utility.FindGameObject(this.panelSkillPassive, "Skill1Btn");
+		GameObject skill1Btn = Utility.FindGameObject(this.panelSkillPassive, "Skill1Btn");
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP1.level < 10)
 		{
-			Utility.FindGameObject(gameObject, "Background").GetComponent<UISprite>().alpha = 1f;
+			Utility.FindGameObject(skill1Btn, "Background").GetComponent<UISprite>().alpha = 1f;
 		}
 		else
 		{
-			Utility.FindGameObject(gameObject, "Background").GetComponent<UISprite>().alpha = 0.3f;
+			Utility.FindGameObject(skill1Btn, "Background").GetComponent<UISprite>().alpha = 0.3f;
 		}
-		component = Utility.FindGameObject(this.panelSkillPassive, "SprSkill2Icon").GetComponent<UISprite>();
-		component.atlas = Utility.GetTownAtlas(UserData.Instance.myHeroes[this.selectedHeroIndex].skillP2.skillInfo.atlasName);
-		component.spriteName = UserData.Instance.myHeroes[this.selectedHeroIndex].skillP2.skillInfo.spriteOnName;
+		sprite = Utility.FindGameObject(this.panelSkillPassive, "SprSkill2Icon").GetComponent<UISprite>();
+		sprite.atlas = Utility.GetTownAtlas(UserData.Instance.myHeroes[this.selectedHeroIndex].skillP2.skillInfo.atlasName);
+		sprite.spriteName = UserData.Instance.myHeroes[this.selectedHeroIndex].skillP2.skillInfo.spriteOnName;
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].level >= Xmls.Instance.heroes[nameId * 5].openP2)
 		{
-			component.color = new Color(1f, 1f, 1f, 1f);
+			sprite.color = new Color(1f, 1f, 1f, 1f);
 		}
 		else
 		{
-			component.color = new Color(0.3f, 0.3f, 0.3f, 1f);
+			sprite.color = new Color(0.3f, 0.3f, 0.3f, 1f);
 		}
-		component.MakePixelPerfect();
+		sprite.MakePixelPerfect();
 		Utility.FindGameObject(this.panelSkillPassive, "LblSkill2Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillP2.level;
-		GameObject gameObject2 = Utility.FindGameObject(this.panelSkillPassive, "Skill2Btn");
+		GameObject skill2Btn = Utility.FindGameObject(this.panelSkillPassive, "Skill2Btn");
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP2.level < 10)
 		{
-			Utility.FindGameObject(gameObject2, "Background").GetComponent<UISprite>().alpha = 1f;
+			Utility.FindGameObject(skill2Btn, "Background").GetComponent<UISprite>().alpha = 1f;
 		}
 		else
 		{
-			Utility.FindGameObject(gameObject2, "Background").GetComponent<UISprite>().alpha = 0.3f;
+			Utility.FindGameObject(skill2Btn, "Background").GetComponent<UISprite>().alpha = 0.3f;
 		}
-		component = Utility.FindGameObject(this.panelSkillPassive, "SprSkill3Icon").GetComponent<UISprite>();
-		component.atlas = Utility.GetTownAtlas(UserData.Instance.myHeroes[this.selectedHeroIndex].skillP3.skillInfo.atlasName);
-		component.spriteName = UserData.Instance.myHeroes[this.selectedHeroIndex].skillP3.skillInfo.spriteOnName;
+		sprite = Utility.FindGameObject(this.panelSkillPassive, "SprSkill3Icon").GetComponent<UISprite>();
+		sprite.atlas = Utility.GetTownAtlas(UserData.Instance.myHeroes[this.selectedHeroIndex].skillP3.skillInfo.atlasName);
+		sprite.spriteName = UserData.Instance.myHeroes[this.selectedHeroIndex].skillP3.skillInfo.spriteOnName;
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].level >= Xmls.Instance.heroes[nameId * 5].openP3)
 		{
-			component.color = new Color(1f, 1f, 1f, 1f);
+			sprite.color = new Color(1f, 1f, 1f, 1f);
 		}
 		else
 		{
-			component.color = new Color(0.3f, 0.3f, 0.3f, 1f);
+			sprite.color = new Color(0.3f, 0.3f, 0.3f, 1f);
 		}
-		component.MakePixelPerfect();
+		sprite.MakePixelPerfect();
 		Utility.FindGameObject(this.panelSkillPassive, "LblSkill3Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillP3.level;
-		GameObject gameObject3 = Utility.FindGameObject(this.panelSkillPassive, "Skill3Btn");
+		GameObject skill3Btn = Utility.FindGameObject(this.panelSkillPassive, "Skill3Btn");
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP3.level < 10)
 		{
-			Utility.FindGameObject(gameObject3, "Background").GetComponent<UISprite>().alpha = 1f;
+			Utility.FindGameObject(skill3Btn, "Background").GetComponent<UISprite>().alpha = 1f;
 		}
 		else
 		{
-			Utility.FindGameObject(gameObject3, "Background").GetComponent<UISprite>().alpha = 0.3f;
+			Utility.FindGameObject(skill3Btn, "Background").GetComponent<UISprite>().alpha = 0.3f;
 		}
-		component = Utility.FindGameObject(this.panelSkillPassive, "SprSkill4Icon").GetComponent<UISprite>();
-		component.atlas = Utility.GetTownAtlas(UserData.Instance.myHeroes[this.selectedHeroIndex].skillP4.skillInfo.atlasName);
-		component.spriteName = UserData.Instance.myHeroes[this.selectedHeroIndex].skillP4.skillInfo.spriteOnName;
+		sprite = Utility.FindGameObject(this.panelSkillPassive, "SprSkill4Icon").GetComponent<UISprite>();
+		sprite.atlas = Utility.GetTownAtlas(UserData.Instance.myHeroes[this.selectedHeroIndex].skillP4.skillInfo.atlasName);
+		sprite.spriteName = UserData.Instance.myHeroes[this.selectedHeroIndex].skillP4.skillInfo.spriteOnName;
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].level >= Xmls.Instance.heroes[nameId * 5].openP4)
 		{
-			component.color = new Color(1f, 1f, 1f, 1f);
+			sprite.color = new Color(1f, 1f, 1f, 1f);
 		}
 		else
 		{
-			component.color = new Color(0.3f, 0.3f, 0.3f, 1f);
+			sprite.color = new Color(0.3f, 0.3f, 0.3f, 1f);
 		}
-		component.MakePixelPerfect();
+		sprite.MakePixelPerfect();
 		Utility.FindGameObject(this.panelSkillPassive, "LblSkill4Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillP4.level;
-		GameObject gameObject4 = Utility.FindGameObject(this.panelSkillPassive, "Skill4Btn");
+		GameObject skill4Btn = Utility.FindGameObject(this.panelSkillPassive, "Skill4Btn");
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP4.level < 10)
 		{
-			Utility.FindGameObject(gameObject4, "Background").GetComponent<UISprite>().alpha = 1f;
+			Utility.FindGameObject(skill4Btn, "Background").GetComponent<UISprite>().alpha = 1f;
 		}
 		else
 		{
-			Utility.FindGameObject(gameObject4, "Background").GetComponent<UISprite>().alpha = 0.3f;
+			Utility.FindGameObject(skill4Btn, "Background").GetComponent<UISprite>().alpha = 0.3f;
 		}
-		component = Utility.FindGameObject(this.panelSkillPassive, "SprLine0").GetComponent<UISprite>();
+		sprite = Utility.FindGameObject(this.panelSkillPassive, "SprLine0").GetComponent<UISprite>();
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].level >= Xmls.Instance.heroes[nameId * 5].openP2)
 		{
-			component.spriteName = spriteName;
+			sprite.spriteName = lineOnSprite;
 		}
 		else
 		{
-			component.spriteName = spriteName2;
+			sprite.spriteName = lineOffSprite;
 		}
-		component.MakePixelPerfect();
-		component = Utility.FindGameObject(this.panelSkillPassive, "SprLine1").GetComponent<UISprite>();
+		sprite.MakePixelPerfect();
+		sprite = Utility.FindGameObject(this.panelSkillPassive, "SprLine1").GetComponent<UISprite>();
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].level >= Xmls.Instance.heroes[nameId * 5].openP3)
 		{
-			component.spriteName = spriteName;
+			sprite.spriteName = lineOnSprite;
 		}
 		else
 		{
-			component.spriteName = spriteName2;
+			sprite.spriteName = lineOffSprite;
 		}
-		component.MakePixelPerfect();
-		component = Utility.FindGameObject(this.panelSkillPassive, "SprLine2").GetComponent<UISprite>();
+		sprite.MakePixelPerfect();
+		sprite = Utility.FindGameObject(this.panelSkillPassive, "SprLine2").GetComponent<UISprite>();
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].level >= Xmls.Instance.heroes[nameId * 5].openP4)
 		{
-			component.spriteName = spriteName;
+			sprite.spriteName = lineOnSprite;
 		}
 		else
 		{
-			component.spriteName = spriteName2;
+			sprite.spriteName = lineOffSprite;
 		}
-		component.MakePixelPerfect();
+		sprite.MakePixelPerfect();
 	}
 
 	public bool IsHeroItemList()
@@ -1631,14 +1631,14 @@ public class UnitMenuHeroManager : MonoBehaviour
 	{
 		// Takes a snapshot of the currently worn weapon. An itemName of "0" marks an empty slot,
 		// so nothing is returned to inventory.
-		XmlData.XmlItem xmlItem = default(XmlData.XmlItem);
+		XmlData.XmlItem wornItem = default(XmlData.XmlItem);
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].weapon.atlasName != null && UserData.Instance.myHeroes[this.selectedHeroIndex].weapon.atlasName != string.Empty)
 		{
-			xmlItem = UserData.Instance.myHeroes[this.selectedHeroIndex].weapon;
+			wornItem = UserData.Instance.myHeroes[this.selectedHeroIndex].weapon;
 		}
 		else
 		{
-			xmlItem.itemName = "0";
+			wornItem.itemName = "0";
 		}
 		// The new weapon must be equipped before it is removed from inventory, because itemIndex
 		// refers to the inventory as it was before removal.
@@ -1646,9 +1646,9 @@ public class UnitMenuHeroManager : MonoBehaviour
 		UserData.Instance.UserRemoveItemWeaponFromInven(itemIndex);
 		// The previously worn item goes back into inventory, and the inventory is re-sorted so
 		// list positions stay ordered.
-		if (xmlItem.itemName != "0")
+		if (wornItem.itemName != "0")
 		{
-			UserData.Instance.UserAddItemWeaponToInven(xmlItem, false);
+			UserData.Instance.UserAddItemWeaponToInven(wornItem, false);
 			UserData.Instance.UserInvenWeaponSort();
 		}
 		if (Utility.FindGameObject(this.weredGO, "Weapon") != null)
@@ -1675,23 +1675,23 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	public void UnEquipHeroItemWeapon()
 	{
-		XmlData.XmlItem xmlItem = default(XmlData.XmlItem);
+		XmlData.XmlItem wornItem = default(XmlData.XmlItem);
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].weapon.atlasName != null && UserData.Instance.myHeroes[this.selectedHeroIndex].weapon.atlasName != string.Empty)
 		{
-			xmlItem = UserData.Instance.myHeroes[this.selectedHeroIndex].weapon;
+			wornItem = UserData.Instance.myHeroes[this.selectedHeroIndex].weapon;
 		}
 		else
 		{
-			xmlItem.itemName = "0";
+			wornItem.itemName = "0";
 		}
 		// An item whose itemName is "0" is what an empty slot holds, so equipping it clears the
 		// weapon.
 		XmlData.XmlItem equipWeapon = default(XmlData.XmlItem);
 		equipWeapon.itemName = "0";
 		CharacterData.SetWeaponItem(UserData.Instance.myHeroes[this.selectedHeroIndex], equipWeapon);
-		if (xmlItem.itemName != "0")
+		if (wornItem.itemName != "0")
 		{
-			UserData.Instance.UserAddItemWeaponToInven(xmlItem, false);
+			UserData.Instance.UserAddItemWeaponToInven(wornItem, false);
 			UserData.Instance.UserInvenWeaponSort();
 		}
 		if (Utility.FindGameObject(this.weredGO, "Weapon") != null)
@@ -1707,20 +1707,20 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	public void EquipHeroItemHead(int itemIndex)
 	{
-		XmlData.XmlItem xmlItem = default(XmlData.XmlItem);
+		XmlData.XmlItem wornItem = default(XmlData.XmlItem);
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].head.atlasName != null && UserData.Instance.myHeroes[this.selectedHeroIndex].head.atlasName != string.Empty)
 		{
-			xmlItem = UserData.Instance.myHeroes[this.selectedHeroIndex].head;
+			wornItem = UserData.Instance.myHeroes[this.selectedHeroIndex].head;
 		}
 		else
 		{
-			xmlItem.itemName = "0";
+			wornItem.itemName = "0";
 		}
 		CharacterData.SetHeadItem(UserData.Instance.myHeroes[this.selectedHeroIndex], UserData.Instance.invenItemHead[itemIndex]);
 		UserData.Instance.UserRemoveItemHeadFromInven(itemIndex);
-		if (xmlItem.itemName != "0")
+		if (wornItem.itemName != "0")
 		{
-			UserData.Instance.UserAddItemHeadToInven(xmlItem, false);
+			UserData.Instance.UserAddItemHeadToInven(wornItem, false);
 			UserData.Instance.UserInvenHeadSort();
 		}
 		if (Utility.FindGameObject(this.weredGO, "Head") != null)
@@ -1745,21 +1745,21 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	public void UnEquipHeroItemHead()
 	{
-		XmlData.XmlItem xmlItem = default(XmlData.XmlItem);
+		XmlData.XmlItem wornItem = default(XmlData.XmlItem);
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].head.atlasName != null && UserData.Instance.myHeroes[this.selectedHeroIndex].head.atlasName != string.Empty)
 		{
-			xmlItem = UserData.Instance.myHeroes[this.selectedHeroIndex].head;
+			wornItem = UserData.Instance.myHeroes[this.selectedHeroIndex].head;
 		}
 		else
 		{
-			xmlItem.itemName = "0";
+			wornItem.itemName = "0";
 		}
 		XmlData.XmlItem equipHead = default(XmlData.XmlItem);
 		equipHead.itemName = "0";
 		CharacterData.SetHeadItem(UserData.Instance.myHeroes[this.selectedHeroIndex], equipHead);
-		if (xmlItem.itemName != "0")
+		if (wornItem.itemName != "0")
 		{
-			UserData.Instance.UserAddItemHeadToInven(xmlItem, false);
+			UserData.Instance.UserAddItemHeadToInven(wornItem, false);
 			UserData.Instance.UserInvenHeadSort();
 		}
 		if (Utility.FindGameObject(this.weredGO, "Head") != null)
@@ -1775,20 +1775,20 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	public void EquipHeroItemArmor(int itemIndex)
 	{
-		XmlData.XmlItem xmlItem = default(XmlData.XmlItem);
+		XmlData.XmlItem wornItem = default(XmlData.XmlItem);
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].armor.atlasName != null && UserData.Instance.myHeroes[this.selectedHeroIndex].armor.atlasName != string.Empty)
 		{
-			xmlItem = UserData.Instance.myHeroes[this.selectedHeroIndex].armor;
+			wornItem = UserData.Instance.myHeroes[this.selectedHeroIndex].armor;
 		}
 		else
 		{
-			xmlItem.itemName = "0";
+			wornItem.itemName = "0";
 		}
 		CharacterData.SetArmorItem(UserData.Instance.myHeroes[this.selectedHeroIndex], UserData.Instance.invenItemArmor[itemIndex]);
 		UserData.Instance.UserRemoveItemArmorFromInven(itemIndex);
-		if (xmlItem.itemName != "0")
+		if (wornItem.itemName != "0")
 		{
-			UserData.Instance.UserAddItemArmorToInven(xmlItem, false);
+			UserData.Instance.UserAddItemArmorToInven(wornItem, false);
 			UserData.Instance.UserInvenArmorSort();
 		}
 		if (Utility.FindGameObject(this.weredGO, "Armor") != null)
@@ -1813,21 +1813,21 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	public void UnEquipHeroItemArmor()
 	{
-		XmlData.XmlItem xmlItem = default(XmlData.XmlItem);
+		XmlData.XmlItem wornItem = default(XmlData.XmlItem);
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].armor.atlasName != null && UserData.Instance.myHeroes[this.selectedHeroIndex].armor.atlasName != string.Empty)
 		{
-			xmlItem = UserData.Instance.myHeroes[this.selectedHeroIndex].armor;
+			wornItem = UserData.Instance.myHeroes[this.selectedHeroIndex].armor;
 		}
 		else
 		{
-			xmlItem.itemName = "0";
+			wornItem.itemName = "0";
 		}
 		XmlData.XmlItem equipArmor = default(XmlData.XmlItem);
 		equipArmor.itemName = "0";
 		CharacterData.SetArmorItem(UserData.Instance.myHeroes[this.selectedHeroIndex], equipArmor);
-		if (xmlItem.itemName != "0")
+		if (wornItem.itemName != "0")
 		{
-			UserData.Instance.UserAddItemArmorToInven(xmlItem, false);
+			UserData.Instance.UserAddItemArmorToInven(wornItem, false);
 			UserData.Instance.UserInvenArmorSort();
 		}
 		if (Utility.FindGameObject(this.weredGO, "Armor") != null)
@@ -1843,20 +1843,20 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	public void EquipHeroItemAccessory(int itemIndex)
 	{
-		XmlData.XmlItem xmlItem = default(XmlData.XmlItem);
+		XmlData.XmlItem wornItem = default(XmlData.XmlItem);
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].accessory.atlasName != null && UserData.Instance.myHeroes[this.selectedHeroIndex].accessory.atlasName != string.Empty)
 		{
-			xmlItem = UserData.Instance.myHeroes[this.selectedHeroIndex].accessory;
+			wornItem = UserData.Instance.myHeroes[this.selectedHeroIndex].accessory;
 		}
 		else
 		{
-			xmlItem.itemName = "0";
+			wornItem.itemName = "0";
 		}
 		CharacterData.SetAccessoryItem(UserData.Instance.myHeroes[this.selectedHeroIndex], UserData.Instance.invenItemAccessory[itemIndex]);
 		UserData.Instance.UserRemoveItemAccessoryFromInven(itemIndex);
-		if (xmlItem.itemName != "0")
+		if (wornItem.itemName != "0")
 		{
-			UserData.Instance.UserAddItemAccessoryToInven(xmlItem, false);
+			UserData.Instance.UserAddItemAccessoryToInven(wornItem, false);
 			UserData.Instance.UserInvenAccessorySort();
 		}
 		if (Utility.FindGameObject(this.weredGO, "Accessory") != null)
@@ -1881,21 +1881,21 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	public void UnEquipHeroItemAccessory()
 	{
-		XmlData.XmlItem xmlItem = default(XmlData.XmlItem);
+		XmlData.XmlItem wornItem = default(XmlData.XmlItem);
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].accessory.atlasName != null && UserData.Instance.myHeroes[this.selectedHeroIndex].accessory.atlasName != string.Empty)
 		{
-			xmlItem = UserData.Instance.myHeroes[this.selectedHeroIndex].accessory;
+			wornItem = UserData.Instance.myHeroes[this.selectedHeroIndex].accessory;
 		}
 		else
 		{
-			xmlItem.itemName = "0";
+			wornItem.itemName = "0";
 		}
 		XmlData.XmlItem equipAccessory = default(XmlData.XmlItem);
 		equipAccessory.itemName = "0";
 		CharacterData.SetAccessoryItem(UserData.Instance.myHeroes[this.selectedHeroIndex], equipAccessory);
-		if (xmlItem.itemName != "0")
+		if (wornItem.itemName != "0")
 		{
-			UserData.Instance.UserAddItemAccessoryToInven(xmlItem, false);
+			UserData.Instance.UserAddItemAccessoryToInven(wornItem, false);
 			UserData.Instance.UserInvenAccessorySort();
 		}
 		if (Utility.FindGameObject(this.weredGO, "Accessory") != null)
@@ -1911,15 +1911,15 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	private void ScrollCardClicked(GameObject sender)
 	{
-		int num = int.Parse(sender.name);
+		int heroIndex = int.Parse(sender.name);
 		Debug.Log(string.Concat(new object[]
 		{
 			"Card Name : ",
 			sender.name,
 			", idx=",
-			num
+			heroIndex
 		}));
-		this.selectedHeroIndex = num;
+		this.selectedHeroIndex = heroIndex;
 		// In ListSelect mode a tap picks a hero for another screen instead of opening its details.
 		// Heroes in training are refused. MedicalMenu is not sent HeroListClicked.
 		if (this.heroUIMod == UnitMenuHeroManager.HeroUIMod.ListSelect)
@@ -1942,7 +1942,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 		}
 		else
 		{
-			this.SelectedCard(num);
+			this.SelectedCard(heroIndex);
 			this.mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
 		}
 	}
@@ -1950,20 +1950,20 @@ public class UnitMenuHeroManager : MonoBehaviour
 	public void ScrollCardInfoClicked(GameObject sender)
 	{
 		// The info button is a direct child of the card, so its parent's name is the hero index.
-		int num = int.Parse(sender.transform.parent.name);
+		int heroIndex = int.Parse(sender.transform.parent.name);
 		Debug.Log(string.Concat(new object[]
 		{
 			"----0Card Name : ",
 			sender.transform.parent.name,
 			", idx=",
-			num
+			heroIndex
 		}));
-		this.SelectedCard(num);
+		this.SelectedCard(heroIndex);
 		this.mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
-		GameObject gameObject = GameObject.Find("BattleMenu");
-		if (gameObject != null)
+		GameObject battleMenu = GameObject.Find("BattleMenu");
+		if (battleMenu != null)
 		{
-			gameObject.GetComponent<BattleMenuManager>().SetHideBattleBottomTab();
+			battleMenu.GetComponent<BattleMenuManager>().SetHideBattleBottomTab();
 		}
 	}
 
@@ -1983,15 +1983,15 @@ public class UnitMenuHeroManager : MonoBehaviour
 		// The sale button sits three levels below the card root, so the card index comes from the
 		// great-grandparent's name. If the card prefab hierarchy changes, this depth must change
 		// with it.
-		int num = int.Parse(sender.transform.parent.parent.parent.name);
+		int heroIndex = int.Parse(sender.transform.parent.parent.parent.name);
 		Debug.Log(string.Concat(new object[]
 		{
 			"Card Name : ",
 			sender.name,
 			", idx=",
-			num
+			heroIndex
 		}));
-		this.selectedHeroIndex = num;
+		this.selectedHeroIndex = heroIndex;
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].training)
 		{
 			Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgHeroAlreadyTraining);
@@ -2023,9 +2023,9 @@ public class UnitMenuHeroManager : MonoBehaviour
 			return;
 		}
 		// The price shown here is recomputed on confirmation from the same level and grade.
-		string objString = Utility.ReturnCommaNum(CharacterData.GetPrice(UserData.Instance.myHeroes[this.selectedHeroIndex].level, UserData.Instance.myHeroes[this.selectedHeroIndex].grade), false);
+		string priceText = Utility.ReturnCommaNum(CharacterData.GetPrice(UserData.Instance.myHeroes[this.selectedHeroIndex].level, UserData.Instance.myHeroes[this.selectedHeroIndex].grade), false);
 		this.sb.Remove(0, this.sb.Length);
-		this.sb.Append(objString);
+		this.sb.Append(priceText);
 		Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgSaleHero, this.sb);
 		if (this.mapUIMgr != null)
 		{
@@ -2067,8 +2067,8 @@ public class UnitMenuHeroManager : MonoBehaviour
 			this.panelHeroData.SetActive(true);
 			this.panelHeroDataTab.SetActive(true);
 			this.panelHeroSortTab.SetActive(false);
-			GameObject gameObject = Utility.FindGameObject(this.panelHeroDataTab, "Tab1Status");
-			gameObject.GetComponent<UICheckbox>().isChecked = true;
+			GameObject tab1Status = Utility.FindGameObject(this.panelHeroDataTab, "Tab1Status");
+			tab1Status.GetComponent<UICheckbox>().isChecked = true;
 			Utility.FindGameObject(this.panelHeroDataTab, "Tab1StatusArrow").SetActive(true);
 			Utility.FindGameObject(this.panelHeroDataTab, "Tab2ItemArrow").SetActive(false);
 			Utility.FindGameObject(this.panelHeroDataTab, "Tab3SkillArrow").SetActive(false);
@@ -2108,18 +2108,18 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	private void HeroPlusClicked(GameObject sender)
 	{
-		int num = -1;
+		int slotPackIndex = -1;
 		for (int i = 0; i < Xmls.Instance.starShop.Length; i++)
 		{
 			if (Xmls.Instance.starShop[i].no == 30)
 			{
-				num = i;
+				slotPackIndex = i;
 				break;
 			}
 		}
-		if (num != -1)
+		if (slotPackIndex != -1)
 		{
-			if ((int)Xmls.Instance.starShop[num].price > UserData.Instance.getUserStar())
+			if ((int)Xmls.Instance.starShop[slotPackIndex].price > UserData.Instance.getUserStar())
 			{
 				Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgNoStar);
 				this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
@@ -2127,14 +2127,14 @@ public class UnitMenuHeroManager : MonoBehaviour
 			else if (UserData.Instance.userHeroSlotPack >= 50)
 			{
 				this.sb.Remove(0, this.sb.Length);
-				this.sb.Append(Xmls.Instance.starShop[num].name);
+				this.sb.Append(Xmls.Instance.starShop[slotPackIndex].name);
 				Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgCannotBuySlotpackItem, this.sb);
 				this.mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
 			}
 			else
 			{
 				this.sb.Remove(0, this.sb.Length);
-				this.sb.AppendFormat("{0}|{1}", Utility.GetMoneyFormatString((int)Xmls.Instance.starShop[num].price), Xmls.Instance.starShop[num].explainText);
+				this.sb.AppendFormat("{0}|{1}", Utility.GetMoneyFormatString((int)Xmls.Instance.starShop[slotPackIndex].price), Xmls.Instance.starShop[slotPackIndex].explainText);
 				Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgHeroSlotPlus, this.sb);
 				this.mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
 			}
@@ -2169,63 +2169,63 @@ public class UnitMenuHeroManager : MonoBehaviour
 		{
 			return;
 		}
-		UIImageButton component = this.btnHeroSale.GetComponent<UIImageButton>();
+		UIImageButton saleButton = this.btnHeroSale.GetComponent<UIImageButton>();
 		if (this.isHeroSaleMode)
 		{
-			component.normalSprite = "ui_unit_rowtap_button_hero_on";
-			component.hoverSprite = "ui_unit_rowtap_button_hero_on";
-			component.pressedSprite = "ui_unit_rowtap_button_hero_off";
-			GameObject gameObject = Utility.FindGameObject(this.btnHeroSale, "Background");
-			gameObject.GetComponent<UISprite>().spriteName = "ui_unit_rowtap_button_hero_on";
-			gameObject.GetComponent<UISprite>().MakePixelPerfect();
-			UIPanel[] componentsInChildren = this.rootScrollGrid.GetComponentsInChildren<UIPanel>();
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			saleButton.normalSprite = "ui_unit_rowtap_button_hero_on";
+			saleButton.hoverSprite = "ui_unit_rowtap_button_hero_on";
+			saleButton.pressedSprite = "ui_unit_rowtap_button_hero_off";
+			GameObject background = Utility.FindGameObject(this.btnHeroSale, "Background");
+			background.GetComponent<UISprite>().spriteName = "ui_unit_rowtap_button_hero_on";
+			background.GetComponent<UISprite>().MakePixelPerfect();
+			UIPanel[] panels = this.rootScrollGrid.GetComponentsInChildren<UIPanel>();
+			for (int i = 0; i < panels.Length; i++)
 			{
-				UIPanel uIPanel = componentsInChildren[i];
-				if (uIPanel.gameObject.name == "GuidePanel")
+				UIPanel panel = panels[i];
+				if (panel.gameObject.name == "GuidePanel")
 				{
 					// An active SprTypeBg marks a card that holds a hero. Empty and filler cards
 					// keep the sale panel and both bars hidden in either mode.
-					if (Utility.FindGameObject(uIPanel.gameObject.transform.parent.gameObject, "SprTypeBg").active)
+					if (Utility.FindGameObject(panel.gameObject.transform.parent.gameObject, "SprTypeBg").active)
 					{
-						Utility.FindGameObject(uIPanel.gameObject, "SalePanel").SetActive(true);
-						Utility.FindGameObject(uIPanel.gameObject, "ProgExp").SetActive(false);
-						Utility.FindGameObject(uIPanel.gameObject, "ProgHp").SetActive(false);
+						Utility.FindGameObject(panel.gameObject, "SalePanel").SetActive(true);
+						Utility.FindGameObject(panel.gameObject, "ProgExp").SetActive(false);
+						Utility.FindGameObject(panel.gameObject, "ProgHp").SetActive(false);
 					}
 					else
 					{
-						Utility.FindGameObject(uIPanel.gameObject, "SalePanel").SetActive(false);
-						Utility.FindGameObject(uIPanel.gameObject, "ProgExp").SetActive(false);
-						Utility.FindGameObject(uIPanel.gameObject, "ProgHp").SetActive(false);
+						Utility.FindGameObject(panel.gameObject, "SalePanel").SetActive(false);
+						Utility.FindGameObject(panel.gameObject, "ProgExp").SetActive(false);
+						Utility.FindGameObject(panel.gameObject, "ProgHp").SetActive(false);
 					}
 				}
 			}
 		}
 		else
 		{
-			component.normalSprite = "ui_unit_rowtap_button_sell_on";
-			component.hoverSprite = "ui_unit_rowtap_button_sell_on";
-			component.pressedSprite = "ui_unit_rowtap_button_sell_off";
-			GameObject gameObject2 = Utility.FindGameObject(this.btnHeroSale, "Background");
-			gameObject2.GetComponent<UISprite>().spriteName = "ui_unit_rowtap_button_sell_on";
-			gameObject2.GetComponent<UISprite>().MakePixelPerfect();
-			UIPanel[] componentsInChildren2 = this.rootScrollGrid.GetComponentsInChildren<UIPanel>();
-			for (int i = 0; i < componentsInChildren2.Length; i++)
+			saleButton.normalSprite = "ui_unit_rowtap_button_sell_on";
+			saleButton.hoverSprite = "ui_unit_rowtap_button_sell_on";
+			saleButton.pressedSprite = "ui_unit_rowtap_button_sell_off";
+			GameObject background = Utility.FindGameObject(this.btnHeroSale, "Background");
+			background.GetComponent<UISprite>().spriteName = "ui_unit_rowtap_button_sell_on";
+			background.GetComponent<UISprite>().MakePixelPerfect();
+			UIPanel[] panels = this.rootScrollGrid.GetComponentsInChildren<UIPanel>();
+			for (int i = 0; i < panels.Length; i++)
 			{
-				UIPanel uIPanel2 = componentsInChildren2[i];
-				if (uIPanel2.gameObject.name == "GuidePanel")
+				UIPanel panel = panels[i];
+				if (panel.gameObject.name == "GuidePanel")
 				{
-					if (Utility.FindGameObject(uIPanel2.gameObject.transform.parent.gameObject, "SprTypeBg").active)
+					if (Utility.FindGameObject(panel.gameObject.transform.parent.gameObject, "SprTypeBg").active)
 					{
-						Utility.FindGameObject(uIPanel2.gameObject, "SalePanel").SetActive(false);
-						Utility.FindGameObject(uIPanel2.gameObject, "ProgExp").SetActive(true);
-						Utility.FindGameObject(uIPanel2.gameObject, "ProgHp").SetActive(true);
+						Utility.FindGameObject(panel.gameObject, "SalePanel").SetActive(false);
+						Utility.FindGameObject(panel.gameObject, "ProgExp").SetActive(true);
+						Utility.FindGameObject(panel.gameObject, "ProgHp").SetActive(true);
 					}
 					else
 					{
-						Utility.FindGameObject(uIPanel2.gameObject, "SalePanel").SetActive(false);
-						Utility.FindGameObject(uIPanel2.gameObject, "ProgExp").SetActive(false);
-						Utility.FindGameObject(uIPanel2.gameObject, "ProgHp").SetActive(false);
+						Utility.FindGameObject(panel.gameObject, "SalePanel").SetActive(false);
+						Utility.FindGameObject(panel.gameObject, "ProgExp").SetActive(false);
+						Utility.FindGameObject(panel.gameObject, "ProgHp").SetActive(false);
 					}
 				}
 			}
@@ -2236,8 +2236,8 @@ public class UnitMenuHeroManager : MonoBehaviour
 	{
 		if (GameObject.Find("MedicalMenu") == null)
 		{
-			UILabel component = this.lblHeroNum.GetComponent<UILabel>();
-			component.text = string.Concat(new object[]
+			UILabel heroNumLabel = this.lblHeroNum.GetComponent<UILabel>();
+			heroNumLabel.text = string.Concat(new object[]
 			{
 				UserData.Instance.myHeroes.Count,
 				".",
@@ -2248,11 +2248,11 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	private void StatusPlusBtnClicked(GameObject sender)
 	{
-		// A stat point is spent only when the chosen stat actually rises. flag is set when that
+		// A stat point is spent only when the chosen stat actually rises. atMax is set when that
 		// stat is already at the 300 cap.
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].statPoint > 0)
 		{
-			bool flag = false;
+			bool atMax = false;
 			if (sender.tag == "0")
 			{
 				if (UserData.Instance.myHeroes[this.selectedHeroIndex].str < 300)
@@ -2263,7 +2263,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 				}
 				else
 				{
-					flag = true;
+					atMax = true;
 				}
 			}
 			else if (sender.tag == "1")
@@ -2276,7 +2276,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 				}
 				else
 				{
-					flag = true;
+					atMax = true;
 				}
 			}
 			else if (sender.tag == "2")
@@ -2289,7 +2289,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 				}
 				else
 				{
-					flag = true;
+					atMax = true;
 				}
 			}
 			else if (sender.tag == "3")
@@ -2302,7 +2302,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 				}
 				else
 				{
-					flag = true;
+					atMax = true;
 				}
 			}
 			else if (sender.tag == "4")
@@ -2315,41 +2315,41 @@ public class UnitMenuHeroManager : MonoBehaviour
 				}
 				else
 				{
-					flag = true;
+					atMax = true;
 				}
 			}
-			if (!flag)
+			if (!atMax)
 			{
 				UserData.Instance.myHeroes[this.selectedHeroIndex].statPoint--;
 				this.SetHeroStatPoint(UserData.Instance.myHeroes[this.selectedHeroIndex].statPoint);
 				this.RefreshCharacterDatas();
-				int num = 0;
+				int maxedStats = 0;
 				if (UserData.Instance.myHeroes[this.selectedHeroIndex].str >= 300)
 				{
-					num++;
+					maxedStats++;
 				}
 				if (UserData.Instance.myHeroes[this.selectedHeroIndex].dex >= 300)
 				{
-					num++;
+					maxedStats++;
 				}
 				if (UserData.Instance.myHeroes[this.selectedHeroIndex].con >= 300)
 				{
-					num++;
+					maxedStats++;
 				}
 				if (UserData.Instance.myHeroes[this.selectedHeroIndex].intel >= 300)
 				{
-					num++;
+					maxedStats++;
 				}
 				if (UserData.Instance.myHeroes[this.selectedHeroIndex].wis >= 300)
 				{
-					num++;
+					maxedStats++;
 				}
-				if (num > 0)
+				if (maxedStats > 0)
 				{
 					UserData.Instance.UserSendMyAchivement(63, 1);
 				}
 				// 5 means all five stats have reached 300.
-				if (num >= 5)
+				if (maxedStats >= 5)
 				{
 					UserData.Instance.UserSendMyAchivement(64, 1);
 				}
@@ -2379,10 +2379,10 @@ public class UnitMenuHeroManager : MonoBehaviour
 	private void StatPointUpBtnClicked()
 	{
 		Debug.Log("-----StatPointUpBtnClicked!");
-		int num = UserData.Instance.myHeroes[this.selectedHeroIndex].str + UserData.Instance.myHeroes[this.selectedHeroIndex].con + UserData.Instance.myHeroes[this.selectedHeroIndex].dex + UserData.Instance.myHeroes[this.selectedHeroIndex].intel + UserData.Instance.myHeroes[this.selectedHeroIndex].wis + UserData.Instance.myHeroes[this.selectedHeroIndex].statPoint;
+		int totalStat = UserData.Instance.myHeroes[this.selectedHeroIndex].str + UserData.Instance.myHeroes[this.selectedHeroIndex].con + UserData.Instance.myHeroes[this.selectedHeroIndex].dex + UserData.Instance.myHeroes[this.selectedHeroIndex].intel + UserData.Instance.myHeroes[this.selectedHeroIndex].wis + UserData.Instance.myHeroes[this.selectedHeroIndex].statPoint;
 		// 1500 is five stats times the 300 cap. Once allocated plus unspent points reach it, no
 		// more points are sold.
-		if (num >= 1500)
+		if (totalStat >= 1500)
 		{
 			Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgNoticeMaxStat);
 		}
@@ -2558,12 +2558,12 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	private void ActiveSkillPlusClicked(GameObject sender)
 	{
-		int num = int.Parse(sender.tag);
+		int index = int.Parse(sender.tag);
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillPoint > 0)
 		{
 			int nameId = UserData.Instance.myHeroes[this.selectedHeroIndex].nameId;
-			bool flag = false;
-			if (num == 0)
+			bool raised = false;
+			if (index == 0)
 			{
 				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA1.level < 10)
 				{
@@ -2575,7 +2575,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 						UserData.Instance.myHeroes[this.selectedHeroIndex].skillA1.level++;
 						Utility.FindGameObject(this.panelSkillActive, "LblSkill1Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillA1.level;
 						this.mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
-						flag = true;
+						raised = true;
 					}
 					else
 					{
@@ -2593,7 +2593,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 					this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 				}
 			}
-			else if (num == 1)
+			else if (index == 1)
 			{
 				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA2.level < 10)
 				{
@@ -2604,7 +2604,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 						UserData.Instance.myHeroes[this.selectedHeroIndex].skillA2.level++;
 						Utility.FindGameObject(this.panelSkillActive, "LblSkill2Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillA2.level;
 						this.mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
-						flag = true;
+						raised = true;
 					}
 					else
 					{
@@ -2622,7 +2622,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 					this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 				}
 			}
-			else if (num == 2)
+			else if (index == 2)
 			{
 				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA3.level < 10)
 				{
@@ -2633,7 +2633,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 						UserData.Instance.myHeroes[this.selectedHeroIndex].skillA3.level++;
 						Utility.FindGameObject(this.panelSkillActive, "LblSkill3Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillA3.level;
 						this.mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
-						flag = true;
+						raised = true;
 					}
 					else
 					{
@@ -2651,7 +2651,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 					this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 				}
 			}
-			if (flag)
+			if (raised)
 			{
 				QuestObserver.SendQuestAction(QuestObserver.QuestAction.QAB_HeroSkillPoint_Up);
 				this.CheckSkillAchivements();
@@ -2700,12 +2700,12 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	private void PassiveSkillPlusClicked(GameObject sender)
 	{
-		int num = int.Parse(sender.tag);
+		int index = int.Parse(sender.tag);
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillPoint > 0)
 		{
 			int nameId = UserData.Instance.myHeroes[this.selectedHeroIndex].nameId;
-			bool flag = false;
-			if (num == 0)
+			bool raised = false;
+			if (index == 0)
 			{
 				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP1.level < 10)
 				{
@@ -2719,7 +2719,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 						// character data. Active skill ups do not.
 						this.RefreshCharacterDatas();
 						this.mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
-						flag = true;
+						raised = true;
 					}
 					else
 					{
@@ -2737,7 +2737,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 					this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 				}
 			}
-			else if (num == 1)
+			else if (index == 1)
 			{
 				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP2.level < 10)
 				{
@@ -2749,7 +2749,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 						Utility.FindGameObject(this.panelSkillPassive, "LblSkill2Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillP2.level;
 						this.RefreshCharacterDatas();
 						this.mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
-						flag = true;
+						raised = true;
 					}
 					else
 					{
@@ -2767,7 +2767,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 					this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 				}
 			}
-			else if (num == 2)
+			else if (index == 2)
 			{
 				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP3.level < 10)
 				{
@@ -2779,7 +2779,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 						Utility.FindGameObject(this.panelSkillPassive, "LblSkill3Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillP3.level;
 						this.RefreshCharacterDatas();
 						this.mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
-						flag = true;
+						raised = true;
 					}
 					else
 					{
@@ -2797,7 +2797,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 					this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 				}
 			}
-			else if (num == 3)
+			else if (index == 3)
 			{
 				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP4.level < 10)
 				{
@@ -2809,7 +2809,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 						Utility.FindGameObject(this.panelSkillPassive, "LblSkill4Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillP4.level;
 						this.RefreshCharacterDatas();
 						this.mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
-						flag = true;
+						raised = true;
 					}
 					else
 					{
@@ -2827,7 +2827,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 					this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 				}
 			}
-			if (flag)
+			if (raised)
 			{
 				QuestObserver.SendQuestAction(QuestObserver.QuestAction.QAB_HeroSkillPoint_Up);
 				this.CheckSkillAchivements();
@@ -2844,53 +2844,53 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	private void CheckSkillAchivements()
 	{
-		int num = 0;
+		int maxedSkills = 0;
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA1.level >= 10)
 		{
-			num++;
+			maxedSkills++;
 		}
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA2.level >= 10)
 		{
-			num++;
+			maxedSkills++;
 		}
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA3.level >= 10)
 		{
-			num++;
+			maxedSkills++;
 		}
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP1.level >= 10)
 		{
-			num++;
+			maxedSkills++;
 		}
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP2.level >= 10)
 		{
-			num++;
+			maxedSkills++;
 		}
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP3.level >= 10)
 		{
-			num++;
+			maxedSkills++;
 		}
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP4.level >= 10)
 		{
-			num++;
+			maxedSkills++;
 		}
-		if (num > 0)
+		if (maxedSkills > 0)
 		{
 			UserData.Instance.UserSendMyAchivement(65, 1);
 		}
 		// 7 means every skill is at level 10: three active plus four passive.
-		if (num >= 7)
+		if (maxedSkills >= 7)
 		{
 			UserData.Instance.UserSendMyAchivement(66, 1);
 		}
-		int num2 = 0;
+		int skilledHeroes = 0;
 		// Achievement 67 is sent once three heroes in the whole roster each have a
 		// ReturnLimitSkillPoint of 20 or more. The loop stops at the third.
 		for (int i = 0; i < UserData.Instance.myHeroes.Count; i++)
 		{
 			if (CharacterData.ReturnLimitSkillPoint(UserData.Instance.myHeroes[i]) >= 20)
 			{
-				num2++;
-				if (num2 >= 3)
+				skilledHeroes++;
+				if (skilledHeroes >= 3)
 				{
 					UserData.Instance.UserSendMyAchivement(67, 1);
 					break;
@@ -2909,33 +2909,33 @@ public class UnitMenuHeroManager : MonoBehaviour
 		}
 		else
 		{
-			string[] array = new string[1];
-			int num = CharacterData.ReturnLimitSkillPoint(UserData.Instance.myHeroes[this.selectedHeroIndex]);
+			string[] objParams = new string[1];
+			int limitSkillPoint = CharacterData.ReturnLimitSkillPoint(UserData.Instance.myHeroes[this.selectedHeroIndex]);
 			// SKILL_UP_MAX is 18, the most extra skill points that can be bought for one hero.
-			if (num < this.SKILL_UP_MAX)
+			if (limitSkillPoint < this.SKILL_UP_MAX)
 			{
 				if (UserData.Instance.getUserStar() >= this.SKILL_UP_COST)
 				{
-					array[0] = Utility.ReturnCommaNum(this.SKILL_UP_COST, false);
-					Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgUnitHeroAddSkillPoint, array);
+					objParams[0] = Utility.ReturnCommaNum(this.SKILL_UP_COST, false);
+					Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgUnitHeroAddSkillPoint, objParams);
 					this.mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
 				}
 				else
 				{
-					array = new string[1];
-					array[0] = Utility.ReturnCommaNum(this.STAT_UP_COST, false);
-					Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgUnitHeroAddSkillNone, array);
+					objParams = new string[1];
+					objParams[0] = Utility.ReturnCommaNum(this.STAT_UP_COST, false);
+					Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgUnitHeroAddSkillNone, objParams);
 					this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 				}
 			}
 			else
 			{
-				array[0] = string.Concat(new object[]
+				objParams[0] = string.Concat(new object[]
 				{
 					this.SKILL_UP_MAX,
 					string.Empty
 				});
-				Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroAddSkillLimit, array);
+				Strings.ShowPopupAlertMsg(base.gameObject, MsgId.MsgUnitHeroAddSkillLimit, objParams);
 				this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 			}
 		}
@@ -2951,20 +2951,20 @@ public class UnitMenuHeroManager : MonoBehaviour
 		}
 		else
 		{
-			string[] array = new string[1];
-			array[0] = Utility.ReturnCommaNum(this.SKILL_RESET_COST, false);
+			string[] objParams = new string[1];
+			objParams[0] = Utility.ReturnCommaNum(this.SKILL_RESET_COST, false);
 			if (!CharacterData.CheckDefaultSkill(UserData.Instance.myHeroes[this.selectedHeroIndex]))
 			{
 				if (UserData.Instance.getUserStar() >= this.SKILL_RESET_COST)
 				{
-					Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgUnitHeroResetSkill, array);
+					Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgUnitHeroResetSkill, objParams);
 					this.mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
 				}
 				else
 				{
-					array = new string[1];
-					array[0] = Utility.ReturnCommaNum(this.STAT_UP_COST, false);
-					Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgUnitHeroResetSkillNone, array);
+					objParams = new string[1];
+					objParams[0] = Utility.ReturnCommaNum(this.STAT_UP_COST, false);
+					Strings.ShowPopupSelectMsg(base.gameObject, MsgId.MsgUnitHeroResetSkillNone, objParams);
 					this.mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 				}
 			}
@@ -2980,25 +2980,25 @@ public class UnitMenuHeroManager : MonoBehaviour
 	{
 		if (!(code_str == "error"))
 		{
-			string[] array = code_str.Split(new char[]
+			string[] reply = code_str.Split(new char[]
 			{
 				'|'
 			});
 			// Server result codes: "1" success, so the list is rebuilt; "9" forced quit; "-1" a
-			// message from the server in array[1]; anything else offers a retry.
-			if (array[0].ToString().Trim() == "1")
+			// message from the server in reply[1]; anything else offers a retry.
+			if (reply[0].ToString().Trim() == "1")
 			{
 				this.InitHeroCards(this.curListType);
 				this.UpdateHeroNum();
 				NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_SALEHERO, NetLog.Init(NetLogId.SaleHero), 0, "None", NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold), UserData.Instance.getUserGold() - this.sellHeroPrice, this.sellHeroPrice, UserData.Instance.getUserGold(), NetworkManager.CODE_DEFALT, null, string.Empty, false);
 			}
-			else if (array[0].ToString().Trim() == "9")
+			else if (reply[0].ToString().Trim() == "9")
 			{
 				this.OpenPopLoginQuitCmd010();
 			}
-			else if (array[0].ToString().Trim() == "-1")
+			else if (reply[0].ToString().Trim() == "-1")
 			{
-				this.OpenAlertPopFreeMsg(array[1].ToString().Trim());
+				this.OpenAlertPopFreeMsg(reply[1].ToString().Trim());
 			}
 			else
 			{
@@ -3028,20 +3028,20 @@ public class UnitMenuHeroManager : MonoBehaviour
 	public void OpenAlertPopFreeMsg(string block_ment)
 	{
 		// The server message uses '^' as a line separator, and each separator becomes a newline.
-		string[] array = block_ment.Split(new char[]
+		string[] lines = block_ment.Split(new char[]
 		{
 			'^'
 		});
 		this.sb.Remove(0, this.sb.Length);
-		string objString = string.Empty;
-		if (array.Length > 0)
+		string message = string.Empty;
+		if (lines.Length > 0)
 		{
-			objString = array[0].ToString();
-			for (int i = 0; i < array.Length - 1; i++)
+			message = lines[0].ToString();
+			for (int i = 0; i < lines.Length - 1; i++)
 			{
-				objString = objString + "\n" + array[i + 1].ToString();
+				message = message + "\n" + lines[i + 1].ToString();
 			}
-			this.sb.Append(objString);
+			this.sb.Append(message);
 		}
 		else
 		{
@@ -3052,9 +3052,9 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	public void PopupSelectBtnClicked(GameObject sender)
 	{
-		GameObject gameObject = sender.transform.parent.gameObject;
-		PopupSelectManager component = gameObject.GetComponent<PopupSelectManager>();
-		if (component.msgId == MsgId.MsgUnitHeroAddStatPoint)
+		GameObject popupRoot = sender.transform.parent.gameObject;
+		PopupSelectManager popup = popupRoot.GetComponent<PopupSelectManager>();
+		if (popup.msgId == MsgId.MsgUnitHeroAddStatPoint)
 		{
 			if (sender.tag == "0")
 			{
@@ -3062,22 +3062,22 @@ public class UnitMenuHeroManager : MonoBehaviour
 				// Example: 100 stars and a cost of 10 gives 100, -10, 90. These are read before
 				// UserStarChange so they reflect the old balance.
 				int userStar = UserData.Instance.getUserStar();
-				int num = -this.STAT_UP_COST;
-				int changeData = userStar + num;
+				int starChange = -this.STAT_UP_COST;
+				int starAfter = userStar + starChange;
 				// One purchase grants STAT_UP_ADD (2) stat points for STAT_UP_COST (10) stars.
 				UserData.Instance.myHeroes[this.selectedHeroIndex].statPoint += this.STAT_UP_ADD;
 				this.SetHeroStatPoint(UserData.Instance.myHeroes[this.selectedHeroIndex].statPoint);
 				UserData.Instance.UserStarChange(-this.STAT_UP_COST);
-				NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_STATUP_COST, NetLog.Init(NetLogId.StatUpCost), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star), userStar, num, changeData, NetworkManager.CODE_DEFALT, null, string.Empty, false);
+				NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_STATUP_COST, NetLog.Init(NetLogId.StatUpCost), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star), userStar, starChange, starAfter, NetworkManager.CODE_DEFALT, null, string.Empty, false);
 			}
 		}
-		else if (component.msgId == MsgId.MsgUnitHeroResetStat)
+		else if (popup.msgId == MsgId.MsgUnitHeroResetStat)
 		{
 			if (sender.tag == "0")
 			{
-				int userStar2 = UserData.Instance.getUserStar();
-				int num2 = -this.STAT_RESET_COST;
-				int num3 = userStar2 + num2;
+				int userStar = UserData.Instance.getUserStar();
+				int starChange = -this.STAT_RESET_COST;
+				int starAfter = userStar + starChange;
 				CharacterData.ResetHeroStatPoint(UserData.Instance.myHeroes[this.selectedHeroIndex]);
 				this.SetHeroStatPoint(UserData.Instance.myHeroes[this.selectedHeroIndex].statPoint);
 				this.SetHeroStatusSTR(UserData.Instance.myHeroes[this.selectedHeroIndex].str);
@@ -3087,30 +3087,30 @@ public class UnitMenuHeroManager : MonoBehaviour
 				this.SetHeroStatusWIS(UserData.Instance.myHeroes[this.selectedHeroIndex].wis);
 				UserData.Instance.UserStarChange(-this.STAT_RESET_COST);
 				this.RefreshCharacterDatas();
-				NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_STATRESET_COST, NetLog.Init(NetLogId.StatResetCost), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star), userStar2, num2, num3, NetworkManager.CODE_DEFALT, null, string.Empty, false);
+				NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_STATRESET_COST, NetLog.Init(NetLogId.StatResetCost), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star), userStar, starChange, starAfter, NetworkManager.CODE_DEFALT, null, string.Empty, false);
 			}
 		}
-		else if (component.msgId == MsgId.MsgUnitHeroAddSkillPoint)
+		else if (popup.msgId == MsgId.MsgUnitHeroAddSkillPoint)
 		{
 			if (sender.tag == "0")
 			{
-				int userStar3 = UserData.Instance.getUserStar();
-				int num4 = -this.SKILL_UP_COST;
-				int num5 = userStar3 + num4;
+				int userStar = UserData.Instance.getUserStar();
+				int starChange = -this.SKILL_UP_COST;
+				int starAfter = userStar + starChange;
 				// One purchase grants a single skill point for SKILL_UP_COST stars.
 				UserData.Instance.myHeroes[this.selectedHeroIndex].skillPoint++;
 				this.SetHeroSkillPoint(UserData.Instance.myHeroes[this.selectedHeroIndex].skillPoint);
 				UserData.Instance.UserStarChange(-this.SKILL_UP_COST);
-				NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_SKILLUP_COST, NetLog.Init(NetLogId.SkillUpCost), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star), userStar3, num4, num5, NetworkManager.CODE_DEFALT, null, string.Empty, false);
+				NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_SKILLUP_COST, NetLog.Init(NetLogId.SkillUpCost), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star), userStar, starChange, starAfter, NetworkManager.CODE_DEFALT, null, string.Empty, false);
 			}
 		}
-		else if (component.msgId == MsgId.MsgUnitHeroResetSkill)
+		else if (popup.msgId == MsgId.MsgUnitHeroResetSkill)
 		{
 			if (sender.tag == "0")
 			{
-				int userStar4 = UserData.Instance.getUserStar();
-				int num6 = -this.SKILL_RESET_COST;
-				int num7 = userStar4 + num6;
+				int userStar = UserData.Instance.getUserStar();
+				int starChange = -this.SKILL_RESET_COST;
+				int starAfter = userStar + starChange;
 				CharacterData.ResetHeroSkillPoint(UserData.Instance.myHeroes[this.selectedHeroIndex]);
 				this.SetHeroSkillPoint(UserData.Instance.myHeroes[this.selectedHeroIndex].skillPoint);
 				Utility.FindGameObject(this.panelSkillActive, "LblSkill1Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillA1.level;
@@ -3122,10 +3122,10 @@ public class UnitMenuHeroManager : MonoBehaviour
 				Utility.FindGameObject(this.panelSkillPassive, "LblSkill4Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillP4.level;
 				UserData.Instance.UserStarChange(-this.SKILL_RESET_COST);
 				this.RefreshCharacterDatas();
-				NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_SKILLRESET_COST, NetLog.Init(NetLogId.SkillResetCost), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star), userStar4, num6, num7, NetworkManager.CODE_DEFALT, null, string.Empty, false);
+				NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_SKILLRESET_COST, NetLog.Init(NetLogId.SkillResetCost), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star), userStar, starChange, starAfter, NetworkManager.CODE_DEFALT, null, string.Empty, false);
 			}
 		}
-		else if (component.msgId == MsgId.MsgUnitHeroAddStatNone)
+		else if (popup.msgId == MsgId.MsgUnitHeroAddStatNone)
 		{
 			if (sender.tag == "0")
 			{
@@ -3134,28 +3134,28 @@ public class UnitMenuHeroManager : MonoBehaviour
 				UserData.Instance.OpenStarShop(0);
 			}
 		}
-		else if (component.msgId == MsgId.MsgUnitHeroResetStatNone)
+		else if (popup.msgId == MsgId.MsgUnitHeroResetStatNone)
 		{
 			if (sender.tag == "0")
 			{
 				UserData.Instance.OpenStarShop(0);
 			}
 		}
-		else if (component.msgId == MsgId.MsgUnitHeroAddSkillNone)
+		else if (popup.msgId == MsgId.MsgUnitHeroAddSkillNone)
 		{
 			if (sender.tag == "0")
 			{
 				UserData.Instance.OpenStarShop(0);
 			}
 		}
-		else if (component.msgId == MsgId.MsgUnitHeroResetSkillNone)
+		else if (popup.msgId == MsgId.MsgUnitHeroResetSkillNone)
 		{
 			if (sender.tag == "0")
 			{
 				UserData.Instance.OpenStarShop(0);
 			}
 		}
-		else if (component.msgId == MsgId.MsgSaleHero)
+		else if (popup.msgId == MsgId.MsgSaleHero)
 		{
 			if (sender.tag == "0")
 			{
@@ -3175,13 +3175,13 @@ public class UnitMenuHeroManager : MonoBehaviour
 				NetworkManager.CMD032(1 + removeHeroLogKey);
 			}
 		}
-		else if (component.msgId == MsgId.MsgNetErrorCmd010)
+		else if (popup.msgId == MsgId.MsgNetErrorCmd010)
 		{
 			if (sender.tag == "0")
 			{
-				string saveNetUserData2 = SaveManager.GetSaveNetUserData();
-				string saveNetCharItemData2 = SaveManager.GetSaveNetCharItemData();
-				NetworkManager.CMD010(AppGlobals.USER_FACE_URL, UserData.Instance.getUserLevel(), AppGlobals.USER_WIN, AppGlobals.USER_BATTLE, UserData.Instance.getUserGold(), UserData.Instance.getUserStar(), UserData.Instance.getUserPotion(), UserData.Instance.userSocial, AppGlobals.USER_COMMENT, saveNetUserData2, saveNetCharItemData2, NetworkManager.CODE_CMD010_METHOD, base.gameObject, "CallbackCmd010SaleHero");
+				string saveNetUserData = SaveManager.GetSaveNetUserData();
+				string saveNetCharItemData = SaveManager.GetSaveNetCharItemData();
+				NetworkManager.CMD010(AppGlobals.USER_FACE_URL, UserData.Instance.getUserLevel(), AppGlobals.USER_WIN, AppGlobals.USER_BATTLE, UserData.Instance.getUserGold(), UserData.Instance.getUserStar(), UserData.Instance.getUserPotion(), UserData.Instance.userSocial, AppGlobals.USER_COMMENT, saveNetUserData, saveNetCharItemData, NetworkManager.CODE_CMD010_METHOD, base.gameObject, "CallbackCmd010SaleHero");
 			}
 			else
 			{
@@ -3190,61 +3190,61 @@ public class UnitMenuHeroManager : MonoBehaviour
 				return;
 			}
 		}
-		else if (component.msgId == MsgId.MsgHeroSlotPlus)
+		else if (popup.msgId == MsgId.MsgHeroSlotPlus)
 		{
 			if (sender.tag == "0")
 			{
-				int num8 = -1;
+				int slotPackIndex = -1;
 				for (int i = 0; i < Xmls.Instance.starShop.Length; i++)
 				{
 					// Star shop entry number 30 is the hero slot pack. It is looked up again here,
 					// and if it is missing, confirming does nothing.
 					if (Xmls.Instance.starShop[i].no == 30)
 					{
-						num8 = i;
+						slotPackIndex = i;
 						break;
 					}
 				}
-				if (num8 != -1)
+				if (slotPackIndex != -1)
 				{
-					UserData.Instance.UserStarChange(-(int)Xmls.Instance.starShop[num8].price);
+					UserData.Instance.UserStarChange(-(int)Xmls.Instance.starShop[slotPackIndex].price);
 					// Each pack adds 5 slots, which keeps the limit a multiple of 5.
 					// HeroPlusClicked stops offering it once userHeroSlotPack reaches 50.
 					UserData.Instance.userHeroSlotPack += 5;
 					this.InitHeroCards(this.curListType);
 					this.UpdateHeroNum();
-					string saveNetUserData3 = SaveManager.GetSaveNetUserData();
-					NetworkManager.CMD006(AppGlobals.USER_FACE_URL, UserData.Instance.getUserLevel(), AppGlobals.USER_WIN, AppGlobals.USER_BATTLE, UserData.Instance.getUserGold(), UserData.Instance.getUserStar(), UserData.Instance.getUserPotion(), UserData.Instance.userSocial, AppGlobals.USER_COMMENT, saveNetUserData3, string.Empty, null, string.Empty);
-					int userStar5 = UserData.Instance.getUserStar() + (int)Xmls.Instance.starShop[num8].price;
-					int num9 = -(int)Xmls.Instance.starShop[num8].price;
-					int num10 = userStar5 + num9;
-					NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_STARSHOP_COST, NetLog.Init(NetLogId.StarshopBuySlot), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star), userStar5, num9, num10, NetworkManager.CODE_DEFALT, null, string.Empty, false);
+					string saveNetUserData = SaveManager.GetSaveNetUserData();
+					NetworkManager.CMD006(AppGlobals.USER_FACE_URL, UserData.Instance.getUserLevel(), AppGlobals.USER_WIN, AppGlobals.USER_BATTLE, UserData.Instance.getUserGold(), UserData.Instance.getUserStar(), UserData.Instance.getUserPotion(), UserData.Instance.userSocial, AppGlobals.USER_COMMENT, saveNetUserData, string.Empty, null, string.Empty);
+					int userStar = UserData.Instance.getUserStar() + (int)Xmls.Instance.starShop[slotPackIndex].price;
+					int starChange = -(int)Xmls.Instance.starShop[slotPackIndex].price;
+					int starAfter = userStar + starChange;
+					NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_STARSHOP_COST, NetLog.Init(NetLogId.StarshopBuySlot), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star), userStar, starChange, starAfter, NetworkManager.CODE_DEFALT, null, string.Empty, false);
 				}
 			}
 		}
-		else if (component.msgId == MsgId.MsgNoStar && sender.tag == "0")
+		else if (popup.msgId == MsgId.MsgNoStar && sender.tag == "0")
 		{
 			UserData.Instance.OpenStarShop(0);
 		}
 		// Every branch that does not quit closes the popup, including "no" answers.
-		UnityEngine.Object.Destroy(component.uiRoot);
+		UnityEngine.Object.Destroy(popup.uiRoot);
 	}
 
 	public void PopupAlertBtnClicked(GameObject sender)
 	{
-		GameObject gameObject = sender.transform.parent.gameObject;
-		PopupAlertManager component = gameObject.GetComponent<PopupAlertManager>();
+		GameObject popupRoot = sender.transform.parent.gameObject;
+		PopupAlertManager popup = popupRoot.GetComponent<PopupAlertManager>();
 		// Both the forced-logout and server-message alerts end the application when dismissed.
-		if (component.msgId == MsgId.MsgLoginQuitCmd010)
+		if (popup.msgId == MsgId.MsgLoginQuitCmd010)
 		{
 			Application.Quit();
 			return;
 		}
-		if (component.msgId == MsgId.MsgFreeMsg)
+		if (popup.msgId == MsgId.MsgFreeMsg)
 		{
 			Application.Quit();
 			return;
 		}
-		UnityEngine.Object.Destroy(component.uiRoot);
+		UnityEngine.Object.Destroy(popup.uiRoot);
 	}
 }
