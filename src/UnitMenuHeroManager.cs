@@ -559,8 +559,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 		// Old cards are destroyed first, and this also resets selectedHeroIndex to -1, so any
 		// selection is lost on every rebuild.
 		this.ClearHeroCardList();
-		Transform heroListTransform = (UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Unit/UnitMenuHeroList"), Vector3.zero, Quaternion.identity) as GameObject).transform;
-		this.panelHeroList = heroListTransform;
+		this.panelHeroList = (UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Unit/UnitMenuHeroList"), Vector3.zero, Quaternion.identity) as GameObject).transform;
 		this.panelHeroList.parent = base.gameObject.transform;
 		this.panelHeroList.localPosition = new Vector3(0f, 0f, -5f);
 		this.panelHeroList.localScale = new Vector3(1f, 1f, 1f);
@@ -1105,7 +1104,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 			// The PASSIVE_WINWIN passive adds total CON divided by the passive value to the STR
 			// bonus. Example: CON 40 with a value of 4 shows "+10". The > 0 guard keeps a zero
 			// value from dividing.
-			bonus += (int)((float)con / passiveTotalValue);
+			bonus += (int)(con / passiveTotalValue);
 		}
 		// A zero bonus shows only the base value, with no "(+0)" suffix.
 		if (bonus != 0)
@@ -1295,8 +1294,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	private void CreateItemIcon(GameObject pos_target, XmlData.XmlItem item, string go_name)
 	{
-		GameObject icon = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
-		Transform iconTransform = icon.transform;
+		Transform iconTransform = (UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject).transform;
 		iconTransform.transform.parent = pos_target.transform.parent;
 		iconTransform.localScale = iconTransform.parent.localScale;
 		iconTransform.localPosition = pos_target.transform.localPosition;
@@ -2986,19 +2984,19 @@ public class UnitMenuHeroManager : MonoBehaviour
 			});
 			// Server result codes: "1" success, so the list is rebuilt; "9" forced quit; "-1" a
 			// message from the server in reply[1]; anything else offers a retry.
-			if (reply[0].ToString().Trim() == "1")
+			if (reply[0].Trim() == "1")
 			{
 				this.InitHeroCards(this.curListType);
 				this.UpdateHeroNum();
 				NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_SALEHERO, NetLog.Init(NetLogId.SaleHero), 0, "None", NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold), UserData.Instance.getUserGold() - this.sellHeroPrice, this.sellHeroPrice, UserData.Instance.getUserGold(), NetworkManager.CODE_DEFALT, null, string.Empty, false);
 			}
-			else if (reply[0].ToString().Trim() == "9")
+			else if (reply[0].Trim() == "9")
 			{
 				this.OpenPopLoginQuitCmd010();
 			}
-			else if (reply[0].ToString().Trim() == "-1")
+			else if (reply[0].Trim() == "-1")
 			{
-				this.OpenAlertPopFreeMsg(reply[1].ToString().Trim());
+				this.OpenAlertPopFreeMsg(reply[1].Trim());
 			}
 			else
 			{
@@ -3036,10 +3034,10 @@ public class UnitMenuHeroManager : MonoBehaviour
 		string message = string.Empty;
 		if (lines.Length > 0)
 		{
-			message = lines[0].ToString();
+			message = lines[0];
 			for (int i = 0; i < lines.Length - 1; i++)
 			{
-				message = message + "\n" + lines[i + 1].ToString();
+				message = message + "\n" + lines[i + 1];
 			}
 			this.sb.Append(message);
 		}
@@ -3052,8 +3050,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	public void PopupSelectBtnClicked(GameObject sender)
 	{
-		GameObject popupRoot = sender.transform.parent.gameObject;
-		PopupSelectManager popup = popupRoot.GetComponent<PopupSelectManager>();
+		PopupSelectManager popup = sender.transform.parent.gameObject.GetComponent<PopupSelectManager>();
 		if (popup.msgId == MsgId.MsgUnitHeroAddStatPoint)
 		{
 			if (sender.tag == "0")
@@ -3163,8 +3160,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 				// removal, selectedHeroIndex no longer points at the sold hero.
 				this.sellHeroPrice = CharacterData.GetPrice(UserData.Instance.myHeroes[this.selectedHeroIndex].level, UserData.Instance.myHeroes[this.selectedHeroIndex].grade);
 				UserData.Instance.UserGoldChange(this.sellHeroPrice);
-				string removeHeroLogKey = string.Empty;
-				removeHeroLogKey = UserData.Instance.GetHeroRemoveSingleLog(UserData.Instance.myHeroes[this.selectedHeroIndex]);
+				string removeHeroLogKey = UserData.Instance.GetHeroRemoveSingleLog(UserData.Instance.myHeroes[this.selectedHeroIndex]);
 				UserData.Instance.UserRemoveMyHero(this.selectedHeroIndex);
 				string saveNetUserData = SaveManager.GetSaveNetUserData();
 				string saveNetCharItemData = SaveManager.GetSaveNetCharItemData();
@@ -3232,8 +3228,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 
 	public void PopupAlertBtnClicked(GameObject sender)
 	{
-		GameObject popupRoot = sender.transform.parent.gameObject;
-		PopupAlertManager popup = popupRoot.GetComponent<PopupAlertManager>();
+		PopupAlertManager popup = sender.transform.parent.gameObject.GetComponent<PopupAlertManager>();
 		// Both the forced-logout and server-message alerts end the application when dismissed.
 		if (popup.msgId == MsgId.MsgLoginQuitCmd010)
 		{
