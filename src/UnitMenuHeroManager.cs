@@ -1374,9 +1374,8 @@ public class UnitMenuHeroManager : MonoBehaviour
 		sprite.MakePixelPerfect();
 		Utility.FindGameObject(this.panelSkillActive, "LblSkill1Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillA1.level;
 		GameObject skill1Btn = Utility.FindGameObject(this.panelSkillActive, "Skill1Btn");
-		// 10 is the skill level cap, the same as MAXIMUM_SKILL. The plus button fades to 0.3 alpha
-		// once the cap is reached.
-		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA1.level < 10)
+		// The plus button fades to 0.3 alpha once the skill reaches the MAXIMUM_SKILL cap.
+		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA1.level < MAXIMUM_SKILL)
 		{
 			Utility.FindGameObject(skill1Btn, "Background").GetComponent<UISprite>().alpha = 1f;
 		}
@@ -1398,7 +1397,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 		sprite.MakePixelPerfect();
 		Utility.FindGameObject(this.panelSkillActive, "LblSkill2Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillA2.level;
 		GameObject skill2Btn = Utility.FindGameObject(this.panelSkillActive, "Skill2Btn");
-		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA2.level < 10)
+		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA2.level < MAXIMUM_SKILL)
 		{
 			Utility.FindGameObject(skill2Btn, "Background").GetComponent<UISprite>().alpha = 1f;
 		}
@@ -1420,7 +1419,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 		sprite.MakePixelPerfect();
 		Utility.FindGameObject(this.panelSkillActive, "LblSkill3Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillA3.level;
 		GameObject skill3Btn = Utility.FindGameObject(this.panelSkillActive, "Skill3Btn");
-		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA3.level < 10)
+		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA3.level < MAXIMUM_SKILL)
 		{
 			Utility.FindGameObject(skill3Btn, "Background").GetComponent<UISprite>().alpha = 1f;
 		}
@@ -1471,7 +1470,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 		sprite.MakePixelPerfect();
 		Utility.FindGameObject(this.panelSkillPassive, "LblSkill1Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillP1.level;
 		GameObject skill1Btn = Utility.FindGameObject(this.panelSkillPassive, "Skill1Btn");
-		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP1.level < 10)
+		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP1.level < MAXIMUM_SKILL)
 		{
 			Utility.FindGameObject(skill1Btn, "Background").GetComponent<UISprite>().alpha = 1f;
 		}
@@ -1493,7 +1492,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 		sprite.MakePixelPerfect();
 		Utility.FindGameObject(this.panelSkillPassive, "LblSkill2Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillP2.level;
 		GameObject skill2Btn = Utility.FindGameObject(this.panelSkillPassive, "Skill2Btn");
-		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP2.level < 10)
+		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP2.level < MAXIMUM_SKILL)
 		{
 			Utility.FindGameObject(skill2Btn, "Background").GetComponent<UISprite>().alpha = 1f;
 		}
@@ -1515,7 +1514,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 		sprite.MakePixelPerfect();
 		Utility.FindGameObject(this.panelSkillPassive, "LblSkill3Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillP3.level;
 		GameObject skill3Btn = Utility.FindGameObject(this.panelSkillPassive, "Skill3Btn");
-		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP3.level < 10)
+		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP3.level < MAXIMUM_SKILL)
 		{
 			Utility.FindGameObject(skill3Btn, "Background").GetComponent<UISprite>().alpha = 1f;
 		}
@@ -1537,7 +1536,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 		sprite.MakePixelPerfect();
 		Utility.FindGameObject(this.panelSkillPassive, "LblSkill4Point").GetComponent<UILabel>().text = string.Empty + UserData.Instance.myHeroes[this.selectedHeroIndex].skillP4.level;
 		GameObject skill4Btn = Utility.FindGameObject(this.panelSkillPassive, "Skill4Btn");
-		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP4.level < 10)
+		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP4.level < MAXIMUM_SKILL)
 		{
 			Utility.FindGameObject(skill4Btn, "Background").GetComponent<UISprite>().alpha = 1f;
 		}
@@ -2247,13 +2246,13 @@ public class UnitMenuHeroManager : MonoBehaviour
 	private void StatusPlusBtnClicked(GameObject sender)
 	{
 		// A stat point is spent only when the chosen stat actually rises. atMax is set when that
-		// stat is already at the 300 cap.
+		// stat is already at the MAXIMUM_STAT cap.
 		if (UserData.Instance.myHeroes[this.selectedHeroIndex].statPoint > 0)
 		{
 			bool atMax = false;
 			if (sender.tag == "0")
 			{
-				if (UserData.Instance.myHeroes[this.selectedHeroIndex].str < 300)
+				if (UserData.Instance.myHeroes[this.selectedHeroIndex].str < MAXIMUM_STAT)
 				{
 					UserData.Instance.myHeroes[this.selectedHeroIndex].str++;
 					this.SetHeroStatusSTR(UserData.Instance.myHeroes[this.selectedHeroIndex].str);
@@ -2266,7 +2265,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 			}
 			else if (sender.tag == "1")
 			{
-				if (UserData.Instance.myHeroes[this.selectedHeroIndex].con < 300)
+				if (UserData.Instance.myHeroes[this.selectedHeroIndex].con < MAXIMUM_STAT)
 				{
 					UserData.Instance.myHeroes[this.selectedHeroIndex].con++;
 					this.SetHeroStatusCON(UserData.Instance.myHeroes[this.selectedHeroIndex].con);
@@ -2279,7 +2278,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 			}
 			else if (sender.tag == "2")
 			{
-				if (UserData.Instance.myHeroes[this.selectedHeroIndex].dex < 300)
+				if (UserData.Instance.myHeroes[this.selectedHeroIndex].dex < MAXIMUM_STAT)
 				{
 					UserData.Instance.myHeroes[this.selectedHeroIndex].dex++;
 					this.SetHeroStatusDEX(UserData.Instance.myHeroes[this.selectedHeroIndex].dex);
@@ -2292,7 +2291,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 			}
 			else if (sender.tag == "3")
 			{
-				if (UserData.Instance.myHeroes[this.selectedHeroIndex].intel < 300)
+				if (UserData.Instance.myHeroes[this.selectedHeroIndex].intel < MAXIMUM_STAT)
 				{
 					UserData.Instance.myHeroes[this.selectedHeroIndex].intel++;
 					this.SetHeroStatusINT(UserData.Instance.myHeroes[this.selectedHeroIndex].intel);
@@ -2305,7 +2304,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 			}
 			else if (sender.tag == "4")
 			{
-				if (UserData.Instance.myHeroes[this.selectedHeroIndex].wis < 300)
+				if (UserData.Instance.myHeroes[this.selectedHeroIndex].wis < MAXIMUM_STAT)
 				{
 					UserData.Instance.myHeroes[this.selectedHeroIndex].wis++;
 					this.SetHeroStatusWIS(UserData.Instance.myHeroes[this.selectedHeroIndex].wis);
@@ -2322,23 +2321,23 @@ public class UnitMenuHeroManager : MonoBehaviour
 				this.SetHeroStatPoint(UserData.Instance.myHeroes[this.selectedHeroIndex].statPoint);
 				this.RefreshCharacterDatas();
 				int maxedStats = 0;
-				if (UserData.Instance.myHeroes[this.selectedHeroIndex].str >= 300)
+				if (UserData.Instance.myHeroes[this.selectedHeroIndex].str >= MAXIMUM_STAT)
 				{
 					maxedStats++;
 				}
-				if (UserData.Instance.myHeroes[this.selectedHeroIndex].dex >= 300)
+				if (UserData.Instance.myHeroes[this.selectedHeroIndex].dex >= MAXIMUM_STAT)
 				{
 					maxedStats++;
 				}
-				if (UserData.Instance.myHeroes[this.selectedHeroIndex].con >= 300)
+				if (UserData.Instance.myHeroes[this.selectedHeroIndex].con >= MAXIMUM_STAT)
 				{
 					maxedStats++;
 				}
-				if (UserData.Instance.myHeroes[this.selectedHeroIndex].intel >= 300)
+				if (UserData.Instance.myHeroes[this.selectedHeroIndex].intel >= MAXIMUM_STAT)
 				{
 					maxedStats++;
 				}
-				if (UserData.Instance.myHeroes[this.selectedHeroIndex].wis >= 300)
+				if (UserData.Instance.myHeroes[this.selectedHeroIndex].wis >= MAXIMUM_STAT)
 				{
 					maxedStats++;
 				}
@@ -2563,7 +2562,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 			bool raised = false;
 			if (index == 0)
 			{
-				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA1.level < 10)
+				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA1.level < MAXIMUM_SKILL)
 				{
 					Debug.Log("Xmls.Instance.heroes[heroNameId*5].openA1=" + Xmls.Instance.heroes[nameId * 5].openA1);
 					if (UserData.Instance.myHeroes[this.selectedHeroIndex].level >= Xmls.Instance.heroes[nameId * 5].openA1)
@@ -2593,7 +2592,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 			}
 			else if (index == 1)
 			{
-				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA2.level < 10)
+				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA2.level < MAXIMUM_SKILL)
 				{
 					if (UserData.Instance.myHeroes[this.selectedHeroIndex].level >= Xmls.Instance.heroes[nameId * 5].openA2)
 					{
@@ -2622,7 +2621,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 			}
 			else if (index == 2)
 			{
-				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA3.level < 10)
+				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA3.level < MAXIMUM_SKILL)
 				{
 					if (UserData.Instance.myHeroes[this.selectedHeroIndex].level >= Xmls.Instance.heroes[nameId * 5].openA3)
 					{
@@ -2705,7 +2704,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 			bool raised = false;
 			if (index == 0)
 			{
-				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP1.level < 10)
+				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP1.level < MAXIMUM_SKILL)
 				{
 					if (UserData.Instance.myHeroes[this.selectedHeroIndex].level >= Xmls.Instance.heroes[nameId * 5].openP1)
 					{
@@ -2737,7 +2736,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 			}
 			else if (index == 1)
 			{
-				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP2.level < 10)
+				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP2.level < MAXIMUM_SKILL)
 				{
 					if (UserData.Instance.myHeroes[this.selectedHeroIndex].level >= Xmls.Instance.heroes[nameId * 5].openP2)
 					{
@@ -2767,7 +2766,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 			}
 			else if (index == 2)
 			{
-				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP3.level < 10)
+				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP3.level < MAXIMUM_SKILL)
 				{
 					if (UserData.Instance.myHeroes[this.selectedHeroIndex].level >= Xmls.Instance.heroes[nameId * 5].openP3)
 					{
@@ -2797,7 +2796,7 @@ public class UnitMenuHeroManager : MonoBehaviour
 			}
 			else if (index == 3)
 			{
-				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP4.level < 10)
+				if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP4.level < MAXIMUM_SKILL)
 				{
 					if (UserData.Instance.myHeroes[this.selectedHeroIndex].level >= Xmls.Instance.heroes[nameId * 5].openP4)
 					{
@@ -2843,31 +2842,31 @@ public class UnitMenuHeroManager : MonoBehaviour
 	private void CheckSkillAchivements()
 	{
 		int maxedSkills = 0;
-		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA1.level >= 10)
+		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA1.level >= MAXIMUM_SKILL)
 		{
 			maxedSkills++;
 		}
-		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA2.level >= 10)
+		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA2.level >= MAXIMUM_SKILL)
 		{
 			maxedSkills++;
 		}
-		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA3.level >= 10)
+		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillA3.level >= MAXIMUM_SKILL)
 		{
 			maxedSkills++;
 		}
-		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP1.level >= 10)
+		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP1.level >= MAXIMUM_SKILL)
 		{
 			maxedSkills++;
 		}
-		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP2.level >= 10)
+		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP2.level >= MAXIMUM_SKILL)
 		{
 			maxedSkills++;
 		}
-		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP3.level >= 10)
+		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP3.level >= MAXIMUM_SKILL)
 		{
 			maxedSkills++;
 		}
-		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP4.level >= 10)
+		if (UserData.Instance.myHeroes[this.selectedHeroIndex].skillP4.level >= MAXIMUM_SKILL)
 		{
 			maxedSkills++;
 		}
