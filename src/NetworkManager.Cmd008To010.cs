@@ -50,23 +50,23 @@ public static partial class NetworkManager
 		sb.Append(save_data);
 		sb.Append("|");
 		sb.Append(town_data);
-		string[] array = new string[3];
-		string text = "CMD008";
+		string[] arrCmd = new string[3];
+		string cmdName = "CMD008";
 		// The payload is compressed and encoded before the "CMD008=" prefix is inserted. The
 		// prefix only appears in the log line and is never part of the sent parameter.
 		string param = ZipCompBase64.GetBase64FromString(sb.ToString(), false);
 		sb.Insert(0, "=");
-		sb.Insert(0, text);
+		sb.Insert(0, cmdName);
 		// Slot 0 holds the command name and slot 1 holds the form body. Slot 2 is never set here.
-		array[0] = text;
+		arrCmd[0] = cmdName;
 		Debug.Log(sb.ToString());
 		// The builder is reset after logging so it can build "param=<base64>". Param was already
 		// taken out as a separate string, so clearing sb does not affect it.
 		sb.Remove(0, sb.Length);
 		sb.Append("param=");
 		sb.Append(param);
-		array[1] = sb.ToString();
-		HttpInstance.instance.getHttpContent(array, delegate(string value)
+		arrCmd[1] = sb.ToString();
+		HttpInstance.instance.getHttpContent(arrCmd, delegate(string value)
 		{
 			// The flag is cleared before any screen lookup. A missing menu object later in the
 			// callback therefore leaves the flag false.
@@ -79,7 +79,7 @@ public static partial class NetworkManager
 			// server answer whose first '|' field is a status code.
 			if (value != "error")
 			{
-				string[] array2 = value.Split(new char[]
+				string[] fields = value.Split(new char[]
 				{
 					'|'
 				});
@@ -87,12 +87,12 @@ public static partial class NetworkManager
 				// codes, the reply is only logged.
 				if (nextCmd == CODE_LOAD_ATTACK)
 				{
-					GameObject gameObject = GameObject.Find("BattleMenu");
-					GameObject gameObject2 = Utility.FindGameObject(gameObject, "BattleMenuAttack(Clone)");
+					GameObject battleMenu = GameObject.Find("BattleMenu");
+					GameObject battleMenuAttack = Utility.FindGameObject(battleMenu, "BattleMenuAttack(Clone)");
 					// The status codes are: "1" for success, "9" for a login quit, "-1" for a
 					// server message carried in field 1, and "1012"–"1014" for a coded error. Any
 					// other value gets the generic network error.
-					if (array2[0].ToString().Trim() == "1")
+					if (fields[0].ToString().Trim() == "1")
 					{
 						// The enemy lineup is taken from the selected user's defense heroes and
 						// bots. It must be set before the swap scene loads.
@@ -101,36 +101,36 @@ public static partial class NetworkManager
 						MapSwapLoader.loadingViewMode = MapSwapLoader.LoadingViewMode.UserAttack;
 						Application.LoadLevel("AOH_MapSwap");
 					}
-					else if (array2[0].ToString().Trim() == "9")
+					else if (fields[0].ToString().Trim() == "9")
 					{
-						gameObject2.GetComponent<BattleMenuAttackManager>().OpenPopLoginQuitAttackMenu();
+						battleMenuAttack.GetComponent<BattleMenuAttackManager>().OpenPopLoginQuitAttackMenu();
 					}
-					else if (array2[0].ToString().Trim() == "-1")
+					else if (fields[0].ToString().Trim() == "-1")
 					{
 						// Code "-1" reads field 1, so the reply must have the form "-1|message".
-						gameObject2.GetComponent<BattleMenuAttackManager>().OpenAlertPopFreeMsg(array2[1].ToString().Trim());
+						battleMenuAttack.GetComponent<BattleMenuAttackManager>().OpenAlertPopFreeMsg(fields[1].ToString().Trim());
 					}
-					else if (array2[0].ToString().Trim() == "1012" || array2[0].ToString().Trim() == "1013" || array2[0].ToString().Trim() == "1014")
+					else if (fields[0].ToString().Trim() == "1012" || fields[0].ToString().Trim() == "1013" || fields[0].ToString().Trim() == "1014")
 					{
 						// For coded errors, the whole trimmed reply is passed on, not just field
 						// 0.
-						gameObject2.GetComponent<BattleMenuAttackManager>().OpenPopAlertNetErrorCode(value.ToString().Trim());
+						battleMenuAttack.GetComponent<BattleMenuAttackManager>().OpenPopAlertNetErrorCode(value.ToString().Trim());
 					}
 					else
 					{
-						gameObject2.GetComponent<BattleMenuAttackManager>().OpenPopAlertNetError();
+						battleMenuAttack.GetComponent<BattleMenuAttackManager>().OpenPopAlertNetError();
 					}
 				}
 				else if (nextCmd == CODE_LOAD_DUNGION)
 				{
-					GameObject gameObject3 = GameObject.Find("BattleMenu");
-					GameObject gameObject4 = Utility.FindGameObject(gameObject3, "BattleMenuDungeon(Clone)");
-					if (array2[0].ToString().Trim() == "1")
+					GameObject battleMenu = GameObject.Find("BattleMenu");
+					GameObject battleMenuDungeon = Utility.FindGameObject(battleMenu, "BattleMenuDungeon(Clone)");
+					if (fields[0].ToString().Trim() == "1")
 					{
 						// The gold cost is subtracted only after the server confirms with "1".
 						// After that, the dungeon battle is set up from the chosen chapter, stage
 						// and difficulty.
-						gameObject4.GetComponent<BattleMenuDungeonManager>().SetSubCostGold();
+						battleMenuDungeon.GetComponent<BattleMenuDungeonManager>().SetSubCostGold();
 						BattleControl.SetDundeonBattle(UserData.Instance.playChapter, UserData.Instance.playStage, UserData.Instance.playDifficult);
 						MapManager.isMapTouchActive = true;
 						// Chapter1 to Chapter4 each choose their own loading view. Any other
@@ -157,37 +157,37 @@ public static partial class NetworkManager
 						}
 						Application.LoadLevel("AOH_MapSwap");
 					}
-					else if (array2[0].ToString().Trim() == "9")
+					else if (fields[0].ToString().Trim() == "9")
 					{
-						gameObject4.GetComponent<BattleMenuDungeonManager>().OpenPopLoginQuitBattleMenuDungeon();
+						battleMenuDungeon.GetComponent<BattleMenuDungeonManager>().OpenPopLoginQuitBattleMenuDungeon();
 					}
-					else if (array2[0].ToString().Trim() == "-1")
+					else if (fields[0].ToString().Trim() == "-1")
 					{
-						gameObject4.GetComponent<BattleMenuDungeonManager>().OpenAlertPopFreeMsg(array2[1].ToString().Trim());
+						battleMenuDungeon.GetComponent<BattleMenuDungeonManager>().OpenAlertPopFreeMsg(fields[1].ToString().Trim());
 					}
 					else
 					{
-						gameObject4.GetComponent<BattleMenuDungeonManager>().OpenPopNetErrorDungeonLoad();
+						battleMenuDungeon.GetComponent<BattleMenuDungeonManager>().OpenPopNetErrorDungeonLoad();
 					}
 				}
 				else if (nextCmd == CODE_SAVEMAP)
 				{
-					GameObject gameObject5 = GameObject.Find("Map Main UI");
+					GameObject mapMainUI = GameObject.Find("Map Main UI");
 					// For a map save, success needs no further action on the client.
-					if (array2[0].ToString().Trim() == "1")
+					if (fields[0].ToString().Trim() == "1")
 					{
 					}
-					else if (array2[0].ToString().Trim() == "9")
+					else if (fields[0].ToString().Trim() == "9")
 					{
-						gameObject5.GetComponent<MapUIManager>().OpenPopLoginQuitMapUIMgr();
+						mapMainUI.GetComponent<MapUIManager>().OpenPopLoginQuitMapUIMgr();
 					}
-					else if (array2[0].ToString().Trim() == "-1")
+					else if (fields[0].ToString().Trim() == "-1")
 					{
-						gameObject5.GetComponent<MapUIManager>().OpenAlertPopFreeMsg(array2[1].ToString().Trim());
+						mapMainUI.GetComponent<MapUIManager>().OpenAlertPopFreeMsg(fields[1].ToString().Trim());
 					}
 					else
 					{
-						gameObject5.GetComponent<MapUIManager>().OpenPopSelectNetErrorCmd008SaveMap();
+						mapMainUI.GetComponent<MapUIManager>().OpenPopSelectNetErrorCmd008SaveMap();
 					}
 				}
 			}
@@ -198,20 +198,20 @@ public static partial class NetworkManager
 				// not inspected.
 				if (nextCmd == CODE_LOAD_ATTACK)
 				{
-					GameObject gameObject6 = GameObject.Find("BattleMenu");
-					GameObject gameObject7 = Utility.FindGameObject(gameObject6, "BattleMenuAttack(Clone)");
-					gameObject7.GetComponent<BattleMenuAttackManager>().OpenPopAlertNetError();
+					GameObject battleMenu = GameObject.Find("BattleMenu");
+					GameObject battleMenuAttack = Utility.FindGameObject(battleMenu, "BattleMenuAttack(Clone)");
+					battleMenuAttack.GetComponent<BattleMenuAttackManager>().OpenPopAlertNetError();
 				}
 				else if (nextCmd == CODE_LOAD_DUNGION)
 				{
-					GameObject gameObject8 = GameObject.Find("BattleMenu");
-					GameObject gameObject9 = Utility.FindGameObject(gameObject8, "BattleMenuDungeon(Clone)");
-					gameObject9.GetComponent<BattleMenuDungeonManager>().OpenPopNetErrorDungeonLoad();
+					GameObject battleMenu = GameObject.Find("BattleMenu");
+					GameObject battleMenuDungeon = Utility.FindGameObject(battleMenu, "BattleMenuDungeon(Clone)");
+					battleMenuDungeon.GetComponent<BattleMenuDungeonManager>().OpenPopNetErrorDungeonLoad();
 				}
 				else if (nextCmd == CODE_SAVEMAP)
 				{
-					GameObject gameObject10 = GameObject.Find("Map Main UI");
-					gameObject10.GetComponent<MapUIManager>().OpenPopSelectNetErrorCmd008SaveMap();
+					GameObject mapMainUI = GameObject.Find("Map Main UI");
+					mapMainUI.GetComponent<MapUIManager>().OpenPopSelectNetErrorCmd008SaveMap();
 				}
 			}
 		});
@@ -227,18 +227,18 @@ public static partial class NetworkManager
 		isCMD009 = true;
 		sb.Remove(0, sb.Length);
 		sb.Append(user_code);
-		string[] array = new string[3];
-		string text = "CMD009";
+		string[] arrCmd = new string[3];
+		string cmdName = "CMD009";
 		string param = ZipCompBase64.GetBase64FromString(sb.ToString(), false);
 		sb.Insert(0, "=");
-		sb.Insert(0, text);
-		array[0] = text;
+		sb.Insert(0, cmdName);
+		arrCmd[0] = cmdName;
 		Debug.Log(sb.ToString());
 		sb.Remove(0, sb.Length);
 		sb.Append("param=");
 		sb.Append(param);
-		array[1] = sb.ToString();
-		HttpInstance.instance.getHttpContent(array, delegate(string value)
+		arrCmd[1] = sb.ToString();
+		HttpInstance.instance.getHttpContent(arrCmd, delegate(string value)
 		{
 			isCMD009 = false;
 			sb.Remove(0, sb.Length);
@@ -247,7 +247,7 @@ public static partial class NetworkManager
 			Debug.Log(sb.ToString());
 			if (value != "error")
 			{
-				string[] array2 = value.Split(new char[]
+				string[] fields = value.Split(new char[]
 				{
 					'|'
 				});
@@ -255,49 +255,49 @@ public static partial class NetworkManager
 				// when no defense menu is open under BattleMenu.
 				if (next_cmd == "battle")
 				{
-					if (array2[0].ToString().Trim() == "1012" || array2[0].ToString().Trim() == "1013" || array2[0].ToString().Trim() == "1014")
+					if (fields[0].ToString().Trim() == "1012" || fields[0].ToString().Trim() == "1013" || fields[0].ToString().Trim() == "1014")
 					{
-						GameObject gameObject = GameObject.Find("BattleMenu");
-						if (gameObject != null)
+						GameObject battleMenu = GameObject.Find("BattleMenu");
+						if (battleMenu != null)
 						{
-							GameObject gameObject2 = Utility.FindGameObject(gameObject, "BattleMenuDefense(Clone)");
-							if (gameObject2 != null)
+							GameObject battleMenuDefense = Utility.FindGameObject(battleMenu, "BattleMenuDefense(Clone)");
+							if (battleMenuDefense != null)
 							{
 								Debug.Log("DefMenu->cmd009->AtkMenu root:1 empty");
-								gameObject2.GetComponent<BattleMenuDefenseManager>().OpenPopAlertNetErrorCode(value.ToString().Trim());
+								battleMenuDefense.GetComponent<BattleMenuDefenseManager>().OpenPopAlertNetErrorCode(value.ToString().Trim());
 							}
 							else
 							{
-								GameObject gameObject3 = Utility.FindGameObject(gameObject, "BattleMenuAttack(Clone)");
-								if (gameObject3 != null)
+								GameObject battleMenuAttack = Utility.FindGameObject(battleMenu, "BattleMenuAttack(Clone)");
+								if (battleMenuAttack != null)
 								{
 									Debug.Log("AtkMenu->cmd009->AtkMenu root:1 empty");
 									// The attack menu is reset to its first state before the error
 									// popup is shown.
-									gameObject3.GetComponent<BattleMenuAttackManager>().SetFirstState();
-									gameObject3.GetComponent<BattleMenuAttackManager>().OpenPopAlertNetErrorCode(value.ToString().Trim());
+									battleMenuAttack.GetComponent<BattleMenuAttackManager>().SetFirstState();
+									battleMenuAttack.GetComponent<BattleMenuAttackManager>().OpenPopAlertNetErrorCode(value.ToString().Trim());
 								}
 							}
 						}
 					}
-					else if (array2[0].ToString().Trim() == "0")
+					else if (fields[0].ToString().Trim() == "0")
 					{
-						GameObject gameObject4 = GameObject.Find("BattleMenu");
-						if (gameObject4 != null)
+						GameObject battleMenu = GameObject.Find("BattleMenu");
+						if (battleMenu != null)
 						{
-							GameObject gameObject5 = Utility.FindGameObject(gameObject4, "BattleMenuDefense(Clone)");
-							if (gameObject5 != null)
+							GameObject battleMenuDefense = Utility.FindGameObject(battleMenu, "BattleMenuDefense(Clone)");
+							if (battleMenuDefense != null)
 							{
 								Debug.Log("DefMenu->cmd009->AtkMenu root:1 empty");
-								gameObject5.GetComponent<BattleMenuDefenseManager>().SetSelectedFriendCharactersToAttack();
+								battleMenuDefense.GetComponent<BattleMenuDefenseManager>().SetSelectedFriendCharactersToAttack();
 							}
 							else
 							{
-								GameObject gameObject6 = Utility.FindGameObject(gameObject4, "BattleMenuAttack(Clone)");
-								if (gameObject6 != null)
+								GameObject battleMenuAttack = Utility.FindGameObject(battleMenu, "BattleMenuAttack(Clone)");
+								if (battleMenuAttack != null)
 								{
 									Debug.Log("AtkMenu->cmd009->AtkMenu root:1 empty");
-									gameObject6.GetComponent<BattleMenuAttackManager>().SetSelectedFriendCharacters();
+									battleMenuAttack.GetComponent<BattleMenuAttackManager>().SetSelectedFriendCharacters();
 								}
 							}
 						}
@@ -306,51 +306,51 @@ public static partial class NetworkManager
 					{
 						// Any other status is taken to carry character and item data in field 1.
 						// It is loaded before the menu applies the selected friend characters.
-						GameObject gameObject7 = GameObject.Find("BattleMenu");
-						if (gameObject7 != null)
+						GameObject battleMenu = GameObject.Find("BattleMenu");
+						if (battleMenu != null)
 						{
-							SaveManager.LoadNetFriendCharItemData(array2[1].ToString().Trim());
-							GameObject gameObject8 = Utility.FindGameObject(gameObject7, "BattleMenuDefense(Clone)");
-							if (gameObject8 != null)
+							SaveManager.LoadNetFriendCharItemData(fields[1].ToString().Trim());
+							GameObject battleMenuDefense = Utility.FindGameObject(battleMenu, "BattleMenuDefense(Clone)");
+							if (battleMenuDefense != null)
 							{
 								Debug.Log("DefMenu->cmd009->AtkMenu root:2");
-								gameObject8.GetComponent<BattleMenuDefenseManager>().SetSelectedFriendCharactersToAttack();
+								battleMenuDefense.GetComponent<BattleMenuDefenseManager>().SetSelectedFriendCharactersToAttack();
 							}
 							else
 							{
-								GameObject gameObject9 = Utility.FindGameObject(gameObject7, "BattleMenuAttack(Clone)");
-								if (gameObject9 != null)
+								GameObject battleMenuAttack = Utility.FindGameObject(battleMenu, "BattleMenuAttack(Clone)");
+								if (battleMenuAttack != null)
 								{
 									Debug.Log("AtkMenu->cmd009->AtkMenu root:2");
-									gameObject9.GetComponent<BattleMenuAttackManager>().SetSelectedFriendCharacters();
+									battleMenuAttack.GetComponent<BattleMenuAttackManager>().SetSelectedFriendCharacters();
 								}
 							}
 						}
 					}
 				}
-				else if (array2[0].ToString().Trim() == "1012" || array2[0].ToString().Trim() == "1013" || array2[0].ToString().Trim() == "1014")
+				else if (fields[0].ToString().Trim() == "1012" || fields[0].ToString().Trim() == "1013" || fields[0].ToString().Trim() == "1014")
 				{
 					// A coded error outside battle clears the login flag. The message then goes to
 					// the title screen, or to the swap loader's retry popup during a game reload.
 					UserData.Instance.isLogIn = false;
 					if (!AppGlobals.isGameReload)
 					{
-						GameObject gameObject10 = GameObject.Find("Title");
-						if (gameObject10 != null)
+						GameObject title = GameObject.Find("Title");
+						if (title != null)
 						{
-							gameObject10.GetComponent<TitleMenu>().OpenAlertPopNetErrorCode(value.ToString().Trim());
+							title.GetComponent<TitleMenu>().OpenAlertPopNetErrorCode(value.ToString().Trim());
 						}
 					}
 					else
 					{
-						GameObject gameObject11 = GameObject.Find("MapSwapLoader");
-						if (gameObject11 != null)
+						GameObject mapSwapLoader = GameObject.Find("MapSwapLoader");
+						if (mapSwapLoader != null)
 						{
-							gameObject11.GetComponent<MapSwapLoader>().OpenPopNetErrorRetry();
+							mapSwapLoader.GetComponent<MapSwapLoader>().OpenPopNetErrorRetry();
 						}
 					}
 				}
-				else if (array2[0].ToString().Trim() == "0")
+				else if (fields[0].ToString().Trim() == "0")
 				{
 					Debug.Log("cmd009->cmd007 root:1");
 					NetworkManager.CMD007();
@@ -359,7 +359,7 @@ public static partial class NetworkManager
 				{
 					// The data in field 1 must be loaded before CMD007 runs, so this order is
 					// required.
-					SaveManager.LoadNetCharItemData(array2[1].ToString().Trim());
+					SaveManager.LoadNetCharItemData(fields[1].ToString().Trim());
 					Debug.Log("cmd009->cmd007 root:2");
 					NetworkManager.CMD007();
 				}
@@ -369,21 +369,21 @@ public static partial class NetworkManager
 				Debug.Log("------net error 009");
 				if (next_cmd == "battle")
 				{
-					GameObject gameObject12 = GameObject.Find("BattleMenu");
-					if (gameObject12 != null)
+					GameObject battleMenu = GameObject.Find("BattleMenu");
+					if (battleMenu != null)
 					{
-						GameObject gameObject13 = Utility.FindGameObject(gameObject12, "BattleMenuDefense(Clone)");
-						if (gameObject13 != null)
+						GameObject battleMenuDefense = Utility.FindGameObject(battleMenu, "BattleMenuDefense(Clone)");
+						if (battleMenuDefense != null)
 						{
-							gameObject13.GetComponent<BattleMenuDefenseManager>().OpenPopAlertNetError();
+							battleMenuDefense.GetComponent<BattleMenuDefenseManager>().OpenPopAlertNetError();
 						}
 						else
 						{
-							GameObject gameObject14 = Utility.FindGameObject(gameObject12, "BattleMenuAttack(Clone)");
-							if (gameObject14 != null)
+							GameObject battleMenuAttack = Utility.FindGameObject(battleMenu, "BattleMenuAttack(Clone)");
+							if (battleMenuAttack != null)
 							{
-								gameObject14.GetComponent<BattleMenuAttackManager>().SetFirstState();
-								gameObject14.GetComponent<BattleMenuAttackManager>().OpenPopAlertNetError();
+								battleMenuAttack.GetComponent<BattleMenuAttackManager>().SetFirstState();
+								battleMenuAttack.GetComponent<BattleMenuAttackManager>().OpenPopAlertNetError();
 							}
 						}
 					}
@@ -395,18 +395,18 @@ public static partial class NetworkManager
 					UserData.Instance.isLogIn = false;
 					if (!AppGlobals.isGameReload)
 					{
-						GameObject gameObject15 = GameObject.Find("Title");
-						if (gameObject15 != null)
+						GameObject title = GameObject.Find("Title");
+						if (title != null)
 						{
-							gameObject15.GetComponent<TitleMenu>().OpenAlertPopNetError();
+							title.GetComponent<TitleMenu>().OpenAlertPopNetError();
 						}
 					}
 					else
 					{
-						GameObject gameObject16 = GameObject.Find("MapSwapLoader");
-						if (gameObject16 != null)
+						GameObject mapSwapLoader = GameObject.Find("MapSwapLoader");
+						if (mapSwapLoader != null)
 						{
-							gameObject16.GetComponent<MapSwapLoader>().OpenPopNetErrorRetry();
+							mapSwapLoader.GetComponent<MapSwapLoader>().OpenPopNetErrorRetry();
 						}
 					}
 				}
@@ -457,20 +457,20 @@ public static partial class NetworkManager
 		sb.Append(save_data);
 		sb.Append("|");
 		sb.Append(hero_data);
-		string[] array = new string[3];
-		string text = "CMD010";
+		string[] arrCmd = new string[3];
+		string cmdName = "CMD010";
 		// The payload is encoded before the "CMD010=" prefix is inserted, so the prefix is only
 		// logged.
 		string param = ZipCompBase64.GetBase64FromString(sb.ToString(), false);
 		sb.Insert(0, "=");
-		sb.Insert(0, text);
-		array[0] = text;
+		sb.Insert(0, cmdName);
+		arrCmd[0] = cmdName;
 		Debug.Log(sb.ToString());
 		sb.Remove(0, sb.Length);
 		sb.Append("param=");
 		sb.Append(param);
-		array[1] = sb.ToString();
-		HttpInstance.instance.getHttpContent(array, delegate(string value)
+		arrCmd[1] = sb.ToString();
+		HttpInstance.instance.getHttpContent(arrCmd, delegate(string value)
 		{
 			isCMD010 = false;
 			sb.Remove(0, sb.Length);
@@ -479,70 +479,70 @@ public static partial class NetworkManager
 			Debug.Log(sb.ToString());
 			if (value != "error")
 			{
-				string[] array2 = value.Split(new char[]
+				string[] fields = value.Split(new char[]
 				{
 					'|'
 				});
 				if (nextCmd == CODE_SHOP_CLOSE)
 				{
-					GameObject gameObject = GameObject.Find("ShopMenu");
-					GameObject gameObject2 = Utility.FindGameObject(gameObject, "ShopMenuItem(Clone)");
+					GameObject shopMenu = GameObject.Find("ShopMenu");
+					GameObject shopMenuItem = Utility.FindGameObject(shopMenu, "ShopMenuItem(Clone)");
 					Debug.Log("shop buy");
-					if (array2[0].ToString().Trim() == "1")
+					if (fields[0].ToString().Trim() == "1")
 					{
 						Debug.Log("cmd010 Success");
-						gameObject.GetComponent<ShopMenuManager>().CloseShopMenu_NetMode();
+						shopMenu.GetComponent<ShopMenuManager>().CloseShopMenu_NetMode();
 					}
-					else if (array2[0].ToString().Trim() == "9")
+					else if (fields[0].ToString().Trim() == "9")
 					{
-						gameObject2.GetComponent<ShopMenuItemManager>().OpenPopLoginQuitShopMenuItemMgr();
+						shopMenuItem.GetComponent<ShopMenuItemManager>().OpenPopLoginQuitShopMenuItemMgr();
 					}
-					else if (array2[0].ToString().Trim() == "-1")
+					else if (fields[0].ToString().Trim() == "-1")
 					{
-						gameObject2.GetComponent<ShopMenuItemManager>().OpenAlertPopFreeMsg(array2[1].ToString().Trim());
+						shopMenuItem.GetComponent<ShopMenuItemManager>().OpenAlertPopFreeMsg(fields[1].ToString().Trim());
 					}
 					else
 					{
-						gameObject2.GetComponent<ShopMenuItemManager>().OpenPopSelectNetErrorCmd010ShopClose();
+						shopMenuItem.GetComponent<ShopMenuItemManager>().OpenPopSelectNetErrorCmd010ShopClose();
 					}
 				}
 				else if (nextCmd == CODE_MSG_ITEM_ADD)
 				{
-					GameObject gameObject3 = GameObject.Find("MessageMenu");
+					GameObject messageMenu = GameObject.Find("MessageMenu");
 					Debug.Log("recieve item msg");
-					if (array2[0].ToString().Trim() == "1")
+					if (fields[0].ToString().Trim() == "1")
 					{
 						Debug.Log("cmd010 Success");
-						gameObject3.GetComponent<MessageMenu>().SetRecieveItemMessage();
+						messageMenu.GetComponent<MessageMenu>().SetRecieveItemMessage();
 					}
-					else if (array2[0].ToString().Trim() == "9")
+					else if (fields[0].ToString().Trim() == "9")
 					{
-						gameObject3.GetComponent<MessageMenu>().OpenPopLoginQuitCmd010ItemAdd();
+						messageMenu.GetComponent<MessageMenu>().OpenPopLoginQuitCmd010ItemAdd();
 					}
-					else if (array2[0].ToString().Trim() == "-1")
+					else if (fields[0].ToString().Trim() == "-1")
 					{
-						gameObject3.GetComponent<MessageMenu>().OpenAlertPopFreeMsg(array2[1].ToString().Trim());
+						messageMenu.GetComponent<MessageMenu>().OpenAlertPopFreeMsg(fields[1].ToString().Trim());
 					}
 					else
 					{
 						Debug.Log("cmd010 fail");
 						// The message menu sends coded errors "1012"–"1014" to the code popup.
 						// Every other failure shows the receive-failed popup.
-						if (array2[0].ToString().Trim() == "1012" || array2[0].ToString().Trim() == "1013" || array2[0].ToString().Trim() == "1014")
+						if (fields[0].ToString().Trim() == "1012" || fields[0].ToString().Trim() == "1013" || fields[0].ToString().Trim() == "1014")
 						{
-							gameObject3.GetComponent<MessageMenu>().OpenPopAlertNetErrorCode(value.ToString().Trim());
+							messageMenu.GetComponent<MessageMenu>().OpenPopAlertNetErrorCode(value.ToString().Trim());
 						}
 						else
 						{
-							gameObject3.GetComponent<MessageMenu>().OpenPopRecieveMsgFail();
+							messageMenu.GetComponent<MessageMenu>().OpenPopRecieveMsgFail();
 						}
 					}
 				}
 				else if (nextCmd == CODE_BATTLE_TO_TOWN)
 				{
-					GameObject gameObject4 = GameObject.Find("BattleControl");
+					GameObject battleControl = GameObject.Find("BattleControl");
 					Debug.Log("end account");
-					if (array2[0].ToString().Trim() == "1")
+					if (fields[0].ToString().Trim() == "1")
 					{
 						Debug.Log("cmd010 Success");
 						// After the battle account is accepted, the game returns to town through
@@ -550,164 +550,164 @@ public static partial class NetworkManager
 						MapSwapLoader.loadingViewMode = MapSwapLoader.LoadingViewMode.TownSwap;
 						Application.LoadLevel("AOH_MapSwap");
 					}
-					else if (array2[0].ToString().Trim() == "9")
+					else if (fields[0].ToString().Trim() == "9")
 					{
-						gameObject4.GetComponent<BattleControl>().OpenPopLoginQuitBtlCtrl();
+						battleControl.GetComponent<BattleControl>().OpenPopLoginQuitBtlCtrl();
 					}
-					else if (array2[0].ToString().Trim() == "-1")
+					else if (fields[0].ToString().Trim() == "-1")
 					{
-						gameObject4.GetComponent<BattleControl>().OpenAlertPopFreeMsg(array2[1].ToString().Trim());
+						battleControl.GetComponent<BattleControl>().OpenAlertPopFreeMsg(fields[1].ToString().Trim());
 					}
 					else
 					{
 						Debug.Log("cmd010 fail");
-						gameObject4.GetComponent<BattleControl>().OpenPopSelectNetErrorCmd010Account();
+						battleControl.GetComponent<BattleControl>().OpenPopSelectNetErrorCmd010Account();
 					}
 				}
 				else if (nextCmd == CODE_BTLMENU_CLOSE)
 				{
-					GameObject gameObject5 = GameObject.Find("BattleMenu");
+					GameObject battleMenu = GameObject.Find("BattleMenu");
 					Debug.Log("battle menu close root");
-					if (array2[0].ToString().Trim() == "1")
+					if (fields[0].ToString().Trim() == "1")
 					{
 						// On success, both the Attack and Defense views switch to the attack tab.
 						// Only other views close the battle menu.
-						if (gameObject5.GetComponent<BattleMenuManager>().selectedBattleView == BattleMenuManager.BattleView.Attack)
+						if (battleMenu.GetComponent<BattleMenuManager>().selectedBattleView == BattleMenuManager.BattleView.Attack)
 						{
-							gameObject5.GetComponent<BattleMenuManager>().AttackChangTab("CheckBoxAttack");
+							battleMenu.GetComponent<BattleMenuManager>().AttackChangTab("CheckBoxAttack");
 						}
-						else if (gameObject5.GetComponent<BattleMenuManager>().selectedBattleView == BattleMenuManager.BattleView.Defense)
+						else if (battleMenu.GetComponent<BattleMenuManager>().selectedBattleView == BattleMenuManager.BattleView.Defense)
 						{
-							gameObject5.GetComponent<BattleMenuManager>().AttackChangTab("CheckBoxAttack");
+							battleMenu.GetComponent<BattleMenuManager>().AttackChangTab("CheckBoxAttack");
 						}
 						else
 						{
-							gameObject5.GetComponent<BattleMenuManager>().SetCloseBattleMenu();
+							battleMenu.GetComponent<BattleMenuManager>().SetCloseBattleMenu();
 						}
 					}
-					else if (array2[0].ToString().Trim() == "9")
+					else if (fields[0].ToString().Trim() == "9")
 					{
-						gameObject5.GetComponent<BattleMenuManager>().OpenPopLoginQuitCmd010BattleMenu();
+						battleMenu.GetComponent<BattleMenuManager>().OpenPopLoginQuitCmd010BattleMenu();
 					}
-					else if (array2[0].ToString().Trim() == "-1")
+					else if (fields[0].ToString().Trim() == "-1")
 					{
-						gameObject5.GetComponent<BattleMenuManager>().OpenAlertPopFreeMsg(array2[1].ToString().Trim());
+						battleMenu.GetComponent<BattleMenuManager>().OpenAlertPopFreeMsg(fields[1].ToString().Trim());
 					}
 					else
 					{
 						Debug.Log("cmd010 fail");
-						gameObject5.GetComponent<BattleMenuManager>().OpenPopAlertNetErrorCode(value.ToString().Trim());
+						battleMenu.GetComponent<BattleMenuManager>().OpenPopAlertNetErrorCode(value.ToString().Trim());
 					}
 				}
 				else if (nextCmd == CODE_SETTING_TAPCHANGE)
 				{
-					GameObject gameObject6 = GameObject.Find("BattleMenu");
+					GameObject battleMenu = GameObject.Find("BattleMenu");
 					Debug.Log("setting to tab change root");
 					// For a settings tab change, success needs no further action.
-					if (array2[0].ToString().Trim() == "1")
+					if (fields[0].ToString().Trim() == "1")
 					{
 					}
-					else if (array2[0].ToString().Trim() == "9")
+					else if (fields[0].ToString().Trim() == "9")
 					{
-						gameObject6.GetComponent<BattleMenuManager>().OpenPopLoginQuitCmd010BattleMenu();
+						battleMenu.GetComponent<BattleMenuManager>().OpenPopLoginQuitCmd010BattleMenu();
 					}
-					else if (array2[0].ToString().Trim() == "-1")
+					else if (fields[0].ToString().Trim() == "-1")
 					{
-						gameObject6.GetComponent<BattleMenuManager>().OpenAlertPopFreeMsg(array2[1].ToString().Trim());
+						battleMenu.GetComponent<BattleMenuManager>().OpenAlertPopFreeMsg(fields[1].ToString().Trim());
 					}
 					else
 					{
 						Debug.Log("cmd010 fail");
-						gameObject6.GetComponent<BattleMenuManager>().OpenPopSelectMsgNetErrorCmd010BattleMenu();
+						battleMenu.GetComponent<BattleMenuManager>().OpenPopSelectMsgNetErrorCmd010BattleMenu();
 					}
 				}
 				else if (nextCmd == CODE_DUNGION_SETTING_CLOSE)
 				{
-					GameObject gameObject7 = GameObject.Find("BattleMenu");
+					GameObject battleMenu = GameObject.Find("BattleMenu");
 					Debug.Log("battle menu close root");
-					if (array2[0].ToString().Trim() == "1")
+					if (fields[0].ToString().Trim() == "1")
 					{
-						gameObject7.GetComponent<BattleMenuManager>().SetCloseDungeonSetting();
+						battleMenu.GetComponent<BattleMenuManager>().SetCloseDungeonSetting();
 					}
-					else if (array2[0].ToString().Trim() == "9")
+					else if (fields[0].ToString().Trim() == "9")
 					{
-						gameObject7.GetComponent<BattleMenuManager>().OpenPopLoginQuitCmd010BattleMenu();
+						battleMenu.GetComponent<BattleMenuManager>().OpenPopLoginQuitCmd010BattleMenu();
 					}
-					else if (array2[0].ToString().Trim() == "-1")
+					else if (fields[0].ToString().Trim() == "-1")
 					{
-						gameObject7.GetComponent<BattleMenuManager>().OpenAlertPopFreeMsg(array2[1].ToString().Trim());
+						battleMenu.GetComponent<BattleMenuManager>().OpenAlertPopFreeMsg(fields[1].ToString().Trim());
 					}
 					else
 					{
 						Debug.Log("cmd010 fail");
-						gameObject7.GetComponent<BattleMenuManager>().OpenPopAlertNetErrorCode(value.ToString().Trim());
+						battleMenu.GetComponent<BattleMenuManager>().OpenPopAlertNetErrorCode(value.ToString().Trim());
 					}
 				}
 				else if (nextCmd == CODE_COMBINE_START)
 				{
-					GameObject gameObject8 = GameObject.Find("UnitMenu");
-					GameObject gameObject9 = Utility.FindGameObject(gameObject8, "UnitMenuTrade(Clone)");
+					GameObject unitMenu = GameObject.Find("UnitMenu");
+					GameObject unitMenuTrade = Utility.FindGameObject(unitMenu, "UnitMenuTrade(Clone)");
 					Debug.Log("combine root");
-					if (array2[0].ToString().Trim() == "1")
+					if (fields[0].ToString().Trim() == "1")
 					{
-						gameObject9.GetComponent<UnitMenuTradeManager>().SetCombineAnimation();
+						unitMenuTrade.GetComponent<UnitMenuTradeManager>().SetCombineAnimation();
 					}
-					else if (array2[0].ToString().Trim() == "9")
+					else if (fields[0].ToString().Trim() == "9")
 					{
-						gameObject9.GetComponent<UnitMenuTradeManager>().OpenPopLoginQuitCmd010Trade();
+						unitMenuTrade.GetComponent<UnitMenuTradeManager>().OpenPopLoginQuitCmd010Trade();
 					}
-					else if (array2[0].ToString().Trim() == "-1")
+					else if (fields[0].ToString().Trim() == "-1")
 					{
-						gameObject9.GetComponent<UnitMenuTradeManager>().OpenAlertPopFreeMsg(array2[1].ToString().Trim());
+						unitMenuTrade.GetComponent<UnitMenuTradeManager>().OpenAlertPopFreeMsg(fields[1].ToString().Trim());
 					}
 					else
 					{
 						Debug.Log("cmd010 fail");
-						gameObject9.GetComponent<UnitMenuTradeManager>().OpenPopSelectNetErrorCmd010Trade();
+						unitMenuTrade.GetComponent<UnitMenuTradeManager>().OpenPopSelectNetErrorCmd010Trade();
 					}
 				}
 				else if (nextCmd == CODE_HEROSCOUT)
 				{
-					GameObject gameObject10 = GameObject.Find("ShopMenu");
-					GameObject gameObject11 = Utility.FindGameObject(gameObject10, "ShopMenuScout(Clone)");
-					if (array2[0].ToString().Trim() == "1")
+					GameObject shopMenu = GameObject.Find("ShopMenu");
+					GameObject shopMenuScout = Utility.FindGameObject(shopMenu, "ShopMenuScout(Clone)");
+					if (fields[0].ToString().Trim() == "1")
 					{
-						gameObject11.GetComponent<ShopMenuScoutManager>().SelectedCard();
+						shopMenuScout.GetComponent<ShopMenuScoutManager>().SelectedCard();
 					}
-					else if (array2[0].ToString().Trim() == "9")
+					else if (fields[0].ToString().Trim() == "9")
 					{
-						gameObject11.GetComponent<ShopMenuScoutManager>().OpenPopLoginQuitScoutMenu();
+						shopMenuScout.GetComponent<ShopMenuScoutManager>().OpenPopLoginQuitScoutMenu();
 					}
-					else if (array2[0].ToString().Trim() == "-1")
+					else if (fields[0].ToString().Trim() == "-1")
 					{
-						gameObject11.GetComponent<ShopMenuScoutManager>().OpenAlertPopFreeMsg(array2[1].ToString().Trim());
+						shopMenuScout.GetComponent<ShopMenuScoutManager>().OpenAlertPopFreeMsg(fields[1].ToString().Trim());
 					}
 					else
 					{
 						Debug.Log("cmd010 fail");
-						gameObject11.GetComponent<ShopMenuScoutManager>().OpenPopSelectNetErrorCmd010ScoutMenu();
+						shopMenuScout.GetComponent<ShopMenuScoutManager>().OpenPopSelectNetErrorCmd010ScoutMenu();
 					}
 				}
 				else if (nextCmd == CODE_ITEM_UPGRADE)
 				{
-					GameObject gameObject12 = GameObject.Find("SmeltMenu");
+					GameObject smeltMenu = GameObject.Find("SmeltMenu");
 					Debug.Log("item upgrede root");
-					if (array2[0].ToString().Trim() == "1")
+					if (fields[0].ToString().Trim() == "1")
 					{
-						gameObject12.GetComponent<SmeltMenu>().SetUpgradeCompleteAni();
+						smeltMenu.GetComponent<SmeltMenu>().SetUpgradeCompleteAni();
 					}
-					else if (array2[0].ToString().Trim() == "9")
+					else if (fields[0].ToString().Trim() == "9")
 					{
-						gameObject12.GetComponent<SmeltMenu>().OpenPopLoginQuitCmd010SmeltMenu();
+						smeltMenu.GetComponent<SmeltMenu>().OpenPopLoginQuitCmd010SmeltMenu();
 					}
-					else if (array2[0].ToString().Trim() == "-1")
+					else if (fields[0].ToString().Trim() == "-1")
 					{
-						gameObject12.GetComponent<SmeltMenu>().OpenAlertPopFreeMsg(array2[1].ToString().Trim());
+						smeltMenu.GetComponent<SmeltMenu>().OpenAlertPopFreeMsg(fields[1].ToString().Trim());
 					}
 					else
 					{
 						Debug.Log("cmd010 fail");
-						gameObject12.GetComponent<SmeltMenu>().OpenPopSelectMsgNetErrorCmd010SmeltMenu();
+						smeltMenu.GetComponent<SmeltMenu>().OpenPopSelectMsgNetErrorCmd010SmeltMenu();
 					}
 				}
 				else if (nextCmd == CODE_CMD010_METHOD)
@@ -731,51 +731,51 @@ public static partial class NetworkManager
 				Debug.Log("------net error 010");
 				if (nextCmd == CODE_SHOP_CLOSE)
 				{
-					GameObject gameObject13 = GameObject.Find("ShopMenu");
-					GameObject gameObject14 = Utility.FindGameObject(gameObject13, "ShopMenuItem(Clone)");
-					gameObject14.GetComponent<ShopMenuItemManager>().OpenPopSelectNetErrorCmd010ShopClose();
+					GameObject shopMenu = GameObject.Find("ShopMenu");
+					GameObject shopMenuItem = Utility.FindGameObject(shopMenu, "ShopMenuItem(Clone)");
+					shopMenuItem.GetComponent<ShopMenuItemManager>().OpenPopSelectNetErrorCmd010ShopClose();
 				}
 				else if (nextCmd == CODE_MSG_ITEM_ADD)
 				{
-					GameObject gameObject15 = GameObject.Find("MessageMenu");
-					gameObject15.GetComponent<MessageMenu>().OpenPopAlertNetError();
+					GameObject messageMenu = GameObject.Find("MessageMenu");
+					messageMenu.GetComponent<MessageMenu>().OpenPopAlertNetError();
 				}
 				else if (nextCmd == CODE_BATTLE_TO_TOWN)
 				{
-					GameObject gameObject16 = GameObject.Find("BattleControl");
-					gameObject16.GetComponent<BattleControl>().OpenPopSelectNetErrorCmd010Account();
+					GameObject battleControl = GameObject.Find("BattleControl");
+					battleControl.GetComponent<BattleControl>().OpenPopSelectNetErrorCmd010Account();
 				}
 				else if (nextCmd == CODE_BTLMENU_CLOSE)
 				{
-					GameObject gameObject17 = GameObject.Find("BattleMenu");
-					gameObject17.GetComponent<BattleMenuManager>().OpenPopAlertNetError();
+					GameObject battleMenu = GameObject.Find("BattleMenu");
+					battleMenu.GetComponent<BattleMenuManager>().OpenPopAlertNetError();
 				}
 				else if (nextCmd == CODE_SETTING_TAPCHANGE)
 				{
-					GameObject gameObject18 = GameObject.Find("BattleMenu");
-					gameObject18.GetComponent<BattleMenuManager>().OpenPopSelectMsgNetErrorCmd010BattleMenu();
+					GameObject battleMenu = GameObject.Find("BattleMenu");
+					battleMenu.GetComponent<BattleMenuManager>().OpenPopSelectMsgNetErrorCmd010BattleMenu();
 				}
 				else if (nextCmd == CODE_DUNGION_SETTING_CLOSE)
 				{
-					GameObject gameObject19 = GameObject.Find("BattleMenu");
-					gameObject19.GetComponent<BattleMenuManager>().OpenPopAlertNetError();
+					GameObject battleMenu = GameObject.Find("BattleMenu");
+					battleMenu.GetComponent<BattleMenuManager>().OpenPopAlertNetError();
 				}
 				else if (nextCmd == CODE_COMBINE_START)
 				{
-					GameObject gameObject20 = GameObject.Find("UnitMenu");
-					GameObject gameObject21 = Utility.FindGameObject(gameObject20, "UnitMenuTrade(Clone)");
-					gameObject21.GetComponent<UnitMenuTradeManager>().OpenPopSelectNetErrorCmd010Trade();
+					GameObject unitMenu = GameObject.Find("UnitMenu");
+					GameObject unitMenuTrade = Utility.FindGameObject(unitMenu, "UnitMenuTrade(Clone)");
+					unitMenuTrade.GetComponent<UnitMenuTradeManager>().OpenPopSelectNetErrorCmd010Trade();
 				}
 				else if (nextCmd == CODE_HEROSCOUT)
 				{
-					GameObject gameObject22 = GameObject.Find("ShopMenu");
-					GameObject gameObject23 = Utility.FindGameObject(gameObject22, "ShopMenuScout(Clone)");
-					gameObject23.GetComponent<ShopMenuScoutManager>().OpenPopSelectNetErrorCmd010ScoutMenu();
+					GameObject shopMenu = GameObject.Find("ShopMenu");
+					GameObject shopMenuScout = Utility.FindGameObject(shopMenu, "ShopMenuScout(Clone)");
+					shopMenuScout.GetComponent<ShopMenuScoutManager>().OpenPopSelectNetErrorCmd010ScoutMenu();
 				}
 				else if (nextCmd == CODE_ITEM_UPGRADE)
 				{
-					GameObject gameObject24 = GameObject.Find("SmeltMenu");
-					gameObject24.GetComponent<SmeltMenu>().OpenPopSelectMsgNetErrorCmd010SmeltMenu();
+					GameObject smeltMenu = GameObject.Find("SmeltMenu");
+					smeltMenu.GetComponent<SmeltMenu>().OpenPopSelectMsgNetErrorCmd010SmeltMenu();
 				}
 				else if (nextCmd == CODE_CMD010_METHOD)
 				{
