@@ -238,31 +238,31 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         panelCard = Utility.FindGameObject(gameObject, "SL_CardPanel");
 
-        GameObject[] array = Utility.FindGameObjects(panelCard, "BtnInfo");
+        GameObject[] btnInfos = Utility.FindGameObjects(panelCard, "BtnInfo");
 
-        GameObject[] array2 = Utility.FindGameObjects(panelCard, "BtnBuyNow");
+        GameObject[] btnBuyNows = Utility.FindGameObjects(panelCard, "BtnBuyNow");
 
-        // array2 is indexed with the bounds of array, so there must be at least as many BtnBuyNow
-        // objects as BtnInfo objects.
-        for (int i = 0; i < array.Length; i++)
+        // btnBuyNows is indexed with the bounds of btnInfos, so there must be at least as many
+        // BtnBuyNow objects as BtnInfo objects.
+        for (int i = 0; i < btnInfos.Length; i++)
 
         {
 
-            UIButtonMessage uIButtonMessage = array[i].GetComponent<UIButtonMessage>();
+            UIButtonMessage buttonMessage = btnInfos[i].GetComponent<UIButtonMessage>();
 
-            array[i].tag = string.Empty + i;
+            btnInfos[i].tag = string.Empty + i;
 
-            uIButtonMessage.target = gameObject;
+            buttonMessage.target = gameObject;
 
-            uIButtonMessage.functionName = "BtnInfoClicked";
+            buttonMessage.functionName = "BtnInfoClicked";
 
-            uIButtonMessage = array2[i].GetComponent<UIButtonMessage>();
+            buttonMessage = btnBuyNows[i].GetComponent<UIButtonMessage>();
 
-            array2[i].tag = string.Empty + i;
+            btnBuyNows[i].tag = string.Empty + i;
 
-            uIButtonMessage.target = gameObject;
+            buttonMessage.target = gameObject;
 
-            uIButtonMessage.functionName = "BtnBuyNowClicked";
+            buttonMessage.functionName = "BtnBuyNowClicked";
 
         }
 
@@ -355,19 +355,19 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                 Utility.FindGameObject(card.gameObject, "ProgEXP").SetActive(true);
 
-                GameObject gameObject = Utility.FindGameObject(card, "Front");
+                GameObject cardFront = Utility.FindGameObject(card, "Front");
 
-                UISprite component = Utility.FindGameObject(gameObject, "SprFrontBase").GetComponent<UISprite>();
+                UISprite sprite = Utility.FindGameObject(cardFront, "SprFrontBase").GetComponent<UISprite>();
 
-                component.spriteName = "ui_unit_soldier_card_front";
+                sprite.spriteName = "ui_unit_soldier_card_front";
 
-                UISpriteAnimation component2 = Utility.FindGameObject(gameObject, "SprFace").GetComponent<UISpriteAnimation>();
+                UISpriteAnimation faceAnimation = Utility.FindGameObject(cardFront, "SprFace").GetComponent<UISpriteAnimation>();
 
-                component2.enabled = true;
+                faceAnimation.enabled = true;
 
-                component = Utility.FindGameObject(gameObject, "SprFace").GetComponent<UISprite>();
+                sprite = Utility.FindGameObject(cardFront, "SprFace").GetComponent<UISprite>();
 
-                component.color = new Color(1f, 1f, 1f, 1f);
+                sprite.color = new Color(1f, 1f, 1f, 1f);
 
                 break;
             }
@@ -392,19 +392,19 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                 Utility.FindGameObject(card.gameObject, "ProgEXP").SetActive(false);
 
-                GameObject gameObject2 = Utility.FindGameObject(card, "Front");
+                GameObject cardFront = Utility.FindGameObject(card, "Front");
 
-                UISprite component3 = Utility.FindGameObject(gameObject2, "SprFrontBase").GetComponent<UISprite>();
+                UISprite sprite = Utility.FindGameObject(cardFront, "SprFrontBase").GetComponent<UISprite>();
 
-                component3.spriteName = "ui_unit_soldier_card_front";
+                sprite.spriteName = "ui_unit_soldier_card_front";
 
-                UISpriteAnimation component4 = Utility.FindGameObject(gameObject2, "SprFace").GetComponent<UISpriteAnimation>();
+                UISpriteAnimation faceAnimation = Utility.FindGameObject(cardFront, "SprFace").GetComponent<UISpriteAnimation>();
 
-                component4.enabled = false;
+                faceAnimation.enabled = false;
 
-                component3 = Utility.FindGameObject(gameObject2, "SprFace").GetComponent<UISprite>();
+                sprite = Utility.FindGameObject(cardFront, "SprFace").GetComponent<UISprite>();
 
-                component3.color = new Color(1f, 1f, 1f, 1f);
+                sprite.color = new Color(1f, 1f, 1f, 1f);
 
                 break;
             }
@@ -429,19 +429,19 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                 Utility.FindGameObject(card.gameObject, "ProgEXP").SetActive(false);
 
-                GameObject gameObject3 = Utility.FindGameObject(card, "Front");
+                GameObject cardFront = Utility.FindGameObject(card, "Front");
 
-                UISprite component5 = Utility.FindGameObject(gameObject3, "SprFrontBase").GetComponent<UISprite>();
+                UISprite sprite = Utility.FindGameObject(cardFront, "SprFrontBase").GetComponent<UISprite>();
 
-                component5.spriteName = "ui_unit_soldier_card_front";
+                sprite.spriteName = "ui_unit_soldier_card_front";
 
-                UISpriteAnimation component6 = Utility.FindGameObject(gameObject3, "SprFace").GetComponent<UISpriteAnimation>();
+                UISpriteAnimation faceAnimation = Utility.FindGameObject(cardFront, "SprFace").GetComponent<UISpriteAnimation>();
 
-                component6.enabled = false;
+                faceAnimation.enabled = false;
 
-                component5 = Utility.FindGameObject(gameObject3, "SprFace").GetComponent<UISprite>();
+                sprite = Utility.FindGameObject(cardFront, "SprFace").GetComponent<UISprite>();
 
-                component5.color = new Color(0f, 0f, 0f, 1f);
+                sprite.color = new Color(0f, 0f, 0f, 1f);
 
                 break;
             }
@@ -492,17 +492,17 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         lblLockText = Utility.FindGameObject(rootLock, "LblLockText");
 
-        UISprite component = sprSoldierFrontFace.GetComponent<UISprite>();
+        UISprite faceSprite = sprSoldierFrontFace.GetComponent<UISprite>();
 
-        UISpriteAnimation component2 = sprSoldierFrontFace.GetComponent<UISpriteAnimation>();
+        UISpriteAnimation faceAnimation = sprSoldierFrontFace.GetComponent<UISpriteAnimation>();
 
-        component.atlas = Utility.GetTownAtlas(Xmls.Instance.soldierNames[soldier.nameId].standAtlas);
+        faceSprite.atlas = Utility.GetTownAtlas(Xmls.Instance.soldierNames[soldier.nameId].standAtlas);
 
-        component.spriteName = Xmls.Instance.soldierNames[soldier.nameId].standSpritePrefixName + "0";
+        faceSprite.spriteName = Xmls.Instance.soldierNames[soldier.nameId].standSpritePrefixName + "0";
 
-        component.MakePixelPerfect();
+        faceSprite.MakePixelPerfect();
 
-        component2.namePrefix = Xmls.Instance.soldierNames[soldier.nameId].standSpritePrefixName;
+        faceAnimation.namePrefix = Xmls.Instance.soldierNames[soldier.nameId].standSpritePrefixName;
 
         lblSoldierTopClass.GetComponent<UISysFontLabel>().Text = Xmls.Instance.soldierNames[soldier.nameId].name;
 
@@ -536,11 +536,11 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
             rootSoldier.tag = string.Empty + (int)viewId;
 
-            UIButtonMessage uIButtonMessage = rootSoldier.GetComponent<UIButtonMessage>();
+            UIButtonMessage buttonMessage = rootSoldier.GetComponent<UIButtonMessage>();
 
-            uIButtonMessage.target = gameObject;
+            buttonMessage.target = gameObject;
 
-            uIButtonMessage.functionName = "CardClicked";
+            buttonMessage.functionName = "CardClicked";
 
         }
 
@@ -550,11 +550,11 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
             rootSoldier.tag = string.Empty + (int)viewId;
 
-            UIButtonMessage uIButtonMessage2 = rootSoldier.GetComponent<UIButtonMessage>();
+            UIButtonMessage buttonMessage = rootSoldier.GetComponent<UIButtonMessage>();
 
-            uIButtonMessage2.target = gameObject;
+            buttonMessage.target = gameObject;
 
-            uIButtonMessage2.functionName = "CardPlusClicked";
+            buttonMessage.functionName = "CardPlusClicked";
 
         }
 
@@ -588,13 +588,13 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         panelSoldierTop = Utility.FindGameObject(rootSoldier, "TopPanel");
 
-        GameObject gameObject = Utility.FindGameObject(panelSoldierTop, "SprAniLevelUp");
+        GameObject sprAniLevelUp = Utility.FindGameObject(panelSoldierTop, "SprAniLevelUp");
 
         if (bTag)
 
         {
 
-            gameObject.SetActive(true);
+            sprAniLevelUp.SetActive(true);
 
         }
 
@@ -602,7 +602,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         {
 
-            gameObject.SetActive(false);
+            sprAniLevelUp.SetActive(false);
 
         }
 
@@ -618,14 +618,14 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         panelSoldierTop = Utility.FindGameObject(rootSoldier, "TopPanel");
 
-        GameObject gameObject = Utility.FindGameObject(panelSoldierTop, "SprAniUse");
+        GameObject sprAniUse = Utility.FindGameObject(panelSoldierTop, "SprAniUse");
 
         // A card shows the in-use mark whenever its usedType differs from BTLPOS_NONE.
         if (bTag != CodeDefine.BTLPOS_NONE)
 
         {
 
-            gameObject.SetActive(true);
+            sprAniUse.SetActive(true);
 
         }
 
@@ -633,7 +633,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         {
 
-            gameObject.SetActive(false);
+            sprAniUse.SetActive(false);
 
         }
 
@@ -699,7 +699,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
             {
 
-                BuildingData component = bdMgr.bdSoldierTrainer.GetComponent<BuildingData>();
+                BuildingData bdData = bdMgr.bdSoldierTrainer.GetComponent<BuildingData>();
 
                 switch (viewId)
 
@@ -736,7 +736,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                         {
 
-                            if ((int)component.bdLevel >= (int)viewId + 1)
+                            if ((int)bdData.bdLevel >= (int)viewId + 1)
 
                             {
 
@@ -792,7 +792,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                         {
 
-                            if ((int)component.bdLevel >= (int)viewId + 1)
+                            if ((int)bdData.bdLevel >= (int)viewId + 1)
 
                             {
 
@@ -966,11 +966,11 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
     {
 
-        int num = int.Parse(sender.tag);
+        int index = int.Parse(sender.tag);
 
-        Debug.Log("BtnInfoClicked : " + num);
+        Debug.Log("BtnInfoClicked : " + index);
 
-        rootSoldier = Utility.FindGameObject(panelCard, "Soldier" + num);
+        rootSoldier = Utility.FindGameObject(panelCard, "Soldier" + index);
 
         rootSoldierFront = Utility.FindGameObject(rootSoldier, "Front");
 
@@ -980,7 +980,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         {
 
-            SetSoldierCardSide((CardView)(0 + num), CardSide.Back);
+            SetSoldierCardSide((CardView)(0 + index), CardSide.Back);
 
         }
 
@@ -988,7 +988,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         {
 
-            SetSoldierCardSide((CardView)(0 + num), CardSide.Front);
+            SetSoldierCardSide((CardView)(0 + index), CardSide.Front);
 
         }
 
@@ -1013,23 +1013,23 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         {
 
-            string[] array = new string[1];
+            string[] noStarArgs = new string[1];
 
-            array[0] = Convert.ToString(UserData.Instance.mySoldiers[selectedCardIndex].priceStar);
+            noStarArgs[0] = Convert.ToString(UserData.Instance.mySoldiers[selectedCardIndex].priceStar);
 
-            Strings.ShowPopupSelectMsg(gameObject, MsgId.MsgUnitHeroAddStatNone, array);
+            Strings.ShowPopupSelectMsg(gameObject, MsgId.MsgUnitHeroAddStatNone, noStarArgs);
 
             return;
 
         }
 
-        string[] array2 = new string[2];
+        string[] buyNowArgs = new string[2];
 
-        array2[0] = Xmls.Instance.soldierNames[UserData.Instance.mySoldiers[selectedCardIndex].nameId].name;
+        buyNowArgs[0] = Xmls.Instance.soldierNames[UserData.Instance.mySoldiers[selectedCardIndex].nameId].name;
 
-        array2[1] = Convert.ToString(UserData.Instance.mySoldiers[selectedCardIndex].priceStar);
+        buyNowArgs[1] = Convert.ToString(UserData.Instance.mySoldiers[selectedCardIndex].priceStar);
 
-        Strings.ShowPopupSelectMsg(gameObject, MsgId.MsgSoldierBuyNow, array2);
+        Strings.ShowPopupSelectMsg(gameObject, MsgId.MsgSoldierBuyNow, buyNowArgs);
 
         mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
 
@@ -1052,7 +1052,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
 
     /// <summary>
-    /// Works out which message a card tap shows. num stays 99 when the soldier is already bought,
+    /// Works out the message a card tap shows. msgType stays 99 when the soldier is already bought,
     /// and 99 matches no branch below, so nothing is shown. -1 means it can be hired with gold, 0
     /// means there is no training building, 1 means the building level is too low, 2 means the
     /// player is below level 8, and 3 means the player is below level 15.
@@ -1061,7 +1061,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
     {
 
-        int num = 99;
+        int msgType = 99;
 
         if (UserData.Instance.mySoldiersBuyed[index] == 0)
 
@@ -1079,13 +1079,13 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                     {
 
-                        num = 0;
+                        msgType = 0;
 
                         break;
 
                     }
 
-                    num = -1;
+                    msgType = -1;
 
                     break;
 
@@ -1103,7 +1103,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                     {
 
-                        num = 2;
+                        msgType = 2;
 
                         break;
 
@@ -1113,27 +1113,27 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                     {
 
-                        num = 0;
+                        msgType = 0;
 
                         break;
 
                     }
 
-                    BuildingData component = bdMgr.bdSoldierTrainer.GetComponent<BuildingData>();
+                    BuildingData bdData = bdMgr.bdSoldierTrainer.GetComponent<BuildingData>();
 
                     // Card n needs a training building of level n + 1. For example, card 2 needs
                     // building level 3.
-                    if ((int)component.bdLevel >= index + 1)
+                    if ((int)bdData.bdLevel >= index + 1)
 
                     {
 
-                        num = -1;
+                        msgType = -1;
 
                         break;
 
                     }
 
-                    num = 1;
+                    msgType = 1;
 
                     break;
 
@@ -1149,7 +1149,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                     {
 
-                        num = 3;
+                        msgType = 3;
 
                         break;
 
@@ -1159,25 +1159,25 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                     {
 
-                        num = 0;
+                        msgType = 0;
 
                         break;
 
                     }
 
-                    BuildingData component2 = bdMgr.bdSoldierTrainer.GetComponent<BuildingData>();
+                    BuildingData bdData = bdMgr.bdSoldierTrainer.GetComponent<BuildingData>();
 
-                    if ((int)component2.bdLevel >= index + 1)
+                    if ((int)bdData.bdLevel >= index + 1)
 
                     {
 
-                        num = -1;
+                        msgType = -1;
 
                         break;
 
                     }
 
-                    num = 1;
+                    msgType = 1;
 
                     break;
 
@@ -1187,9 +1187,9 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         }
 
-        Debug.Log("++++++++++++++++++++++++++++++ msgType : " + num);
+        Debug.Log("++++++++++++++++++++++++++++++ msgType : " + msgType);
 
-        if (num == -1)
+        if (msgType == -1)
 
         {
 
@@ -1205,13 +1205,13 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
             }
 
-            string[] array = new string[2];
+            string[] msgArgs = new string[2];
 
-            array[0] = Xmls.Instance.soldierNames[UserData.Instance.mySoldiers[index].nameId].name;
+            msgArgs[0] = Xmls.Instance.soldierNames[UserData.Instance.mySoldiers[index].nameId].name;
 
-            array[1] = Utility.GetMoneyFormatString(UserData.Instance.mySoldiers[index].priceGold);
+            msgArgs[1] = Utility.GetMoneyFormatString(UserData.Instance.mySoldiers[index].priceGold);
 
-            Strings.ShowPopupSelectMsg(gameObject, MsgId.MsgSoldierBuyConfirm, array);
+            Strings.ShowPopupSelectMsg(gameObject, MsgId.MsgSoldierBuyConfirm, msgArgs);
 
             mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
 
@@ -1219,7 +1219,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         }
 
-        if (num == 0)
+        if (msgType == 0)
 
         {
 
@@ -1231,17 +1231,17 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         }
 
-        if (num == 1)
+        if (msgType == 1)
 
         {
 
-            string[] array2 = new string[1];
+            string[] msgArgs = new string[1];
 
             // The required building level shown in the message is index + 1, the same threshold
             // tested above.
-            array2[0] = string.Empty + (index + 1);
+            msgArgs[0] = string.Empty + (index + 1);
 
-            Strings.ShowPopupAlertMsg(gameObject, MsgId.MsgSoldierBuyBdLevelLow, array2);
+            Strings.ShowPopupAlertMsg(gameObject, MsgId.MsgSoldierBuyBdLevelLow, msgArgs);
 
             mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 
@@ -1249,17 +1249,17 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         }
 
-        if (num == 2)
+        if (msgType == 2)
 
         {
 
-            string[] array3 = new string[1];
+            string[] msgArgs = new string[1];
 
             // These literals must match the level 8 and level 15 thresholds used in SoldierMessage
             // and SetSoldierCardSide.
-            array3[0] = "8";
+            msgArgs[0] = "8";
 
-            Strings.ShowPopupAlertMsg(gameObject, MsgId.MsgSoldierBuyUserLevelLow, array3);
+            Strings.ShowPopupAlertMsg(gameObject, MsgId.MsgSoldierBuyUserLevelLow, msgArgs);
 
             mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 
@@ -1267,15 +1267,15 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         }
 
-        if (num == 3)
+        if (msgType == 3)
 
         {
 
-            string[] array4 = new string[1];
+            string[] msgArgs = new string[1];
 
-            array4[0] = "15";
+            msgArgs[0] = "15";
 
-            Strings.ShowPopupAlertMsg(gameObject, MsgId.MsgSoldierBuyUserLevelLow, array4);
+            Strings.ShowPopupAlertMsg(gameObject, MsgId.MsgSoldierBuyUserLevelLow, msgArgs);
 
             mapUIMgr.PlaySound(MapSound.EFT_018_ERROR);
 
@@ -1304,9 +1304,9 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
             mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
 
-            GameObject gameObject = Utility.FindGameObject(sender, "BtnBuyNow");
+            GameObject btnBuyNow = Utility.FindGameObject(sender, "BtnBuyNow");
 
-            if (!gameObject.activeSelf)
+            if (!btnBuyNow.activeSelf)
 
             {
 
@@ -1337,11 +1337,11 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
     {
 
-        GameObject gameObject = sender.transform.parent.gameObject;
+        GameObject popup = sender.transform.parent.gameObject;
 
-        PopupSelectManager component = gameObject.GetComponent<PopupSelectManager>();
+        PopupSelectManager popupMgr = popup.GetComponent<PopupSelectManager>();
 
-        if (component.msgId == MsgId.MsgSoldierBuyConfirm)
+        if (popupMgr.msgId == MsgId.MsgSoldierBuyConfirm)
 
         {
 
@@ -1350,15 +1350,15 @@ public class UnitMenuSoldierManager : MonoBehaviour
             {
 
                 // The balance is read before UserGoldChange so the server log gets both the before
-                // and after amounts. For example, 1,000 gold and a 300 price give num = -300 and
-                // to_asset = 700.
+                // and after amounts. For example, 1,000 gold and a 300 price give goldChange = -300
+                // and to_asset = 700.
                 int userGold = UserData.Instance.getUserGold();
 
-                int num = -UserData.Instance.mySoldiers[selectedCardIndex].priceGold;
+                int goldChange = -UserData.Instance.mySoldiers[selectedCardIndex].priceGold;
 
-                int to_asset = userGold + num;
+                int to_asset = userGold + goldChange;
 
-                UserData.Instance.UserGoldChange(num);
+                UserData.Instance.UserGoldChange(goldChange);
 
                 // Marking the card bought before SetSoldierInfo makes SetSoldierCardSide take its
                 // Open path on the next redraw. SetSoldierInfo also points rootSoldier at this
@@ -1369,13 +1369,13 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                 SetSoldierCardMode(rootSoldier, ItemCardMode.Open, selectedCardIndex);
 
-                NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_BOT_HIRE_COST, NetLog.Init(NetLogId.BotHireCost), 0, "None", NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold), userGold, num, to_asset, NetworkManager.CODE_DEFALT, null, string.Empty, false);
+                NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_BOT_HIRE_COST, NetLog.Init(NetLogId.BotHireCost), 0, "None", NetworkManager.ASSET_GOLD, NetLog.Init(NetLogId.Gold), userGold, goldChange, to_asset, NetworkManager.CODE_DEFALT, null, string.Empty, false);
 
             }
 
         }
 
-        else if (component.msgId == MsgId.MsgSoldierBuyNow)
+        else if (popupMgr.msgId == MsgId.MsgSoldierBuyNow)
 
         {
 
@@ -1387,11 +1387,11 @@ public class UnitMenuSoldierManager : MonoBehaviour
                 // path: the log records the old balance, the signed change and the new balance.
                 int userStar = UserData.Instance.getUserStar();
 
-                int num2 = -UserData.Instance.mySoldiers[selectedCardIndex].priceStar;
+                int starChange = -UserData.Instance.mySoldiers[selectedCardIndex].priceStar;
 
-                int to_asset2 = userStar + num2;
+                int to_asset = userStar + starChange;
 
-                UserData.Instance.UserStarChange(num2);
+                UserData.Instance.UserStarChange(starChange);
 
                 UserData.Instance.mySoldiersBuyed[selectedCardIndex] = 1;
 
@@ -1399,7 +1399,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                 SetSoldierCardMode(rootSoldier, ItemCardMode.Open, selectedCardIndex);
 
-                NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_BOT_HIRE_COST, NetLog.Init(NetLogId.BotHireCost), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star), userStar, num2, to_asset2, NetworkManager.CODE_DEFALT, null, string.Empty, false);
+                NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_BOT_HIRE_COST, NetLog.Init(NetLogId.BotHireCost), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star), userStar, starChange, to_asset, NetworkManager.CODE_DEFALT, null, string.Empty, false);
 
                 UserData.Instance.mySoldiersBuyed[selectedCardIndex] = 1;
 
@@ -1409,17 +1409,17 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                 // SetSoldierCardMode does not touch LockRoot, so the lock overlay on a card bought
                 // with stars is hidden here by hand.
-                GameObject gameObject2 = Utility.FindGameObject(base.gameObject, "Soldier" + selectedCardIndex);
+                GameObject soldierCard = Utility.FindGameObject(gameObject, "Soldier" + selectedCardIndex);
 
-                GameObject gameObject3 = Utility.FindGameObject(gameObject2, "LockRoot");
+                GameObject lockRoot = Utility.FindGameObject(soldierCard, "LockRoot");
 
-                gameObject3.SetActive(false);
+                lockRoot.SetActive(false);
 
             }
 
         }
 
-        else if (component.msgId == MsgId.MsgNoGold)
+        else if (popupMgr.msgId == MsgId.MsgNoGold)
 
         {
 
@@ -1433,7 +1433,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         }
 
-        else if (component.msgId == MsgId.MsgUnitHeroAddStatNone && sender.tag == "0")
+        else if (popupMgr.msgId == MsgId.MsgUnitHeroAddStatNone && sender.tag == "0")
 
         {
 
@@ -1443,7 +1443,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         // uiRoot is destroyed on every path, including an unknown msgId or a non-accept tag, so
         // every choice closes the popup.
-        UnityEngine.Object.Destroy(component.uiRoot);
+        UnityEngine.Object.Destroy(popupMgr.uiRoot);
 
     }
 
@@ -1453,11 +1453,11 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
     {
 
-        GameObject gameObject = sender.transform.parent.gameObject;
+        GameObject popup = sender.transform.parent.gameObject;
 
-        PopupAlertManager component = gameObject.GetComponent<PopupAlertManager>();
+        PopupAlertManager popupMgr = popup.GetComponent<PopupAlertManager>();
 
-        UnityEngine.Object.Destroy(component.uiRoot);
+        UnityEngine.Object.Destroy(popupMgr.uiRoot);
 
     }
 
