@@ -308,9 +308,9 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         {
 
-            SetSoldierCardSide((CardView)(0 + i), CardSide.Front);
+            SetSoldierCardSide((CardView)i, CardSide.Front);
 
-            SetSoldierInfo((CardView)(0 + i), UserData.Instance.mySoldiers[i]);
+            SetSoldierInfo((CardView)i, UserData.Instance.mySoldiers[i]);
 
             UpdateSoldierStateTag();
 
@@ -570,9 +570,9 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         {
 
-            SetSoldierLevelupTag((CardView)(0 + i), UserData.Instance.mySoldiers[i].isLevelup);
+            SetSoldierLevelupTag((CardView)i, UserData.Instance.mySoldiers[i].isLevelup);
 
-            SetSoldieUseTag((CardView)(0 + i), UserData.Instance.mySoldiers[i].usedType);
+            SetSoldieUseTag((CardView)i, UserData.Instance.mySoldiers[i].usedType);
 
         }
 
@@ -732,11 +732,11 @@ public class UnitMenuSoldierManager : MonoBehaviour
                         // When the player level is too low, only the level label is shown. When
                         // the player level is enough but the building level is too low, the lock
                         // sprite and the building text are shown.
-                        if ((int)UserData.Instance.getUserLevel() >= 8)
+                        if (UserData.Instance.getUserLevel() >= 8)
 
                         {
 
-                            if ((int)bdData.bdLevel >= (int)viewId + 1)
+                            if (bdData.bdLevel >= (int)viewId + 1)
 
                             {
 
@@ -788,11 +788,11 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                     {
 
-                        if ((int)UserData.Instance.getUserLevel() >= 15)
+                        if (UserData.Instance.getUserLevel() >= 15)
 
                         {
 
-                            if ((int)bdData.bdLevel >= (int)viewId + 1)
+                            if (bdData.bdLevel >= (int)viewId + 1)
 
                             {
 
@@ -874,7 +874,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                 {
 
-                    if ((int)UserData.Instance.getUserLevel() >= 8)
+                    if (UserData.Instance.getUserLevel() >= 8)
 
                     {
 
@@ -908,7 +908,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                 {
 
-                    if ((int)UserData.Instance.getUserLevel() >= 15)
+                    if (UserData.Instance.getUserLevel() >= 15)
 
                     {
 
@@ -980,7 +980,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         {
 
-            SetSoldierCardSide((CardView)(0 + index), CardSide.Back);
+            SetSoldierCardSide((CardView)index, CardSide.Back);
 
         }
 
@@ -988,7 +988,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         {
 
-            SetSoldierCardSide((CardView)(0 + index), CardSide.Front);
+            SetSoldierCardSide((CardView)index, CardSide.Front);
 
         }
 
@@ -1099,7 +1099,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                     // The player-level check comes before the building check, so a low-level
                     // player sees the level message even when no building exists.
-                    if ((int)UserData.Instance.getUserLevel() < 8)
+                    if (UserData.Instance.getUserLevel() < 8)
 
                     {
 
@@ -1123,7 +1123,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                     // Card n needs a training building of level n + 1. For example, card 2 needs
                     // building level 3.
-                    if ((int)bdData.bdLevel >= index + 1)
+                    if (bdData.bdLevel >= index + 1)
 
                     {
 
@@ -1145,7 +1145,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                 {
 
-                    if ((int)UserData.Instance.getUserLevel() < 15)
+                    if (UserData.Instance.getUserLevel() < 15)
 
                     {
 
@@ -1167,7 +1167,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
                     BuildingData bdData = bdMgr.bdSoldierTrainer.GetComponent<BuildingData>();
 
-                    if ((int)bdData.bdLevel >= index + 1)
+                    if (bdData.bdLevel >= index + 1)
 
                     {
 
