@@ -1001,7 +1001,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
     /// <summary>
     /// Star hiring checks the star balance here. If it is short, the player is offered the star
     /// shop through the MsgUnitHeroAddStatNone popup, which the accept handler routes to
-    /// OpenStarShop(0).
+    /// OpenStarShop on the Cash tab.
     /// </summary>
     private void BtnBuyNowClicked(GameObject sender)
 
@@ -1427,7 +1427,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
             {
 
-                UserData.Instance.OpenStarShop(2);
+                UserData.Instance.OpenStarShop((int)StarShopMenu.TabMenu.Gold);
 
             }
 
@@ -1437,7 +1437,7 @@ public class UnitMenuSoldierManager : MonoBehaviour
 
         {
 
-            UserData.Instance.OpenStarShop(0);
+            UserData.Instance.OpenStarShop((int)StarShopMenu.TabMenu.Cash);
 
         }
 
