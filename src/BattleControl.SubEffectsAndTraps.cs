@@ -7,28 +7,28 @@ public partial class BattleControl : MonoBehaviour
 		string bundlePack = Xmls.Instance.eftBundleCodes[type].bundlePack;
 		string name = ReturnSkillCode(type);
 		GameObject battleEffectsPrefab = Utility.GetBattleEffectsPrefab(bundlePack, name);
-		Transform[] componentsInChildren = data_go.GetComponentsInChildren<Transform>();
-		Vector3 vector = new Vector3(0f, 0f, 0f);
+		Transform[] transforms = data_go.GetComponentsInChildren<Transform>();
+		Vector3 position = new Vector3(0f, 0f, 0f);
 		if (pos_go != null)
 		{
-			vector = pos_go.GetComponent<Transform>().position;
+			position = pos_go.GetComponent<Transform>().position;
 		}
 		else
 		{
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			for (int i = 0; i < transforms.Length; i++)
 			{
-				if (componentsInChildren[i].gameObject.name == "EffectPoint")
+				if (transforms[i].gameObject.name == "EffectPoint")
 				{
-					vector = componentsInChildren[i].position;
+					position = transforms[i].position;
 					break;
 				}
 			}
 		}
-		vector.x += offsetX;
-		vector.z += offsetZ;
+		position.x += offsetX;
+		position.z += offsetZ;
 		// Each effect is uniformly scaled to 1 + level * 0.01 + add_size. For example, level 20
 		// with add_size 0.4 gives 1.6. The X sign follows the caster's facing.
-		GameObject gameObject = UnityEngine.Object.Instantiate(battleEffectsPrefab, vector, battleEffectsPrefab.transform.localRotation) as GameObject;
+		GameObject effect = UnityEngine.Object.Instantiate(battleEffectsPrefab, position, battleEffectsPrefab.transform.localRotation) as GameObject;
 		// A negative X scale on the caster means it faces the other way, so the effect is mirrored
 		// by negating its X scale.
 		if (data_go.GetComponent<Transform>().localScale.x < 0f)
@@ -37,79 +37,79 @@ public partial class BattleControl : MonoBehaviour
 			localScale.x = - (1f + (float)level * 0.01f + add_size);
 			localScale.y = 1f + ((float)level * 0.01f + add_size);
 			localScale.z = 1f + ((float)level * 0.01f + add_size);
-			gameObject.GetComponent<Transform>().localScale = localScale;
+			effect.GetComponent<Transform>().localScale = localScale;
 		}
 		else
 		{
-			Vector3 localScale2 = data_go.GetComponent<Transform>().localScale;
-			localScale2.x = 1f + ((float)level * 0.01f + add_size);
-			localScale2.y = 1f + ((float)level * 0.01f + add_size);
-			localScale2.z = 1f + ((float)level * 0.01f + add_size);
-			gameObject.GetComponent<Transform>().localScale = localScale2;
+			Vector3 localScale = data_go.GetComponent<Transform>().localScale;
+			localScale.x = 1f + ((float)level * 0.01f + add_size);
+			localScale.y = 1f + ((float)level * 0.01f + add_size);
+			localScale.z = 1f + ((float)level * 0.01f + add_size);
+			effect.GetComponent<Transform>().localScale = localScale;
 		}
 		// When the caster is not mirrored, the prefab's Z tilt is flipped so that the slant
 		// matches the facing direction.
-		if (data_go.GetComponent<Transform>().localScale.x >= 0f && gameObject.GetComponent<Transform>().localEulerAngles.z != 0f)
+		if (data_go.GetComponent<Transform>().localScale.x >= 0f && effect.GetComponent<Transform>().localEulerAngles.z != 0f)
 		{
-			Vector3 localEulerAngles = gameObject.GetComponent<Transform>().localEulerAngles;
+			Vector3 localEulerAngles = effect.GetComponent<Transform>().localEulerAngles;
 			localEulerAngles.z *= -1f;
-			gameObject.GetComponent<Transform>().localEulerAngles = localEulerAngles;
+			effect.GetComponent<Transform>().localEulerAngles = localEulerAngles;
 		}
 		if (type == CodeDefine.SKILL_EARTHBREAK || type == CodeDefine.SKILL_EARTHQUAKE)
 		{
 			// Earth-type skills also spawn a cast sub-effect at the caster. It is placed slightly
 			// forward in Z and is enlarged by 0.4.
-			CreateSubEffect(CodeDefine.CAST_EARTHBREAK, level, data_go, gameObject, data_go, false, false, 0f, 0.01f, 0.4f);
+			CreateSubEffect(CodeDefine.CAST_EARTHBREAK, level, data_go, effect, data_go, false, false, 0f, 0.01f, 0.4f);
 		}
-		gameObject.GetComponent<EffectAniController>().SetMasterGameObject(data_go);
-		EffectData component = gameObject.GetComponent<EffectData>();
-		component.eftID = type;
-		component.dmgRate = dmg_rate;
-		component.maxCount = Xmls.Instance.activeEffects[type].maxCount;
-		component.eftType = Xmls.Instance.activeEffects[type].eftType;
+		effect.GetComponent<EffectAniController>().SetMasterGameObject(data_go);
+		EffectData effectData = effect.GetComponent<EffectData>();
+		effectData.eftID = type;
+		effectData.dmgRate = dmg_rate;
+		effectData.maxCount = Xmls.Instance.activeEffects[type].maxCount;
+		effectData.eftType = Xmls.Instance.activeEffects[type].eftType;
 		// Power is a percentage of the caster's stat. For example, a base of 120 and a level-up
 		// gap of 10 at level 5 give 170. With atk 200, power is 200 * 170 / 100 = 340.
 		float eftPower = Xmls.Instance.activeEffects[type].eftPower + (float)level * Xmls.Instance.activeEffects[type].eftLvupGap;
-		if (component.eftType == CodeDefine.EFTTYPE_PHYSICAL)
+		if (effectData.eftType == CodeDefine.EFTTYPE_PHYSICAL)
 		{
-			component.power = data_go.GetComponent<CharData>().atk * eftPower / 100f;
+			effectData.power = data_go.GetComponent<CharData>().atk * eftPower / 100f;
 		}
-		else if (component.eftType == CodeDefine.EFTTYPE_MAGIC)
+		else if (effectData.eftType == CodeDefine.EFTTYPE_MAGIC)
 		{
-			component.power = data_go.GetComponent<CharData>().mAtk * eftPower / 100f;
+			effectData.power = data_go.GetComponent<CharData>().mAtk * eftPower / 100f;
 		}
 		else
 		{
-			component.power = 0f;
+			effectData.power = 0f;
 		}
-		component.targetSort = Xmls.Instance.activeEffects[type].triggerType;
-		component.isSmashMark = isSmash;
-		component.hForce = h_force;
-		component.skillTurn = skill_turn;
-		gameObject.name = "Effect" + component.eftID;
+		effectData.targetSort = Xmls.Instance.activeEffects[type].triggerType;
+		effectData.isSmashMark = isSmash;
+		effectData.hForce = h_force;
+		effectData.skillTurn = skill_turn;
+		effect.name = "Effect" + effectData.eftID;
 		int liveType = Xmls.Instance.activeEffects[type].liveType;
 		if (liveType == CodeDefine.INSTANT)
 		{
-			gameObject.GetComponent<EffectAniController>().SetAnimation(liveType);
-			gameObject.GetComponent<EffectAniController>().SetShot(forceX, forceY);
-			gameObject.GetComponent<EffectAniController>().SetRange(Xmls.Instance.activeEffects[type].range);
+			effect.GetComponent<EffectAniController>().SetAnimation(liveType);
+			effect.GetComponent<EffectAniController>().SetShot(forceX, forceY);
+			effect.GetComponent<EffectAniController>().SetRange(Xmls.Instance.activeEffects[type].range);
 			if (Xmls.Instance.activeEffects[type].eftDuration > 0f)
 			{
-				gameObject.GetComponent<EffectAniController>().SetTimer(Xmls.Instance.activeEffects[type].eftDuration, Xmls.Instance.activeEffects[type].eftCycle);
+				effect.GetComponent<EffectAniController>().SetTimer(Xmls.Instance.activeEffects[type].eftDuration, Xmls.Instance.activeEffects[type].eftCycle);
 			}
 		}
 		else if (liveType == CodeDefine.SHOT)
 		{
-			gameObject.GetComponent<EffectAniController>().SetAnimation(CodeDefine.SHOT);
-			gameObject.GetComponent<EffectAniController>().SetShot(forceX, forceY);
-			gameObject.GetComponent<EffectAniController>().SetRange(Xmls.Instance.activeEffects[type].range);
+			effect.GetComponent<EffectAniController>().SetAnimation(CodeDefine.SHOT);
+			effect.GetComponent<EffectAniController>().SetShot(forceX, forceY);
+			effect.GetComponent<EffectAniController>().SetRange(Xmls.Instance.activeEffects[type].range);
 		}
 		else if (liveType == CodeDefine.TIME)
 		{
-			gameObject.GetComponent<EffectAniController>().SetAnimation(CodeDefine.TIME);
-			gameObject.GetComponent<EffectAniController>().SetShot(forceX, forceY);
-			gameObject.GetComponent<EffectAniController>().SetRange(Xmls.Instance.activeEffects[type].range);
-			gameObject.GetComponent<EffectAniController>().SetTimer(Xmls.Instance.activeEffects[type].eftDuration, Xmls.Instance.activeEffects[type].eftCycle);
+			effect.GetComponent<EffectAniController>().SetAnimation(CodeDefine.TIME);
+			effect.GetComponent<EffectAniController>().SetShot(forceX, forceY);
+			effect.GetComponent<EffectAniController>().SetRange(Xmls.Instance.activeEffects[type].range);
+			effect.GetComponent<EffectAniController>().SetTimer(Xmls.Instance.activeEffects[type].eftDuration, Xmls.Instance.activeEffects[type].eftCycle);
 		}
 		else
 		{
@@ -120,10 +120,10 @@ public partial class BattleControl : MonoBehaviour
 		// with a fixed 5-second timed life and no cycle.
 		if (type == CodeDefine.SKILL_PLANTEDBOMBTRIGGER)
 		{
-			gameObject.GetComponent<EffectAniController>().SetAnimation(CodeDefine.TIME);
-			gameObject.GetComponent<EffectAniController>().SetTimer(5f, 0f);
+			effect.GetComponent<EffectAniController>().SetAnimation(CodeDefine.TIME);
+			effect.GetComponent<EffectAniController>().SetTimer(5f, 0f);
 		}
-		return gameObject;
+		return effect;
 	}
 
 	public void CreateCopyShadow(string ani_name, GameObject target)
@@ -132,9 +132,9 @@ public partial class BattleControl : MonoBehaviour
 		Vector3 position = target.transform.position;
 		// The Z value is nudged by -0.01 so the shadow draws just in front of the copied hero.
 		position.z += -0.01f;
-		GameObject gameObject = UnityEngine.Object.Instantiate(battleHerosPrefab, position, target.transform.rotation) as GameObject;
-		gameObject.GetComponent<CharacterAniAutoDestroyer>().ChangeAniCollection(Xmls.Instance.heroNames[target.GetComponent<CharData>().charID].bundlePack, ReturnHeroPath(target.GetComponent<CharData>().charID), ani_name, true);
-		gameObject.GetComponent<Transform>().localScale = target.GetComponent<Transform>().localScale;
+		GameObject shadow = UnityEngine.Object.Instantiate(battleHerosPrefab, position, target.transform.rotation) as GameObject;
+		shadow.GetComponent<CharacterAniAutoDestroyer>().ChangeAniCollection(Xmls.Instance.heroNames[target.GetComponent<CharData>().charID].bundlePack, ReturnHeroPath(target.GetComponent<CharData>().charID), ani_name, true);
+		shadow.GetComponent<Transform>().localScale = target.GetComponent<Transform>().localScale;
 		PlaySound(BattleSound.SKILL_SUB_4);
 	}
 
@@ -171,11 +171,11 @@ public partial class BattleControl : MonoBehaviour
 	/// </summary>
 	public void CreateSubEffect(int type, int level, Vector3 pos, GameObject loc_tgt, bool isReverseX, bool isCenterY, float offsetX, float offsetZ, float add_size)
 	{
-		GameObject gameObject = new GameObject();
-		gameObject.transform.position = pos;
-		gameObject.name = "tempSubEftGo1";
-		CreateSubEffect(type, level, null, gameObject, loc_tgt, isReverseX, isCenterY, offsetX, offsetZ, add_size);
-		UnityEngine.Object.Destroy(gameObject);
+		GameObject spawnPoint = new GameObject();
+		spawnPoint.transform.position = pos;
+		spawnPoint.name = "tempSubEftGo1";
+		CreateSubEffect(type, level, null, spawnPoint, loc_tgt, isReverseX, isCenterY, offsetX, offsetZ, add_size);
+		UnityEngine.Object.Destroy(spawnPoint);
 	}
 
 	public void CreateSubEffect(string name, int level, GameObject data_tgt, GameObject pos_tgt, GameObject loc_tgt, bool isReverseX, bool isCenterY, float offsetZ, float add_size)
@@ -200,27 +200,27 @@ public partial class BattleControl : MonoBehaviour
 		string bundlePack = Xmls.Instance.subEftBundleCodes[type].bundlePack;
 		string name = ReturnSubEffectPath(type);
 		GameObject battleEffectsPrefab = Utility.GetBattleEffectsPrefab(bundlePack, name);
-		GameObject gameObject = null;
-		Vector3 zero = Vector3.zero;
+		GameObject character = null;
+		Vector3 position = Vector3.zero;
 		// For these character root names, the sub-effect is anchored to the child "Character"
 		// object instead of the root.
 		if (pos_tgt.name == "Hero" || pos_tgt.name == "Bot" || pos_tgt.name == "Boss" || pos_tgt.name == "Monster")
 		{
-			gameObject = Utility.FindGameObject(pos_tgt, "Character");
-			zero = gameObject.GetComponent<Transform>().position;
+			character = Utility.FindGameObject(pos_tgt, "Character");
+			position = character.GetComponent<Transform>().position;
 		}
 		else
 		{
-			zero = pos_tgt.GetComponent<Transform>().position;
+			position = pos_tgt.GetComponent<Transform>().position;
 		}
-		zero.x += offsetX;
+		position.x += offsetX;
 		// Centering lifts the effect by half the height of the character's box collider.
-		if (isCenterY && gameObject != null)
+		if (isCenterY && character != null)
 		{
-			zero.y += gameObject.GetComponent<BoxCollider>().bounds.size.y / 2f;
+			position.y += character.GetComponent<BoxCollider>().bounds.size.y / 2f;
 		}
-		zero.z += offsetZ;
-		GameObject gameObject2 = UnityEngine.Object.Instantiate(battleEffectsPrefab, zero, battleEffectsPrefab.transform.localRotation) as GameObject;
+		position.z += offsetZ;
+		GameObject subEffect = UnityEngine.Object.Instantiate(battleEffectsPrefab, position, battleEffectsPrefab.transform.localRotation) as GameObject;
 		// The mirroring rule matches CreateEffect. isReverseX inverts the facing-derived sign,
 		// which makes the sub-effect face opposite to loc_tgt.
 		if (loc_tgt.GetComponent<Transform>().localScale.x < 0f)
@@ -236,60 +236,60 @@ public partial class BattleControl : MonoBehaviour
 			}
 			localScale.y = 1f + ((float)level * 0.01f + add_size);
 			localScale.z = 1f + ((float)level * 0.01f + add_size);
-			gameObject2.GetComponent<Transform>().localScale = localScale;
+			subEffect.GetComponent<Transform>().localScale = localScale;
 		}
 		else
 		{
-			Vector3 localScale2 = loc_tgt.GetComponent<Transform>().localScale;
+			Vector3 localScale = loc_tgt.GetComponent<Transform>().localScale;
 			if (!isReverseX)
 			{
-				localScale2.x = 1f + (float)level * 0.01f + add_size;
+				localScale.x = 1f + (float)level * 0.01f + add_size;
 			}
 			else
 			{
-				localScale2.x = - (1f + (float)level * 0.01f + add_size);
+				localScale.x = - (1f + (float)level * 0.01f + add_size);
 			}
-			localScale2.y = 1f + ((float)level * 0.01f + add_size);
-			localScale2.z = 1f + ((float)level * 0.01f + add_size);
-			gameObject2.GetComponent<Transform>().localScale = localScale2;
+			localScale.y = 1f + ((float)level * 0.01f + add_size);
+			localScale.z = 1f + ((float)level * 0.01f + add_size);
+			subEffect.GetComponent<Transform>().localScale = localScale;
 		}
-		EffectData component = gameObject2.GetComponent<EffectData>();
-		component.eftID = type;
+		EffectData effectData = subEffect.GetComponent<EffectData>();
+		effectData.eftID = type;
 		// Without data_tgt, the sub-effect has no master object.
 		if (data_tgt != null)
 		{
-			gameObject2.GetComponent<EffectAniController>().SetMasterGameObject(data_tgt);
+			subEffect.GetComponent<EffectAniController>().SetMasterGameObject(data_tgt);
 		}
-		gameObject2.name = "SubEffect" + component.eftID;
+		subEffect.name = "SubEffect" + effectData.eftID;
 		// The hellfire cast effects are given 0.5 seconds longer than the matching skill's
 		// duration, so they outlive the skill itself.
 		if (type == CodeDefine.CASTING_02_HELLFIRE)
 		{
-			gameObject2.GetComponent<EffectAniController>().SetAnimation(CodeDefine.TIME);
-			gameObject2.GetComponent<EffectAniController>().SetTimer(Xmls.Instance.activeEffects[CodeDefine.SKILL_HELLFIRE].eftDuration + 0.5f, 0f);
+			subEffect.GetComponent<EffectAniController>().SetAnimation(CodeDefine.TIME);
+			subEffect.GetComponent<EffectAniController>().SetTimer(Xmls.Instance.activeEffects[CodeDefine.SKILL_HELLFIRE].eftDuration + 0.5f, 0f);
 		}
 		else if (type == CodeDefine.CAST_HELLFIREBOSS)
 		{
-			gameObject2.GetComponent<EffectAniController>().SetAnimation(CodeDefine.TIME);
-			gameObject2.GetComponent<EffectAniController>().SetTimer(Xmls.Instance.activeEffects[CodeDefine.SKILL_HELLFIREBOSS].eftDuration + 0.5f, 0f);
+			subEffect.GetComponent<EffectAniController>().SetAnimation(CodeDefine.TIME);
+			subEffect.GetComponent<EffectAniController>().SetTimer(Xmls.Instance.activeEffects[CodeDefine.SKILL_HELLFIREBOSS].eftDuration + 0.5f, 0f);
 		}
 		else if (type == CodeDefine.CAST_FROGSTAMP00)
 		{
-			gameObject2.GetComponent<EffectAniController>().SetAnimation(CodeDefine.INSTANT);
+			subEffect.GetComponent<EffectAniController>().SetAnimation(CodeDefine.INSTANT);
 		}
 		else if (type == CodeDefine.CAST_STARVOICE00)
 		{
-			gameObject2.GetComponent<EffectAniController>().SetAnimation(CodeDefine.INSTANT);
+			subEffect.GetComponent<EffectAniController>().SetAnimation(CodeDefine.INSTANT);
 		}
 		else if (type == CodeDefine.CAST_PLANTEDBOMB)
 		{
-			gameObject2.GetComponent<EffectAniController>().SetAnimation(CodeDefine.INSTANT);
+			subEffect.GetComponent<EffectAniController>().SetAnimation(CodeDefine.INSTANT);
 		}
 		else
 		{
-			gameObject2.GetComponent<EffectAniController>().SetAnimation(CodeDefine.INSTANT);
+			subEffect.GetComponent<EffectAniController>().SetAnimation(CodeDefine.INSTANT);
 		}
-		return gameObject2;
+		return subEffect;
 	}
 
 	public string ReturnTrapCode(int code)
@@ -313,14 +313,14 @@ public partial class BattleControl : MonoBehaviour
 		string bundlePack = Xmls.Instance.trapBundleCodes[type].bundlePack;
 		string name = ReturnTrapCode(type);
 		GameObject battleTrapsPrefab = Utility.GetBattleTrapsPrefab(bundlePack, name);
-		Vector3 vector = new Vector3(0f, 0f, 0f);
+		Vector3 position = new Vector3(0f, 0f, 0f);
 		if (pos_go != null)
 		{
-			vector = pos_go.GetComponent<Transform>().position;
+			position = pos_go.GetComponent<Transform>().position;
 		}
-		vector.x += offsetX;
-		vector.z += offsetZ;
-		GameObject gameObject = UnityEngine.Object.Instantiate(battleTrapsPrefab, vector, battleTrapsPrefab.transform.localRotation) as GameObject;
+		position.x += offsetX;
+		position.z += offsetZ;
+		GameObject trap = UnityEngine.Object.Instantiate(battleTrapsPrefab, position, battleTrapsPrefab.transform.localRotation) as GameObject;
 		// Trap scale ignores level and is simply 1 + add_size. The X sign is taken from loc_go.
 		Vector3 localScale = loc_go.GetComponent<Transform>().localScale;
 		if (loc_go.GetComponent<Transform>().localScale.x < 0f)
@@ -333,68 +333,68 @@ public partial class BattleControl : MonoBehaviour
 		}
 		localScale.y = 1f + add_size;
 		localScale.z = 1f + add_size;
-		gameObject.GetComponent<Transform>().localScale = localScale;
-		TrapData component = gameObject.GetComponent<TrapData>();
-		component.trapID = type;
-		component.dmgRate = dmg_rate;
-		component.maxCount = Xmls.Instance.trapEffects[type].maxCount;
-		component.eftType = Xmls.Instance.trapEffects[type].eftType;
+		trap.GetComponent<Transform>().localScale = localScale;
+		TrapData trapData = trap.GetComponent<TrapData>();
+		trapData.trapID = type;
+		trapData.dmgRate = dmg_rate;
+		trapData.maxCount = Xmls.Instance.trapEffects[type].maxCount;
+		trapData.eftType = Xmls.Instance.trapEffects[type].eftType;
 		// Trap power does not depend on any attacker. It is the table power multiplied by the
 		// chapter's damage rate, as a percentage. For example, 50 * 1.2 / 100 gives 0.6.
 		float eftPower = Xmls.Instance.trapEffects[type].eftPower * Xmls.Instance.trapGen[chapterIdx].dmgRate;
-		if (component.eftType == CodeDefine.EFTTYPE_PHYSICAL)
+		if (trapData.eftType == CodeDefine.EFTTYPE_PHYSICAL)
 		{
-			component.power = eftPower / 100f;
+			trapData.power = eftPower / 100f;
 		}
-		else if (component.eftType == CodeDefine.EFTTYPE_MAGIC)
+		else if (trapData.eftType == CodeDefine.EFTTYPE_MAGIC)
 		{
-			component.power = eftPower / 100f;
+			trapData.power = eftPower / 100f;
 		}
 		else
 		{
-			component.power = 0f;
+			trapData.power = 0f;
 		}
-		component.targetSort = Xmls.Instance.trapEffects[type].triggerType;
-		gameObject.name = "Trap" + component.trapID;
+		trapData.targetSort = Xmls.Instance.trapEffects[type].triggerType;
+		trap.name = "Trap" + trapData.trapID;
 		int liveType = Xmls.Instance.trapEffects[type].liveType;
 		if (liveType == CodeDefine.INSTANT)
 		{
-			gameObject.GetComponent<TrapAniController>().SetAnimation(liveType);
+			trap.GetComponent<TrapAniController>().SetAnimation(liveType);
 			// The push force is also scaled by the chapter damage rate.
-			gameObject.GetComponent<TrapAniController>().SetShot(forceX * Xmls.Instance.trapGen[chapterIdx].dmgRate, 0f);
-			gameObject.GetComponent<TrapAniController>().SetRange(Xmls.Instance.trapEffects[type].range);
+			trap.GetComponent<TrapAniController>().SetShot(forceX * Xmls.Instance.trapGen[chapterIdx].dmgRate, 0f);
+			trap.GetComponent<TrapAniController>().SetRange(Xmls.Instance.trapEffects[type].range);
 			if (Xmls.Instance.trapEffects[type].eftDuration > 0f)
 			{
-				gameObject.GetComponent<TrapAniController>().SetTimer(Xmls.Instance.trapEffects[type].eftDuration, Xmls.Instance.trapEffects[type].eftCycle);
+				trap.GetComponent<TrapAniController>().SetTimer(Xmls.Instance.trapEffects[type].eftDuration, Xmls.Instance.trapEffects[type].eftCycle);
 			}
 		}
 		else if (liveType == CodeDefine.SHOT)
 		{
-			gameObject.GetComponent<TrapAniController>().SetAnimation(CodeDefine.SHOT);
-			gameObject.GetComponent<TrapAniController>().SetShot(forceX * Xmls.Instance.trapGen[chapterIdx].dmgRate, 0f);
-			gameObject.GetComponent<TrapAniController>().SetRange(Xmls.Instance.trapEffects[type].range);
+			trap.GetComponent<TrapAniController>().SetAnimation(CodeDefine.SHOT);
+			trap.GetComponent<TrapAniController>().SetShot(forceX * Xmls.Instance.trapGen[chapterIdx].dmgRate, 0f);
+			trap.GetComponent<TrapAniController>().SetRange(Xmls.Instance.trapEffects[type].range);
 		}
 		else if (liveType == CodeDefine.TIME)
 		{
-			gameObject.GetComponent<TrapAniController>().SetAnimation(CodeDefine.TIME);
-			gameObject.GetComponent<TrapAniController>().SetShot(forceX * Xmls.Instance.trapGen[chapterIdx].dmgRate, 0f);
-			gameObject.GetComponent<TrapAniController>().SetRange(Xmls.Instance.trapEffects[type].range);
-			gameObject.GetComponent<TrapAniController>().SetTimer(Xmls.Instance.trapEffects[type].eftDuration, Xmls.Instance.trapEffects[type].eftCycle);
+			trap.GetComponent<TrapAniController>().SetAnimation(CodeDefine.TIME);
+			trap.GetComponent<TrapAniController>().SetShot(forceX * Xmls.Instance.trapGen[chapterIdx].dmgRate, 0f);
+			trap.GetComponent<TrapAniController>().SetRange(Xmls.Instance.trapEffects[type].range);
+			trap.GetComponent<TrapAniController>().SetTimer(Xmls.Instance.trapEffects[type].eftDuration, Xmls.Instance.trapEffects[type].eftCycle);
 			// Fire trap casts repeatedly spawn their matching fire trap every coolTime.
 			if (type == CodeDefine.TRAP_FIRETRAP_DOWN_CAST)
 			{
-				gameObject.GetComponent<TrapAniController>().SetAutoGenTimer(CodeDefine.TRAP_FIRETRAP_DOWN, Xmls.Instance.trapEffects[type].coolTime);
+				trap.GetComponent<TrapAniController>().SetAutoGenTimer(CodeDefine.TRAP_FIRETRAP_DOWN, Xmls.Instance.trapEffects[type].coolTime);
 			}
 			else if (type == CodeDefine.TRAP_FIRETRAP_UP_CAST)
 			{
-				gameObject.GetComponent<TrapAniController>().SetAutoGenTimer(CodeDefine.TRAP_FIRETRAP_UP, Xmls.Instance.trapEffects[type].coolTime);
+				trap.GetComponent<TrapAniController>().SetAutoGenTimer(CodeDefine.TRAP_FIRETRAP_UP, Xmls.Instance.trapEffects[type].coolTime);
 			}
 		}
 		else
 		{
 			return null;
 		}
-		return gameObject;
+		return trap;
 	}
 
 	/// <summary>
@@ -406,47 +406,47 @@ public partial class BattleControl : MonoBehaviour
 		float add_size = 1f;
 		float x = mapCamera.transform.position.x;
 		int upType = CodeDefine.TRAP_WOODRUSH_CAST_A_UP;
-		GameObject gameObject = new GameObject();
-		Vector3 localScale = gameObject.transform.localScale;
+		GameObject upPoint = new GameObject();
+		Vector3 localScale = upPoint.transform.localScale;
 		localScale.x = add_size;
-		gameObject.transform.localScale = localScale;
-		Vector3 position = gameObject.transform.position;
-		position.x = x;
+		upPoint.transform.localScale = localScale;
+		Vector3 upPosition = upPoint.transform.position;
+		upPosition.x = x;
 		if (!isDown)
 		{
 			// The lane heights are 300, 190 and 80. Each is paired with Z values of -265, -325 and
 			// -375 so that lower lanes draw in front.
-			position.y = 300f;
-			position.z = -265f;
+			upPosition.y = 300f;
+			upPosition.z = -265f;
 		}
 		else
 		{
-			position.y = 190f;
-			position.z = -325f;
+			upPosition.y = 190f;
+			upPosition.z = -325f;
 		}
-		gameObject.transform.position = position;
-		CreateTrap(upType, gameObject, gameObject, Xmls.Instance.trapEffects[upType].offsetX, Xmls.Instance.trapEffects[upType].offsetZ, 0f, 1f, 0f, 0f);
+		upPoint.transform.position = upPosition;
+		CreateTrap(upType, upPoint, upPoint, Xmls.Instance.trapEffects[upType].offsetX, Xmls.Instance.trapEffects[upType].offsetZ, 0f, 1f, 0f, 0f);
 		int downType = CodeDefine.TRAP_WOODRUSH_CAST_A_DOWN;
-		GameObject gameObject2 = new GameObject();
-		Vector3 localScale2 = gameObject.transform.localScale;
+		GameObject downPoint = new GameObject();
+		Vector3 localScale2 = upPoint.transform.localScale;
 		localScale2.x = add_size;
-		gameObject.transform.localScale = localScale2;
-		Vector3 position2 = gameObject.transform.position;
-		position2.x = x;
+		upPoint.transform.localScale = localScale2;
+		Vector3 downPosition = upPoint.transform.position;
+		downPosition.x = x;
 		if (!isDown)
 		{
-			position2.y = 190f;
-			position2.z = -325f;
+			downPosition.y = 190f;
+			downPosition.z = -325f;
 		}
 		else
 		{
-			position2.y = 80f;
-			position2.z = -375f;
+			downPosition.y = 80f;
+			downPosition.z = -375f;
 		}
-		gameObject2.transform.position = position2;
-		CreateTrap(downType, gameObject2, gameObject2, Xmls.Instance.trapEffects[downType].offsetX, Xmls.Instance.trapEffects[downType].offsetZ, 0f, 1f, 0f, 0f);
-		UnityEngine.Object.Destroy(gameObject);
-		UnityEngine.Object.Destroy(gameObject2);
+		downPoint.transform.position = downPosition;
+		CreateTrap(downType, downPoint, downPoint, Xmls.Instance.trapEffects[downType].offsetX, Xmls.Instance.trapEffects[downType].offsetZ, 0f, 1f, 0f, 0f);
+		UnityEngine.Object.Destroy(upPoint);
+		UnityEngine.Object.Destroy(downPoint);
 		PlaySound(BattleSound.EFT_038_BUFF);
 	}
 
@@ -458,11 +458,11 @@ public partial class BattleControl : MonoBehaviour
 		float add_size = 1f;
 		float x = mapCamera.transform.position.x;
 		int trapType = CodeDefine.TRAP_ROCKRUSH_CAST_A;
-		GameObject gameObject = new GameObject();
-		Vector3 localScale = gameObject.transform.localScale;
+		GameObject spawnPoint = new GameObject();
+		Vector3 localScale = spawnPoint.transform.localScale;
 		localScale.x = add_size;
-		gameObject.transform.localScale = localScale;
-		Vector3 position = gameObject.transform.position;
+		spawnPoint.transform.localScale = localScale;
+		Vector3 position = spawnPoint.transform.position;
 		position.x = x;
 		if (line_idx == 0)
 		{
@@ -479,17 +479,17 @@ public partial class BattleControl : MonoBehaviour
 			position.y = 80f;
 			position.z = -375f;
 		}
-		gameObject.transform.position = position;
-		CreateTrap(trapType, gameObject, gameObject, Xmls.Instance.trapEffects[trapType].offsetX, Xmls.Instance.trapEffects[trapType].offsetZ, 0f, 1f, 0f, 0f);
-		UnityEngine.Object.Destroy(gameObject);
+		spawnPoint.transform.position = position;
+		CreateTrap(trapType, spawnPoint, spawnPoint, Xmls.Instance.trapEffects[trapType].offsetX, Xmls.Instance.trapEffects[trapType].offsetZ, 0f, 1f, 0f, 0f);
+		UnityEngine.Object.Destroy(spawnPoint);
 		PlaySound(BattleSound.EFT_038_BUFF);
 	}
 
 	public void CreateFireTrap(int gen_type, int pos_idx)
 	{
 		int type = 0;
-		GameObject gameObject = new GameObject();
-		Vector3 position = gameObject.transform.position;
+		GameObject spawnPoint = new GameObject();
+		Vector3 position = spawnPoint.transform.position;
 		// Positions are grouped in pairs that share an X value. The integer division makes indices
 		// 0 and 1 land at 100 + 2 * 300 = 700, and indices 2 and 3 land at 1000. Indices 6 to 15
 		// use the second map part, and 16 and above use the third.
@@ -532,9 +532,9 @@ public partial class BattleControl : MonoBehaviour
 			position.y = 80f;
 			position.z = -375f;
 		}
-		gameObject.transform.position = position;
-		CreateTrap(type, gameObject, gameObject, Xmls.Instance.trapEffects[type].offsetX, Xmls.Instance.trapEffects[type].offsetZ, 0f, 0f, 0f, 0f);
-		UnityEngine.Object.Destroy(gameObject);
+		spawnPoint.transform.position = position;
+		CreateTrap(type, spawnPoint, spawnPoint, Xmls.Instance.trapEffects[type].offsetX, Xmls.Instance.trapEffects[type].offsetZ, 0f, 0f, 0f, 0f);
+		UnityEngine.Object.Destroy(spawnPoint);
 	}
 
 	public void CreateSingleTrap(int gen_type, int pos_idx)
@@ -575,8 +575,8 @@ public partial class BattleControl : MonoBehaviour
 			}
 			isSwamp = true;
 		}
-		GameObject gameObject = new GameObject();
-		Vector3 position = gameObject.transform.position;
+		GameObject spawnPoint = new GameObject();
+		Vector3 position = spawnPoint.transform.position;
 		// Every 16 indices move to the next map part. Within a part, (idx / 2 % 8) / 2 picks a
 		// 300-wide column, and odd pairs shift by 150. A jitter of -10 to about +10 is added. For
 		// example, index 5 gives 500 + 300 - 10 plus a jitter of 0 to 19.9.
@@ -584,20 +584,20 @@ public partial class BattleControl : MonoBehaviour
 		// Odd indices sit 100 higher. A random 0 or 50 step and a small jitter are then added.
 		position.y = 115f + (float)(pos_idx % 2 * 100) + (float)(UnityEngine.Random.Range(0, 200) / 100 * 50) - 5f + (float)UnityEngine.Random.Range(0, 100) / 10f;
 		position.z = ReturnPosYToPosZ(position.y);
-		gameObject.transform.position = position;
+		spawnPoint.transform.position = position;
 		if (!isSwamp)
 		{
-			CreateTrap(trapType, gameObject, gameObject, Xmls.Instance.trapEffects[trapType].offsetX, Xmls.Instance.trapEffects[trapType].offsetZ, 0f, 0f, 0f, 0f);
+			CreateTrap(trapType, spawnPoint, spawnPoint, Xmls.Instance.trapEffects[trapType].offsetX, Xmls.Instance.trapEffects[trapType].offsetZ, 0f, 0f, 0f, 0f);
 		}
 		else
 		{
 			// Only swamps carry a buff, and they use a damage rate of 1 instead of 0.
-			GameObject gameObject2 = CreateTrap(trapType, gameObject, gameObject, Xmls.Instance.trapEffects[trapType].offsetX, Xmls.Instance.trapEffects[trapType].offsetZ, 0f, 1f, 0f, 0f);
-			gameObject2.GetComponent<TrapData>().buffType = Xmls.Instance.trapEffects[trapType].buffType;
-			gameObject2.GetComponent<TrapData>().buffVal = Xmls.Instance.trapEffects[trapType].buffPower;
-			gameObject2.GetComponent<TrapData>().buffTime = Xmls.Instance.trapEffects[trapType].buffDuration;
+			GameObject swamp = CreateTrap(trapType, spawnPoint, spawnPoint, Xmls.Instance.trapEffects[trapType].offsetX, Xmls.Instance.trapEffects[trapType].offsetZ, 0f, 1f, 0f, 0f);
+			swamp.GetComponent<TrapData>().buffType = Xmls.Instance.trapEffects[trapType].buffType;
+			swamp.GetComponent<TrapData>().buffVal = Xmls.Instance.trapEffects[trapType].buffPower;
+			swamp.GetComponent<TrapData>().buffTime = Xmls.Instance.trapEffects[trapType].buffDuration;
 		}
-		UnityEngine.Object.Destroy(gameObject);
+		UnityEngine.Object.Destroy(spawnPoint);
 	}
 
 	public void CreateFallenTraps(GameObject target)
@@ -640,17 +640,17 @@ public partial class BattleControl : MonoBehaviour
 		CreateTrap(CodeDefine.TRAP_FALLENROCK_CAST, target, target, Xmls.Instance.trapEffects[CodeDefine.TRAP_FALLENROCK_CAST].offsetX, Xmls.Instance.trapEffects[CodeDefine.TRAP_FALLENROCK_CAST].offsetZ, Xmls.Instance.trapEffects[CodeDefine.TRAP_FALLENROCK_CAST].moveForce, 0f, 0f, 0f);
 		for (int i = 0; i < count; i++)
 		{
-			GameObject gameObject = new GameObject();
-			Vector3 position = gameObject.transform.position;
+			GameObject spawnPoint = new GameObject();
+			Vector3 position = spawnPoint.transform.position;
 			// The scatter uses steps of 120 over a 600-wide band starting 300 left of the target.
 			// The Y value uses steps of 45 from 100. Both get an integer jitter between -10 and
 			// +9.
 			position.x = target.transform.position.x - 300f + (float)(UnityEngine.Random.Range(0, 600) / 100 * 120) - 10f + (float)(UnityEngine.Random.Range(0, 200) / 10);
 			position.y = 100f + (float)(UnityEngine.Random.Range(0, 500) / 100 * 45) - 10f + (float)(UnityEngine.Random.Range(0, 200) / 10);
 			position.z = ReturnPosYToPosZ(position.y);
-			gameObject.transform.position = position;
-			CreateTrap(CodeDefine.TRAP_FALLENROCK_CAST, gameObject, gameObject, Xmls.Instance.trapEffects[CodeDefine.TRAP_FALLENROCK_CAST].offsetX, Xmls.Instance.trapEffects[CodeDefine.TRAP_FALLENROCK_CAST].offsetZ, Xmls.Instance.trapEffects[CodeDefine.TRAP_FALLENROCK_CAST].moveForce, 0f, 0f, 0f);
-			UnityEngine.Object.Destroy(gameObject);
+			spawnPoint.transform.position = position;
+			CreateTrap(CodeDefine.TRAP_FALLENROCK_CAST, spawnPoint, spawnPoint, Xmls.Instance.trapEffects[CodeDefine.TRAP_FALLENROCK_CAST].offsetX, Xmls.Instance.trapEffects[CodeDefine.TRAP_FALLENROCK_CAST].offsetZ, Xmls.Instance.trapEffects[CodeDefine.TRAP_FALLENROCK_CAST].moveForce, 0f, 0f, 0f);
+			UnityEngine.Object.Destroy(spawnPoint);
 		}
 	}
 
@@ -662,18 +662,18 @@ public partial class BattleControl : MonoBehaviour
 		// it in Z.
 		position.y += start.GetComponent<BoxCollider>().bounds.size.y / 2f;
 		position.z += 0.01f;
-		GameObject gameObject = UnityEngine.Object.Instantiate(battleMapsPrefab, position, battleMapsPrefab.transform.localRotation) as GameObject;
-		gameObject.GetComponent<HpSphere>().Set(end, gen_fx, gen_fy, val);
+		GameObject hpSphere = UnityEngine.Object.Instantiate(battleMapsPrefab, position, battleMapsPrefab.transform.localRotation) as GameObject;
+		hpSphere.GetComponent<HpSphere>().Set(end, gen_fx, gen_fy, val);
 	}
 
 	public void CreateDeadHero(GameObject target, GameObject hit_eft)
 	{
 		GameObject battleHerosPrefab = Utility.GetBattleHerosPrefab("Heros/Prefabs/DeadCharacter");
-		GameObject gameObject = UnityEngine.Object.Instantiate(battleHerosPrefab, target.transform.position, target.transform.rotation) as GameObject;
-		gameObject.AddComponent<DeadHero>();
-		gameObject.GetComponent<DeadHero>().ChangeAniCollection(Xmls.Instance.heroNames[target.GetComponent<CharData>().charID].bundlePack, ReturnHeroPath(target.GetComponent<CharData>().charID));
-		gameObject.GetComponent<DeadHero>().SetHitEft(hit_eft);
-		gameObject.GetComponent<Transform>().localScale = target.GetComponent<Transform>().localScale;
+		GameObject deadHero = UnityEngine.Object.Instantiate(battleHerosPrefab, target.transform.position, target.transform.rotation) as GameObject;
+		deadHero.AddComponent<DeadHero>();
+		deadHero.GetComponent<DeadHero>().ChangeAniCollection(Xmls.Instance.heroNames[target.GetComponent<CharData>().charID].bundlePack, ReturnHeroPath(target.GetComponent<CharData>().charID));
+		deadHero.GetComponent<DeadHero>().SetHitEft(hit_eft);
+		deadHero.GetComponent<Transform>().localScale = target.GetComponent<Transform>().localScale;
 		PlaySound(BattleSound.HERODEAD_01);
 		RemoveJailTrap();
 	}
@@ -684,12 +684,12 @@ public partial class BattleControl : MonoBehaviour
 		Vector3 position = target.GetComponent<Transform>().position;
 		// Boss remains are placed at a fixed Z of -501, independent of the boss's depth.
 		position.z = -501f;
-		GameObject gameObject = UnityEngine.Object.Instantiate(battleHerosPrefab, position, target.transform.rotation) as GameObject;
-		gameObject.AddComponent<DeadBoss>();
-		gameObject.GetComponent<DeadBoss>().SetMasterPosition(target.transform.position);
-		gameObject.GetComponent<DeadBoss>().ChangeAniCollection(target);
-		gameObject.GetComponent<DeadBoss>().SetHitEft(hit_eft);
-		gameObject.GetComponent<Transform>().localScale = target.GetComponent<Transform>().localScale;
+		GameObject deadBoss = UnityEngine.Object.Instantiate(battleHerosPrefab, position, target.transform.rotation) as GameObject;
+		deadBoss.AddComponent<DeadBoss>();
+		deadBoss.GetComponent<DeadBoss>().SetMasterPosition(target.transform.position);
+		deadBoss.GetComponent<DeadBoss>().ChangeAniCollection(target);
+		deadBoss.GetComponent<DeadBoss>().SetHitEft(hit_eft);
+		deadBoss.GetComponent<Transform>().localScale = target.GetComponent<Transform>().localScale;
 		// A boss death clears the helper monsters, switches to the finishing-attack phase, stops
 		// the timer and silences looping buff sounds.
 		RemoveAllBotMonsters();
