@@ -34,17 +34,17 @@ public partial class BattleControl : MonoBehaviour
 		if (data_go.GetComponent<Transform>().localScale.x < 0f)
 		{
 			Vector3 localScale = data_go.GetComponent<Transform>().localScale;
-			localScale.x = - (1f + (float)level * 0.01f + add_size);
-			localScale.y = 1f + ((float)level * 0.01f + add_size);
-			localScale.z = 1f + ((float)level * 0.01f + add_size);
+			localScale.x = - (1f + level * 0.01f + add_size);
+			localScale.y = 1f + (level * 0.01f + add_size);
+			localScale.z = 1f + (level * 0.01f + add_size);
 			effect.GetComponent<Transform>().localScale = localScale;
 		}
 		else
 		{
 			Vector3 localScale = data_go.GetComponent<Transform>().localScale;
-			localScale.x = 1f + ((float)level * 0.01f + add_size);
-			localScale.y = 1f + ((float)level * 0.01f + add_size);
-			localScale.z = 1f + ((float)level * 0.01f + add_size);
+			localScale.x = 1f + (level * 0.01f + add_size);
+			localScale.y = 1f + (level * 0.01f + add_size);
+			localScale.z = 1f + (level * 0.01f + add_size);
 			effect.GetComponent<Transform>().localScale = localScale;
 		}
 		// When the caster is not mirrored, the prefab's Z tilt is flipped so that the slant
@@ -69,7 +69,7 @@ public partial class BattleControl : MonoBehaviour
 		effectData.eftType = Xmls.Instance.activeEffects[type].eftType;
 		// Power is a percentage of the caster's stat. For example, a base of 120 and a level-up
 		// gap of 10 at level 5 give 170. With atk 200, power is 200 * 170 / 100 = 340.
-		float eftPower = Xmls.Instance.activeEffects[type].eftPower + (float)level * Xmls.Instance.activeEffects[type].eftLvupGap;
+		float eftPower = Xmls.Instance.activeEffects[type].eftPower + level * Xmls.Instance.activeEffects[type].eftLvupGap;
 		if (effectData.eftType == CodeDefine.EFTTYPE_PHYSICAL)
 		{
 			effectData.power = data_go.GetComponent<CharData>().atk * eftPower / 100f;
@@ -228,14 +228,14 @@ public partial class BattleControl : MonoBehaviour
 			Vector3 localScale = loc_tgt.GetComponent<Transform>().localScale;
 			if (!isReverseX)
 			{
-				localScale.x = - (1f + (float)level * 0.01f + add_size);
+				localScale.x = - (1f + level * 0.01f + add_size);
 			}
 			else
 			{
-				localScale.x = 1f + (float)level * 0.01f + add_size;
+				localScale.x = 1f + level * 0.01f + add_size;
 			}
-			localScale.y = 1f + ((float)level * 0.01f + add_size);
-			localScale.z = 1f + ((float)level * 0.01f + add_size);
+			localScale.y = 1f + (level * 0.01f + add_size);
+			localScale.z = 1f + (level * 0.01f + add_size);
 			subEffect.GetComponent<Transform>().localScale = localScale;
 		}
 		else
@@ -243,14 +243,14 @@ public partial class BattleControl : MonoBehaviour
 			Vector3 localScale = loc_tgt.GetComponent<Transform>().localScale;
 			if (!isReverseX)
 			{
-				localScale.x = 1f + (float)level * 0.01f + add_size;
+				localScale.x = 1f + level * 0.01f + add_size;
 			}
 			else
 			{
-				localScale.x = - (1f + (float)level * 0.01f + add_size);
+				localScale.x = - (1f + level * 0.01f + add_size);
 			}
-			localScale.y = 1f + ((float)level * 0.01f + add_size);
-			localScale.z = 1f + ((float)level * 0.01f + add_size);
+			localScale.y = 1f + (level * 0.01f + add_size);
+			localScale.z = 1f + (level * 0.01f + add_size);
 			subEffect.GetComponent<Transform>().localScale = localScale;
 		}
 		EffectData effectData = subEffect.GetComponent<EffectData>();
@@ -580,9 +580,9 @@ public partial class BattleControl : MonoBehaviour
 		// Every 16 indices move to the next map part. Within a part, (idx / 2 % 8) / 2 picks a
 		// 300-wide column, and odd pairs shift by 150. A jitter of -10 to about +10 is added. For
 		// example, index 5 gives 500 + 300 - 10 plus a jitter of 0 to 19.9.
-		position.x = mapPartW * (pos_idx / 16) + 500f + (float)(pos_idx / 2 % 8 / 2 * 300) + (float)(pos_idx / 2 % 2 * 150) - 10f + (float)UnityEngine.Random.Range(0, 200) / 10f;
+		position.x = mapPartW * (pos_idx / 16) + 500f + (pos_idx / 2 % 8 / 2 * 300) + (pos_idx / 2 % 2 * 150) - 10f + UnityEngine.Random.Range(0, 200) / 10f;
 		// Odd indices sit 100 higher. A random 0 or 50 step and a small jitter are then added.
-		position.y = 115f + (float)(pos_idx % 2 * 100) + (float)(UnityEngine.Random.Range(0, 200) / 100 * 50) - 5f + (float)UnityEngine.Random.Range(0, 100) / 10f;
+		position.y = 115f + (pos_idx % 2 * 100) + (UnityEngine.Random.Range(0, 200) / 100 * 50) - 5f + UnityEngine.Random.Range(0, 100) / 10f;
 		position.z = ReturnPosYToPosZ(position.y);
 		spawnPoint.transform.position = position;
 		if (!isSwamp)
@@ -645,8 +645,8 @@ public partial class BattleControl : MonoBehaviour
 			// The scatter uses steps of 120 over a 600-wide band starting 300 left of the target.
 			// The Y value uses steps of 45 from 100. Both get an integer jitter between -10 and
 			// +9.
-			position.x = target.transform.position.x - 300f + (float)(UnityEngine.Random.Range(0, 600) / 100 * 120) - 10f + (float)(UnityEngine.Random.Range(0, 200) / 10);
-			position.y = 100f + (float)(UnityEngine.Random.Range(0, 500) / 100 * 45) - 10f + (float)(UnityEngine.Random.Range(0, 200) / 10);
+			position.x = target.transform.position.x - 300f + (UnityEngine.Random.Range(0, 600) / 100 * 120) - 10f + (UnityEngine.Random.Range(0, 200) / 10);
+			position.y = 100f + (UnityEngine.Random.Range(0, 500) / 100 * 45) - 10f + (UnityEngine.Random.Range(0, 200) / 10);
 			position.z = ReturnPosYToPosZ(position.y);
 			spawnPoint.transform.position = position;
 			CreateTrap(CodeDefine.TRAP_FALLENROCK_CAST, spawnPoint, spawnPoint, Xmls.Instance.trapEffects[CodeDefine.TRAP_FALLENROCK_CAST].offsetX, Xmls.Instance.trapEffects[CodeDefine.TRAP_FALLENROCK_CAST].offsetZ, Xmls.Instance.trapEffects[CodeDefine.TRAP_FALLENROCK_CAST].moveForce, 0f, 0f, 0f);
@@ -709,8 +709,8 @@ public partial class BattleControl : MonoBehaviour
 		int level = target.GetComponent<CharData>().level;
 		// The gold count is 1 + level * 0.5, split 80/20 between large and small gold and
 		// truncated. For example, level 3 gives 2.5, which becomes 2 large and 0 small.
-		int largeGoldCount = (int)((1f + (float)level * 0.5f) * 0.8f);
-		int smallGoldCount = (int)((1f + (float)level * 0.5f) * 0.2f);
+		int largeGoldCount = (int)((1f + level * 0.5f) * 0.8f);
+		int smallGoldCount = (int)((1f + level * 0.5f) * 0.2f);
 		// Truncation leaves both counts at 0 for level 0, so at least one small gold always drops.
 		if (largeGoldCount == 0 && smallGoldCount == 0)
 		{
