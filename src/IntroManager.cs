@@ -7,16 +7,16 @@ public class IntroManager : MonoBehaviour {
 	private GameObject background;
 	private IntroPage mIntroPage;
 	private StringBuilder sb = new StringBuilder();
-	private string text1;
-	private string text2;
+	private string scenarioText1;
+	private string scenarioText2;
 
 	// 終了時にアンロード
 	void OnDestroy() {
 		cam = null;
 		background = null;
 		
-		text1 = null;
-		text2 = null;
+		scenarioText1 = null;
+		scenarioText2 = null;
 		
 		if(sb != null){
 			sb.Remove(0, sb.Length);
@@ -35,8 +35,8 @@ public class IntroManager : MonoBehaviour {
 
 		// The full scenario texts are saved before any typewriter effect changes the labels, so a
 		// tap can restore the complete text.
-		text1 = Utility.FindGameObject(gameObject, "LblScenario1").GetComponent<UILabel>().text;
-		text2 = Utility.FindGameObject(gameObject, "LblScenario2").GetComponent<UILabel>().text;
+		scenarioText1 = Utility.FindGameObject(gameObject, "LblScenario1").GetComponent<UILabel>().text;
+		scenarioText2 = Utility.FindGameObject(gameObject, "LblScenario2").GetComponent<UILabel>().text;
 		IntroPageSelecting = IntroPage.Page1;
 	}
 
@@ -112,7 +112,7 @@ public class IntroManager : MonoBehaviour {
 				IntroPageSelecting = IntroPageSelecting + 1;
 			} else {
 				Destroy(tw1);
-				Utility.FindGameObject(gameObject, "LblScenario1").GetComponent<UILabel>().text = text1;
+				Utility.FindGameObject(gameObject, "LblScenario1").GetComponent<UILabel>().text = scenarioText1;
 			}
 			break;
 		case IntroPage.Page2:
@@ -121,7 +121,7 @@ public class IntroManager : MonoBehaviour {
 				IntroPageSelecting = IntroPageSelecting + 1;
 			} else {
 				Destroy(tw2);
-				Utility.FindGameObject(gameObject, "LblScenario2").GetComponent<UILabel>().text = text2;
+				Utility.FindGameObject(gameObject, "LblScenario2").GetComponent<UILabel>().text = scenarioText2;
 			}
 			break;
 		}
