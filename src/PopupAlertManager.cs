@@ -40,13 +40,13 @@ public class PopupAlertManager : MonoBehaviour {
 		// If no message exists for the id, message stays null and Split throws.
 		Xmls.Instance.msgs.TryGetValue(Strings.GetMsgName(msgId), out message);
 		
-		GameObject obj = Utility.FindGameObject(this.gameObject, "BtnOk");
-		obj.tag = "0";
-		UIButtonMessage umessage = obj.GetComponent<UIButtonMessage>();
+		GameObject btnOk = Utility.FindGameObject(this.gameObject, "BtnOk");
+		btnOk.tag = "0";
+		UIButtonMessage umessage = btnOk.GetComponent<UIButtonMessage>();
 		umessage.target = target;
 		umessage.functionName = "PopupAlertBtnClicked";
 		
-		GameObject obj2 = Utility.FindGameObject(this.gameObject, "LblMsg");
+		GameObject lblMsg = Utility.FindGameObject(this.gameObject, "LblMsg");
 		string[] messages = message.Split('|');
 		int idx = 0;
 		sb.Remove(0, sb.Length);
@@ -57,11 +57,11 @@ public class PopupAlertManager : MonoBehaviour {
 				sb.Append("\n");
 			idx++;
 		}
-		obj2.GetComponent<UISysFontLabel>().Text = sb.ToString();
+		lblMsg.GetComponent<UISysFontLabel>().Text = sb.ToString();
 		message = null;
 		messages = null;
-		obj = null;
-		obj2 = null;
+		btnOk = null;
+		lblMsg = null;
 	}
 	
 	public void InitPopupt(GameObject targetObj, MsgId index, string[] strToken)
@@ -88,14 +88,14 @@ public class PopupAlertManager : MonoBehaviour {
 			}
 		}
 		
-		GameObject obj = Utility.FindGameObject(this.gameObject, "BtnOk");
-		obj.tag = "0";
-		UIButtonMessage umessage = obj.GetComponent<UIButtonMessage>();
+		GameObject btnOk = Utility.FindGameObject(this.gameObject, "BtnOk");
+		btnOk.tag = "0";
+		UIButtonMessage umessage = btnOk.GetComponent<UIButtonMessage>();
 		umessage.target = target;
 		umessage.functionName = "PopupAlertBtnClicked";
 		
 		
-		GameObject obj2 = Utility.FindGameObject(this.gameObject, "LblMsg");
+		GameObject lblMsg = Utility.FindGameObject(this.gameObject, "LblMsg");
 		string[] messages = sentences.Split('|');
 		int idx = 0;
 		sb.Remove(0, sb.Length);
@@ -106,12 +106,12 @@ public class PopupAlertManager : MonoBehaviour {
 				sb.Append("\n");
 			idx++;
 		}
-		obj2.GetComponent<UISysFontLabel>().Text = sb.ToString();
+		lblMsg.GetComponent<UISysFontLabel>().Text = sb.ToString();
 		message = null;
 		sentences = null;
 		messages = null;
-		obj = null;
-		obj2 = null;
+		btnOk = null;
+		lblMsg = null;
 	}
 	
 	public void InitPopupt(GameObject targetObj, MsgId index, StringBuilder sbStr)
@@ -155,18 +155,18 @@ public class PopupAlertManager : MonoBehaviour {
 		// break.
 		sb.Replace("|", "\n");
 		
-		GameObject obj = Utility.FindGameObject(this.gameObject, "BtnOk");
-		obj.tag = "0";
-		UIButtonMessage umessage = obj.GetComponent<UIButtonMessage>();
+		GameObject btnOk = Utility.FindGameObject(this.gameObject, "BtnOk");
+		btnOk.tag = "0";
+		UIButtonMessage umessage = btnOk.GetComponent<UIButtonMessage>();
 		umessage.target = target;
 		umessage.functionName = "PopupAlertBtnClicked";
 		
-		GameObject obj2 = Utility.FindGameObject(this.gameObject, "LblMsg");
-		obj2.GetComponent<UISysFontLabel>().Text = sb.ToString();
+		GameObject lblMsg = Utility.FindGameObject(this.gameObject, "LblMsg");
+		lblMsg.GetComponent<UISysFontLabel>().Text = sb.ToString();
 		
 		message = null;
 		sentences = null;
-		obj = null;
-		obj2 = null;
+		btnOk = null;
+		lblMsg = null;
 	}
 }
