@@ -41,10 +41,10 @@ public class QuestIcon : MonoBehaviour
 	
   private void Awake()
   {
-    GameObject obj2 = GameObject.Find("Map Main UI");
-    if(obj2 != null)
+    GameObject mapMainUI = GameObject.Find("Map Main UI");
+    if(mapMainUI != null)
     {
-      this.mapUIMgr = obj2.GetComponent<MapUIManager>();
+      this.mapUIMgr = mapMainUI.GetComponent<MapUIManager>();
     }
     this.sprIcon = Utility.FindGameObject(base.gameObject, "SprIcon");
     this.lblSysQuestText0 = Utility.FindGameObject(base.gameObject, "LblQuestText0");
@@ -89,17 +89,17 @@ public class QuestIcon : MonoBehaviour
                     }
                     else
                     {
-                        Vector3 vector7 = this.sprTextBg.GetComponent<Transform>().localScale;
+                        Vector3 localScale = this.sprTextBg.GetComponent<Transform>().localScale;
                         if (this.lblSysQuestText0.GetComponent<Transform>().localScale.x > this.lblSysQuestText1.GetComponent<Transform>().localScale.x)
                         {
-                            vector7.x = this.lblSysQuestText0.GetComponent<Transform>().localScale.x + 24f;
+                            localScale.x = this.lblSysQuestText0.GetComponent<Transform>().localScale.x + 24f;
                         }
                         else
                         {
-                            vector7.x = this.lblSysQuestText1.GetComponent<Transform>().localScale.x + 24f;
+                            localScale.x = this.lblSysQuestText1.GetComponent<Transform>().localScale.x + 24f;
                         }
-                        vector7.y = 55f;
-                        this.sprTextBg.GetComponent<Transform>().localScale = vector7;
+                        localScale.y = 55f;
+                        this.sprTextBg.GetComponent<Transform>().localScale = localScale;
                     }
                 }
             }
@@ -163,21 +163,21 @@ public class QuestIcon : MonoBehaviour
     this.questData = qd;
     int questArrayIndex = Xmls.Instance.GetQuestArrayIndex(qd.questNo);
     this.sqIndex = Xmls.Instance.GetSubQuestIndex(qd.questNo, qd.subQuestNo);
-    UISprite component = this.sprIcon.GetComponent<UISprite>();
+    UISprite iconSprite = this.sprIcon.GetComponent<UISprite>();
     // A type other than town, battle or social keeps the previous sprite.
     if(Xmls.Instance.quests[questArrayIndex].type == "town")
     {
-      component.spriteName = "ui_town_subbottonlow_build_up";
+      iconSprite.spriteName = "ui_town_subbottonlow_build_up";
     }
     else if(Xmls.Instance.quests[questArrayIndex].type == "battle")
     {
-      component.spriteName = "ui_town_subbotton_battle_up";
+      iconSprite.spriteName = "ui_town_subbotton_battle_up";
     }
     else if(Xmls.Instance.quests[questArrayIndex].type == "social")
     {
-      component.spriteName = "ui_town_subbotton_friends_up";
+      iconSprite.spriteName = "ui_town_subbotton_friends_up";
     }
-    component.MakePixelPerfect();
+    iconSprite.MakePixelPerfect();
     // The flash is reset every call, so only quests that are still targeted flash again.
     this.flashTimer = 0f;
     for(int i = 0; i < AppGlobals.targetQuests.Count; i++)
@@ -202,9 +202,9 @@ public class QuestIcon : MonoBehaviour
     }
     else
     {
-      Vector3 vector2 = this.lblSysQuestText0.GetComponent<Transform>().localPosition;
-      vector2.y = 10f;
-      this.lblSysQuestText0.GetComponent<Transform>().localPosition = vector2;
+      Vector3 localPosition = this.lblSysQuestText0.GetComponent<Transform>().localPosition;
+      localPosition.y = 10f;
+      this.lblSysQuestText0.GetComponent<Transform>().localPosition = localPosition;
       this.lblSysQuestText1.SetActive(true);
       this.lblSysQuestText0.GetComponent<UISysFontLabel>().Text = Xmls.Instance.subQuests[this.sqIndex].goals[0].goalText + " " + qd.goalAchivement[0] + "/" + Xmls.Instance.subQuests[this.sqIndex].goals[0].goalNum;
       // A goal turns yellow once its progress reaches goalNum, e.g. 5/5. The single-goal label
