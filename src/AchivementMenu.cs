@@ -88,24 +88,24 @@ public class AchivementMenu : MonoBehaviour
     this.sprKnownArrow = Utility.FindGameObject(this.panelBottomTab, "SprKnown");
     this.sprUnKnownArrow = Utility.FindGameObject(this.panelBottomTab, "SprUnknown");
 		
-    UIButtonMessage component = Utility.FindGameObject(this.panelMenu, "BtnClose").GetComponent<UIButtonMessage>();
-    component.target = base.gameObject;
-    component.functionName = "CloseClicked";
+    UIButtonMessage buttonMessage = Utility.FindGameObject(this.panelMenu, "BtnClose").GetComponent<UIButtonMessage>();
+    buttonMessage.target = base.gameObject;
+    buttonMessage.functionName = "CloseClicked";
     // The tab buttons are renamed "0" and "1" so TabMenuClicked can parse the index from the
     // sender's name; renaming them in the scene breaks int.Parse.
-    GameObject obj3 = Utility.FindGameObject(this.panelBottomTab, "ChkKnown");
-    obj3.name = "0";
-    component = obj3.GetComponent<UIButtonMessage>();
-    component.target = base.gameObject;
-    component.functionName = "TabMenuClicked";
-    obj3 = Utility.FindGameObject(this.panelBottomTab, "ChkUnknown");
-    obj3.name = "1";
-    component = obj3.GetComponent<UIButtonMessage>();
-    component.target = base.gameObject;
-    component.functionName = "TabMenuClicked";
-    component = Utility.FindGameObject(this.panelReward, "BtnOk").GetComponent<UIButtonMessage>();
-    component.target = base.gameObject;
-    component.functionName = "RewardOkClicked";
+    GameObject chkTab = Utility.FindGameObject(this.panelBottomTab, "ChkKnown");
+    chkTab.name = "0";
+    buttonMessage = chkTab.GetComponent<UIButtonMessage>();
+    buttonMessage.target = base.gameObject;
+    buttonMessage.functionName = "TabMenuClicked";
+    chkTab = Utility.FindGameObject(this.panelBottomTab, "ChkUnknown");
+    chkTab.name = "1";
+    buttonMessage = chkTab.GetComponent<UIButtonMessage>();
+    buttonMessage.target = base.gameObject;
+    buttonMessage.functionName = "TabMenuClicked";
+    buttonMessage = Utility.FindGameObject(this.panelReward, "BtnOk").GetComponent<UIButtonMessage>();
+    buttonMessage.target = base.gameObject;
+    buttonMessage.functionName = "RewardOkClicked";
     this.visibleAchivNum = 0;
     this.panelReward.SetActive(false);
     this.panelBottomInfo.SetActive(false);
@@ -201,21 +201,21 @@ public class AchivementMenu : MonoBehaviour
     {
       for(int i = 0; i < UserData.Instance.myAchivement.Count; i++)
       {
-        Transform transform = ((GameObject) UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Quest/AchivementTableItem"), Vector3.zero, Quaternion.identity)).transform;
-        transform.transform.parent = this.objGrid.transform;
-        transform.localPosition = new Vector3(0f, 0f, 0f);
-        transform.localScale = new Vector3(1f, 1f, 1f);
-        transform.name = string.Empty + i;
+        Transform card = ((GameObject) UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Quest/AchivementTableItem"), Vector3.zero, Quaternion.identity)).transform;
+        card.transform.parent = this.objGrid.transform;
+        card.localPosition = new Vector3(0f, 0f, 0f);
+        card.localScale = new Vector3(1f, 1f, 1f);
+        card.name = string.Empty + i;
         // Any UIPanel on the card prefab is removed, so the cards are drawn by the table's own
         // panel.
-        if(transform.GetComponent<UIPanel>() != null)
+        if(card.GetComponent<UIPanel>() != null)
         {
-          UnityEngine.Object.Destroy(transform.GetComponent<UIPanel>());
+          UnityEngine.Object.Destroy(card.GetComponent<UIPanel>());
         }
-        UIButtonMessage component = transform.GetComponent<UIButtonMessage>();
-        component.target = base.gameObject;
-        component.functionName = "ScrollCardClicked";
-        this.SetMyAchievementInfo(transform, UserData.Instance.myAchivement[i]);
+        UIButtonMessage buttonMessage = card.GetComponent<UIButtonMessage>();
+        buttonMessage.target = base.gameObject;
+        buttonMessage.functionName = "ScrollCardClicked";
+        this.SetMyAchievementInfo(card, UserData.Instance.myAchivement[i]);
       }
       // Known cards come from the player's records, so visible definitions are counted in a
       // separate pass to give the rate its denominator.
@@ -251,19 +251,19 @@ public class AchivementMenu : MonoBehaviour
           
           if(!exist)
           {
-            Transform transform = ((GameObject) UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Quest/AchivementTableItem"), Vector3.zero, Quaternion.identity)).transform;
-            transform.transform.parent = this.objGrid.transform;
-            transform.localPosition = new Vector3(0f, 0f, 0f);
-            transform.localScale = new Vector3(1f, 1f, 1f);
-            transform.name = string.Empty + i;
-            if(transform.GetComponent<UIPanel>() != null)
+            Transform card = ((GameObject) UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Quest/AchivementTableItem"), Vector3.zero, Quaternion.identity)).transform;
+            card.transform.parent = this.objGrid.transform;
+            card.localPosition = new Vector3(0f, 0f, 0f);
+            card.localScale = new Vector3(1f, 1f, 1f);
+            card.name = string.Empty + i;
+            if(card.GetComponent<UIPanel>() != null)
             {
-              UnityEngine.Object.Destroy(transform.GetComponent<UIPanel>());
+              UnityEngine.Object.Destroy(card.GetComponent<UIPanel>());
             }
-            UIButtonMessage component = transform.GetComponent<UIButtonMessage>();
-            component.target = base.gameObject;
-            component.functionName = "ScrollCardClicked";
-            this.SetAchievementInfo(transform, i);
+            UIButtonMessage buttonMessage = card.GetComponent<UIButtonMessage>();
+            buttonMessage.target = base.gameObject;
+            buttonMessage.functionName = "ScrollCardClicked";
+            this.SetAchievementInfo(card, i);
           }
         }
       }
@@ -278,19 +278,19 @@ public class AchivementMenu : MonoBehaviour
         if(Xmls.Instance.achivements[i].visible)
         {
           this.visibleAchivNum++;
-          Transform transform = ((GameObject) UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Quest/AchivementTableItem"), Vector3.zero, Quaternion.identity)).transform;
-          transform.transform.parent = this.objGrid.transform;
-          transform.localPosition = new Vector3(0f, 0f, 0f);
-          transform.localScale = new Vector3(1f, 1f, 1f);
-          transform.name = string.Empty + i;
-          if(transform.GetComponent<UIPanel>() != null)
+          Transform card = ((GameObject) UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Quest/AchivementTableItem"), Vector3.zero, Quaternion.identity)).transform;
+          card.transform.parent = this.objGrid.transform;
+          card.localPosition = new Vector3(0f, 0f, 0f);
+          card.localScale = new Vector3(1f, 1f, 1f);
+          card.name = string.Empty + i;
+          if(card.GetComponent<UIPanel>() != null)
           {
-            UnityEngine.Object.Destroy(transform.GetComponent<UIPanel>());
+            UnityEngine.Object.Destroy(card.GetComponent<UIPanel>());
           }
-          UIButtonMessage component = transform.GetComponent<UIButtonMessage>();
-          component.target = base.gameObject;
-          component.functionName = "ScrollCardClicked";
-          this.SetAchievementInfo(transform, i);
+          UIButtonMessage buttonMessage = card.GetComponent<UIButtonMessage>();
+          buttonMessage.target = base.gameObject;
+          buttonMessage.functionName = "ScrollCardClicked";
+          this.SetAchievementInfo(card, i);
         }
       }
       this.panelBottomTab.SetActive(false); //no tab
@@ -305,11 +305,11 @@ public class AchivementMenu : MonoBehaviour
 	
   private void SetMyAchievementInfo(Transform card, AchivementData amData)
   {
-    UISprite component = Utility.FindGameObject(card.gameObject, "SprTypeIcon").GetComponent<UISprite>();
+    UISprite sprTypeIcon = Utility.FindGameObject(card.gameObject, "SprTypeIcon").GetComponent<UISprite>();
     // The icon sprite name is built from the definition's type, e.g. type "build" gives
     // "ui_quest_icon_build".
-    component.spriteName = "ui_quest_icon_" + Xmls.Instance.achivements[amData.refId].type;
-    component.MakePixelPerfect();
+    sprTypeIcon.spriteName = "ui_quest_icon_" + Xmls.Instance.achivements[amData.refId].type;
+    sprTypeIcon.MakePixelPerfect();
     GameObject go = Utility.FindGameObject(card.gameObject, "SprRepeatIcon");
     if(Xmls.Instance.achivements[amData.refId].repeatable)
     {
@@ -319,14 +319,14 @@ public class AchivementMenu : MonoBehaviour
     {
       NGUITools.SetActive(go, false);
     }
-    GameObject obj3 = Utility.FindGameObject(card.gameObject, "SprComplete");
+    GameObject sprComplete = Utility.FindGameObject(card.gameObject, "SprComplete");
     if(amData.completed)
     {
-      NGUITools.SetActive(obj3, true);
+      NGUITools.SetActive(sprComplete, true);
     }
     else
     {
-      NGUITools.SetActive(obj3, false);
+      NGUITools.SetActive(sprComplete, false);
     }
     Utility.FindGameObject(card.gameObject, "LblTitle").GetComponent<UILabel>().text = Xmls.Instance.achivements[amData.refId].title;
     Utility.FindGameObject(card.gameObject, "LblGoal").GetComponent<UILabel>().text = Xmls.Instance.achivements[amData.refId].text;
@@ -339,9 +339,9 @@ public class AchivementMenu : MonoBehaviour
   /// </summary>
   private void SetAchievementInfo(Transform card, int index)
   {
-    UISprite component = Utility.FindGameObject(card.gameObject, "SprTypeIcon").GetComponent<UISprite>();
-    component.spriteName = "ui_quest_icon_" + Xmls.Instance.achivements[index].type;
-    component.MakePixelPerfect();
+    UISprite sprTypeIcon = Utility.FindGameObject(card.gameObject, "SprTypeIcon").GetComponent<UISprite>();
+    sprTypeIcon.spriteName = "ui_quest_icon_" + Xmls.Instance.achivements[index].type;
+    sprTypeIcon.MakePixelPerfect();
     GameObject go = Utility.FindGameObject(card.gameObject, "SprRepeatIcon");
     if(Xmls.Instance.achivements[index].repeatable)
     {
@@ -351,8 +351,8 @@ public class AchivementMenu : MonoBehaviour
     {
       NGUITools.SetActive(go, false);
     }
-    GameObject obj3 = Utility.FindGameObject(card.gameObject, "SprComplete");
-    NGUITools.SetActive(obj3, false);
+    GameObject sprComplete = Utility.FindGameObject(card.gameObject, "SprComplete");
+    NGUITools.SetActive(sprComplete, false);
     Utility.FindGameObject(card.gameObject, "LblTitle").GetComponent<UILabel>().text = Xmls.Instance.achivements[index].title;
     Utility.FindGameObject(card.gameObject, "LblGoal").GetComponent<UILabel>().text = "???????????????????";
     Utility.FindGameObject(card.gameObject, "LblProgress").GetComponent<UILabel>().text = "0/" + Xmls.Instance.achivements[index].goal;
@@ -368,8 +368,8 @@ public class AchivementMenu : MonoBehaviour
     Utility.FindGameObject(this.panelBottomInfo, "LblRate").GetComponent<UISysFontLabel>().MakePixelPerfect();
     Utility.FindGameObject(this.panelBottomInfo, "LblValue").GetComponent<UISysFontLabel>().Text = UserData.Instance.myAchivement.Count+ "/" + this.visibleAchivNum;
     Utility.FindGameObject(this.panelBottomInfo, "LblValue").GetComponent<UISysFontLabel>().MakePixelPerfect();
-    UISlider component = Utility.FindGameObject(this.panelBottomInfo, "ProgRate").GetComponent<UISlider>();
-    component.sliderValue = (UserData.Instance.myAchivement.Count * 100) / this.visibleAchivNum / 100f;
+    UISlider progRate = Utility.FindGameObject(this.panelBottomInfo, "ProgRate").GetComponent<UISlider>();
+    progRate.sliderValue = (UserData.Instance.myAchivement.Count * 100) / this.visibleAchivNum / 100f;
   }
 
   public void CloseClicked()
@@ -413,28 +413,28 @@ public class AchivementMenu : MonoBehaviour
       int refId = UserData.Instance.myAchivement[index].refId;
       Utility.FindGameObject(this.panelReward, "LblTitle").GetComponent<UISysFontLabel>().Text = "<" + Xmls.Instance.achivements[refId].title + ">" + StringText.Init(StringId.Str_AchiveReward);
       Utility.FindGameObject(this.panelReward, "LblTitle").GetComponent<UISysFontLabel>().MakePixelPerfect();
-      UILabel component = Utility.FindGameObject(this.panelReward, "LblRewardGold").GetComponent<UILabel>();
-      component.text = Utility.GetMoneyFormatString(Xmls.Instance.achivements[refId].rewardGold);
-      component = Utility.FindGameObject(this.panelReward, "LblRewardStar").GetComponent<UILabel>();
-      component.text = Utility.GetMoneyFormatString(Xmls.Instance.achivements[refId].rewardStar);
-      component = Utility.FindGameObject(this.panelReward, "LblRewardExp").GetComponent<UILabel>();
-      component.text = Utility.GetMoneyFormatString(Xmls.Instance.achivements[refId].rewardExp);
-      component = Utility.FindGameObject(this.panelReward, "LblRewardCard").GetComponent<UILabel>();
+      UILabel lblReward = Utility.FindGameObject(this.panelReward, "LblRewardGold").GetComponent<UILabel>();
+      lblReward.text = Utility.GetMoneyFormatString(Xmls.Instance.achivements[refId].rewardGold);
+      lblReward = Utility.FindGameObject(this.panelReward, "LblRewardStar").GetComponent<UILabel>();
+      lblReward.text = Utility.GetMoneyFormatString(Xmls.Instance.achivements[refId].rewardStar);
+      lblReward = Utility.FindGameObject(this.panelReward, "LblRewardExp").GetComponent<UILabel>();
+      lblReward.text = Utility.GetMoneyFormatString(Xmls.Instance.achivements[refId].rewardExp);
+      lblReward = Utility.FindGameObject(this.panelReward, "LblRewardCard").GetComponent<UILabel>();
       // The hero reward is shown as a count with a leading plus sign, e.g. "+2".
-      component.text = "+" + Xmls.Instance.achivements[refId].rewardHeroNum;
+      lblReward.text = "+" + Xmls.Instance.achivements[refId].rewardHeroNum;
     }
     else
     {
       Utility.FindGameObject(this.panelReward, "LblTitle").GetComponent<UISysFontLabel>().Text = "<" + Xmls.Instance.achivements[index].title + ">" + StringText.Init(StringId.Str_AchiveReward);
       Utility.FindGameObject(this.panelReward, "LblTitle").GetComponent<UISysFontLabel>().MakePixelPerfect();
-      UILabel component = Utility.FindGameObject(this.panelReward, "LblRewardGold").GetComponent<UILabel>();
-      component.text = Utility.GetMoneyFormatString(Xmls.Instance.achivements[index].rewardGold);
-      component = Utility.FindGameObject(this.panelReward, "LblRewardStar").GetComponent<UILabel>();
-      component.text = Utility.GetMoneyFormatString(Xmls.Instance.achivements[index].rewardStar);
-      component = Utility.FindGameObject(this.panelReward, "LblRewardExp").GetComponent<UILabel>();
-      component.text = Utility.GetMoneyFormatString(Xmls.Instance.achivements[index].rewardExp);
-      component = Utility.FindGameObject(this.panelReward, "LblRewardCard").GetComponent<UILabel>();
-      component.text = "+" + Xmls.Instance.achivements[index].rewardHeroNum;
+      UILabel lblReward = Utility.FindGameObject(this.panelReward, "LblRewardGold").GetComponent<UILabel>();
+      lblReward.text = Utility.GetMoneyFormatString(Xmls.Instance.achivements[index].rewardGold);
+      lblReward = Utility.FindGameObject(this.panelReward, "LblRewardStar").GetComponent<UILabel>();
+      lblReward.text = Utility.GetMoneyFormatString(Xmls.Instance.achivements[index].rewardStar);
+      lblReward = Utility.FindGameObject(this.panelReward, "LblRewardExp").GetComponent<UILabel>();
+      lblReward.text = Utility.GetMoneyFormatString(Xmls.Instance.achivements[index].rewardExp);
+      lblReward = Utility.FindGameObject(this.panelReward, "LblRewardCard").GetComponent<UILabel>();
+      lblReward.text = "+" + Xmls.Instance.achivements[index].rewardHeroNum;
     }
     this.panelReward.SetActive(true);
   }
