@@ -678,32 +678,32 @@ public partial class MapUIManager : MonoBehaviour {
 			if (multyMakeMode == CodeDefine.MULTYMAKE_BASE)
 			{
 				int bdEa = 0;
-				string str1 = string.Empty;
-				string str2 = string.Empty;
+				string bdSelectSprite = string.Empty;
+				string makeSelectSprite = string.Empty;
 				
 				if (multyMakeSelectedBd == 0)
 				{
 					bdEa = BuildingManager.Instance.CountBdListEngName("farm");
-					str1 = "ui_town_buildinfo_frofile_farm";
-					str2 = "ui_buildinfo_makeicon_fam_00";
+					bdSelectSprite = "ui_town_buildinfo_frofile_farm";
+					makeSelectSprite = "ui_buildinfo_makeicon_fam_00";
 				}
 				else if (multyMakeSelectedBd == 1)
 				{
 					bdEa = BuildingManager.Instance.CountBdListEngName("logging");
-					str1 = "ui_town_buildinfo_frofile_logging";
-					str2 = "ui_buildinfo_makeicon_logging_00";
+					bdSelectSprite = "ui_town_buildinfo_frofile_logging";
+					makeSelectSprite = "ui_buildinfo_makeicon_logging_00";
 				}
 				else if (multyMakeSelectedBd == 2)
 				{
 					bdEa = BuildingManager.Instance.CountBdListEngName("stockfarm");
-					str1 = "ui_town_buildinfo_frofile_farm2";
-					str2 = "ui_buildinfo_makeicon_fam2_00";
+					bdSelectSprite = "ui_town_buildinfo_frofile_farm2";
+					makeSelectSprite = "ui_buildinfo_makeicon_fam2_00";
 				}
 				else // 3
 				{
 					bdEa = BuildingManager.Instance.CountBdListEngName("mine");
-					str1 = "ui_town_buildinfo_frofile_mine";
-					str2 = "ui_buildinfo_makeicon_mine_00";
+					bdSelectSprite = "ui_town_buildinfo_frofile_mine";
+					makeSelectSprite = "ui_buildinfo_makeicon_mine_00";
 				}
 				
 				// The harvest button is grayed when no building can be harvested, and the make
@@ -711,15 +711,15 @@ public partial class MapUIManager : MonoBehaviour {
 				if (BuildingManager.Instance.CountHarvestableBds() == 0) Utility.FindGameObject(btnMMakeHarvest, "Background").GetComponent<UISprite>().color = Color.gray;
 				else Utility.FindGameObject(btnMMakeHarvest, "Background").GetComponent<UISprite>().color = Color.white;
 				
-				btnMMakeBdselect.GetComponent<UIImageButton>().pressedSprite = str1;
-				btnMMakeBdselect.GetComponent<UIImageButton>().hoverSprite = str1;
-				btnMMakeBdselect.GetComponent<UIImageButton>().normalSprite = str1;
-				Utility.FindGameObject(btnMMakeBdselect, "Background").GetComponent<UISprite>().spriteName = str1;
+				btnMMakeBdselect.GetComponent<UIImageButton>().pressedSprite = bdSelectSprite;
+				btnMMakeBdselect.GetComponent<UIImageButton>().hoverSprite = bdSelectSprite;
+				btnMMakeBdselect.GetComponent<UIImageButton>().normalSprite = bdSelectSprite;
+				Utility.FindGameObject(btnMMakeBdselect, "Background").GetComponent<UISprite>().spriteName = bdSelectSprite;
 				
-				btnMMakeMakeSelect.GetComponent<UIImageButton>().pressedSprite = str2;
-				btnMMakeMakeSelect.GetComponent<UIImageButton>().hoverSprite = str2;
-				btnMMakeMakeSelect.GetComponent<UIImageButton>().normalSprite = str2;
-				Utility.FindGameObject(btnMMakeMakeSelect, "Background").GetComponent<UISprite>().spriteName = str2;
+				btnMMakeMakeSelect.GetComponent<UIImageButton>().pressedSprite = makeSelectSprite;
+				btnMMakeMakeSelect.GetComponent<UIImageButton>().hoverSprite = makeSelectSprite;
+				btnMMakeMakeSelect.GetComponent<UIImageButton>().normalSprite = makeSelectSprite;
+				Utility.FindGameObject(btnMMakeMakeSelect, "Background").GetComponent<UISprite>().spriteName = makeSelectSprite;
 				
 				if (BuildingManager.Instance.CountMultyMakeBdList() == 0) Utility.FindGameObject(btnMMakeMakeSelect, "Background").GetComponent<UISprite>().color = Color.gray;
 				else Utility.FindGameObject(btnMMakeMakeSelect, "Background").GetComponent<UISprite>().color = Color.white;
