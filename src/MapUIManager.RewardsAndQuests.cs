@@ -181,8 +181,8 @@ public partial class MapUIManager : MonoBehaviour
 			// Completed quests get no icon.
 			if (!UserData.Instance.myQuest[i].completed) {
 				QuestData qd = UserData.Instance.myQuest[i];
-				var gameObject1 = Instantiate (Utility.GetTownPrefab ("Quest/QuestIcon")) as GameObject;
-				var transform = gameObject1.transform;
+				var questIconObj = Instantiate (Utility.GetTownPrefab ("Quest/QuestIcon")) as GameObject;
+				var transform = questIconObj.transform;
 				transform.parent = panelLeftQuestScrollGrid.transform;
 				transform.localPosition = new Vector3(0, 0, 0);
 				transform.localScale = new Vector3(1, 1, 1);
