@@ -110,37 +110,37 @@ public class BattleMenuAttackManager : MonoBehaviour
 
 		// The BattleMenu object must exist in the scene when this wakes, or the lookups below
 		// fail.
-		var obj = GameObject.Find("BattleMenu");
-		battleMenuMgr = obj.GetComponent<BattleMenuManager>();
-		anchorRight = Utility.FindGameObject(obj, "AnchorRight");
+		var battleMenu = GameObject.Find("BattleMenu");
+		battleMenuMgr = battleMenu.GetComponent<BattleMenuManager>();
+		anchorRight = Utility.FindGameObject(battleMenu, "AnchorRight");
 
 		UIButtonMessage btnMsg = btnAttackBattleStart.GetComponent<UIButtonMessage>();
 		btnMsg.target = gameObject;
 		btnMsg.functionName = "AttackBattleStartClicked";
-		GameObject obj1 = Utility.FindGameObject(panelAttackRightFirst, "ButtonQuickMatch");
-		btnMsg = obj1.GetComponent<UIButtonMessage>();
+		GameObject btnQuickMatch = Utility.FindGameObject(panelAttackRightFirst, "ButtonQuickMatch");
+		btnMsg = btnQuickMatch.GetComponent<UIButtonMessage>();
 		btnMsg.target = gameObject;
 		btnMsg.functionName = "AttackQuickMatchClicked";
-		GameObject obj2 = Utility.FindGameObject(panelAttackRightFirst, "ButtonFriendSelect");
-		btnMsg = obj2.GetComponent<UIButtonMessage>();
+		GameObject btnFriendSelect = Utility.FindGameObject(panelAttackRightFirst, "ButtonFriendSelect");
+		btnMsg = btnFriendSelect.GetComponent<UIButtonMessage>();
 		btnMsg.target = gameObject;
 		btnMsg.functionName = "AttackFriendSelectClicked";
 		//----ui_Hero버튼 이벤트
-		GameObject obj3 = Utility.FindGameObject(panelAttackLeftHeroInfo1st, "btnBox0");
-		btnMsg = obj3.GetComponent<UIButtonMessage>();
+		GameObject btnBox0 = Utility.FindGameObject(panelAttackLeftHeroInfo1st, "btnBox0");
+		btnMsg = btnBox0.GetComponent<UIButtonMessage>();
 		btnMsg.target = gameObject;
 		btnMsg.functionName = "HeroSlotClicked";
-		GameObject obj4 = Utility.FindGameObject(panelAttackLeftHeroInfo2nd, "btnBox1");
-		btnMsg = obj4.GetComponent<UIButtonMessage>();
+		GameObject btnBox1 = Utility.FindGameObject(panelAttackLeftHeroInfo2nd, "btnBox1");
+		btnMsg = btnBox1.GetComponent<UIButtonMessage>();
 		btnMsg.target = gameObject;
 		btnMsg.functionName = "HeroSlotClicked";
-		GameObject obj5 = Utility.FindGameObject(panelAttackLeftHeroInfo3rd, "btnBox2");
-		btnMsg = obj5.GetComponent<UIButtonMessage>();
+		GameObject btnBox2 = Utility.FindGameObject(panelAttackLeftHeroInfo3rd, "btnBox2");
+		btnMsg = btnBox2.GetComponent<UIButtonMessage>();
 		btnMsg.target = gameObject;
 		btnMsg.functionName = "HeroSlotClicked";
 		//상대방 정보보기
-		GameObject obj6 = Utility.FindGameObject(panelAttackRightFourth, "ButtonObserve");
-		btnMsg = obj6.GetComponent<UIButtonMessage>();
+		GameObject btnObserve = Utility.FindGameObject(panelAttackRightFourth, "ButtonObserve");
+		btnMsg = btnObserve.GetComponent<UIButtonMessage>();
 		btnMsg.target = gameObject;
 		btnMsg.functionName = "CardEnemyHeroObserveClicked";
 		selectedAttackView = AttackView.First;
@@ -396,8 +396,8 @@ public class BattleMenuAttackManager : MonoBehaviour
 			panelAttackRightSecond = Utility.FindGameObject(panelFriend.gameObject, "SecondPanel");
 			panelAttackRightThird = Utility.FindGameObject(panelFriend.gameObject, "ThirdPanel");
 
-			GameObject obj = Utility.FindGameObject(panelFriend.gameObject, "BtnClose");
-			UIButtonMessage btnMsg = obj.GetComponent<UIButtonMessage>();
+			GameObject btnClose = Utility.FindGameObject(panelFriend.gameObject, "BtnClose");
+			UIButtonMessage btnMsg = btnClose.GetComponent<UIButtonMessage>();
 			btnMsg.target = gameObject;
 			btnMsg.functionName = "NetworkCancelBtnClicked";
 			btnMsg = panelAttackRightSecond.GetComponent<UIButtonMessage>();
@@ -1340,8 +1340,8 @@ public class BattleMenuAttackManager : MonoBehaviour
 		UserData.Instance.friendUsers[potionIndex] = selectedUser;
 		// Finds the item by the index name given in SetAttackViewFriendList. It needs the friend
 		// list to still be built.
-		GameObject obj = Utility.FindGameObject(objAttackRightThirdScrollGrid, potionIndex.ToString());
-		GameObject btnPotion = Utility.FindGameObject(obj, "BtnPotion");
+		GameObject friendItem = Utility.FindGameObject(objAttackRightThirdScrollGrid, potionIndex.ToString());
+		GameObject btnPotion = Utility.FindGameObject(friendItem, "BtnPotion");
 		//----배경에 +표시하여 숨김처리
 		GameObject btnClick = Utility.FindGameObject(btnPotion, "Background");
 		UISprite bg = btnClick.GetComponent<UISprite>();
