@@ -103,65 +103,65 @@ public class ShopMenuItemManager : MonoBehaviour
     private void Awake()
     {
         this.mapUIMgr = GameObject.Find("Map Main UI").GetComponent<MapUIManager>();
-        GameObject go = Utility.FindGameObject(base.gameObject, "ItemMainTapMenu");
-        this.sprSaleWeapon = Utility.FindGameObject(go, "SprSaleWeapon");
-        this.sprSaleHead = Utility.FindGameObject(go, "SprSaleHead");
-        this.sprSaleArmor = Utility.FindGameObject(go, "SprSaleArmor");
-        this.sprSaleAccessory = Utility.FindGameObject(go, "SprSaleAccessory");
-        GameObject go2 = Utility.FindGameObject(base.gameObject, "ItemSubTabMenu");
-        this.btnSubTab0 = Utility.FindGameObject(go2, "BtnSubTab0");
-        this.btnSubTab1 = Utility.FindGameObject(go2, "BtnSubTab1");
-        this.btnSubTab2 = Utility.FindGameObject(go2, "BtnSubTab2");
-        this.btnSubTab3 = Utility.FindGameObject(go2, "BtnSubTab3");
-        this.btnSubTab4 = Utility.FindGameObject(go2, "BtnSubTab4");
-        this.btnSubTab5 = Utility.FindGameObject(go2, "BtnSubTab5");
-        this.sprSubTabFont0 = Utility.FindGameObject(go2, "SprSubTabFont0");
-        this.sprSubTabFont1 = Utility.FindGameObject(go2, "SprSubTabFont1");
-        this.sprSubTabFont2 = Utility.FindGameObject(go2, "SprSubTabFont2");
-        this.sprSubTabFont3 = Utility.FindGameObject(go2, "SprSubTabFont3");
-        this.sprSubTabFont4 = Utility.FindGameObject(go2, "SprSubTabFont4");
-        this.sprSubTabFont5 = Utility.FindGameObject(go2, "SprSubTabFont5");
-        UIButtonMessage uIButtonMessage = this.btnSubTab0.GetComponent<UIButtonMessage>();
-        uIButtonMessage.target = base.gameObject;
-        uIButtonMessage = this.btnSubTab1.GetComponent<UIButtonMessage>();
-        uIButtonMessage.target = base.gameObject;
-        uIButtonMessage = this.btnSubTab2.GetComponent<UIButtonMessage>();
-        uIButtonMessage.target = base.gameObject;
-        uIButtonMessage = this.btnSubTab3.GetComponent<UIButtonMessage>();
-        uIButtonMessage.target = base.gameObject;
-        uIButtonMessage = this.btnSubTab4.GetComponent<UIButtonMessage>();
-        uIButtonMessage.target = base.gameObject;
-        uIButtonMessage = this.btnSubTab5.GetComponent<UIButtonMessage>();
-        uIButtonMessage.target = base.gameObject;
-        GameObject gameObject = Utility.FindGameObject(base.gameObject, "CheckboxWeapon");
-        uIButtonMessage = gameObject.GetComponent<UIButtonMessage>();
-        uIButtonMessage.target = base.gameObject;
-        uIButtonMessage.functionName = "BtnMenuWeaponClicked";
-        GameObject gameObject2 = Utility.FindGameObject(base.gameObject, "CheckboxHead");
-        uIButtonMessage = gameObject2.GetComponent<UIButtonMessage>();
-        uIButtonMessage.target = base.gameObject;
-        uIButtonMessage.functionName = "BtnMenuHeadClicked";
-        GameObject gameObject3 = Utility.FindGameObject(base.gameObject, "CheckboxArmor");
-        uIButtonMessage = gameObject3.GetComponent<UIButtonMessage>();
-        uIButtonMessage.target = base.gameObject;
-        uIButtonMessage.functionName = "BtnMenuArmorClicked";
-        GameObject gameObject4 = Utility.FindGameObject(base.gameObject, "CheckboxAccessory");
-        uIButtonMessage = gameObject4.GetComponent<UIButtonMessage>();
-        uIButtonMessage.target = base.gameObject;
-        uIButtonMessage.functionName = "BtnMenuAccessoryClicked";
-        GameObject go3 = GameObject.Find("ShopMenu");
-        GameObject go4 = Utility.FindGameObject(go3, "AnchorBottom");
-        this.panelItemBottom = Utility.FindGameObject(go4, "ItemBottomPanel");
+        GameObject itemMainTapMenu = Utility.FindGameObject(base.gameObject, "ItemMainTapMenu");
+        this.sprSaleWeapon = Utility.FindGameObject(itemMainTapMenu, "SprSaleWeapon");
+        this.sprSaleHead = Utility.FindGameObject(itemMainTapMenu, "SprSaleHead");
+        this.sprSaleArmor = Utility.FindGameObject(itemMainTapMenu, "SprSaleArmor");
+        this.sprSaleAccessory = Utility.FindGameObject(itemMainTapMenu, "SprSaleAccessory");
+        GameObject itemSubTabMenu = Utility.FindGameObject(base.gameObject, "ItemSubTabMenu");
+        this.btnSubTab0 = Utility.FindGameObject(itemSubTabMenu, "BtnSubTab0");
+        this.btnSubTab1 = Utility.FindGameObject(itemSubTabMenu, "BtnSubTab1");
+        this.btnSubTab2 = Utility.FindGameObject(itemSubTabMenu, "BtnSubTab2");
+        this.btnSubTab3 = Utility.FindGameObject(itemSubTabMenu, "BtnSubTab3");
+        this.btnSubTab4 = Utility.FindGameObject(itemSubTabMenu, "BtnSubTab4");
+        this.btnSubTab5 = Utility.FindGameObject(itemSubTabMenu, "BtnSubTab5");
+        this.sprSubTabFont0 = Utility.FindGameObject(itemSubTabMenu, "SprSubTabFont0");
+        this.sprSubTabFont1 = Utility.FindGameObject(itemSubTabMenu, "SprSubTabFont1");
+        this.sprSubTabFont2 = Utility.FindGameObject(itemSubTabMenu, "SprSubTabFont2");
+        this.sprSubTabFont3 = Utility.FindGameObject(itemSubTabMenu, "SprSubTabFont3");
+        this.sprSubTabFont4 = Utility.FindGameObject(itemSubTabMenu, "SprSubTabFont4");
+        this.sprSubTabFont5 = Utility.FindGameObject(itemSubTabMenu, "SprSubTabFont5");
+        UIButtonMessage buttonMessage = this.btnSubTab0.GetComponent<UIButtonMessage>();
+        buttonMessage.target = base.gameObject;
+        buttonMessage = this.btnSubTab1.GetComponent<UIButtonMessage>();
+        buttonMessage.target = base.gameObject;
+        buttonMessage = this.btnSubTab2.GetComponent<UIButtonMessage>();
+        buttonMessage.target = base.gameObject;
+        buttonMessage = this.btnSubTab3.GetComponent<UIButtonMessage>();
+        buttonMessage.target = base.gameObject;
+        buttonMessage = this.btnSubTab4.GetComponent<UIButtonMessage>();
+        buttonMessage.target = base.gameObject;
+        buttonMessage = this.btnSubTab5.GetComponent<UIButtonMessage>();
+        buttonMessage.target = base.gameObject;
+        GameObject checkboxWeapon = Utility.FindGameObject(base.gameObject, "CheckboxWeapon");
+        buttonMessage = checkboxWeapon.GetComponent<UIButtonMessage>();
+        buttonMessage.target = base.gameObject;
+        buttonMessage.functionName = "BtnMenuWeaponClicked";
+        GameObject checkboxHead = Utility.FindGameObject(base.gameObject, "CheckboxHead");
+        buttonMessage = checkboxHead.GetComponent<UIButtonMessage>();
+        buttonMessage.target = base.gameObject;
+        buttonMessage.functionName = "BtnMenuHeadClicked";
+        GameObject checkboxArmor = Utility.FindGameObject(base.gameObject, "CheckboxArmor");
+        buttonMessage = checkboxArmor.GetComponent<UIButtonMessage>();
+        buttonMessage.target = base.gameObject;
+        buttonMessage.functionName = "BtnMenuArmorClicked";
+        GameObject checkboxAccessory = Utility.FindGameObject(base.gameObject, "CheckboxAccessory");
+        buttonMessage = checkboxAccessory.GetComponent<UIButtonMessage>();
+        buttonMessage.target = base.gameObject;
+        buttonMessage.functionName = "BtnMenuAccessoryClicked";
+        GameObject shopMenu = GameObject.Find("ShopMenu");
+        GameObject anchorBottom = Utility.FindGameObject(shopMenu, "AnchorBottom");
+        this.panelItemBottom = Utility.FindGameObject(anchorBottom, "ItemBottomPanel");
         this.sprShopArrow = Utility.FindGameObject(this.panelItemBottom, "SprShopArrow");
         this.sprInventoryArrow = Utility.FindGameObject(this.panelItemBottom, "SprInventoryArrow");
-        GameObject gameObject5 = Utility.FindGameObject(this.panelItemBottom, "CheckBoxShop");
-        uIButtonMessage = gameObject5.GetComponent<UIButtonMessage>();
-        uIButtonMessage.target = base.gameObject;
-        uIButtonMessage.functionName = "TabShopClicked";
-        GameObject gameObject6 = Utility.FindGameObject(this.panelItemBottom, "CheckBoxInventory");
-        uIButtonMessage = gameObject6.GetComponent<UIButtonMessage>();
-        uIButtonMessage.target = base.gameObject;
-        uIButtonMessage.functionName = "TabInventoryClicked";
+        GameObject checkBoxShop = Utility.FindGameObject(this.panelItemBottom, "CheckBoxShop");
+        buttonMessage = checkBoxShop.GetComponent<UIButtonMessage>();
+        buttonMessage.target = base.gameObject;
+        buttonMessage.functionName = "TabShopClicked";
+        GameObject checkBoxInventory = Utility.FindGameObject(this.panelItemBottom, "CheckBoxInventory");
+        buttonMessage = checkBoxInventory.GetComponent<UIButtonMessage>();
+        buttonMessage.target = base.gameObject;
+        buttonMessage.functionName = "TabInventoryClicked";
         // The shop tab is the default. Start can switch to inventory when single-inventory mode is
         // on.
         this.selectedTabMenu = ShopMenuItemManager.BottomTab.BottomTabShop;
@@ -448,110 +448,110 @@ public class ShopMenuItemManager : MonoBehaviour
         // The old grid and its scroll panel are destroyed before a new one is made, so only one
         // scroll panel is ever parented under this object.
         this.ClearItemCardList();
-        GameObject gameObject = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Shop/ShopMenuItemScroll"), Vector3.zero, Quaternion.identity) as GameObject;
-        this.panelScroll = gameObject.transform;
+        GameObject itemScroll = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Shop/ShopMenuItemScroll"), Vector3.zero, Quaternion.identity) as GameObject;
+        this.panelScroll = itemScroll.transform;
         this.panelScroll.parent = base.gameObject.transform;
         // z of -5 places the scroll panel in front of the shop backdrop. The grid inside is set to
         // -1 after filling.
         this.panelScroll.localPosition = new Vector3(0f, 0f, -5f);
         this.panelScroll.localScale = new Vector3(1f, 1f, 1f);
         this.rootScrollGrid = Utility.FindGameObject(this.panelScroll.gameObject, "UIGrid");
-        HeroItemClass x;
+        HeroItemClass itemClass;
         if (stab == ShopMenuItemManager.SubTab.Sword)
         {
-            x = HeroItemClass.Sword;
+            itemClass = HeroItemClass.Sword;
         }
         else if (stab == ShopMenuItemManager.SubTab.Club)
         {
-            x = HeroItemClass.Club;
+            itemClass = HeroItemClass.Club;
         }
         else if (stab == ShopMenuItemManager.SubTab.Spear)
         {
-            x = HeroItemClass.Spear;
+            itemClass = HeroItemClass.Spear;
         }
         else if (stab == ShopMenuItemManager.SubTab.Knuckle)
         {
-            x = HeroItemClass.Knuckle;
+            itemClass = HeroItemClass.Knuckle;
         }
         else if (stab == ShopMenuItemManager.SubTab.Bow)
         {
-            x = HeroItemClass.Bow;
+            itemClass = HeroItemClass.Bow;
         }
         else
         {
-            x = HeroItemClass.Wand;
+            itemClass = HeroItemClass.Wand;
         }
         if (this.selectedTabMenu == ShopMenuItemManager.BottomTab.BottomTabShop)
         {
             for (int i = 0; i < Xmls.Instance.weapons.Count; i++)
             {
-                if (Xmls.Instance.weapons[i].itemClass == x)
+                if (Xmls.Instance.weapons[i].itemClass == itemClass)
                 {
-                    GameObject gameObject2 = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
-                    Transform transform = gameObject2.transform;
-                    transform.transform.parent = this.rootScrollGrid.transform;
-                    transform.localPosition = new Vector3(0f, 0f, 0f);
-                    transform.localScale = new Vector3(1f, 1f, 1f);
+                    GameObject itemIcon = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
+                    Transform card = itemIcon.transform;
+                    card.transform.parent = this.rootScrollGrid.transform;
+                    card.localPosition = new Vector3(0f, 0f, 0f);
+                    card.localScale = new Vector3(1f, 1f, 1f);
                     // The icon prefab may carry its own UIPanel. It is removed so the card draws
                     // inside the scroll panel's clipping rather than as a separate panel.
-                    if (transform.GetComponent<UIPanel>() != null)
+                    if (card.GetComponent<UIPanel>() != null)
                     {
-                        UnityEngine.Object.Destroy(transform.GetComponent<UIPanel>());
+                        UnityEngine.Object.Destroy(card.GetComponent<UIPanel>());
                     }
-                    UIButtonMessage uIButtonMessage = transform.GetComponent<UIButtonMessage>();
-                    uIButtonMessage.target = base.gameObject;
-                    uIButtonMessage.functionName = "ScrollCardClicked";
+                    UIButtonMessage buttonMessage = card.GetComponent<UIButtonMessage>();
+                    buttonMessage.target = base.gameObject;
+                    buttonMessage.functionName = "ScrollCardClicked";
                     // The name is the catalogue index i, not a running count of visible cards.
                     // Items of other classes are skipped, so the names in one grid can have gaps.
                     // ScrollCardClicked and the buy handler index straight into
                     // Xmls.Instance.weapons with it.
-                    transform.name = string.Empty + i;
-                    GameObject gameObject3 = Utility.FindGameObject(transform.gameObject, "SpriteIcon");
-                    UISprite component = gameObject3.GetComponent<UISprite>();
-                    component.spriteName = Xmls.Instance.weapons[i].spriteName;
-                    component.MakePixelPerfect();
-                    GameObject go = Utility.FindGameObject(transform.gameObject, "SprInitial");
-                    GameObject go2 = Utility.FindGameObject(transform.gameObject, "SprOutline");
+                    card.name = string.Empty + i;
+                    GameObject spriteIcon = Utility.FindGameObject(card.gameObject, "SpriteIcon");
+                    UISprite sprite = spriteIcon.GetComponent<UISprite>();
+                    sprite.spriteName = Xmls.Instance.weapons[i].spriteName;
+                    sprite.MakePixelPerfect();
+                    GameObject sprInitial = Utility.FindGameObject(card.gameObject, "SprInitial");
+                    GameObject sprOutline = Utility.FindGameObject(card.gameObject, "SprOutline");
                     // Normal items hide the initial badge. Magic items get the magic badge and
                     // frame, and every other rarity falls through to the rare badge and frame.
                     if (Xmls.Instance.weapons[i].itemRare == HeroItemRare.Normal)
                     {
-                        go.SetActive(false);
-                        component = go2.GetComponent<UISprite>();
-                        component.spriteName = "ui_shop_item_iconbox_nomal";
-                        component.MakePixelPerfect();
+                        sprInitial.SetActive(false);
+                        sprite = sprOutline.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_nomal";
+                        sprite.MakePixelPerfect();
                     }
                     else if (Xmls.Instance.weapons[i].itemRare == HeroItemRare.Magic)
                     {
-                        component = go.GetComponent<UISprite>();
-                        component.spriteName = "ui_shop_item_iconbox_magicicon";
-                        component.MakePixelPerfect();
-                        component = go2.GetComponent<UISprite>();
-                        component.spriteName = "ui_shop_item_iconbox_magic";
-                        component.MakePixelPerfect();
+                        sprite = sprInitial.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_magicicon";
+                        sprite.MakePixelPerfect();
+                        sprite = sprOutline.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_magic";
+                        sprite.MakePixelPerfect();
                     }
                     else
                     {
-                        component = go.GetComponent<UISprite>();
-                        component.spriteName = "ui_shop_item_iconbox_rareicon";
-                        component.MakePixelPerfect();
-                        component = go2.GetComponent<UISprite>();
-                        component.spriteName = "ui_shop_item_iconbox_rare";
-                        component.MakePixelPerfect();
+                        sprite = sprInitial.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_rareicon";
+                        sprite.MakePixelPerfect();
+                        sprite = sprOutline.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_rare";
+                        sprite.MakePixelPerfect();
                     }
-                    GameObject gameObject4 = Utility.FindGameObject(transform.gameObject, "LblItemLv");
+                    GameObject lblItemLv = Utility.FindGameObject(card.gameObject, "LblItemLv");
                     // Level 0 hides the label; any other level shows as "+level", for example
                     // "+3".
                     if (Xmls.Instance.weapons[i].itemLevel == 0)
                     {
-                        gameObject4.SetActive(false);
+                        lblItemLv.SetActive(false);
                     }
                     else
                     {
-                        gameObject4.GetComponent<UISysFontLabel>().Text = "+" + Xmls.Instance.weapons[i].itemLevel;
-                        gameObject4.GetComponent<UISysFontLabel>().MakePixelPerfect();
+                        lblItemLv.GetComponent<UISysFontLabel>().Text = "+" + Xmls.Instance.weapons[i].itemLevel;
+                        lblItemLv.GetComponent<UISysFontLabel>().MakePixelPerfect();
                     }
-                    this.itemCardList.Add(transform);
+                    this.itemCardList.Add(card);
                 }
             }
         }
@@ -561,66 +561,66 @@ public class ShopMenuItemManager : MonoBehaviour
             // names are inventory indices, not catalogue ones.
             for (int j = 0; j < UserData.Instance.invenItemWeapon.Count; j++)
             {
-                if (UserData.Instance.invenItemWeapon[j].itemClass == x)
+                if (UserData.Instance.invenItemWeapon[j].itemClass == itemClass)
                 {
-                    GameObject gameObject5 = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
-                    Transform transform2 = gameObject5.transform;
-                    transform2.transform.parent = this.rootScrollGrid.transform;
-                    transform2.localPosition = new Vector3(0f, 0f, 0f);
-                    transform2.localScale = new Vector3(1f, 1f, 1f);
-                    if (transform2.GetComponent<UIPanel>() != null)
+                    GameObject itemIcon = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
+                    Transform card = itemIcon.transform;
+                    card.transform.parent = this.rootScrollGrid.transform;
+                    card.localPosition = new Vector3(0f, 0f, 0f);
+                    card.localScale = new Vector3(1f, 1f, 1f);
+                    if (card.GetComponent<UIPanel>() != null)
                     {
-                        UnityEngine.Object.Destroy(transform2.GetComponent<UIPanel>());
+                        UnityEngine.Object.Destroy(card.GetComponent<UIPanel>());
                     }
-                    UIButtonMessage uIButtonMessage2 = transform2.GetComponent<UIButtonMessage>();
-                    uIButtonMessage2.target = base.gameObject;
-                    uIButtonMessage2.functionName = "ScrollCardClicked";
+                    UIButtonMessage buttonMessage = card.GetComponent<UIButtonMessage>();
+                    buttonMessage.target = base.gameObject;
+                    buttonMessage.functionName = "ScrollCardClicked";
                     // The name is the index into UserData.Instance.invenItemWeapon, so selling
                     // removes exactly this entry. After any inventory change the grid must be
                     // rebuilt, or these names would point at shifted entries.
-                    transform2.name = string.Empty + j;
-                    GameObject gameObject6 = Utility.FindGameObject(transform2.gameObject, "SpriteIcon");
-                    UISprite component2 = gameObject6.GetComponent<UISprite>();
-                    component2.spriteName = UserData.Instance.invenItemWeapon[j].spriteName;
-                    component2.MakePixelPerfect();
-                    GameObject go3 = Utility.FindGameObject(transform2.gameObject, "SprInitial");
-                    GameObject go4 = Utility.FindGameObject(transform2.gameObject, "SprOutline");
+                    card.name = string.Empty + j;
+                    GameObject spriteIcon = Utility.FindGameObject(card.gameObject, "SpriteIcon");
+                    UISprite sprite = spriteIcon.GetComponent<UISprite>();
+                    sprite.spriteName = UserData.Instance.invenItemWeapon[j].spriteName;
+                    sprite.MakePixelPerfect();
+                    GameObject sprInitial = Utility.FindGameObject(card.gameObject, "SprInitial");
+                    GameObject sprOutline = Utility.FindGameObject(card.gameObject, "SprOutline");
                     if (UserData.Instance.invenItemWeapon[j].itemRare == HeroItemRare.Normal)
                     {
-                        go3.SetActive(false);
-                        component2 = go4.GetComponent<UISprite>();
-                        component2.spriteName = "ui_shop_item_iconbox_nomal";
-                        component2.MakePixelPerfect();
+                        sprInitial.SetActive(false);
+                        sprite = sprOutline.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_nomal";
+                        sprite.MakePixelPerfect();
                     }
                     else if (UserData.Instance.invenItemWeapon[j].itemRare == HeroItemRare.Magic)
                     {
-                        component2 = go3.GetComponent<UISprite>();
-                        component2.spriteName = "ui_shop_item_iconbox_magicicon";
-                        component2.MakePixelPerfect();
-                        component2 = go4.GetComponent<UISprite>();
-                        component2.spriteName = "ui_shop_item_iconbox_magic";
-                        component2.MakePixelPerfect();
+                        sprite = sprInitial.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_magicicon";
+                        sprite.MakePixelPerfect();
+                        sprite = sprOutline.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_magic";
+                        sprite.MakePixelPerfect();
                     }
                     else
                     {
-                        component2 = go3.GetComponent<UISprite>();
-                        component2.spriteName = "ui_shop_item_iconbox_rareicon";
-                        component2.MakePixelPerfect();
-                        component2 = go4.GetComponent<UISprite>();
-                        component2.spriteName = "ui_shop_item_iconbox_rare";
-                        component2.MakePixelPerfect();
+                        sprite = sprInitial.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_rareicon";
+                        sprite.MakePixelPerfect();
+                        sprite = sprOutline.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_rare";
+                        sprite.MakePixelPerfect();
                     }
-                    GameObject gameObject7 = Utility.FindGameObject(transform2.gameObject, "LblItemLv");
+                    GameObject lblItemLv = Utility.FindGameObject(card.gameObject, "LblItemLv");
                     if (UserData.Instance.invenItemWeapon[j].itemLevel == 0)
                     {
-                        gameObject7.SetActive(false);
+                        lblItemLv.SetActive(false);
                     }
                     else
                     {
-                        gameObject7.GetComponent<UISysFontLabel>().Text = "+" + UserData.Instance.invenItemWeapon[j].itemLevel;
-                        gameObject7.GetComponent<UISysFontLabel>().MakePixelPerfect();
+                        lblItemLv.GetComponent<UISysFontLabel>().Text = "+" + UserData.Instance.invenItemWeapon[j].itemLevel;
+                        lblItemLv.GetComponent<UISysFontLabel>().MakePixelPerfect();
                     }
-                    this.itemCardList.Add(transform2);
+                    this.itemCardList.Add(card);
                 }
             }
         }
@@ -644,8 +644,8 @@ public class ShopMenuItemManager : MonoBehaviour
         }
         this.mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
         this.ClearItemCardList();
-        GameObject gameObject = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Shop/ShopMenuItemScroll"), Vector3.zero, Quaternion.identity) as GameObject;
-        this.panelScroll = gameObject.transform;
+        GameObject itemScroll = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Shop/ShopMenuItemScroll"), Vector3.zero, Quaternion.identity) as GameObject;
+        this.panelScroll = itemScroll.transform;
         this.panelScroll.parent = base.gameObject.transform;
         this.panelScroll.localPosition = new Vector3(0f, 0f, -5f);
         this.panelScroll.localScale = new Vector3(1f, 1f, 1f);
@@ -656,122 +656,122 @@ public class ShopMenuItemManager : MonoBehaviour
             // list index.
             for (int i = 0; i < Xmls.Instance.heads.Count; i++)
             {
-                GameObject gameObject2 = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
-                Transform transform = gameObject2.transform;
-                transform.parent = this.rootScrollGrid.transform;
-                transform.localPosition = new Vector3(0f, 0f, 0f);
-                transform.localScale = new Vector3(1f, 1f, 1f);
-                if (transform.GetComponent<UIPanel>() != null)
+                GameObject itemIcon = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
+                Transform card = itemIcon.transform;
+                card.parent = this.rootScrollGrid.transform;
+                card.localPosition = new Vector3(0f, 0f, 0f);
+                card.localScale = new Vector3(1f, 1f, 1f);
+                if (card.GetComponent<UIPanel>() != null)
                 {
-                    UnityEngine.Object.Destroy(transform.GetComponent<UIPanel>());
+                    UnityEngine.Object.Destroy(card.GetComponent<UIPanel>());
                 }
-                UIButtonMessage uIButtonMessage = transform.GetComponent<UIButtonMessage>();
-                uIButtonMessage.target = base.gameObject;
-                uIButtonMessage.functionName = "ScrollCardClicked";
-                transform.name = string.Empty + i;
-                GameObject gameObject3 = Utility.FindGameObject(transform.gameObject, "SpriteIcon");
-                UISprite component = gameObject3.GetComponent<UISprite>();
-                component.spriteName = Xmls.Instance.heads[i].spriteName;
-                component.MakePixelPerfect();
-                GameObject go = Utility.FindGameObject(transform.gameObject, "SprInitial");
-                GameObject go2 = Utility.FindGameObject(transform.gameObject, "SprOutline");
+                UIButtonMessage buttonMessage = card.GetComponent<UIButtonMessage>();
+                buttonMessage.target = base.gameObject;
+                buttonMessage.functionName = "ScrollCardClicked";
+                card.name = string.Empty + i;
+                GameObject spriteIcon = Utility.FindGameObject(card.gameObject, "SpriteIcon");
+                UISprite sprite = spriteIcon.GetComponent<UISprite>();
+                sprite.spriteName = Xmls.Instance.heads[i].spriteName;
+                sprite.MakePixelPerfect();
+                GameObject sprInitial = Utility.FindGameObject(card.gameObject, "SprInitial");
+                GameObject sprOutline = Utility.FindGameObject(card.gameObject, "SprOutline");
                 if (Xmls.Instance.heads[i].itemRare == HeroItemRare.Normal)
                 {
-                    go.SetActive(false);
-                    component = go2.GetComponent<UISprite>();
-                    component.spriteName = "ui_shop_item_iconbox_nomal";
-                    component.MakePixelPerfect();
+                    sprInitial.SetActive(false);
+                    sprite = sprOutline.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_nomal";
+                    sprite.MakePixelPerfect();
                 }
                 else if (Xmls.Instance.heads[i].itemRare == HeroItemRare.Magic)
                 {
-                    component = go.GetComponent<UISprite>();
-                    component.spriteName = "ui_shop_item_iconbox_magicicon";
-                    component.MakePixelPerfect();
-                    component = go2.GetComponent<UISprite>();
-                    component.spriteName = "ui_shop_item_iconbox_magic";
-                    component.MakePixelPerfect();
+                    sprite = sprInitial.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_magicicon";
+                    sprite.MakePixelPerfect();
+                    sprite = sprOutline.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_magic";
+                    sprite.MakePixelPerfect();
                 }
                 else
                 {
-                    component = go.GetComponent<UISprite>();
-                    component.spriteName = "ui_shop_item_iconbox_rareicon";
-                    component.MakePixelPerfect();
-                    component = go2.GetComponent<UISprite>();
-                    component.spriteName = "ui_shop_item_iconbox_rare";
-                    component.MakePixelPerfect();
+                    sprite = sprInitial.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_rareicon";
+                    sprite.MakePixelPerfect();
+                    sprite = sprOutline.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_rare";
+                    sprite.MakePixelPerfect();
                 }
-                GameObject gameObject4 = Utility.FindGameObject(transform.gameObject, "LblItemLv");
+                GameObject lblItemLv = Utility.FindGameObject(card.gameObject, "LblItemLv");
                 if (Xmls.Instance.heads[i].itemLevel == 0)
                 {
-                    gameObject4.SetActive(false);
+                    lblItemLv.SetActive(false);
                 }
                 else
                 {
-                    gameObject4.GetComponent<UISysFontLabel>().Text = "+" + Xmls.Instance.heads[i].itemLevel;
-                    gameObject4.GetComponent<UISysFontLabel>().MakePixelPerfect();
+                    lblItemLv.GetComponent<UISysFontLabel>().Text = "+" + Xmls.Instance.heads[i].itemLevel;
+                    lblItemLv.GetComponent<UISysFontLabel>().MakePixelPerfect();
                 }
-                this.itemCardList.Add(transform);
+                this.itemCardList.Add(card);
             }
         }
         else if (this.selectedTabMenu == ShopMenuItemManager.BottomTab.BottomTabInventory)
         {
             for (int j = 0; j < UserData.Instance.invenItemHead.Count; j++)
             {
-                GameObject gameObject5 = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
-                Transform transform2 = gameObject5.transform;
-                transform2.parent = this.rootScrollGrid.transform;
-                transform2.localPosition = new Vector3(0f, 0f, 0f);
-                transform2.localScale = new Vector3(1f, 1f, 1f);
-                if (transform2.GetComponent<UIPanel>() != null)
+                GameObject itemIcon = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
+                Transform card = itemIcon.transform;
+                card.parent = this.rootScrollGrid.transform;
+                card.localPosition = new Vector3(0f, 0f, 0f);
+                card.localScale = new Vector3(1f, 1f, 1f);
+                if (card.GetComponent<UIPanel>() != null)
                 {
-                    UnityEngine.Object.Destroy(transform2.GetComponent<UIPanel>());
+                    UnityEngine.Object.Destroy(card.GetComponent<UIPanel>());
                 }
-                UIButtonMessage uIButtonMessage2 = transform2.GetComponent<UIButtonMessage>();
-                uIButtonMessage2.target = base.gameObject;
-                uIButtonMessage2.functionName = "ScrollCardClicked";
-                transform2.name = string.Empty + j;
-                GameObject gameObject6 = Utility.FindGameObject(transform2.gameObject, "SpriteIcon");
-                UISprite component2 = gameObject6.GetComponent<UISprite>();
-                component2.spriteName = UserData.Instance.invenItemHead[j].spriteName;
-                component2.MakePixelPerfect();
-                GameObject go3 = Utility.FindGameObject(transform2.gameObject, "SprInitial");
-                GameObject go4 = Utility.FindGameObject(transform2.gameObject, "SprOutline");
+                UIButtonMessage buttonMessage = card.GetComponent<UIButtonMessage>();
+                buttonMessage.target = base.gameObject;
+                buttonMessage.functionName = "ScrollCardClicked";
+                card.name = string.Empty + j;
+                GameObject spriteIcon = Utility.FindGameObject(card.gameObject, "SpriteIcon");
+                UISprite sprite = spriteIcon.GetComponent<UISprite>();
+                sprite.spriteName = UserData.Instance.invenItemHead[j].spriteName;
+                sprite.MakePixelPerfect();
+                GameObject sprInitial = Utility.FindGameObject(card.gameObject, "SprInitial");
+                GameObject sprOutline = Utility.FindGameObject(card.gameObject, "SprOutline");
                 if (UserData.Instance.invenItemHead[j].itemRare == HeroItemRare.Normal)
                 {
-                    go3.SetActive(false);
-                    component2 = go4.GetComponent<UISprite>();
-                    component2.spriteName = "ui_shop_item_iconbox_nomal";
-                    component2.MakePixelPerfect();
+                    sprInitial.SetActive(false);
+                    sprite = sprOutline.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_nomal";
+                    sprite.MakePixelPerfect();
                 }
                 else if (UserData.Instance.invenItemHead[j].itemRare == HeroItemRare.Magic)
                 {
-                    component2 = go3.GetComponent<UISprite>();
-                    component2.spriteName = "ui_shop_item_iconbox_magicicon";
-                    component2.MakePixelPerfect();
-                    component2 = go4.GetComponent<UISprite>();
-                    component2.spriteName = "ui_shop_item_iconbox_magic";
-                    component2.MakePixelPerfect();
+                    sprite = sprInitial.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_magicicon";
+                    sprite.MakePixelPerfect();
+                    sprite = sprOutline.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_magic";
+                    sprite.MakePixelPerfect();
                 }
                 else
                 {
-                    component2 = go3.GetComponent<UISprite>();
-                    component2.spriteName = "ui_shop_item_iconbox_rareicon";
-                    component2.MakePixelPerfect();
-                    component2 = go4.GetComponent<UISprite>();
-                    component2.spriteName = "ui_shop_item_iconbox_rare";
-                    component2.MakePixelPerfect();
+                    sprite = sprInitial.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_rareicon";
+                    sprite.MakePixelPerfect();
+                    sprite = sprOutline.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_rare";
+                    sprite.MakePixelPerfect();
                 }
-                GameObject gameObject7 = Utility.FindGameObject(transform2.gameObject, "LblItemLv");
+                GameObject lblItemLv = Utility.FindGameObject(card.gameObject, "LblItemLv");
                 if (UserData.Instance.invenItemHead[j].itemLevel == 0)
                 {
-                    gameObject7.SetActive(false);
+                    lblItemLv.SetActive(false);
                 }
                 else
                 {
-                    gameObject7.GetComponent<UISysFontLabel>().Text = "+" + UserData.Instance.invenItemHead[j].itemLevel;
-                    gameObject7.GetComponent<UISysFontLabel>().MakePixelPerfect();
+                    lblItemLv.GetComponent<UISysFontLabel>().Text = "+" + UserData.Instance.invenItemHead[j].itemLevel;
+                    lblItemLv.GetComponent<UISysFontLabel>().MakePixelPerfect();
                 }
-                this.itemCardList.Add(transform2);
+                this.itemCardList.Add(card);
             }
         }
         this.rootScrollGrid.transform.localPosition = new Vector3(this.rootScrollGrid.transform.localPosition.x, this.rootScrollGrid.transform.localPosition.y, -1f);
@@ -799,86 +799,86 @@ public class ShopMenuItemManager : MonoBehaviour
             this.SetSaleTag();
         }
         this.ClearItemCardList();
-        GameObject gameObject = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Shop/ShopMenuItemScroll"), Vector3.zero, Quaternion.identity) as GameObject;
-        this.panelScroll = gameObject.transform;
+        GameObject itemScroll = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Shop/ShopMenuItemScroll"), Vector3.zero, Quaternion.identity) as GameObject;
+        this.panelScroll = itemScroll.transform;
         this.panelScroll.parent = base.gameObject.transform;
         this.panelScroll.localPosition = new Vector3(0f, 0f, -5f);
         this.panelScroll.localScale = new Vector3(1f, 1f, 1f);
         this.rootScrollGrid = Utility.FindGameObject(this.panelScroll.gameObject, "UIGrid");
-        HeroItemClass x;
+        HeroItemClass itemClass;
         if (stab == ShopMenuItemManager.SubTab.Robe)
         {
-            x = HeroItemClass.Robe;
+            itemClass = HeroItemClass.Robe;
         }
         else if (stab == ShopMenuItemManager.SubTab.Tunic)
         {
-            x = HeroItemClass.Tunic;
+            itemClass = HeroItemClass.Tunic;
         }
         else
         {
-            x = HeroItemClass.Armor;
+            itemClass = HeroItemClass.Armor;
         }
         if (this.selectedTabMenu == ShopMenuItemManager.BottomTab.BottomTabShop)
         {
             for (int i = 0; i < Xmls.Instance.armors.Count; i++)
             {
-                if (Xmls.Instance.armors[i].itemClass == x)
+                if (Xmls.Instance.armors[i].itemClass == itemClass)
                 {
-                    GameObject gameObject2 = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
-                    Transform transform = gameObject2.transform;
-                    transform.parent = this.rootScrollGrid.transform;
-                    transform.localPosition = new Vector3(0f, 0f, 0f);
-                    transform.localScale = new Vector3(1f, 1f, 1f);
-                    if (transform.GetComponent<UIPanel>() != null)
+                    GameObject itemIcon = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
+                    Transform card = itemIcon.transform;
+                    card.parent = this.rootScrollGrid.transform;
+                    card.localPosition = new Vector3(0f, 0f, 0f);
+                    card.localScale = new Vector3(1f, 1f, 1f);
+                    if (card.GetComponent<UIPanel>() != null)
                     {
-                        UnityEngine.Object.Destroy(transform.GetComponent<UIPanel>());
+                        UnityEngine.Object.Destroy(card.GetComponent<UIPanel>());
                     }
-                    UIButtonMessage uIButtonMessage = transform.GetComponent<UIButtonMessage>();
-                    uIButtonMessage.target = base.gameObject;
-                    uIButtonMessage.functionName = "ScrollCardClicked";
-                    transform.name = string.Empty + i;
-                    GameObject gameObject3 = Utility.FindGameObject(transform.gameObject, "SpriteIcon");
-                    UISprite component = gameObject3.GetComponent<UISprite>();
-                    component.spriteName = Xmls.Instance.armors[i].spriteName;
-                    component.MakePixelPerfect();
-                    GameObject go = Utility.FindGameObject(transform.gameObject, "SprInitial");
-                    GameObject go2 = Utility.FindGameObject(transform.gameObject, "SprOutline");
+                    UIButtonMessage buttonMessage = card.GetComponent<UIButtonMessage>();
+                    buttonMessage.target = base.gameObject;
+                    buttonMessage.functionName = "ScrollCardClicked";
+                    card.name = string.Empty + i;
+                    GameObject spriteIcon = Utility.FindGameObject(card.gameObject, "SpriteIcon");
+                    UISprite sprite = spriteIcon.GetComponent<UISprite>();
+                    sprite.spriteName = Xmls.Instance.armors[i].spriteName;
+                    sprite.MakePixelPerfect();
+                    GameObject sprInitial = Utility.FindGameObject(card.gameObject, "SprInitial");
+                    GameObject sprOutline = Utility.FindGameObject(card.gameObject, "SprOutline");
                     if (Xmls.Instance.armors[i].itemRare == HeroItemRare.Normal)
                     {
-                        go.SetActive(false);
-                        component = go2.GetComponent<UISprite>();
-                        component.spriteName = "ui_shop_item_iconbox_nomal";
-                        component.MakePixelPerfect();
+                        sprInitial.SetActive(false);
+                        sprite = sprOutline.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_nomal";
+                        sprite.MakePixelPerfect();
                     }
                     else if (Xmls.Instance.armors[i].itemRare == HeroItemRare.Magic)
                     {
-                        component = go.GetComponent<UISprite>();
-                        component.spriteName = "ui_shop_item_iconbox_magicicon";
-                        component.MakePixelPerfect();
-                        component = go2.GetComponent<UISprite>();
-                        component.spriteName = "ui_shop_item_iconbox_magic";
-                        component.MakePixelPerfect();
+                        sprite = sprInitial.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_magicicon";
+                        sprite.MakePixelPerfect();
+                        sprite = sprOutline.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_magic";
+                        sprite.MakePixelPerfect();
                     }
                     else
                     {
-                        component = go.GetComponent<UISprite>();
-                        component.spriteName = "ui_shop_item_iconbox_rareicon";
-                        component.MakePixelPerfect();
-                        component = go2.GetComponent<UISprite>();
-                        component.spriteName = "ui_shop_item_iconbox_rare";
-                        component.MakePixelPerfect();
+                        sprite = sprInitial.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_rareicon";
+                        sprite.MakePixelPerfect();
+                        sprite = sprOutline.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_rare";
+                        sprite.MakePixelPerfect();
                     }
-                    GameObject gameObject4 = Utility.FindGameObject(transform.gameObject, "LblItemLv");
+                    GameObject lblItemLv = Utility.FindGameObject(card.gameObject, "LblItemLv");
                     if (Xmls.Instance.armors[i].itemLevel == 0)
                     {
-                        gameObject4.SetActive(false);
+                        lblItemLv.SetActive(false);
                     }
                     else
                     {
-                        gameObject4.GetComponent<UISysFontLabel>().Text = "+" + Xmls.Instance.armors[i].itemLevel;
-                        gameObject4.GetComponent<UISysFontLabel>().MakePixelPerfect();
+                        lblItemLv.GetComponent<UISysFontLabel>().Text = "+" + Xmls.Instance.armors[i].itemLevel;
+                        lblItemLv.GetComponent<UISysFontLabel>().MakePixelPerfect();
                     }
-                    this.itemCardList.Add(transform);
+                    this.itemCardList.Add(card);
                 }
             }
         }
@@ -886,63 +886,63 @@ public class ShopMenuItemManager : MonoBehaviour
         {
             for (int j = 0; j < UserData.Instance.invenItemArmor.Count; j++)
             {
-                if (UserData.Instance.invenItemArmor[j].itemClass == x)
+                if (UserData.Instance.invenItemArmor[j].itemClass == itemClass)
                 {
-                    GameObject gameObject5 = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
-                    Transform transform2 = gameObject5.transform;
-                    transform2.parent = this.rootScrollGrid.transform;
-                    transform2.localPosition = new Vector3(0f, 0f, 0f);
-                    transform2.localScale = new Vector3(1f, 1f, 1f);
-                    if (transform2.GetComponent<UIPanel>() != null)
+                    GameObject itemIcon = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
+                    Transform card = itemIcon.transform;
+                    card.parent = this.rootScrollGrid.transform;
+                    card.localPosition = new Vector3(0f, 0f, 0f);
+                    card.localScale = new Vector3(1f, 1f, 1f);
+                    if (card.GetComponent<UIPanel>() != null)
                     {
-                        UnityEngine.Object.Destroy(transform2.GetComponent<UIPanel>());
+                        UnityEngine.Object.Destroy(card.GetComponent<UIPanel>());
                     }
-                    UIButtonMessage uIButtonMessage2 = transform2.GetComponent<UIButtonMessage>();
-                    uIButtonMessage2.target = base.gameObject;
-                    uIButtonMessage2.functionName = "ScrollCardClicked";
-                    transform2.name = string.Empty + j;
-                    GameObject gameObject6 = Utility.FindGameObject(transform2.gameObject, "SpriteIcon");
-                    UISprite component2 = gameObject6.GetComponent<UISprite>();
-                    component2.spriteName = UserData.Instance.invenItemArmor[j].spriteName;
-                    component2.MakePixelPerfect();
-                    GameObject go3 = Utility.FindGameObject(transform2.gameObject, "SprInitial");
-                    GameObject go4 = Utility.FindGameObject(transform2.gameObject, "SprOutline");
+                    UIButtonMessage buttonMessage = card.GetComponent<UIButtonMessage>();
+                    buttonMessage.target = base.gameObject;
+                    buttonMessage.functionName = "ScrollCardClicked";
+                    card.name = string.Empty + j;
+                    GameObject spriteIcon = Utility.FindGameObject(card.gameObject, "SpriteIcon");
+                    UISprite sprite = spriteIcon.GetComponent<UISprite>();
+                    sprite.spriteName = UserData.Instance.invenItemArmor[j].spriteName;
+                    sprite.MakePixelPerfect();
+                    GameObject sprInitial = Utility.FindGameObject(card.gameObject, "SprInitial");
+                    GameObject sprOutline = Utility.FindGameObject(card.gameObject, "SprOutline");
                     if (UserData.Instance.invenItemArmor[j].itemRare == HeroItemRare.Normal)
                     {
-                        go3.SetActive(false);
-                        component2 = go4.GetComponent<UISprite>();
-                        component2.spriteName = "ui_shop_item_iconbox_nomal";
-                        component2.MakePixelPerfect();
+                        sprInitial.SetActive(false);
+                        sprite = sprOutline.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_nomal";
+                        sprite.MakePixelPerfect();
                     }
                     else if (UserData.Instance.invenItemArmor[j].itemRare == HeroItemRare.Magic)
                     {
-                        component2 = go3.GetComponent<UISprite>();
-                        component2.spriteName = "ui_shop_item_iconbox_magicicon";
-                        component2.MakePixelPerfect();
-                        component2 = go4.GetComponent<UISprite>();
-                        component2.spriteName = "ui_shop_item_iconbox_magic";
-                        component2.MakePixelPerfect();
+                        sprite = sprInitial.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_magicicon";
+                        sprite.MakePixelPerfect();
+                        sprite = sprOutline.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_magic";
+                        sprite.MakePixelPerfect();
                     }
                     else
                     {
-                        component2 = go3.GetComponent<UISprite>();
-                        component2.spriteName = "ui_shop_item_iconbox_rareicon";
-                        component2.MakePixelPerfect();
-                        component2 = go4.GetComponent<UISprite>();
-                        component2.spriteName = "ui_shop_item_iconbox_rare";
-                        component2.MakePixelPerfect();
+                        sprite = sprInitial.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_rareicon";
+                        sprite.MakePixelPerfect();
+                        sprite = sprOutline.GetComponent<UISprite>();
+                        sprite.spriteName = "ui_shop_item_iconbox_rare";
+                        sprite.MakePixelPerfect();
                     }
-                    GameObject gameObject7 = Utility.FindGameObject(transform2.gameObject, "LblItemLv");
+                    GameObject lblItemLv = Utility.FindGameObject(card.gameObject, "LblItemLv");
                     if (UserData.Instance.invenItemArmor[j].itemLevel == 0)
                     {
-                        gameObject7.SetActive(false);
+                        lblItemLv.SetActive(false);
                     }
                     else
                     {
-                        gameObject7.GetComponent<UISysFontLabel>().Text = "+" + UserData.Instance.invenItemArmor[j].itemLevel;
-                        gameObject7.GetComponent<UISysFontLabel>().MakePixelPerfect();
+                        lblItemLv.GetComponent<UISysFontLabel>().Text = "+" + UserData.Instance.invenItemArmor[j].itemLevel;
+                        lblItemLv.GetComponent<UISysFontLabel>().MakePixelPerfect();
                     }
-                    this.itemCardList.Add(transform2);
+                    this.itemCardList.Add(card);
                 }
             }
         }
@@ -964,8 +964,8 @@ public class ShopMenuItemManager : MonoBehaviour
         }
         this.mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
         this.ClearItemCardList();
-        GameObject gameObject = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Shop/ShopMenuItemScroll"), Vector3.zero, Quaternion.identity) as GameObject;
-        this.panelScroll = gameObject.transform;
+        GameObject itemScroll = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Shop/ShopMenuItemScroll"), Vector3.zero, Quaternion.identity) as GameObject;
+        this.panelScroll = itemScroll.transform;
         this.panelScroll.parent = base.gameObject.transform;
         this.panelScroll.localPosition = new Vector3(0f, 0f, -5f);
         this.panelScroll.localScale = new Vector3(1f, 1f, 1f);
@@ -974,122 +974,122 @@ public class ShopMenuItemManager : MonoBehaviour
         {
             for (int i = 0; i < Xmls.Instance.accessorys.Count; i++)
             {
-                GameObject gameObject2 = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
-                Transform transform = gameObject2.transform;
-                transform.parent = this.rootScrollGrid.transform;
-                transform.localPosition = new Vector3(0f, 0f, 0f);
-                transform.localScale = new Vector3(1f, 1f, 1f);
-                if (transform.GetComponent<UIPanel>() != null)
+                GameObject itemIcon = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
+                Transform card = itemIcon.transform;
+                card.parent = this.rootScrollGrid.transform;
+                card.localPosition = new Vector3(0f, 0f, 0f);
+                card.localScale = new Vector3(1f, 1f, 1f);
+                if (card.GetComponent<UIPanel>() != null)
                 {
-                    UnityEngine.Object.Destroy(transform.GetComponent<UIPanel>());
+                    UnityEngine.Object.Destroy(card.GetComponent<UIPanel>());
                 }
-                UIButtonMessage uIButtonMessage = transform.GetComponent<UIButtonMessage>();
-                uIButtonMessage.target = base.gameObject;
-                uIButtonMessage.functionName = "ScrollCardClicked";
-                transform.name = string.Empty + i;
-                GameObject gameObject3 = Utility.FindGameObject(transform.gameObject, "SpriteIcon");
-                UISprite component = gameObject3.GetComponent<UISprite>();
-                component.spriteName = Xmls.Instance.accessorys[i].spriteName;
-                component.MakePixelPerfect();
-                GameObject go = Utility.FindGameObject(transform.gameObject, "SprInitial");
-                GameObject go2 = Utility.FindGameObject(transform.gameObject, "SprOutline");
+                UIButtonMessage buttonMessage = card.GetComponent<UIButtonMessage>();
+                buttonMessage.target = base.gameObject;
+                buttonMessage.functionName = "ScrollCardClicked";
+                card.name = string.Empty + i;
+                GameObject spriteIcon = Utility.FindGameObject(card.gameObject, "SpriteIcon");
+                UISprite sprite = spriteIcon.GetComponent<UISprite>();
+                sprite.spriteName = Xmls.Instance.accessorys[i].spriteName;
+                sprite.MakePixelPerfect();
+                GameObject sprInitial = Utility.FindGameObject(card.gameObject, "SprInitial");
+                GameObject sprOutline = Utility.FindGameObject(card.gameObject, "SprOutline");
                 if (Xmls.Instance.accessorys[i].itemRare == HeroItemRare.Normal)
                 {
-                    go.SetActive(false);
-                    component = go2.GetComponent<UISprite>();
-                    component.spriteName = "ui_shop_item_iconbox_nomal";
-                    component.MakePixelPerfect();
+                    sprInitial.SetActive(false);
+                    sprite = sprOutline.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_nomal";
+                    sprite.MakePixelPerfect();
                 }
                 else if (Xmls.Instance.accessorys[i].itemRare == HeroItemRare.Magic)
                 {
-                    component = go.GetComponent<UISprite>();
-                    component.spriteName = "ui_shop_item_iconbox_magicicon";
-                    component.MakePixelPerfect();
-                    component = go2.GetComponent<UISprite>();
-                    component.spriteName = "ui_shop_item_iconbox_magic";
-                    component.MakePixelPerfect();
+                    sprite = sprInitial.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_magicicon";
+                    sprite.MakePixelPerfect();
+                    sprite = sprOutline.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_magic";
+                    sprite.MakePixelPerfect();
                 }
                 else
                 {
-                    component = go.GetComponent<UISprite>();
-                    component.spriteName = "ui_shop_item_iconbox_rareicon";
-                    component.MakePixelPerfect();
-                    component = go2.GetComponent<UISprite>();
-                    component.spriteName = "ui_shop_item_iconbox_rare";
-                    component.MakePixelPerfect();
+                    sprite = sprInitial.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_rareicon";
+                    sprite.MakePixelPerfect();
+                    sprite = sprOutline.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_rare";
+                    sprite.MakePixelPerfect();
                 }
-                GameObject gameObject4 = Utility.FindGameObject(transform.gameObject, "LblItemLv");
+                GameObject lblItemLv = Utility.FindGameObject(card.gameObject, "LblItemLv");
                 if (Xmls.Instance.accessorys[i].itemLevel == 0)
                 {
-                    gameObject4.SetActive(false);
+                    lblItemLv.SetActive(false);
                 }
                 else
                 {
-                    gameObject4.GetComponent<UISysFontLabel>().Text = "+" + Xmls.Instance.accessorys[i].itemLevel;
-                    gameObject4.GetComponent<UISysFontLabel>().MakePixelPerfect();
+                    lblItemLv.GetComponent<UISysFontLabel>().Text = "+" + Xmls.Instance.accessorys[i].itemLevel;
+                    lblItemLv.GetComponent<UISysFontLabel>().MakePixelPerfect();
                 }
-                this.itemCardList.Add(transform);
+                this.itemCardList.Add(card);
             }
         }
         else if (this.selectedTabMenu == ShopMenuItemManager.BottomTab.BottomTabInventory)
         {
             for (int j = 0; j < UserData.Instance.invenItemAccessory.Count; j++)
             {
-                GameObject gameObject5 = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
-                Transform transform2 = gameObject5.transform;
-                transform2.transform.parent = this.rootScrollGrid.transform;
-                transform2.localPosition = new Vector3(0f, 0f, 0f);
-                transform2.localScale = new Vector3(1f, 1f, 1f);
-                if (transform2.GetComponent<UIPanel>() != null)
+                GameObject itemIcon = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Item/ItemIcon"), Vector3.zero, Quaternion.identity) as GameObject;
+                Transform card = itemIcon.transform;
+                card.transform.parent = this.rootScrollGrid.transform;
+                card.localPosition = new Vector3(0f, 0f, 0f);
+                card.localScale = new Vector3(1f, 1f, 1f);
+                if (card.GetComponent<UIPanel>() != null)
                 {
-                    UnityEngine.Object.Destroy(transform2.GetComponent<UIPanel>());
+                    UnityEngine.Object.Destroy(card.GetComponent<UIPanel>());
                 }
-                UIButtonMessage uIButtonMessage2 = transform2.GetComponent<UIButtonMessage>();
-                uIButtonMessage2.target = base.gameObject;
-                uIButtonMessage2.functionName = "ScrollCardClicked";
-                transform2.name = string.Empty + j;
-                GameObject gameObject6 = Utility.FindGameObject(transform2.gameObject, "SpriteIcon");
-                UISprite component2 = gameObject6.GetComponent<UISprite>();
-                component2.spriteName = UserData.Instance.invenItemAccessory[j].spriteName;
-                component2.MakePixelPerfect();
-                GameObject go3 = Utility.FindGameObject(transform2.gameObject, "SprInitial");
-                GameObject go4 = Utility.FindGameObject(transform2.gameObject, "SprOutline");
+                UIButtonMessage buttonMessage = card.GetComponent<UIButtonMessage>();
+                buttonMessage.target = base.gameObject;
+                buttonMessage.functionName = "ScrollCardClicked";
+                card.name = string.Empty + j;
+                GameObject spriteIcon = Utility.FindGameObject(card.gameObject, "SpriteIcon");
+                UISprite sprite = spriteIcon.GetComponent<UISprite>();
+                sprite.spriteName = UserData.Instance.invenItemAccessory[j].spriteName;
+                sprite.MakePixelPerfect();
+                GameObject sprInitial = Utility.FindGameObject(card.gameObject, "SprInitial");
+                GameObject sprOutline = Utility.FindGameObject(card.gameObject, "SprOutline");
                 if (UserData.Instance.invenItemAccessory[j].itemRare == HeroItemRare.Normal)
                 {
-                    go3.SetActive(false);
-                    component2 = go4.GetComponent<UISprite>();
-                    component2.spriteName = "ui_shop_item_iconbox_nomal";
-                    component2.MakePixelPerfect();
+                    sprInitial.SetActive(false);
+                    sprite = sprOutline.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_nomal";
+                    sprite.MakePixelPerfect();
                 }
                 else if (UserData.Instance.invenItemAccessory[j].itemRare == HeroItemRare.Magic)
                 {
-                    component2 = go3.GetComponent<UISprite>();
-                    component2.spriteName = "ui_shop_item_iconbox_magicicon";
-                    component2.MakePixelPerfect();
-                    component2 = go4.GetComponent<UISprite>();
-                    component2.spriteName = "ui_shop_item_iconbox_magic";
-                    component2.MakePixelPerfect();
+                    sprite = sprInitial.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_magicicon";
+                    sprite.MakePixelPerfect();
+                    sprite = sprOutline.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_magic";
+                    sprite.MakePixelPerfect();
                 }
                 else
                 {
-                    component2 = go3.GetComponent<UISprite>();
-                    component2.spriteName = "ui_shop_item_iconbox_rareicon";
-                    component2.MakePixelPerfect();
-                    component2 = go4.GetComponent<UISprite>();
-                    component2.spriteName = "ui_shop_item_iconbox_rare";
-                    component2.MakePixelPerfect();
+                    sprite = sprInitial.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_rareicon";
+                    sprite.MakePixelPerfect();
+                    sprite = sprOutline.GetComponent<UISprite>();
+                    sprite.spriteName = "ui_shop_item_iconbox_rare";
+                    sprite.MakePixelPerfect();
                 }
-                GameObject gameObject7 = Utility.FindGameObject(transform2.gameObject, "LblItemLv");
+                GameObject lblItemLv = Utility.FindGameObject(card.gameObject, "LblItemLv");
                 if (UserData.Instance.invenItemAccessory[j].itemLevel == 0)
                 {
-                    gameObject7.SetActive(false);
+                    lblItemLv.SetActive(false);
                 }
                 else
                 {
-                    gameObject7.GetComponent<UISysFontLabel>().Text = "+" + UserData.Instance.invenItemAccessory[j].itemLevel;
-                    gameObject7.GetComponent<UISysFontLabel>().MakePixelPerfect();
+                    lblItemLv.GetComponent<UISysFontLabel>().Text = "+" + UserData.Instance.invenItemAccessory[j].itemLevel;
+                    lblItemLv.GetComponent<UISysFontLabel>().MakePixelPerfect();
                 }
-                this.itemCardList.Add(transform2);
+                this.itemCardList.Add(card);
             }
         }
         this.rootScrollGrid.transform.localPosition = new Vector3(this.rootScrollGrid.transform.localPosition.x, this.rootScrollGrid.transform.localPosition.y, -1f);
@@ -1355,7 +1355,7 @@ public class ShopMenuItemManager : MonoBehaviour
         // The card's GameObject name holds the index into the source list, either the catalogue or
         // the inventory, that the grid was built from. Parsing it back is how a click finds its
         // item. Renaming cards to anything that is not an integer would make int.Parse throw here.
-        int num = int.Parse(sender.name);
+        int cardIndex = int.Parse(sender.name);
         this.mapUIMgr.PlaySound(MapSound.EFT_016_BUTTON);
         // In single-inventory mode a click selects an item for the caller instead of opening buy
         // or sell. The selection is stored on UserData and the shop closes.
@@ -1363,20 +1363,20 @@ public class ShopMenuItemManager : MonoBehaviour
         {
             // The index is kept for the buy or sell confirmation, which reads the item again by
             // this index from the list of the current tab.
-            this.selectedCardIndex = num;
-            GameObject gameObject = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Map/MainItemInfo")) as GameObject;
-            gameObject.name = "MainItemInfo";
+            this.selectedCardIndex = cardIndex;
+            GameObject itemInfo = UnityEngine.Object.Instantiate(Utility.GetTownPrefab("Map/MainItemInfo")) as GameObject;
+            itemInfo.name = "MainItemInfo";
             if (this.selectedTabMenu == ShopMenuItemManager.BottomTab.BottomTabShop)
             {
                 // The same info popup serves both modes. The bottom tab decides whether it offers
                 // buy or sell.
-                gameObject.GetComponent<MainItemInfo>().SetBuyActive();
+                itemInfo.GetComponent<MainItemInfo>().SetBuyActive();
             }
             else
             {
-                gameObject.GetComponent<MainItemInfo>().SetSellActive();
+                itemInfo.GetComponent<MainItemInfo>().SetSellActive();
             }
-            gameObject.GetComponent<MainItemInfo>().SetSelectIndex(this.selectedCardIndex);
+            itemInfo.GetComponent<MainItemInfo>().SetSelectIndex(this.selectedCardIndex);
             int itemPrice = 0;
             if (this.selectedTabMenu == ShopMenuItemManager.BottomTab.BottomTabShop)
             {
@@ -1384,128 +1384,128 @@ public class ShopMenuItemManager : MonoBehaviour
                 {
                     // The popup's price omits the sale discount. The discount is applied only when
                     // the purchase is confirmed.
-                    itemPrice = Xmls.Instance.weapons[num].price * ((int)(Xmls.Instance.weapons[num].itemRare + 1));
-                    gameObject.GetComponent<MainItemInfo>().SetItemIcon(Xmls.Instance.weapons[num]);
-                    gameObject.GetComponent<MainItemInfo>().SetItemLevel(Xmls.Instance.weapons[num].limitLevel);
-                    gameObject.GetComponent<MainItemInfo>().SetItemName(Xmls.Instance.GetItemName(Xmls.Instance.weapons[num]));
-                    gameObject.GetComponent<MainItemInfo>().SetItemClass(Xmls.Instance.weapons[num].itemClass);
-                    gameObject.GetComponent<MainItemInfo>().SetItemPrice(itemPrice);
-                    gameObject.GetComponent<MainItemInfo>().SetItemStat(Xmls.Instance.weapons[num]);
-                    gameObject.GetComponent<MainItemInfo>().SetItemExplain(Xmls.Instance.GetItemText(Xmls.Instance.weapons[num]));
+                    itemPrice = Xmls.Instance.weapons[cardIndex].price * ((int)(Xmls.Instance.weapons[cardIndex].itemRare + 1));
+                    itemInfo.GetComponent<MainItemInfo>().SetItemIcon(Xmls.Instance.weapons[cardIndex]);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemLevel(Xmls.Instance.weapons[cardIndex].limitLevel);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemName(Xmls.Instance.GetItemName(Xmls.Instance.weapons[cardIndex]));
+                    itemInfo.GetComponent<MainItemInfo>().SetItemClass(Xmls.Instance.weapons[cardIndex].itemClass);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemPrice(itemPrice);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemStat(Xmls.Instance.weapons[cardIndex]);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemExplain(Xmls.Instance.GetItemText(Xmls.Instance.weapons[cardIndex]));
                 }
                 else if (this.selectedMainTab == ShopMenuItemManager.MainTab.Head)
                 {
-                    itemPrice = Xmls.Instance.heads[num].price * ((int)(Xmls.Instance.heads[num].itemRare + 1));
-                    gameObject.GetComponent<MainItemInfo>().SetItemIcon(Xmls.Instance.heads[num]);
-                    gameObject.GetComponent<MainItemInfo>().SetItemLevel(Xmls.Instance.heads[num].limitLevel);
-                    gameObject.GetComponent<MainItemInfo>().SetItemName(Xmls.Instance.GetItemName(Xmls.Instance.heads[num]));
-                    gameObject.GetComponent<MainItemInfo>().SetItemClass(Xmls.Instance.heads[num].itemClass);
-                    gameObject.GetComponent<MainItemInfo>().SetItemPrice(itemPrice);
-                    gameObject.GetComponent<MainItemInfo>().SetItemStat(Xmls.Instance.heads[num]);
-                    gameObject.GetComponent<MainItemInfo>().SetItemExplain(Xmls.Instance.GetItemText(Xmls.Instance.heads[num]));
+                    itemPrice = Xmls.Instance.heads[cardIndex].price * ((int)(Xmls.Instance.heads[cardIndex].itemRare + 1));
+                    itemInfo.GetComponent<MainItemInfo>().SetItemIcon(Xmls.Instance.heads[cardIndex]);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemLevel(Xmls.Instance.heads[cardIndex].limitLevel);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemName(Xmls.Instance.GetItemName(Xmls.Instance.heads[cardIndex]));
+                    itemInfo.GetComponent<MainItemInfo>().SetItemClass(Xmls.Instance.heads[cardIndex].itemClass);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemPrice(itemPrice);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemStat(Xmls.Instance.heads[cardIndex]);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemExplain(Xmls.Instance.GetItemText(Xmls.Instance.heads[cardIndex]));
                 }
                 else if (this.selectedMainTab == ShopMenuItemManager.MainTab.Armor)
                 {
-                    itemPrice = Xmls.Instance.armors[num].price * ((int)(Xmls.Instance.armors[num].itemRare + 1));
-                    gameObject.GetComponent<MainItemInfo>().SetItemIcon(Xmls.Instance.armors[num]);
-                    gameObject.GetComponent<MainItemInfo>().SetItemLevel(Xmls.Instance.armors[num].limitLevel);
-                    gameObject.GetComponent<MainItemInfo>().SetItemName(Xmls.Instance.GetItemName(Xmls.Instance.armors[num]));
-                    gameObject.GetComponent<MainItemInfo>().SetItemClass(Xmls.Instance.armors[num].itemClass);
-                    gameObject.GetComponent<MainItemInfo>().SetItemPrice(itemPrice);
-                    gameObject.GetComponent<MainItemInfo>().SetItemStat(Xmls.Instance.armors[num]);
-                    gameObject.GetComponent<MainItemInfo>().SetItemExplain(Xmls.Instance.GetItemText(Xmls.Instance.armors[num]));
+                    itemPrice = Xmls.Instance.armors[cardIndex].price * ((int)(Xmls.Instance.armors[cardIndex].itemRare + 1));
+                    itemInfo.GetComponent<MainItemInfo>().SetItemIcon(Xmls.Instance.armors[cardIndex]);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemLevel(Xmls.Instance.armors[cardIndex].limitLevel);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemName(Xmls.Instance.GetItemName(Xmls.Instance.armors[cardIndex]));
+                    itemInfo.GetComponent<MainItemInfo>().SetItemClass(Xmls.Instance.armors[cardIndex].itemClass);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemPrice(itemPrice);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemStat(Xmls.Instance.armors[cardIndex]);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemExplain(Xmls.Instance.GetItemText(Xmls.Instance.armors[cardIndex]));
                 }
                 else if (this.selectedMainTab == ShopMenuItemManager.MainTab.Accessory)
                 {
-                    itemPrice = Xmls.Instance.accessorys[num].price * ((int)(Xmls.Instance.accessorys[num].itemRare + 1));
-                    gameObject.GetComponent<MainItemInfo>().SetItemIcon(Xmls.Instance.accessorys[num]);
-                    gameObject.GetComponent<MainItemInfo>().SetItemLevel(Xmls.Instance.accessorys[num].limitLevel);
-                    gameObject.GetComponent<MainItemInfo>().SetItemName(Xmls.Instance.GetItemName(Xmls.Instance.accessorys[num]));
-                    gameObject.GetComponent<MainItemInfo>().SetItemClass(Xmls.Instance.accessorys[num].itemClass);
-                    gameObject.GetComponent<MainItemInfo>().SetItemPrice(itemPrice);
-                    gameObject.GetComponent<MainItemInfo>().SetItemStat(Xmls.Instance.accessorys[num]);
-                    gameObject.GetComponent<MainItemInfo>().SetItemExplain(Xmls.Instance.GetItemText(Xmls.Instance.accessorys[num]));
+                    itemPrice = Xmls.Instance.accessorys[cardIndex].price * ((int)(Xmls.Instance.accessorys[cardIndex].itemRare + 1));
+                    itemInfo.GetComponent<MainItemInfo>().SetItemIcon(Xmls.Instance.accessorys[cardIndex]);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemLevel(Xmls.Instance.accessorys[cardIndex].limitLevel);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemName(Xmls.Instance.GetItemName(Xmls.Instance.accessorys[cardIndex]));
+                    itemInfo.GetComponent<MainItemInfo>().SetItemClass(Xmls.Instance.accessorys[cardIndex].itemClass);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemPrice(itemPrice);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemStat(Xmls.Instance.accessorys[cardIndex]);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemExplain(Xmls.Instance.GetItemText(Xmls.Instance.accessorys[cardIndex]));
                 }
             }
             else if (this.selectedTabMenu == ShopMenuItemManager.BottomTab.BottomTabInventory)
             {
                 if (this.selectedMainTab == ShopMenuItemManager.MainTab.Weapon)
                 {
-                    itemPrice = UserData.Instance.invenItemWeapon[num].price * ((int)(UserData.Instance.invenItemWeapon[num].itemRare + 1));
-                    gameObject.GetComponent<MainItemInfo>().SetItemIcon(UserData.Instance.invenItemWeapon[num]);
-                    gameObject.GetComponent<MainItemInfo>().SetItemLevel(UserData.Instance.invenItemWeapon[num].limitLevel);
-                    gameObject.GetComponent<MainItemInfo>().SetItemName(Xmls.Instance.GetItemName(UserData.Instance.invenItemWeapon[num]));
-                    gameObject.GetComponent<MainItemInfo>().SetItemClass(UserData.Instance.invenItemWeapon[num].itemClass);
+                    itemPrice = UserData.Instance.invenItemWeapon[cardIndex].price * ((int)(UserData.Instance.invenItemWeapon[cardIndex].itemRare + 1));
+                    itemInfo.GetComponent<MainItemInfo>().SetItemIcon(UserData.Instance.invenItemWeapon[cardIndex]);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemLevel(UserData.Instance.invenItemWeapon[cardIndex].limitLevel);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemName(Xmls.Instance.GetItemName(UserData.Instance.invenItemWeapon[cardIndex]));
+                    itemInfo.GetComponent<MainItemInfo>().SetItemClass(UserData.Instance.invenItemWeapon[cardIndex].itemClass);
                     // Selling shows a tenth of the rarity-scaled price, with integer division
                     // dropping the remainder. Example: price 250 with multiplier 3 gives 750, so
                     // the sale pays 75. A scaled price below 10 sells for 0.
-                    gameObject.GetComponent<MainItemInfo>().SetItemPrice(itemPrice / 10);
-                    gameObject.GetComponent<MainItemInfo>().SetItemStat(UserData.Instance.invenItemWeapon[num]);
-                    gameObject.GetComponent<MainItemInfo>().SetItemExplain(Xmls.Instance.GetItemText(UserData.Instance.invenItemWeapon[num]));
+                    itemInfo.GetComponent<MainItemInfo>().SetItemPrice(itemPrice / 10);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemStat(UserData.Instance.invenItemWeapon[cardIndex]);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemExplain(Xmls.Instance.GetItemText(UserData.Instance.invenItemWeapon[cardIndex]));
                 }
                 else if (this.selectedMainTab == ShopMenuItemManager.MainTab.Head)
                 {
-                    itemPrice = UserData.Instance.invenItemHead[num].price * ((int)(UserData.Instance.invenItemHead[num].itemRare + 1));
-                    gameObject.GetComponent<MainItemInfo>().SetItemIcon(UserData.Instance.invenItemHead[num]);
-                    gameObject.GetComponent<MainItemInfo>().SetItemLevel(UserData.Instance.invenItemHead[num].limitLevel);
-                    gameObject.GetComponent<MainItemInfo>().SetItemName(Xmls.Instance.GetItemName(UserData.Instance.invenItemHead[num]));
-                    gameObject.GetComponent<MainItemInfo>().SetItemClass(UserData.Instance.invenItemHead[num].itemClass);
-                    gameObject.GetComponent<MainItemInfo>().SetItemPrice(itemPrice / 10);
-                    gameObject.GetComponent<MainItemInfo>().SetItemStat(UserData.Instance.invenItemHead[num]);
-                    gameObject.GetComponent<MainItemInfo>().SetItemExplain(Xmls.Instance.GetItemText(UserData.Instance.invenItemHead[num]));
+                    itemPrice = UserData.Instance.invenItemHead[cardIndex].price * ((int)(UserData.Instance.invenItemHead[cardIndex].itemRare + 1));
+                    itemInfo.GetComponent<MainItemInfo>().SetItemIcon(UserData.Instance.invenItemHead[cardIndex]);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemLevel(UserData.Instance.invenItemHead[cardIndex].limitLevel);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemName(Xmls.Instance.GetItemName(UserData.Instance.invenItemHead[cardIndex]));
+                    itemInfo.GetComponent<MainItemInfo>().SetItemClass(UserData.Instance.invenItemHead[cardIndex].itemClass);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemPrice(itemPrice / 10);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemStat(UserData.Instance.invenItemHead[cardIndex]);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemExplain(Xmls.Instance.GetItemText(UserData.Instance.invenItemHead[cardIndex]));
                 }
                 else if (this.selectedMainTab == ShopMenuItemManager.MainTab.Armor)
                 {
-                    itemPrice = UserData.Instance.invenItemArmor[num].price * ((int)(UserData.Instance.invenItemArmor[num].itemRare + 1));
-                    gameObject.GetComponent<MainItemInfo>().SetItemIcon(UserData.Instance.invenItemArmor[num]);
-                    gameObject.GetComponent<MainItemInfo>().SetItemLevel(UserData.Instance.invenItemArmor[num].limitLevel);
-                    gameObject.GetComponent<MainItemInfo>().SetItemName(Xmls.Instance.GetItemName(UserData.Instance.invenItemArmor[num]));
-                    gameObject.GetComponent<MainItemInfo>().SetItemClass(UserData.Instance.invenItemArmor[num].itemClass);
-                    gameObject.GetComponent<MainItemInfo>().SetItemPrice(itemPrice / 10);
-                    gameObject.GetComponent<MainItemInfo>().SetItemStat(UserData.Instance.invenItemArmor[num]);
-                    gameObject.GetComponent<MainItemInfo>().SetItemExplain(Xmls.Instance.GetItemText(UserData.Instance.invenItemArmor[num]));
+                    itemPrice = UserData.Instance.invenItemArmor[cardIndex].price * ((int)(UserData.Instance.invenItemArmor[cardIndex].itemRare + 1));
+                    itemInfo.GetComponent<MainItemInfo>().SetItemIcon(UserData.Instance.invenItemArmor[cardIndex]);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemLevel(UserData.Instance.invenItemArmor[cardIndex].limitLevel);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemName(Xmls.Instance.GetItemName(UserData.Instance.invenItemArmor[cardIndex]));
+                    itemInfo.GetComponent<MainItemInfo>().SetItemClass(UserData.Instance.invenItemArmor[cardIndex].itemClass);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemPrice(itemPrice / 10);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemStat(UserData.Instance.invenItemArmor[cardIndex]);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemExplain(Xmls.Instance.GetItemText(UserData.Instance.invenItemArmor[cardIndex]));
                 }
                 else if (this.selectedMainTab == ShopMenuItemManager.MainTab.Accessory)
                 {
-                    itemPrice = UserData.Instance.invenItemAccessory[num].price * ((int)(UserData.Instance.invenItemAccessory[num].itemRare + 1));
-                    gameObject.GetComponent<MainItemInfo>().SetItemIcon(UserData.Instance.invenItemAccessory[num]);
-                    gameObject.GetComponent<MainItemInfo>().SetItemLevel(UserData.Instance.invenItemAccessory[num].limitLevel);
-                    gameObject.GetComponent<MainItemInfo>().SetItemName(Xmls.Instance.GetItemName(UserData.Instance.invenItemAccessory[num]));
-                    gameObject.GetComponent<MainItemInfo>().SetItemClass(UserData.Instance.invenItemAccessory[num].itemClass);
-                    gameObject.GetComponent<MainItemInfo>().SetItemPrice(itemPrice / 10);
-                    gameObject.GetComponent<MainItemInfo>().SetItemStat(UserData.Instance.invenItemAccessory[num]);
-                    gameObject.GetComponent<MainItemInfo>().SetItemExplain(Xmls.Instance.GetItemText(UserData.Instance.invenItemAccessory[num]));
+                    itemPrice = UserData.Instance.invenItemAccessory[cardIndex].price * ((int)(UserData.Instance.invenItemAccessory[cardIndex].itemRare + 1));
+                    itemInfo.GetComponent<MainItemInfo>().SetItemIcon(UserData.Instance.invenItemAccessory[cardIndex]);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemLevel(UserData.Instance.invenItemAccessory[cardIndex].limitLevel);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemName(Xmls.Instance.GetItemName(UserData.Instance.invenItemAccessory[cardIndex]));
+                    itemInfo.GetComponent<MainItemInfo>().SetItemClass(UserData.Instance.invenItemAccessory[cardIndex].itemClass);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemPrice(itemPrice / 10);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemStat(UserData.Instance.invenItemAccessory[cardIndex]);
+                    itemInfo.GetComponent<MainItemInfo>().SetItemExplain(Xmls.Instance.GetItemText(UserData.Instance.invenItemAccessory[cardIndex]));
                 }
             }
         }
         else
         {
-            UserData.Instance.selectedSingleItemIndex = num;
+            UserData.Instance.selectedSingleItemIndex = cardIndex;
             if (this.selectedMainTab == ShopMenuItemManager.MainTab.Weapon)
             {
                 // The tab number stored is 0 for weapon, 1 for head, 2 for armour and 3 for
                 // accessory, matching MainTab's order.
                 UserData.Instance.selectedSingleItemTab = 0;
-                UserData.Instance.selectedSingleItem = UserData.Instance.invenItemWeapon[num];
+                UserData.Instance.selectedSingleItem = UserData.Instance.invenItemWeapon[cardIndex];
             }
             else if (this.selectedMainTab == ShopMenuItemManager.MainTab.Head)
             {
                 UserData.Instance.selectedSingleItemTab = 1;
-                UserData.Instance.selectedSingleItem = UserData.Instance.invenItemHead[num];
+                UserData.Instance.selectedSingleItem = UserData.Instance.invenItemHead[cardIndex];
             }
             else if (this.selectedMainTab == ShopMenuItemManager.MainTab.Armor)
             {
                 UserData.Instance.selectedSingleItemTab = 2;
-                UserData.Instance.selectedSingleItem = UserData.Instance.invenItemArmor[num];
+                UserData.Instance.selectedSingleItem = UserData.Instance.invenItemArmor[cardIndex];
             }
             else if (this.selectedMainTab == ShopMenuItemManager.MainTab.Accessory)
             {
                 UserData.Instance.selectedSingleItemTab = 3;
-                UserData.Instance.selectedSingleItem = UserData.Instance.invenItemAccessory[num];
+                UserData.Instance.selectedSingleItem = UserData.Instance.invenItemAccessory[cardIndex];
             }
             // Closing goes through ShopMenuManager so the whole menu shuts, not just this panel.
-            GameObject gameObject2 = GameObject.Find("ShopMenu");
-            gameObject2.GetComponent<ShopMenuManager>().CloseClicked();
+            GameObject shopMenu = GameObject.Find("ShopMenu");
+            shopMenu.GetComponent<ShopMenuManager>().CloseClicked();
         }
     }
 
@@ -1548,19 +1548,19 @@ public class ShopMenuItemManager : MonoBehaviour
     /// </summary>
     public void OpenAlertPopFreeMsg(string block_ment)
     {
-        string[] array = block_ment.Split(new char[]
+        string[] lines = block_ment.Split(new char[]
         {
             '^'
         });
         // The shared builder is emptied before reuse, because it persists across calls.
         this.sb.Remove(0, this.sb.Length);
         string text = string.Empty;
-        if (array.Length > 0)
+        if (lines.Length > 0)
         {
-            text = array[0].ToString();
-            for (int i = 0; i < array.Length - 1; i++)
+            text = lines[0].ToString();
+            for (int i = 0; i < lines.Length - 1; i++)
             {
-                text = text + "\n" + array[i + 1].ToString();
+                text = text + "\n" + lines[i + 1].ToString();
             }
             this.sb.Append(text);
         }
@@ -1588,7 +1588,7 @@ public class ShopMenuItemManager : MonoBehaviour
             if (sender.tag == "0")
             {
                 this.isChange = true;
-                int num = 0;
+                int itemPrice = 0;
                 if (this.selectedMainTab == ShopMenuItemManager.MainTab.Weapon)
                 {
                     // The base cost is the catalogue price times the rarity's integer value plus
@@ -1596,7 +1596,7 @@ public class ShopMenuItemManager : MonoBehaviour
                     // so on. selectedCardIndex is the index into the full catalogue list, not the
                     // position in the filtered grid, because each card's name was set to that list
                     // index when the grid was built.
-                    num = Xmls.Instance.weapons[this.selectedCardIndex].price * ((int)(Xmls.Instance.weapons[this.selectedCardIndex].itemRare + 1));
+                    itemPrice = Xmls.Instance.weapons[this.selectedCardIndex].price * ((int)(Xmls.Instance.weapons[this.selectedCardIndex].itemRare + 1));
                     if (UserData.Instance.rateShopSale > 0 && UserData.Instance.rateShopSale <= 100)
                     {
                         // The discount is taken in integer arithmetic: multiplying before dividing
@@ -1604,15 +1604,15 @@ public class ShopMenuItemManager : MonoBehaviour
                         // buyer pays the rounded-up side. Example: price 1000 and rate 15 gives
                         // 1000 - 15000/100 = 850; price 999 and rate 15 gives 999 - 14985/100 =
                         // 999 - 149 = 850.
-                        num -= num * UserData.Instance.rateShopSale / 100;
+                        itemPrice -= itemPrice * UserData.Instance.rateShopSale / 100;
                     }
                     // changeGold accumulates the net gold movement for this shop visit. It goes
                     // negative for spending and is later sent with the shop-close log.
-                    this.changeGold -= num;
+                    this.changeGold -= itemPrice;
                     // buyItemEa and sellItemEa count confirmed trades during this visit. They are
                     // only reported in the shop-close description text.
                     this.buyItemEa++;
-                    UserData.Instance.UserGoldChange(-num);
+                    UserData.Instance.UserGoldChange(-itemPrice);
                     // The item is added to the inventory and the inventory is sorted right after.
                     // Any inventory indices taken before this call may no longer point at the same
                     // item.
@@ -1647,28 +1647,28 @@ public class ShopMenuItemManager : MonoBehaviour
                 }
                 else if (this.selectedMainTab == ShopMenuItemManager.MainTab.Head)
                 {
-                    num = Xmls.Instance.heads[this.selectedCardIndex].price * ((int)(Xmls.Instance.heads[this.selectedCardIndex].itemRare + 1));
+                    itemPrice = Xmls.Instance.heads[this.selectedCardIndex].price * ((int)(Xmls.Instance.heads[this.selectedCardIndex].itemRare + 1));
                     if (UserData.Instance.rateShopSale > 0 && UserData.Instance.rateShopSale <= 100)
                     {
-                        num -= num * UserData.Instance.rateShopSale / 100;
+                        itemPrice -= itemPrice * UserData.Instance.rateShopSale / 100;
                     }
-                    this.changeGold -= num;
+                    this.changeGold -= itemPrice;
                     this.buyItemEa++;
-                    UserData.Instance.UserGoldChange(-num);
+                    UserData.Instance.UserGoldChange(-itemPrice);
                     UserData.Instance.UserAddItemHeadToInven(Xmls.Instance.heads[this.selectedCardIndex], true);
                     UserData.Instance.UserInvenHeadSort();
                     UserData.Instance.UserSendMyAchivement(100, 1);
                 }
                 else if (this.selectedMainTab == ShopMenuItemManager.MainTab.Armor)
                 {
-                    num = Xmls.Instance.armors[this.selectedCardIndex].price * ((int)(Xmls.Instance.armors[this.selectedCardIndex].itemRare + 1));
+                    itemPrice = Xmls.Instance.armors[this.selectedCardIndex].price * ((int)(Xmls.Instance.armors[this.selectedCardIndex].itemRare + 1));
                     if (UserData.Instance.rateShopSale > 0 && UserData.Instance.rateShopSale <= 100)
                     {
-                        num -= num * UserData.Instance.rateShopSale / 100;
+                        itemPrice -= itemPrice * UserData.Instance.rateShopSale / 100;
                     }
-                    this.changeGold -= num;
+                    this.changeGold -= itemPrice;
                     this.buyItemEa++;
-                    UserData.Instance.UserGoldChange(-num);
+                    UserData.Instance.UserGoldChange(-itemPrice);
                     UserData.Instance.UserAddItemArmorToInven(Xmls.Instance.armors[this.selectedCardIndex], true);
                     UserData.Instance.UserInvenArmorSort();
                     // Purchase achievements are sent per armour class.
@@ -1687,14 +1687,14 @@ public class ShopMenuItemManager : MonoBehaviour
                 }
                 else if (this.selectedMainTab == ShopMenuItemManager.MainTab.Accessory)
                 {
-                    num = Xmls.Instance.accessorys[this.selectedCardIndex].price * ((int)(Xmls.Instance.accessorys[this.selectedCardIndex].itemRare + 1));
+                    itemPrice = Xmls.Instance.accessorys[this.selectedCardIndex].price * ((int)(Xmls.Instance.accessorys[this.selectedCardIndex].itemRare + 1));
                     if (UserData.Instance.rateShopSale > 0 && UserData.Instance.rateShopSale <= 100)
                     {
-                        num -= num * UserData.Instance.rateShopSale / 100;
+                        itemPrice -= itemPrice * UserData.Instance.rateShopSale / 100;
                     }
-                    this.changeGold -= num;
+                    this.changeGold -= itemPrice;
                     this.buyItemEa++;
-                    UserData.Instance.UserGoldChange(-num);
+                    UserData.Instance.UserGoldChange(-itemPrice);
                     UserData.Instance.UserAddItemAccessoryToInven(Xmls.Instance.accessorys[this.selectedCardIndex], true);
                     UserData.Instance.UserInvenAccessorySort();
                     UserData.Instance.UserSendMyAchivement(102, 1);
@@ -1708,16 +1708,16 @@ public class ShopMenuItemManager : MonoBehaviour
             if (sender.tag == "0")
             {
                 this.isChange = true;
-                int num2 = 0;
+                int itemPrice = 0;
                 if (this.selectedMainTab == ShopMenuItemManager.MainTab.Weapon)
                 {
-                    num2 = UserData.Instance.invenItemWeapon[this.selectedCardIndex].price * ((int)(UserData.Instance.invenItemWeapon[this.selectedCardIndex].itemRare + 1));
+                    itemPrice = UserData.Instance.invenItemWeapon[this.selectedCardIndex].price * ((int)(UserData.Instance.invenItemWeapon[this.selectedCardIndex].itemRare + 1));
                     // Sale proceeds match the figure shown in the item popup: a tenth of price
                     // times (rarity + 1), truncated. The same value is added to changeGold and to
                     // the user's gold so the shop-close log totals agree.
-                    this.changeGold += num2 / 10;
+                    this.changeGold += itemPrice / 10;
                     this.sellItemEa++;
-                    UserData.Instance.UserGoldChange(num2 / 10);
+                    UserData.Instance.UserGoldChange(itemPrice / 10);
                     // The entry is removed by index before the list is rebuilt. The refresh that
                     // follows renames every card to the new inventory indices, so
                     // selectedCardIndex is only valid up to this point.
@@ -1728,10 +1728,10 @@ public class ShopMenuItemManager : MonoBehaviour
                 }
                 else if (this.selectedMainTab == ShopMenuItemManager.MainTab.Head)
                 {
-                    num2 = UserData.Instance.invenItemHead[this.selectedCardIndex].price * ((int)(UserData.Instance.invenItemHead[this.selectedCardIndex].itemRare + 1));
-                    this.changeGold += num2 / 10;
+                    itemPrice = UserData.Instance.invenItemHead[this.selectedCardIndex].price * ((int)(UserData.Instance.invenItemHead[this.selectedCardIndex].itemRare + 1));
+                    this.changeGold += itemPrice / 10;
                     this.sellItemEa++;
-                    UserData.Instance.UserGoldChange(num2 / 10);
+                    UserData.Instance.UserGoldChange(itemPrice / 10);
                     UserData.Instance.UserRemoveItemHeadFromInven(this.selectedCardIndex);
                     // Head has no subtabs, so reopening the category is the refresh. It also plays
                     // the button sound and re-applies the sale tag.
@@ -1739,10 +1739,10 @@ public class ShopMenuItemManager : MonoBehaviour
                 }
                 else if (this.selectedMainTab == ShopMenuItemManager.MainTab.Armor)
                 {
-                    num2 = UserData.Instance.invenItemArmor[this.selectedCardIndex].price * ((int)(UserData.Instance.invenItemArmor[this.selectedCardIndex].itemRare + 1));
-                    this.changeGold += num2 / 10;
+                    itemPrice = UserData.Instance.invenItemArmor[this.selectedCardIndex].price * ((int)(UserData.Instance.invenItemArmor[this.selectedCardIndex].itemRare + 1));
+                    this.changeGold += itemPrice / 10;
                     this.sellItemEa++;
-                    UserData.Instance.UserGoldChange(num2 / 10);
+                    UserData.Instance.UserGoldChange(itemPrice / 10);
                     UserData.Instance.UserRemoveItemArmorFromInven(this.selectedCardIndex);
                     // This passes true for the same reason as the weapon branch: the subtab is
                     // unchanged, so only a forced refresh rebuilds the grid.
@@ -1750,10 +1750,10 @@ public class ShopMenuItemManager : MonoBehaviour
                 }
                 else if (this.selectedMainTab == ShopMenuItemManager.MainTab.Accessory)
                 {
-                    num2 = UserData.Instance.invenItemAccessory[this.selectedCardIndex].price * ((int)(UserData.Instance.invenItemAccessory[this.selectedCardIndex].itemRare + 1));
-                    this.changeGold += num2 / 10;
+                    itemPrice = UserData.Instance.invenItemAccessory[this.selectedCardIndex].price * ((int)(UserData.Instance.invenItemAccessory[this.selectedCardIndex].itemRare + 1));
+                    this.changeGold += itemPrice / 10;
                     this.sellItemEa++;
-                    UserData.Instance.UserGoldChange(num2 / 10);
+                    UserData.Instance.UserGoldChange(itemPrice / 10);
                     UserData.Instance.UserRemoveItemAccessoryFromInven(this.selectedCardIndex);
                     // Accessory has no subtabs, so reopening the category rebuilds the grid after
                     // the removal.
