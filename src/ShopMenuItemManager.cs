@@ -1557,10 +1557,10 @@ public class ShopMenuItemManager : MonoBehaviour
         string text = string.Empty;
         if (lines.Length > 0)
         {
-            text = lines[0].ToString();
+            text = lines[0];
             for (int i = 0; i < lines.Length - 1; i++)
             {
-                text = text + "\n" + lines[i + 1].ToString();
+                text = text + "\n" + lines[i + 1];
             }
             this.sb.Append(text);
         }
