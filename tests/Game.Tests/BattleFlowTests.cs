@@ -1,4 +1,4 @@
-// The battle's flow around the fighting (B13-B25): potion, battle star shop, options and giving up,
+// The battle's flow around the fighting: potion, battle star shop, options and giving up,
 // death and continue, the victory sequence, results and rewards, quest items, the battle tutorial,
 // network-error pop-ups, a raid's result in the defender's log, and the dungeon menu's rules.
 using System.Reflection;

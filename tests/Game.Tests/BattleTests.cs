@@ -1,4 +1,4 @@
-// The battle's jobs B1-B12 through the battle scene (AOH_Battle) as the Player builds it, with the scene objects
+// The battle's jobs through the battle scene (AOH_Battle) as the Player builds it, with the scene objects
 // and prefab art its scripts look up (TestGame.BattleScene): stage set-up and the GAME_* steps, the cutscenes,
 // hero control, attacks and damage, enemy waves, soldiers, areas, traps, boxes, buffs and the hero tag.
 using System.Linq;

@@ -1,5 +1,5 @@
 // The platform pieces the game joins: the star shop's cash purchase through InAppSampleScript and the billing
-// stand-in (S8), and the sign-in hub's guest and member login as TitleMenu and HubManager keep it (S4, T33),
+// stand-in, and the sign-in hub's guest and member login as TitleMenu and HubManager keep it,
 // against the game server stand-in and the records it keeps.
 using System;
 using System.Collections;

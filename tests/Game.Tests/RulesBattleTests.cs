@@ -1,5 +1,5 @@
-// Rules of the battle the jobs rest on (kills and drops, star items, continue, results: grade and exp), with the
-// slips of the first commit they caught. The results panel's art comes from BattleFlowTests.AccountArt.
+// Rules of the battle the jobs rest on (kills and drops, star items, continue, results: grade and exp).
+// The results panel's art comes from BattleFlowTests.AccountArt.
 using System.Linq;
 using System.Reflection;
 using UnityEngine;

@@ -1,5 +1,4 @@
-// Rules of combat the battle jobs rest on (passives carried by the playing hero, buffs' effect on damage), with the
-// slips of the first commit they caught.
+// Rules of combat the battle jobs rest on (passives carried by the playing hero, buffs' effect on damage).
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Rules of the town map itself (T2, T5): where a finger on the HUD keeps the map still, through the town scene
+// Rules of the town map itself: where a finger on the HUD keeps the map still, through the town scene
 // (TestGame.LoadTown) and the map's gesture handlers.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Rules of the town's unit/item menus and the battle menus (T13-T20, T23, T30, B22-B25): branches and refusals
+// Rules of the town's unit/item menus and the battle menus: branches and refusals
 // through the handlers a tap reaches, and the balances the cost and reward logs (CMD028) send.
 using UnityEngine;
 using Xunit;

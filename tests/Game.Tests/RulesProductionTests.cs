@@ -1,4 +1,4 @@
-// Rules of production skills and quests (T9, T10, T22): the skill bar the product pop-up shows and the harvest
+// Rules of production skills and quests: the skill bar the product pop-up shows and the harvest
 // that fills it, and the first quest handed out with its goals already met, through the town scene (TestGame.LoadTown).
 using System;
 using System.IO;

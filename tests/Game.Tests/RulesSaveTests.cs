@@ -1,4 +1,4 @@
-// S6 save and restore rules: what SaveManager writes UserData reads back field for field (heroes,
+// Save and restore rules: what SaveManager writes UserData reads back field for field (heroes,
 // gear, town keys, the two message lists).
 using System;
 using System.Collections.Generic;
@@ -91,7 +91,7 @@ public class RulesSaveTests
 		Assert.True(Assert.Single(ud.btlMessages).isApply);
 	}
 
-	// S4: CMD019's messages (count, then six fields each) go to the battle log (type 5) or the inbox,
+	// At login, CMD019's messages (count, then six fields each) go to the battle log (type 5) or the inbox,
 	// are saved, and the chain goes on through CMD021 and CMD034 to the loading scene.
 	[Fact]
 	public void TheLoginMessagesAreSortedIntoTheirListsSavedAndTheChainReachesTheLoadingScene()

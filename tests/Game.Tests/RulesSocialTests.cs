@@ -1,4 +1,4 @@
-// Rules of the town's social jobs (T27-T28) that the job tests don't reach, through the town scene
+// Rules of the town's social jobs that the job tests don't reach, through the town scene
 // (TestGame.LoadTown) and the friends menu's own handlers.
 using System;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Rules of the town's building jobs (T4, T8-T12, T18) that the job tests don't reach: the shop's refusals, what an
+// Rules of the town's building jobs that the job tests don't reach: the shop's refusals, what an
 // upgraded building changes, work clips, land bought with stars and a training hall's info, through the town
 // scene (TestGame.LoadTown) and its buttons.
 using System;

@@ -1,4 +1,4 @@
-// Rules of the town's unit, item, training and quest jobs (T13-T24) and their refusals, each through the
+// Rules of the town's unit, item, training and quest jobs and their refusals, each through the
 // handler a tap reaches (or the method the menu calls), in the town the Player's scene table builds.
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// The login chain (S4) through NetworkManager and HttpInstance against the game server stand-in, started
+// The login chain through NetworkManager and HttpInstance against the game server stand-in, started
 // in-process on a free loopback port.
 using System;
 using System.IO;

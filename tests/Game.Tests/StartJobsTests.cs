@@ -1,6 +1,6 @@
-// Start and platform jobs: the boot's notice check and hub start (S1), the bundle download (S2), the loading
-// scene (S5), the local backups restored when the server copy is not valid (S6), the story intro's skip (S7),
-// the town's ad and offer-wall modules (S9) and the cheat panel (S10). Scenes are built from the Player's
+// Start and platform jobs: the boot's notice check and hub start, the bundle download, the loading
+// scene, the local backups restored when the server copy is not valid, the story intro's skip,
+// the town's ad and offer-wall modules and the cheat panel. Scenes are built from the Player's
 // scene table, with the children the scripts look up added before Awake, as the scene's art would hold them.
 using System;
 using System.Collections.Generic;
@@ -72,7 +72,7 @@ public class StartJobsTests : IDisposable
 		foreach (string n in new[] { "LblPopup", "LblPopup_eng", "LblPopup_jpn", "LblPopup_chn_gan", "LblPopup_chn_bun" }) Child(p, n);
 	}
 
-	// ---- S1 boot
+	// ---- boot
 
 	// The intro's logo panel and its three popups, under the FH_Intro object.
 	public static void IntroArt(GameObject root)
@@ -123,7 +123,7 @@ public class StartJobsTests : IDisposable
 		Assert.Equal(1.5f, AppGlobals.periodEvents[rates].rateVal);
 	}
 
-	// ---- S2 resource download
+	// ---- resource download
 
 	static void CdnArt(GameObject root)
 	{
@@ -176,7 +176,7 @@ public class StartJobsTests : IDisposable
 		Assert.False(CdnPanel("PanelPopupSelect").activeSelf);
 	}
 
-	// ---- S5 loading scene
+	// ---- loading scene
 
 	static void MapSwapArt(GameObject root)
 	{
@@ -227,7 +227,7 @@ public class StartJobsTests : IDisposable
 		Assert.Null(Xmls.Instance.prologs);
 	}
 
-	// ---- S6 save and restore
+	// ---- save and restore
 
 	[Fact]
 	public void AGuestWhoseServerCopyIsNotValidGetsTheLocalBackupsBack()
@@ -271,7 +271,7 @@ public class StartJobsTests : IDisposable
 		Assert.True(AppGlobals.isOpenedNotices);
 	}
 
-	// ---- S7 story intro
+	// ---- story intro
 
 	[Fact]
 	public void SkippingTheStoryIntroGoesStraightToTown()
@@ -289,7 +289,7 @@ public class StartJobsTests : IDisposable
 		Assert.Equal(new[] { "GameBuild" }, scenes);
 	}
 
-	// ---- S9 ads and offer wall
+	// ---- ads and offer wall
 
 	static string Message(MonoBehaviour module)
 	{
@@ -316,7 +316,7 @@ public class StartJobsTests : IDisposable
 		Assert.Equal(stars + 12, ud.getUserStar());
 	}
 
-	// ---- S10 cheat panel
+	// ---- cheat panel
 
 	[Fact]
 	public void TheCheatPanelRaisesLevelAndMoneyTogglesSCardsAndItsResetGoesToTheTitle()

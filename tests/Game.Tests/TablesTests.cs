@@ -1,4 +1,4 @@
-// Game data (S3): Xmls loads every table from Resources/Xml as the game starts it (StartXmls, then
+// Game data: Xmls loads every table from Resources/Xml as the game starts it (StartXmls, then
 // its Start on the next frame), for the default language and for English (no _eng files: the
 // unsuffixed file is read), the string helpers find their texts, and a new player gets the five
 // starter soldiers.

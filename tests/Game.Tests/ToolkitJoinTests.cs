@@ -1,5 +1,5 @@
-// The game's code where it rests on the toolkits: a tapped NGUI button (S7 story intro) and tk2d animation events
-// driving a battle character (B4).
+// The game's code where it rests on the toolkits: a tapped NGUI button (the story intro's) and tk2d animation events
+// driving a battle character.
 using System;
 using System.IO;
 using UnityEngine;

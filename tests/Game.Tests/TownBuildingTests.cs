@@ -1,4 +1,4 @@
-// The town's building jobs (T1-T12) through MapManager, MapUIManager and BuildingData: the town scene
+// The town's building jobs through MapManager, MapUIManager and BuildingData: the town scene
 // "GameBuild" from the Player's table, dressed with the objects and the art the scripts look up.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The town's social and system jobs (T25-T35): mailbox, messages, friends, visits, star shop, pop-ups,
+// The town's social and system jobs: mailbox, messages, friends, visits, star shop, pop-ups,
 // options, hub account, tutorial and the back key, against the game server stand-in. The menus are
 // built as their prefabs hold them (names the scripts look up); other players are made on the server.
 using System;
@@ -117,7 +117,7 @@ public class TownSocialTests : IDisposable
 		return panel.GetComponent<PopupAlertManager>()?.msgId ?? panel.GetComponent<PopupSelectManager>().msgId;
 	}
 
-	// ---- T25 mailbox
+	// ---- mailbox
 
 	const string MessageMenuTree = @"MenuPanel
  LblStar
@@ -201,7 +201,7 @@ BtnReply";
 		Assert.Equal(MsgId.MsgClipItemMsgRecieved, Shown("PopupAlert(Clone)"));
 	}
 
-	// ---- T26 send a message or an item
+	// ---- send a message or an item
 
 	const string MessageTree = @"BgPanel
 MessagePopPanel
@@ -250,7 +250,7 @@ MessagePopPanel
 		Assert.True(inbox[11].Split('^').Length > 3);           // the item travels in the message
 	}
 
-	// ---- T27 friends list, search and random
+	// ---- friends list, search and random
 
 	const string SocialTree = @"BaseTopPanel
  BtnClose
@@ -354,7 +354,7 @@ LblScore";
 		Assert.Equal(MsgId.MsgNotUsePotion, Shown("PopupAlert(Clone)"));
 	}
 
-	// ---- T28 friend profile: add, delete
+	// ---- friend profile: add, delete
 
 	MainFriendInfo OpenProfile(NetData.UserData user, bool isFriend)
 	{
@@ -396,7 +396,7 @@ LblScore";
 		Assert.Equal("0", Post("CMD015", code, code, "0"));
 	}
 
-	// ---- T29 visiting a friend's town and going home
+	// ---- visiting a friend's town and going home
 
 	[Fact]
 	public void VisitSavesMyTownLoadsTheFriendsAndHomeBringsMineBack()
@@ -483,7 +483,7 @@ LblScore";
 		Assert.Equal(1, ud.friendUsers[0].cureCount);
 	}
 
-	// ---- T30 star shop: stars for gold
+	// ---- star shop: stars for gold
 
 	const string StarShopTree = @"ContentPanel
 MenuPanel
@@ -547,7 +547,7 @@ BackRoot
 		Assert.Equal(NetworkManager.ACT_ID_STARSHOP_COST + "|10|-5|5", TestGame.LastCostLog());   // the stars it cost
 	}
 
-	// ---- T32 options: push (CMD027), logout (CMD001), sound, language, reset
+	// ---- options: push (CMD027), logout (CMD001), sound, language, reset
 
 	const string OptionTree = @"BattleOptionPanel
  BtnClose
@@ -649,7 +649,7 @@ MainOptionPanel
 		finally { Utility.SetLanguage(saved); }
 	}
 
-	// ---- T31 timed pop-ups: the daily login reward, the server's notices (CMD047)
+	// ---- timed pop-ups: the daily login reward, the server's notices (CMD047)
 
 	[Fact]
 	public void TheDailyPopGivesThatDaysRewardAndNoticesComeFromTheServer()
@@ -678,7 +678,7 @@ MainOptionPanel
 		Assert.Contains(ud.simpleNotices, n => n.msg == notice);
 	}
 
-	// ---- T33 a guest joins the hub from the town: CMD041, hub bind, CMD024, reload
+	// ---- a guest joins the hub from the town: CMD041, hub bind, CMD024, reload
 
 	[Fact]
 	public void AGuestJoiningTheHubInTownBecomesAMemberOnTheServer()
@@ -718,7 +718,7 @@ MainOptionPanel
 		void Answer(string text) { json = text; }
 	}
 
-	// ---- T34 town tutorial: the last one completes the tutorial and saves (CMD004)
+	// ---- town tutorial: the last one completes the tutorial and saves (CMD004)
 
 	const string TutorialTree = @"CommonPanel:BoxCollider
  SprCursor:TweenPosition
@@ -756,7 +756,7 @@ Type2Panel:BoxCollider
 		Assert.Equal("3", Post("CMD002", "0", ud.userName).Split('|')[2]);
 	}
 
-	// ---- T35 network-error retry, back key, quit
+	// ---- network-error retry, back key, quit
 
 	// Points the game at a loopback port where nobody answers.
 	static void NoServer()
@@ -856,7 +856,7 @@ Type2Panel:BoxCollider
 		}
 	}
 
-	// ---- T29 support and steal in a friend's full town; T31 the pop-up timer; T35 the back key
+	// ---- support and steal in a friend's full town; the pop-up timer; the back key
 
 	[Fact]
 	public void SupportAndStealInAFriendsTownPayMeAndTellTheFriend()

@@ -1,4 +1,4 @@
-// The town's unit, shop and reward jobs (T13-T24) through the menus' own handlers: the button handler a
+// The town's unit, shop and reward jobs through the menus' own handlers: the button handler a
 // tap reaches, the select pop-up it opens and the OK tap on it, and the server's answer to the save it sends.
 // The art is not here: a menu gets the children its tested path looks up (TestGame.Art), or the fields it
 // would have found set; the town's root objects are made as the scene has them.
@@ -18,7 +18,7 @@ public class TownUnitTests
 		MapManager.commandCenterBuilt = false;
 	}
 
-	// The town scene's roots the menus look up; their own Update stays off (the town itself is T1's).
+	// The town scene's roots the menus look up; their own Update stays off (the town itself is tested in TownBuildingTests).
 	static MapUIManager Town()
 	{
 		new GameObject("MapSound").AddComponent<MapSound>();
