@@ -91,7 +91,7 @@ public class PlatformTests : IDisposable
 	}
 
 	// The OK button of the "buy with cash?" (or "buy with stars?") popup.
-	static void ConfirmCashPurchase(StarShopMenu shop, MsgId msgId = MsgId.MsgStarShopBuyCash)
+	static void ConfirmPurchase(StarShopMenu shop, MsgId msgId = MsgId.MsgStarShopBuyCash)
 	{
 		GameObject popup = new GameObject("PopupSelect(Clone)");
 		GameObject panel = Child(Child(Child(popup, "Anchor"), "Offset"), "PopupPanel");
@@ -107,7 +107,7 @@ public class PlatformTests : IDisposable
 		StarShopMenu shop = OpenStarShopWithCashCard();
 		int stars = UserData.Instance.getUserStar(), bought = Bought("10");
 
-		ConfirmCashPurchase(shop);
+		ConfirmPurchase(shop);
 		TestGame.RunUntil(() => false, 60);
 
 		Assert.Equal(stars, UserData.Instance.getUserStar());
@@ -122,7 +122,7 @@ public class PlatformTests : IDisposable
 		StarShopMenu shop = OpenStarShopWithCashCard();
 		int stars = UserData.Instance.getUserStar(), bought = Bought("10");
 
-		ConfirmCashPurchase(shop);                              // paid → CMD101 → CMD102 → stars
+		ConfirmPurchase(shop);                                  // paid → CMD101 → CMD102 → stars
 		RunUntil(() => UserData.Instance.getUserStar() != stars);
 
 		Assert.Equal(stars + 15, UserData.Instance.getUserStar());
@@ -137,14 +137,14 @@ public class PlatformTests : IDisposable
 		StarShopMenu shop = OpenStarShopWithCashCard();
 		UserData.Instance.tutorialCompleted = true;              // purchases go through the server's cost log
 		int stars = UserData.Instance.getUserStar();
-		ConfirmCashPurchase(shop);                              // paid: 15 stars
+		ConfirmPurchase(shop);                                  // paid: 15 stars
 		RunUntil(() => UserData.Instance.getUserStar() == stars + 15 && !NetworkManager.CheckNet());
 
 		XmlData.XmlStarShop gold = new XmlData.XmlStarShop();
 		gold.no = 1; gold.name = "Gold"; gold.category = "gold"; gold.priceType = "star"; gold.price = 5; gold.itemQuantity = 100;
 		shop.itemList.Add(gold);
 		typeof(StarShopMenu).GetField("selectedCardIndex", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(shop, 1);
-		ConfirmCashPurchase(shop, MsgId.MsgStarShopBuyStar);    // CMD028 → SetStarShopBuyGold → CMD102
+		ConfirmPurchase(shop, MsgId.MsgStarShopBuyStar);        // CMD028 → SetStarShopBuyGold → CMD102
 		RunUntil(() => UserData.Instance.getUserStar() != stars + 15 && !NetworkManager.CheckNet());
 
 		Assert.Equal(stars + 10, UserData.Instance.getUserStar());
