@@ -16,7 +16,7 @@ public class AniAutoDestroyer : MonoBehaviour
         animatedSprite.Play("Ani");
         // The completion callback is set after Play, so a clip that finishes at once would not
         // trigger it.
-        animatedSprite.animationCompleteDelegate = (tk2dAnimatedSprite.AnimationCompleteDelegate)AnimationCompleteDelegate;
+        animatedSprite.animationCompleteDelegate = AnimationCompleteDelegate;
     }
 
     private void Update()

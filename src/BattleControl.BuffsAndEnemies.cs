@@ -54,7 +54,7 @@ public partial class BattleControl : MonoBehaviour
 								// the hp actually lost after the clamp. The label height comes
 								// from the BoxCollider on the "Character" child, so that child and
 								// collider must exist.
-								CreateFlowObject(CodeDefine.FLOW_NUM_DAMAGE, (int)val, ((GameObject)arrCharacters[i]), ((Collider)charSpr.GetComponent<BoxCollider>()).bounds.size.y, false);
+								CreateFlowObject(CodeDefine.FLOW_NUM_DAMAGE, (int)val, ((GameObject)arrCharacters[i]), charSpr.GetComponent<BoxCollider>().bounds.size.y, false);
 
                                 // Only the sword field buff adds the extra slash effect and sound
                                 // per unit hit.
@@ -289,11 +289,11 @@ public partial class BattleControl : MonoBehaviour
 		if(Xmls.Instance.buffEffects[type].boundY == "Zero")
 			offset_y = 0.0f;
 		else if(Xmls.Instance.buffEffects[type].boundY == "Full")
-			offset_y = ((Collider)charSpr.GetComponent<BoxCollider>()).bounds.size.y;
+			offset_y = charSpr.GetComponent<BoxCollider>().bounds.size.y;
 		else if(Xmls.Instance.buffEffects[type].boundY == "Half")
-			offset_y = ((Collider)charSpr.GetComponent<BoxCollider>()).bounds.size.y / 2.0f;
+			offset_y = charSpr.GetComponent<BoxCollider>().bounds.size.y / 2.0f;
 		else
-			offset_y = ((Collider)charSpr.GetComponent<BoxCollider>()).bounds.size.y / 4.0f;
+			offset_y = charSpr.GetComponent<BoxCollider>().bounds.size.y / 4.0f;
 		
 		if(Xmls.Instance.buffEffects[type].offsetY != 0.0f)
 		{

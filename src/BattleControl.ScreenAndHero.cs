@@ -52,8 +52,8 @@ public partial class BattleControl : MonoBehaviour {
 					Vector3 tempVec3 = mapLayer0.GetComponent<Transform>().position;
 					// Jitters x around the column: it starts layer0W/24 to the left, then adds 0
 					// to layer0W/12. For layer0W = 2400 that is -100 plus 0 to 199.
-					tempVec3.x += (objCount - ((float)layer0W / 24.0f)) + UnityEngine.Random.Range(0, (int)((float)layer0W / 12.0f));
-					tempVec3.y += (currPosY - ((float)baseWidth /8.0f)) + UnityEngine.Random.Range(0, (int)((float)baseWidth / 4.0f));
+					tempVec3.x += (objCount - (layer0W / 24.0f)) + UnityEngine.Random.Range(0, (int)(layer0W / 12.0f));
+					tempVec3.y += (currPosY - (baseWidth /8.0f)) + UnityEngine.Random.Range(0, (int)(baseWidth / 4.0f));
 					// Depth uses the same formula as ReturnPosYToPosZ, so objects higher on the
 					// screen sort behind lower ones and behind heroes at the same y.
 					tempVec3.z = playHeroBasePosZ + (((0+currPosY) - (playHeroBasePosY - screenOffsetDown) - playHeroBasePosY) / 2);

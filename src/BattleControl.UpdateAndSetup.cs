@@ -227,7 +227,7 @@ public partial class BattleControl : MonoBehaviour {
 
 			// 전투 시작하고 전투 팝업이 없는 상태에서 ESC를 누른 경우 팝업 생성.
 			if (UserData.Instance.tutorialCompleted == true && gameMode == CodeDefine.GAME_BATTLE && Input.GetKeyDown (KeyCode.Escape)) {
-				GameObject popupBoard = GameObject.Find("PopupAlert(Clone)") as GameObject;
+				GameObject popupBoard = GameObject.Find("PopupAlert(Clone)");
 				GameObject popupPanel = null;
 				if (popupBoard != null) {
 					popupPanel = Utility.FindGameObject (popupBoard, "PopupPanel");
@@ -246,7 +246,7 @@ public partial class BattleControl : MonoBehaviour {
 					}
 				}
 
-				popupBoard = GameObject.Find("PopupSelect(Clone)") as GameObject;
+				popupBoard = GameObject.Find("PopupSelect(Clone)");
 				popupPanel = null;
 				if (popupBoard != null) {
 					popupPanel = Utility.FindGameObject (popupBoard, "PopupPanel");
@@ -561,7 +561,7 @@ public partial class BattleControl : MonoBehaviour {
 		// deco heroes read heroD[1] and heroD[2], so they follow this packed order.
 		for (int i = 0; i < arrHero.Length; i++) {
 			if (arrHero[i] != null) {
-				heroD[heroD_index] = (CharacterData)arrHero[i];
+				heroD[heroD_index] = arrHero[i];
 				heroD_index++;
 			}
 		}

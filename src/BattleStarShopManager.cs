@@ -280,7 +280,7 @@ public class BattleStarShopManager : MonoBehaviour {
 	}
 
 	private void PopupSelectBtnClicked(GameObject sender) {
-		GameObject popupObj = sender.transform.parent.gameObject as GameObject;
+		GameObject popupObj = sender.transform.parent.gameObject;
 		PopupSelectManager obj = popupObj.GetComponent("PopupSelectManager") as PopupSelectManager;
 		
 		if( obj.msgId == MsgId.MsgBtlStarShopUseItem ) {
@@ -305,7 +305,7 @@ public class BattleStarShopManager : MonoBehaviour {
 	}
 
 	private void PopupAlertBtnClicked( GameObject sender ) {
-		GameObject popupObj = sender.transform.parent.gameObject as GameObject;
+		GameObject popupObj = sender.transform.parent.gameObject;
 		PopupAlertManager aObj = popupObj.GetComponent("PopupAlertManager") as PopupAlertManager;
 		Destroy( aObj.uiRoot );
 	}

@@ -1847,19 +1847,19 @@ public class BuildingData : MonoBehaviour
 			// The level is read before UserProductExpUp, which may raise it.
 			if (_productType == BdProductType.Crop)
 			{
-				startLevel = (int)UserData.Instance.crops[_itemIndex].level;
+				startLevel = UserData.Instance.crops[_itemIndex].level;
 			}
 			else if (_productType == BdProductType.Wood)
 			{
-				startLevel = (int)UserData.Instance.woods[_itemIndex].level;
+				startLevel = UserData.Instance.woods[_itemIndex].level;
 			}
 			else if (_productType == BdProductType.Stock)
 			{
-				startLevel = (int)UserData.Instance.stocks[_itemIndex].level;
+				startLevel = UserData.Instance.stocks[_itemIndex].level;
 			}
 			else
 			{
-				startLevel = (int)UserData.Instance.stones[_itemIndex].level;
+				startLevel = UserData.Instance.stones[_itemIndex].level;
 			}
       
 			int newLevel = UserData.Instance.UserProductExpUp(_productType, _itemIndex, 1);

@@ -195,7 +195,7 @@ public class CheatMenuManager : MonoBehaviour
 
 	void PopupSelectBtnClicked(GameObject sender)
 	{
-		GameObject go = (GameObject) sender.transform.parent.gameObject;
+		GameObject go = sender.transform.parent.gameObject;
 		PopupSelectManager psm = go.GetComponent<PopupSelectManager>();
 		
 		// Tag "0" on the pressed button means confirm; any other answer only closes the dialog.

@@ -505,7 +505,7 @@ public class EffectCollision : MonoBehaviour {
                                                     // buff's position in the list. Flat bonuses earlier
                                                     // in the list are multiplied, later ones are not, so
                                                     // the buff order changes the result.
-                                                    float fingerSnap = (float)dmg * ((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).val / 100f;
+                                                    float fingerSnap = dmg * ((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).val / 100f;
                                                     dmg += fingerSnap;
                                                 }
                                                 else if (((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).buffID == CodeDefine.BUFF_BLOODREVENGE)
@@ -517,13 +517,13 @@ public class EffectCollision : MonoBehaviour {
                                                     // Weapon break always removes at least 1. When the
                                                     // percent share is under 1, a single point is taken
                                                     // instead.
-                                                    if ((float)dmg * ((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).val / 100f < 1)
+                                                    if (dmg * ((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).val / 100f < 1)
                                                     {
                                                         dmg--;
                                                     }
                                                     else
                                                     {
-                                                        dmg -= (float)dmg * ((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).val / 100f;
+                                                        dmg -= dmg * ((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).val / 100f;
                                                     }
                                                 }
                                                 else if (((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).buffID == CodeDefine.BUFF_STATBOOST_F)
@@ -549,7 +549,7 @@ public class EffectCollision : MonoBehaviour {
                                                 }
                                                 else if (((BuffData)mCData.buff[i]).buffID == CodeDefine.BUFF_FINGERSNAP)
                                                 {
-                                                    float fingerSnap = (float)dmg * ((BuffData)mCData.buff[i]).val / 100f;
+                                                    float fingerSnap = dmg * ((BuffData)mCData.buff[i]).val / 100f;
                                                     dmg += fingerSnap;
                                                 }
                                                 else if (((BuffData)mCData.buff[i]).buffID == CodeDefine.BUFF_BLOODREVENGE)
@@ -558,13 +558,13 @@ public class EffectCollision : MonoBehaviour {
                                                 }
                                                 else if (((BuffData)mCData.buff[i]).buffID == CodeDefine.BUFF_WEAPONBREAK)
                                                 {
-                                                    if ((float)dmg * ((BuffData)mCData.buff[i]).val / 100f < 1)
+                                                    if (dmg * ((BuffData)mCData.buff[i]).val / 100f < 1)
                                                     {
                                                         dmg--;
                                                     }
                                                     else
                                                     {
-                                                        dmg -= (float)dmg * ((BuffData)mCData.buff[i]).val / 100f;
+                                                        dmg -= dmg * ((BuffData)mCData.buff[i]).val / 100f;
                                                     }
                                                 }
                                                 else if (((BuffData)mCData.buff[i]).buffID == CodeDefine.BUFF_STATBOOST_F)
@@ -584,13 +584,13 @@ public class EffectCollision : MonoBehaviour {
                                                 // 공격력 감소를 위한 분기가 추가됨 : 아르고르 - 선조의 분노
                                                 if (((BuffData)mCData.buff[i]).buffID == CodeDefine.BUFF_WEAPONBREAK)
                                                 {
-                                                    if ((float)dmg * ((BuffData)mCData.buff[i]).val / 100f < 1)
+                                                    if (dmg * ((BuffData)mCData.buff[i]).val / 100f < 1)
                                                     {
                                                         dmg--;
                                                     }
                                                     else
                                                     {
-                                                        dmg -= (float)dmg * ((BuffData)mCData.buff[i]).val / 100f;
+                                                        dmg -= dmg * ((BuffData)mCData.buff[i]).val / 100f;
                                                     }
                                                 }
                                             }
@@ -609,7 +609,7 @@ public class EffectCollision : MonoBehaviour {
                                                     if (((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).buffID == CodeDefine.BUFF_BATTLECOMMAND_GEN ||
                                                         ((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).buffID == CodeDefine.BUFF_BATTLECOMMAND)
                                                     {
-                                                        float dmgDown = (float)dmg * ((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).val / 100f;
+                                                        float dmgDown = dmg * ((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).val / 100f;
                                                         dmg -= dmgDown;
                                                     }
                                                     else if (((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).buffID == CodeDefine.BUFF_BLOODREVENGE)
@@ -636,7 +636,7 @@ public class EffectCollision : MonoBehaviour {
                                                     }
                                                     else if (((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).buffID == CodeDefine.BUFF_MUSCLEUP)
                                                     {
-                                                        float dmgDown = (float)dmg * ((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).val / 100f;
+                                                        float dmgDown = dmg * ((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).val / 100f;
                                                         dmg -= dmgDown;
                                                     }
                                                     else if (((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).buffID == CodeDefine.BUFF_STATBOOST_F)
@@ -654,7 +654,7 @@ public class EffectCollision : MonoBehaviour {
                                                     else if (((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).buffID == CodeDefine.BUFF_SWITCH)
                                                     {
                                                         // 방어 감소
-                                                        float switchDefDown = (float)dmg * ((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).val / 100f;
+                                                        float switchDefDown = dmg * ((BuffData)btlCtrl.GetHeroData(btlCtrl.GetHeroIndex()).buff[i]).val / 100f;
                                                         dmg -= switchDefDown;
 
                                                         // 데미지 반사
@@ -687,7 +687,7 @@ public class EffectCollision : MonoBehaviour {
                                                     if (((BuffData)tCData.buff[i]).buffID == CodeDefine.BUFF_BATTLECOMMAND_GEN ||
                                                         ((BuffData)tCData.buff[i]).buffID == CodeDefine.BUFF_BATTLECOMMAND)
                                                     {
-                                                        float dmgDown = (float)dmg * ((BuffData)tCData.buff[i]).val / 100f;
+                                                        float dmgDown = dmg * ((BuffData)tCData.buff[i]).val / 100f;
                                                         dmg -= dmgDown;
                                                     }
                                                     else if (((BuffData)tCData.buff[i]).buffID == CodeDefine.BUFF_BLOODREVENGE)
@@ -709,7 +709,7 @@ public class EffectCollision : MonoBehaviour {
                                                     }
                                                     else if (((BuffData)tCData.buff[i]).buffID == CodeDefine.BUFF_MUSCLEUP)
                                                     {
-                                                        float dmgDown = (float)dmg * ((BuffData)tCData.buff[i]).val / 100f;
+                                                        float dmgDown = dmg * ((BuffData)tCData.buff[i]).val / 100f;
                                                         dmg -= dmgDown;
                                                     }
                                                     else if (((BuffData)tCData.buff[i]).buffID == CodeDefine.BUFF_STATBOOST_F)
@@ -725,7 +725,7 @@ public class EffectCollision : MonoBehaviour {
                                                     else if (((BuffData)tCData.buff[i]).buffID == CodeDefine.BUFF_SWITCH)
                                                     {
                                                         // 방어 감소
-                                                        float switchDefDown = (float)dmg * ((BuffData)tCData.buff[i]).val / 100f;
+                                                        float switchDefDown = dmg * ((BuffData)tCData.buff[i]).val / 100f;
                                                         dmg -= switchDefDown;
 
                                                         // 데미지 반사
@@ -861,7 +861,7 @@ public class EffectCollision : MonoBehaviour {
                                             // Integer math: level 7 gives (1 + 3) * 3 = 12. The
                                             // experience always goes to the hero at GetHeroIndex,
                                             // whoever landed the kill.
-                                            int heroExp = (1 + (int)(tCData.level / 2)) * 3;
+                                            int heroExp = (1 + tCData.level / 2) * 3;
                                             btlCtrl.AddHeroExp(heroExp, btlCtrl.GetHeroIndex());     // 경험치 획득
                                             
                                             // 아이템 드릅
@@ -901,7 +901,7 @@ public class EffectCollision : MonoBehaviour {
                                                 btlCtrl.CountKill(tCData);
                                             }
 
-                                            int heroExp = (1 + (int)(tCData.level / 2)) * 3;
+                                            int heroExp = (1 + tCData.level / 2) * 3;
                                             btlCtrl.AddHeroExp(heroExp, btlCtrl.GetHeroIndex());     // 경험치 획득
                                             btlCtrl.CreateDeadBoss(target, masterAniCtrl.masterGO);
 

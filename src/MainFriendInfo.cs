@@ -129,8 +129,7 @@ public class MainFriendInfo : MonoBehaviour		//class: MainFriendInfo
 		Utility.FindGameObject( gameObject, "LblComent" ).GetComponent<UISysFontLabel>().Text = n_d.userComment;
 		Utility.FindGameObject( gameObject, "LblComent" ).GetComponent<UISysFontLabel>().MakePixelPerfect();
 
-		// userWin is cast to int, so values above int.MaxValue wrap before being comma formatted.
-		int score = (int)n_d.userWin;
+		int score = n_d.userWin;
 		Utility.FindGameObject( gameObject, "LblScore" ).GetComponent<UISysFontLabel>().Text = "BATTLE WIN: " + Utility.ReturnCommaNum(score, false);
 		Utility.FindGameObject( gameObject, "LblScore" ).GetComponent<UISysFontLabel>().MakePixelPerfect();
 		
@@ -138,7 +137,7 @@ public class MainFriendInfo : MonoBehaviour		//class: MainFriendInfo
 		if (isMyFriend == false)
 		{
 			btnAddFriend.SetActive(true);
-			UIButtonMessage btn1 = (UIButtonMessage)btnAddFriend.GetComponent<UIButtonMessage>();
+			UIButtonMessage btn1 = btnAddFriend.GetComponent<UIButtonMessage>();
 			btn1.target = gameObject;
 			btn1.functionName = "BtnAddFriend";
 			
@@ -147,7 +146,7 @@ public class MainFriendInfo : MonoBehaviour		//class: MainFriendInfo
 		}	else {
 				btnAddFriend.SetActive(false);
 				btnAddDel.SetActive(true);
-				UIButtonMessage btn1 = (UIButtonMessage)btnAddDel.GetComponent<UIButtonMessage>();
+				UIButtonMessage btn1 = btnAddDel.GetComponent<UIButtonMessage>();
 				btn1.target = gameObject;
 				btn1.functionName = "BtnDelFriend";
 		}

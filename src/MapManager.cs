@@ -842,8 +842,8 @@ public class MapManager : MonoBehaviour
 				int distX = (int)(ConvertCoordinateScreenToMapX(fingerPos.x / Globals.RESOLUTION_RATE_X) - installBdBase.position.x);
 				int distY = (int)(ConvertCoordinateScreenToMapY(fingerPos.y / Globals.RESOLUTION_RATE_Y) - installBdBase.position.y);
 				
-				int distInTileX = (int)(distX / (80));
-				int distInTileY = (int)(distY / (40));
+				int distInTileX = distX / 80;
+				int distInTileY = distY / 40;
 				installBdBase.position = new Vector3(installBdBase.position.x + (distInTileX * 80), installBdBase.position.y + (distInTileY * 40), installBdBase.position.z);
 				
 				// The base anchor is shifted left by 40 per extra column to find the corner tile.
@@ -1138,13 +1138,13 @@ public class MapManager : MonoBehaviour
 				int distX = (int)((gesture.Position.x - installBdBaseDragStartPos.x) / Globals.RESOLUTION_RATE_X * mapZoomMgr.GetZoomScale());
 				int distY = (int)((gesture.Position.y - installBdBaseDragStartPos.y) / Globals.RESOLUTION_RATE_Y * mapZoomMgr.GetZoomScale());
 				
-				int distInTileX = (int)(distX / (80));
-				int distInTileY = (int)(distY / (40));
+				int distInTileX = distX / 80;
+				int distInTileY = distY / 40;
 				
 				int tileX = 80;
 				int tileY = 40;
-				int distInTileX2 = (int)distX / (tileX / 2);
-				int distInTileY2 = (int)distY / (tileY / 2);
+				int distInTileX2 = distX / (tileX / 2);
+				int distInTileY2 = distY / (tileY / 2);
 				int offsetX = 0;
 				int offsetY = 0;
 				// When both half-tile counts are odd, the base takes a half-tile step so it lands
@@ -1152,8 +1152,8 @@ public class MapManager : MonoBehaviour
 				// is 1 tile plus 40, 20, which lands at 120, 60.
 				if(Mathf.Abs(distInTileX2) % 2 == 1 && Mathf.Abs(distInTileY2) % 2 == 1)
 				{
-					offsetX = (int)(tileX/2 * (distInTileX2 % 2));
-					offsetY = (int)(tileY/2 * (distInTileY2 % 2));
+					offsetX = tileX/2 * (distInTileX2 % 2);
+					offsetY = tileY/2 * (distInTileY2 % 2);
 				}
 				
 				installBdBase.position = new Vector3(installBdBaseOriginPos.x + (distInTileX * 80) + offsetX, installBdBaseOriginPos.y + (distInTileY * 40) + offsetY, installBdBaseOriginPos.z);
@@ -1733,8 +1733,8 @@ public class MapManager : MonoBehaviour
 		int distX = (int)(ConvertCoordinateScreenToMapX(Globals.CAMERA_ORIGIN_X) - installBdBase.position.x);
 		int distY = (int)(ConvertCoordinateScreenToMapY(Globals.CAMERA_ORIGIN_Y) - installBdBase.position.y);
 		
-		int distInTileX = (int)(distX / (80));
-		int distInTileY = (int)(distY / (40));
+		int distInTileX = distX / 80;
+		int distInTileY = distY / 40;
 		
 		// Odd widths need a half-tile x shift to line up with the grid. For example, width 3 gives
 		// 40, width 2 gives 0.

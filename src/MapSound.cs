@@ -49,7 +49,7 @@ public class MapSound : MonoBehaviour
 
         for (int i = 0; i < SOUND_EA; i++)
         {
-            audioSources[i] = (AudioSource)this.gameObject.AddComponent<AudioSource>();
+            audioSources[i] = this.gameObject.AddComponent<AudioSource>();
             audioSources[i].Stop();
         }
 

@@ -141,7 +141,7 @@ public class SystemButtonManager : MonoBehaviour {
 	}
 
 	private void PopupAlertBtnClicked( GameObject sender ) {
-		GameObject popupObj = sender.transform.parent.gameObject as GameObject;
+		GameObject popupObj = sender.transform.parent.gameObject;
 		PopupAlertManager obj = popupObj.GetComponent("PopupAlertManager") as PopupAlertManager;
 		btlCtrl.SetGameMode( CodeDefine.GAME_BATTLE );
 

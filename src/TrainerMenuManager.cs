@@ -751,7 +751,7 @@ public class TrainerMenuManager : MonoBehaviour
             // For example, 5000 - 1152 gives 3848.
             int p_val = UserData.Instance.getUserGold();
             int w_val = -trainingGold;
-            int r_val = (int)(p_val + w_val);
+            int r_val = p_val + w_val;
 
             // Gold is taken locally before the server call. The call is sent with no callback, so
             // the local change does not wait on it.
@@ -836,7 +836,7 @@ public class TrainerMenuManager : MonoBehaviour
                 string retlogid = NetLog.Init(NetLogId.Gold);
                 int p_val = UserData.Instance.getUserGold();
                 int w_val = -mapMgr.selectedBdInfo.GetUpgradeGold();
-                int r_val = (int)(p_val + w_val);
+                int r_val = p_val + w_val;
 
                 UserData.Instance.UserGoldChange(w_val);
 

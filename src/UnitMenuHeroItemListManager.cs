@@ -568,7 +568,7 @@ public class UnitMenuHeroItemListManager : MonoBehaviour
 		
 		// The card's name is the inventory index given when the list was built. A name that is not
 		// a number would make the parse throw.
-		itemIndex = int.Parse(((GameObject)sender).name);
+		itemIndex = int.Parse(sender.name);
 		
 		// Comparing against selectedCardIndex lets a double tap equip. After ClearItemCardList
 		// resets it to -1, no card can match on its first click.

@@ -442,7 +442,7 @@ public class UnitMenuHeroSkillInfoManager : MonoBehaviour {
 				// ('0') gives the tag index, e.g. "{1}" picks tag[1]. A two-digit index or a '{'
 				// as the last character is not supported.
 				if(resultText[index].Equals('{')) {
-					int value = (int)System.Convert.ToInt32(resultText[index+1] - 48);	// 0~9 이므로 48을 빼서 ASCII 넘버값을 얻음
+					int value = System.Convert.ToInt32(resultText[index+1] - 48);	// 0~9 이므로 48을 빼서 ASCII 넘버값을 얻음
 
 					// The digit must be below tag.Length for the branch that built the tags; an
 					// effect text that names a higher index than its branch fills throws.

@@ -212,7 +212,7 @@ public static class Utility
     {
         if (!AppGlobals.isCDN)
         {
-            return Resources.Load("AOH_Build/Prefab/" + name, typeof(GameObject)) as Object;
+            return Resources.Load("AOH_Build/Prefab/" + name, typeof(GameObject));
         }
         else
         {
