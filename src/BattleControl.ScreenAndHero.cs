@@ -483,7 +483,7 @@ public partial class BattleControl : MonoBehaviour {
 			playHero.name = "Hero";
 			CharData playHeroD = playHero.GetComponent<CharData>();
 			playHeroD.heroIndex = hero_idx;
-			playHeroD.charType = 0;
+			playHeroD.charType = CodeDefine.CHARTYPE_HERO;
 			playHeroD.charID = heroD[hero_idx].nameId;
 			playHeroD.charClass = heroD[hero_idx].typeId;
 			playHeroD.sizeType = heroD[hero_idx].sizeType;

@@ -1662,7 +1662,7 @@ public class BtlAccountManager : MonoBehaviour {
 				setHeroExp = 1;
 			}
 			for (int i = 0; i < UserData.Instance.mySoldiers.Count; i++) {
-				if (UserData.Instance.mySoldiers[i].usedType != 0) {
+				if (UserData.Instance.mySoldiers[i].usedType != CodeDefine.BTLPOS_NONE) {
 					CharacterData.CharacterChangeExp(UserData.Instance.mySoldiers[i], setHeroExp, false);
 				}
 			}
@@ -1754,7 +1754,7 @@ public class BtlAccountManager : MonoBehaviour {
 				setHeroExp = 1;
 			}
 			for (int i = 0; i < UserData.Instance.mySoldiers.Count; i++) {
-				if (UserData.Instance.mySoldiers[i].usedType != 0) {
+				if (UserData.Instance.mySoldiers[i].usedType != CodeDefine.BTLPOS_NONE) {
 					CharacterData.CharacterChangeExp(UserData.Instance.mySoldiers[i], setHeroExp, false);
 				}
 			}
