@@ -283,6 +283,19 @@ public class TownUnitTests
 		Assert.True(TestGame.RunUntil(() => scout.ScoutProcessing >= ShopMenuScoutManager.ScoutState.CardAni, 300));   // CMD010 answered
 	}
 
+	// The item's info panel over the shop's tab and card, and its Buy button tapped.
+	static void TapBuy(ShopMenuItemManager shop, ShopMenuItemManager.MainTab tab, int index, XmlData.XmlItem item)
+	{
+		Set(shop, "selectedMainTab", tab);
+		Set(shop, "selectedCardIndex", index);
+		MainItemInfo info = new GameObject("MainItemInfo").AddComponent<MainItemInfo>();
+		Set(info, "selectedCardIndex", index);
+		Set(info, "selectedItemClass", item.itemClass);
+		Set(info, "strItemName", item.itemName);
+		info.SendMessage("BtnBuyClicked");
+		EngineHost.Step();
+	}
+
 	[Fact]
 	public void AnItemIsBoughtAtItsRarityPriceLessTheSaleRate()
 	{
@@ -293,15 +306,8 @@ public class TownUnitTests
 		int price = sword.price * ((int)sword.itemRare + 1);
 		ud.rateShopSale = 20;
 		ud.UserGoldChange(price);                                           // the info panel asks for the full price
-		Set(shop, "selectedMainTab", ShopMenuItemManager.MainTab.Weapon);
-		Set(shop, "selectedCardIndex", index);
-		MainItemInfo info = new GameObject("MainItemInfo").AddComponent<MainItemInfo>();
-		Set(info, "selectedCardIndex", index);
-		Set(info, "selectedItemClass", sword.itemClass);
-		Set(info, "strItemName", sword.itemName);
 
-		info.SendMessage("BtnBuyClicked");
-		EngineHost.Step();
+		TapBuy(shop, ShopMenuItemManager.MainTab.Weapon, index, sword);
 		Assert.Contains(sword.itemName, TestGame.PopupText());
 		TestGame.TapPopup("BtnOk");
 
@@ -309,7 +315,7 @@ public class TownUnitTests
 		int owned = ud.invenItemWeapon.FindIndex(i => i.itemName == sword.itemName);
 		Assert.True(owned >= 0);
 
-		info = new GameObject("MainItemInfo").AddComponent<MainItemInfo>();   // sold back for a tenth
+		MainItemInfo info = new GameObject("MainItemInfo").AddComponent<MainItemInfo>();   // sold back for a tenth
 		Set(info, "selectedCardIndex", owned);
 		Set(info, "selectedItemClass", sword.itemClass);
 		Set(shop, "selectedCardIndex", owned);
@@ -329,15 +335,8 @@ public class TownUnitTests
 		int index = Xmls.Instance.armors.FindIndex(a => a.itemClass == HeroItemClass.Tunic);
 		XmlData.XmlItem tunic = Xmls.Instance.armors[index];
 		ud.UserGoldChange(tunic.price * ((int)tunic.itemRare + 1));
-		Set(shop, "selectedMainTab", ShopMenuItemManager.MainTab.Armor);
-		Set(shop, "selectedCardIndex", index);
-		MainItemInfo info = new GameObject("MainItemInfo").AddComponent<MainItemInfo>();
-		Set(info, "selectedCardIndex", index);
-		Set(info, "selectedItemClass", tunic.itemClass);
-		Set(info, "strItemName", tunic.itemName);
 
-		info.SendMessage("BtnBuyClicked");
-		EngineHost.Step();
+		TapBuy(shop, ShopMenuItemManager.MainTab.Armor, index, tunic);
 		TestGame.TapPopup("BtnOk");
 		Assert.Contains(ud.myAchivement, a => a.refId == 94 && a.completedNum == 1);
 	}
