@@ -801,12 +801,7 @@ public class ShopMenuBdManager : MonoBehaviour
                 // argument applies the change locally.
                 if (Xmls.Instance.expands[UserData.Instance.landLevel].priceType == 1)
                 {
-                    int priceStar = Xmls.Instance.expands[UserData.Instance.landLevel].priceStar;
-                    int star = UserData.Instance.getUserStar();
-                    int star_diff = -priceStar;
-                    int star_after = star + star_diff;
-
-                    NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_EXPAND_LAND_COST, NetLog.Init(NetLogId.ExpandLandCost), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star), star, star_diff, star_after, string.Empty, this.gameObject, "SetExpandLandForStar");
+                    SendExpandLandStarCost();
                 }
                 else
                 {
@@ -826,14 +821,7 @@ public class ShopMenuBdManager : MonoBehaviour
             {
                 //확장으로 저장한다음
                 //토지레벨을 1증가 시키는것
-                int priceStar = 0;
-                priceStar = Xmls.Instance.expands[UserData.Instance.landLevel].priceStar;
-                
-                int star = UserData.Instance.getUserStar();
-                int star_diff = -priceStar;
-                int star_after = star + star_diff;
-
-                NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_EXPAND_LAND_COST, NetLog.Init(NetLogId.ExpandLandCost), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star), star, star_diff, star_after, string.Empty, this.gameObject, "SetExpandLandForStar");
+                SendExpandLandStarCost();
             }
         }
 
@@ -895,6 +883,19 @@ public class ShopMenuBdManager : MonoBehaviour
 
         mapMgr.SetMapBlurEffect(false);
 
+    }
+
+    // Logs the current land's star price through CMD028; SetExpandLandForStar applies it.
+    void SendExpandLandStarCost()
+    {
+        int priceStar = 0;
+        priceStar = Xmls.Instance.expands[UserData.Instance.landLevel].priceStar;
+        
+        int star = UserData.Instance.getUserStar();
+        int star_diff = -priceStar;
+        int star_after = star + star_diff;
+
+        NetworkManager.CMD028(AppGlobals.HUB_USER_ID, UserData.Instance.getUserLevel(), (int)UserData.Instance.userExp, NetworkManager.ACT_ID_EXPAND_LAND_COST, NetLog.Init(NetLogId.ExpandLandCost), 0, "None", NetworkManager.ASSET_STAR, NetLog.Init(NetLogId.Star), star, star_diff, star_after, string.Empty, this.gameObject, "SetExpandLandForStar");
     }
 
     // 별확인 후 결정.
