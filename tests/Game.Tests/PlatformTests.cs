@@ -86,7 +86,7 @@ public class PlatformTests : IDisposable
 		card.no = 10; card.name = "Stars"; card.category = "cash"; card.priceType = "cash"; card.price = 0.99f;
 		card.inappCodeAndroid = "star_pack_1"; card.itemQuantity = 10; card.itemQuantityBonus = 5;
 		shop.itemList = new List<XmlData.XmlStarShop> { card };
-		typeof(StarShopMenu).GetField("selectedCardIndex", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(shop, 0);
+		TestGame.Set(shop, "selectedCardIndex", 0);
 		return shop;
 	}
 
@@ -143,7 +143,7 @@ public class PlatformTests : IDisposable
 		XmlData.XmlStarShop gold = new XmlData.XmlStarShop();
 		gold.no = 1; gold.name = "Gold"; gold.category = "gold"; gold.priceType = "star"; gold.price = 5; gold.itemQuantity = 100;
 		shop.itemList.Add(gold);
-		typeof(StarShopMenu).GetField("selectedCardIndex", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(shop, 1);
+		TestGame.Set(shop, "selectedCardIndex", 1);
 		ConfirmPurchase(shop, MsgId.MsgStarShopBuyStar);        // CMD028 → SetStarShopBuyGold → CMD102
 		RunUntil(() => UserData.Instance.getUserStar() != stars + 15 && !NetworkManager.CheckNet());
 

@@ -36,7 +36,7 @@ public class RulesBattleFlowTests
 	{
 		BattleControl btl = TestGame.BattleScene("Chapter2", 10); // area 3 holds only Boss 2
 		TestGame.RunUntil(() => !btl.IsPause(), 200);
-		typeof(BattleControl).GetField("genPosition", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(btl, 3);
+		TestGame.Set(btl, "genPosition", 3);
 		CharData caller = Monsters()[0];
 		int count = Monsters().Length;
 
@@ -52,7 +52,7 @@ public class RulesBattleFlowTests
 		TestGame.RunUntil(() => !btl.IsPause(), 200);
 		new GameObject("Anchor C");
 		foreach (string button in new[] { "Button System", "Button StarShop" }) new GameObject(button, typeof(BoxCollider), typeof(UIButtonMessage));
-		typeof(BattleControl).GetField("genPosition", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(btl, 3);
+		TestGame.Set(btl, "genPosition", 3);
 		EngineHost.RunFrames(31);                                 // the last area's enemies still stand
 		Assert.Equal(CodeDefine.GAME_BATTLE, btl.GetGameMode());
 		Assert.Null(GameObject.Find("EndGameBar(Clone)"));
