@@ -360,11 +360,12 @@ public partial class BattleControl : MonoBehaviour {
 
 	public void SetPotionEffect() {
 		// Heals 30% of max hp using integer-style math, then clamps to hpMax. Example: hpMax 250
-		// heals 75.
+		// heals 75. The live CharData takes the healed hp too, as in AddHeroHP.
 		heroD[heroIndex].hp += ((heroD[heroIndex].hpMax * 3) / 10);
 		if(heroD[heroIndex].hp > heroD[heroIndex].hpMax) {
 			heroD[heroIndex].hp = heroD[heroIndex].hpMax;
 		}
+		playHero.GetComponent<CharData>().hp = heroD[heroIndex].hp;
 		CreateSubEffect(CodeDefine.CAST_BOTHEALING, 1, playHero,
 		                playHero, playHero, false, false, 0.0f, -0.01f, 0.2f);
 		PlaySound(BattleSound.EFT_057_PRIEST01);		

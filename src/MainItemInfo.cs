@@ -156,11 +156,6 @@ public class MainItemInfo : MonoBehaviour		//class : MainItemInfo
 		}
 			
 		Destroy (gameObject);
-		// These achievement updates are sent whenever Sell is pressed, even with no item selected
-		// and before the sale is confirmed.
-		UserData.Instance.UserSendMyAchivement(104,1);
-		UserData.Instance.UserSendMyAchivement(105,1);
-		UserData.Instance.UserSendMyAchivement(106,1);
 	}
 	
 

@@ -30,6 +30,25 @@ public static class SaveManager
 	}
 	
 	#region Net Datas
+	/// <summary>
+	/// Data from the network may name only the one record type that its loader expects.
+	/// </summary>
+	class NetDataBinder : System.Runtime.Serialization.SerializationBinder
+	{
+		Type expected;
+		public NetDataBinder(Type expected_type)
+		{
+			expected = expected_type;
+		}
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			if(typeName == expected.FullName)
+			{
+				return expected;
+			}
+			throw new System.Runtime.Serialization.SerializationException("-- net data holds an unexpected type: " + typeName);
+		}
+	}
 	public static string GetSaveNetUserData()
 	{
 		SaveUserData userData = SaveManager.CreateSaveUserData();
@@ -67,6 +86,7 @@ public static class SaveManager
 		if(!string.IsNullOrEmpty(data))
 		{
 			BinaryFormatter deBf = new BinaryFormatter();
+			deBf.Binder = new NetDataBinder(typeof(SaveUserData));
 			//decompress zip to binaray string
 			byte[] assetBytes = ZipCompBase64.GetStringFromBase64ToBytes(data);
 			MemoryStream ass = new MemoryStream(assetBytes);
@@ -95,6 +115,7 @@ public static class SaveManager
 		if(!string.IsNullOrEmpty(data))
 		{
 			BinaryFormatter deBf = new BinaryFormatter();
+			deBf.Binder = new NetDataBinder(typeof(SaveMapData));
 			//decompress zip to binaray string
 			byte[] assetBytes = ZipCompBase64.GetStringFromBase64ToBytes(data);
 			MemoryStream ass = new MemoryStream(assetBytes);
@@ -149,6 +170,7 @@ public static class SaveManager
 		if(!string.IsNullOrEmpty(data))
 		{
 			BinaryFormatter deBf = new BinaryFormatter();
+			deBf.Binder = new NetDataBinder(typeof(SaveCharItemData));
 			//decompress zip to binaray string
 			byte[] assetBytes = ZipCompBase64.GetStringFromBase64ToBytes(data);
 			MemoryStream ass = new MemoryStream(assetBytes);
@@ -164,6 +186,7 @@ public static class SaveManager
 		if(!string.IsNullOrEmpty(data))
 		{
 			BinaryFormatter deBf = new BinaryFormatter();
+			deBf.Binder = new NetDataBinder(typeof(SaveCharItemData));
 			//decompress zip to binaray string
 			byte[] assetBytes = ZipCompBase64.GetStringFromBase64ToBytes(data);
 			MemoryStream ass = new MemoryStream(assetBytes);

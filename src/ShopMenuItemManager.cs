@@ -1708,6 +1708,9 @@ public class ShopMenuItemManager : MonoBehaviour
             if (sender.tag == "0")
             {
                 this.isChange = true;
+                UserData.Instance.UserSendMyAchivement(104, 1);
+                UserData.Instance.UserSendMyAchivement(105, 1);
+                UserData.Instance.UserSendMyAchivement(106, 1);
                 int itemPrice = 0;
                 if (this.selectedMainTab == ShopMenuItemManager.MainTab.Weapon)
                 {

@@ -300,7 +300,6 @@ public class SmeltMenu : MonoBehaviour
                         }
                         else
                         {
-                            RunDestroyItem();
                             DestroyUpgradePop();
                             Strings.ShowPopupAlertMsg(this.gameObject, MsgId.MsgSmetItemUpgradeMissDestroy);
                             mapUIMgr.PlaySound (MapSound.UPGRADE_FAIL);
@@ -1596,6 +1595,7 @@ public class SmeltMenu : MonoBehaviour
             else
             {
                 Debug.Log("--fail : item destroy!!");
+                RunDestroyItem();
             }
         }
 
@@ -1614,22 +1614,6 @@ public class SmeltMenu : MonoBehaviour
             }
         }
 
-
-        string netUserData = SaveManager.GetSaveNetUserData ();
-        string netItemData = SaveManager.GetSaveNetCharItemData();
-        NetworkManager.CMD010(AppGlobals.USER_FACE_URL,
-                              UserData.Instance.getUserLevel(),
-                              AppGlobals.USER_WIN,
-                              AppGlobals.USER_BATTLE,
-                              UserData.Instance.getUserGold(),
-                              UserData.Instance.getUserStar(),
-                              UserData.Instance.getUserPotion(),
-                              UserData.Instance.userSocial,
-                              AppGlobals.USER_COMMENT,
-                              netUserData,
-                              netItemData,
-                              NetworkManager.CODE_ITEM_UPGRADE,
-                              null);
 
         // log : item upgrade
         if (this.selectedCostType == CostType.Gold)
@@ -1681,6 +1665,22 @@ public class SmeltMenu : MonoBehaviour
                                       postVal, NetworkManager.CODE_DEFALT);
             }
         }
+
+        string netUserData = SaveManager.GetSaveNetUserData ();
+        string netItemData = SaveManager.GetSaveNetCharItemData();
+        NetworkManager.CMD010(AppGlobals.USER_FACE_URL,
+                              UserData.Instance.getUserLevel(),
+                              AppGlobals.USER_WIN,
+                              AppGlobals.USER_BATTLE,
+                              UserData.Instance.getUserGold(),
+                              UserData.Instance.getUserStar(),
+                              UserData.Instance.getUserPotion(),
+                              UserData.Instance.userSocial,
+                              AppGlobals.USER_COMMENT,
+                              netUserData,
+                              netItemData,
+                              NetworkManager.CODE_ITEM_UPGRADE,
+                              null);
     }
 
     void RunSuccess()

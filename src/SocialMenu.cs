@@ -625,11 +625,13 @@ public class SocialMenu : MonoBehaviour
 	//フレンド情報を開く
 	private void OpenFriendInfo()
 	{
-		// The search panel is hidden before the details popup is built.
+		// The search panel is hidden before the details popup is built. Hiding it ends search
+		// view, so the view is read first.
+		bool searched = isSearchView;
 		BackClicked();
 
 		//ユーザー検索からデータを取得した場合
-		if(isSearchView)
+		if(searched)
 		{ 
 			UserData.Instance.selectedNetUser = UserData.Instance.searchUsers[UserData.Instance.selectedNetUserIdx];
 

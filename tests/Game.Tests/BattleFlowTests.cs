@@ -108,6 +108,7 @@ public class BattleFlowTests
 
 		skills.SendMessage("SkillButtonsClicked", potion);
 		Assert.Equal(175f, hero.hp);                            // 100 + 30% of 250
+		Assert.Equal(175f, btl.GetPlayHero().GetComponent<CharData>().hp);   // the hero on the field is healed too
 		Assert.Equal(0, btl.potionEA);
 		Assert.Equal(1, btl.potionUse);
 		skills.SendMessage("SkillButtonsClicked", potion);      // cooling down: nothing

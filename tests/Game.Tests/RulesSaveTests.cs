@@ -67,6 +67,8 @@ public class RulesSaveTests
 		Assert.True(Assert.Single(BuildingManager.Instance.decosData).rotated);
 		Assert.Equal(2, ud.landLevel);
 		Assert.Equal(42, ud.buildingKeyCount);
+		// a record of another type is refused before it is built, not read as the player's
+		Assert.Throws<System.Runtime.Serialization.SerializationException>(() => SaveManager.LoadNetUserData(saved, false));
 	}
 
 	[Fact]

@@ -35,6 +35,7 @@ public class RulesSocialTests : IDisposable
 		ud.friendUsers.Add(friend);
 		ud.searchUsers.Add(new NetData.UserData { userCode = AppGlobals.USER_CODE, userID = ud.userName });
 		social.isSearchView = true;
+		social.SendMessage("Tab1SearchClicked");                  // the search panel is shown
 
 		GameObject row = new GameObject("0");
 		social.SendMessage("GetNetUserData", row);                 // CMD044 for the searched player

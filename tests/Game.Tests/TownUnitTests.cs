@@ -2,6 +2,7 @@
 // tap reaches, the select pop-up it opens and the OK tap on it, and the server's answer to the save it sends.
 // The art is not here: a menu gets the children its tested path looks up (TestGame.Art), or the fields it
 // would have found set; the town's root objects are made as the scene has them.
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -321,9 +322,17 @@ public class TownUnitTests
 		Set(shop, "selectedCardIndex", owned);
 		info.SendMessage("BtnSellClicked");
 		EngineHost.Step();
+		TestGame.TapPopup("BtnCancel");                                     // kept: no sale is counted
+		Assert.DoesNotContain(ud.myAchivement, a => a.refId == 104);
+		info = new GameObject("MainItemInfo").AddComponent<MainItemInfo>();
+		Set(info, "selectedCardIndex", owned);
+		Set(info, "selectedItemClass", sword.itemClass);
+		info.SendMessage("BtnSellClicked");
+		EngineHost.Step();
 		TestGame.TapPopup("BtnOk");
 		Assert.Equal(price * 20 / 100 + price / 10, ud.getUserGold());
 		Assert.DoesNotContain(ud.invenItemWeapon, i => i.itemName == sword.itemName);
+		Assert.Contains(ud.myAchivement, a => a.refId == 104 && a.completedNum == 1);
 	}
 
 	[Fact]
@@ -476,19 +485,14 @@ public class TownUnitTests
 		Assert.Equal(5, hero.level);
 	}
 
-	[Fact]
-	public void SmeltingAnItemChargesTheTablesGoldRaisesItOnSuccessAndSavesIt()
+	// The smelter with the item's upgrade panel as SetItemUpgradeInfo sets it up and its effect sprites; the gold
+	// upgrade is confirmed and run until the server has answered the CMD010 save.
+	static SmeltMenu SmeltForGold(SmeltMenu smelt, XmlData.XmlItem item, int index)
 	{
-		TestGame.SignUp();
-		Town();
-		SmeltMenu smelt = Menu<SmeltMenu>(null, "SmeltMenu");
-		ud.UserAddItemWeaponToInven(Xmls.Instance.weapons[0], true);
-		XmlData.XmlItem item = ud.invenItemWeapon[0];
-		int level = item.itemLevel, atk = item.atk, cost = Xmls.Instance.itemUpgrade[level].goldCost;
-		ud.UserGoldChange(cost + 2);
-		// what the item's upgrade panel set up (SetItemUpgradeInfo) and its effect sprites
+		EngineHost.Step();                                                  // the menu is open (its Start has run) when the item is picked
+		int level = item.itemLevel, cost = Xmls.Instance.itemUpgrade[level].goldCost;
 		Set(smelt, "selectedItem", item);
-		Set(smelt, "selectedCardIndex", 0);
+		Set(smelt, "selectedCardIndex", index);
 		Set(smelt, "goldCost", cost);
 		Set(smelt, "penulty", Xmls.Instance.itemUpgrade[level].penulty);
 		Set(smelt, "atkVal", Xmls.Instance.itemUpgrade[level].swordAtk);
@@ -501,12 +505,60 @@ public class TownUnitTests
 		smelt.SendMessage("ItemGoldUpgradeClicked");
 		Assert.Contains(Utility.ReturnCommaNum(cost, false), TestGame.PopupText());
 		TestGame.TapPopup("BtnOk");
-		Assert.True(TestGame.RunUntil(() => (int)typeof(SmeltMenu).GetField("scequence", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(smelt) == 4, 300));   // CMD010 answered
+		Assert.True(TestGame.RunUntil(() => (int)typeof(SmeltMenu).GetField("scequence", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(smelt) == 4));   // CMD010 answered
+		return smelt;
+	}
 
+	// A field of the player's record on the game server stand-in, as the last save left it.
+	static string OnServer(string field)
+	{
+		object user = ServerRecords<System.Collections.IList>("users").Cast<object>().First(u => (string)u.GetType().GetField("Code").GetValue(u) == AppGlobals.USER_CODE);
+		return (string)user.GetType().GetField(field).GetValue(user);
+	}
+
+	[Fact]
+	public void SmeltingAnItemChargesTheTablesGoldRaisesItOnSuccessAndSavesIt()
+	{
+		TestGame.SignUp();
+		Town();
+		ud.UserAddItemWeaponToInven(Xmls.Instance.weapons[0], true);
+		XmlData.XmlItem item = ud.invenItemWeapon[0];
+		int level = item.itemLevel, atk = item.atk, cost = Xmls.Instance.itemUpgrade[level].goldCost;
+		ud.UserGoldChange(cost + 2);
+
+		SmeltMenu smelt = SmeltForGold(Menu<SmeltMenu>(null, "SmeltMenu"), item, 0);
 		bool success = (bool)typeof(SmeltMenu).GetField("isSuccess", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(smelt);
 		Assert.Equal(2, ud.getUserGold());
+		Assert.Equal("2", OnServer("Gold"));                               // the save holds what is left after the cost
 		Assert.Equal(success ? level + 1 : level, ud.invenItemWeapon[0].itemLevel);
 		Assert.Equal(success ? atk + Xmls.Instance.itemUpgrade[level].swordAtk : atk, ud.invenItemWeapon[0].atk);
+	}
+
+	[Fact]
+	public void AnItemThatBreaksInTheSmelterIsGoneFromTheSavedCopyToo()
+	{
+		TestGame.SignUp();
+		Town();
+		ud.UserAddItemWeaponToInven(Xmls.Instance.weapons[0], true);
+		XmlData.XmlItem item = ud.invenItemWeapon[0];
+		item.itemLevel = 8;                                                 // from +8 a failed try breaks the item
+		Xmls.Instance.itemUpgrade[8].goldRate = 0;                          // and this try fails
+		ud.UserGoldChange(Xmls.Instance.itemUpgrade[8].goldCost);
+
+		SmeltMenu smelt = Menu<SmeltMenu>(null, "SmeltMenu");
+		for (int i = 0; i < 6; i++)                                         // the sub-tabs and the list that it redraws
+		{
+			Set(smelt, "btnSubTab" + i, new GameObject("BtnSubTab" + i, typeof(UISprite), typeof(UIButtonMessage)));
+			Set(smelt, "sprSubTabFont" + i, new GameObject("SprSubTabFont" + i, typeof(UISprite)));
+		}
+		Set(smelt, "panelContent", new GameObject("ContentPanel"));
+		Widgets((GameObject)Utility.GetTownPrefab("Smelt/SmeltMenuItemScroll"), "GridScroll\n UIGrid");
+
+		SmeltForGold(smelt, item, 0);
+		Assert.True(RunUntil(() => PopupText() != null));                  // the fade ends on the "destroyed" alert
+		Assert.Empty(ud.invenItemWeapon);
+		SaveManager.LoadNetCharItemData(OnServer("HeroBlob"));             // what a reload restores
+		Assert.Empty(ud.invenItemWeapon);
 	}
 
 	[Fact]
